@@ -1,0 +1,590 @@
+using System;
+using System.Runtime.CompilerServices;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using ADODB;
+//
+//   .Net ProgID: dsUserRights_NET.dsUserRights
+//
+namespace dalteVia
+{
+	[System.Runtime.InteropServices.ProgId("dsUserRights_NET.dsUserRights")]
+	public partial class dsUserRights : System.Collections.IEnumerable
+	{
+		//local variable to hold collection
+		Microsoft.VisualBasic.Collection mobjMyUserRights = null;
+		//local variable to hold connection collection
+		Microsoft.VisualBasic.Collection mobjMyConnections = null;
+		/// <summary>
+		/// Holds one version object per system, keyed by the system id as text, and is filled in
+		/// Add alongside the rights and connection entries.
+		/// </summary>
+		Microsoft.VisualBasic.Collection mcolDBVersion = null;
+		//Error handling
+		string sExtendedErrorString;
+		int sExtendedErrorNumber;
+		string mDBVersion;
+		//dimension collection variables
+		Microsoft.VisualBasic.Collection mCol;
+		/// <summary>
+		/// Only ever read through IsFirstTimeSqlLogin; nothing shown here sets it, so it stays
+		/// false unless another part of the class writes it.
+		/// </summary>
+		bool isFirstDBCallConnected = false;
+
+		public int ExtendedErrorNumber
+		{
+			get
+			{
+				int ExtendedErrorNumber = sExtendedErrorNumber;
+				return ExtendedErrorNumber;
+			}
+		}
+
+		public string ExtendedErrorString
+		{
+			get
+			{
+				string ExtendedErrorString = sExtendedErrorString;
+				return ExtendedErrorString;
+			}
+		}
+
+		//****************************************************
+		// This indexed property returns the connection
+		// info (username,password,server) maintained for
+		// each SYSTEM so as to avoid excessive logins
+		//
+		//****************************************************
+        [System.Runtime.CompilerServices.IndexerName("ConnectionInfo")]
+		public clsMyConnection this[int SystemId]
+		{
+			get
+			{
+				// The key is the system id converted to text, so an id that was never passed to
+				// Add makes the collection lookup throw rather than return null.
+				clsMyConnection ConnectionInfo = (clsMyConnection)mobjMyConnections[Conversions.ToString(SystemId)];
+				return ConnectionInfo;
+			}
+		}
+
+		public dsUserRight get_Item(object vntIndexKey)
+		{
+			// The key is passed through as given, so a number is read as a one-based position and
+			// a string as the system id key; the two can pick different entries.
+			dsUserRight Item = (dsUserRight)mCol[RuntimeHelpers.GetObjectValue(vntIndexKey)];
+            return Item;
+        }
+
+		public int Count
+		{
+			get
+			{
+				int Count = mCol.Count;
+				return Count;
+			}
+		}
+
+        public bool IsFirstTimeSqlLogin
+        {
+            get
+            {
+                bool IsFirstTimeSqlLogin = isFirstDBCallConnected;
+                return IsFirstTimeSqlLogin;
+            }
+        }
+
+		public System.Collections.IEnumerator GetEnumerator()
+		{
+			System.Collections.IEnumerator enumerator = mCol.GetEnumerator();
+			return enumerator;
+		}
+
+		//****************************************************
+		// Returns the role string held for the given system
+		//****************************************************
+		public string get_UserRoles(int SystemId)
+		{
+            // Reads RoleString by late binding on the entry stored under the system id; an unknown
+            // id throws here, since this method has no catch.
+            string UserRoles = Conversions.ToString(NewLateBinding.LateGet(mCol[Conversions.ToString(SystemId)], null, "RoleString", new object[]{}, null, null, null));
+			return UserRoles;
+        }
+
+		/// <summary>
+		/// Clears the user rights held for the given system
+		/// </summary>
+		/// <param name="SystemId"></param>
+		public void SetToFalse(int SystemId)
+		{
+            // Any failure below, including an unknown system id, is swallowed and leaves the
+            // project error cleared, so callers get no sign that nothing was reset.
+            Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
+
+			try
+			{
+                dsUserRight tmpType= (dsUserRight)mCol[Conversions.ToString(SystemId)];
+
+                // Unlike Add, this sets ChangePassword and both Disable monitor rights to false as
+                // well, so a cleared system holds no rights at all.
+                tmpType.AudioDefaultOn = false;
+                tmpType.AudioMonitor = false;
+                tmpType.AnalogOutputUser = false;
+                tmpType.ChangeColors = false;
+                tmpType.ReportsInClient = false;
+                tmpType.PTZUser = false;
+                tmpType.ZoneAdmin = false;
+                tmpType.AlarmActivity = false;
+                tmpType.AlarmClearer = false;
+                tmpType.ApplicationExit = false;
+                tmpType.ChangePassword = false;
+                tmpType.ConfigManager = false;
+                tmpType.ConfigViewer = false;
+                tmpType.DatabaseAdmin = false;
+                tmpType.DeleteComputer = false;
+                tmpType.DisableErrorMonitor = false;
+                tmpType.DisableEventMonitor = false;
+                tmpType.ErrorViewer = false;
+                tmpType.EventViewer = false;
+                tmpType.ExportUser = false;
+                tmpType.InformationalMessage = false;
+                tmpType.LiveVideo = false;
+                tmpType.ManualRecord = false;
+                tmpType.NoConfig = false;
+                tmpType.PointStatus = false;
+                tmpType.PointStatusViewer = false;
+                tmpType.PrintUser = false;
+                tmpType.RecordedVideoViewer = false;
+                tmpType.TapeInfo = false;
+                tmpType.UserAdmin = false;
+                tmpType.WarningMessage = false;
+                tmpType.CriticalMessage = false;
+            }
+			catch (System.Exception ex)
+			{
+                Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
+                Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
+			}
+		}
+
+
+        //****************************************************
+
+		public void Add(int SystemId, string UserName, string Password, string ServerIP)
+		{
+			clsMyConnection obcNew;
+			dsUserRight objTemp = new dsUserRight();
+			clsDBVER obcVer;
+
+			obcNew = new clsMyConnection();
+			//-------------------------------------------------
+			//   Set the Connection String Information
+			//   that all objects in this collection will share
+			//-------------------------------------------------
+			{
+                // The user name, password and server are stored once per system and copied into
+                // the rights object each time DefineSecurity or ReadSecurity runs.
+                clsMyConnection withBlock = obcNew;
+                withBlock.UserName = UserName;
+                withBlock.Password = Password;
+                withBlock.ServerIP = ServerIP;
+			}
+            //-----------------------------------------------------
+            // The User Rights are initialized to false except
+            //     ChangePassword
+            //     Disable Event Monitor
+            //     Disable Error Monitor
+            //-----------------------------------------------------
+			{
+                dsUserRight withBlock = objTemp;
+
+				withBlock.AnalogOutputUser = false;
+				withBlock.AudioDefaultOn = false;
+				withBlock.AudioMonitor = false;
+				withBlock.ChangeColors = false;
+				withBlock.ReportsInClient = false;
+				withBlock.UserAdmin = false;
+				withBlock.RecordedVideoViewer = false;
+				withBlock.PrintUser = false;
+				withBlock.PointStatusViewer = false;
+				withBlock.PointStatus = false;
+				withBlock.NoConfig = false;
+				withBlock.LiveVideo = false;
+				withBlock.ExportUser = false;
+				withBlock.EventViewer = false;
+				withBlock.ConfigViewer = false;
+				withBlock.ConfigManager = false;
+				withBlock.AlarmClearer = false;
+				withBlock.AlarmActivity = false;
+				withBlock.ManualRecord = false;
+				// These three are the only rights granted by default; every other right listed
+				// here starts false until ReadSecurity loads the real roles.
+				withBlock.ChangePassword = true;
+				withBlock.DisableErrorMonitor = true;
+				withBlock.DisableEventMonitor = true;
+				withBlock.TapeInfo = false;
+				withBlock.TapeRequest = false;
+				withBlock.DatabaseAdmin = false;
+				withBlock.DeleteComputer = false;
+				withBlock.PTZUser = false;
+			}
+			// All three collections share the same key, so adding a system id that is already
+			// present throws here and leaves the first collection updated but not the other two.
+			mCol.Add(objTemp, Conversions.ToString(SystemId), null, null);
+			mobjMyConnections.Add(obcNew, Conversions.ToString(SystemId), null, null);
+            // Initializing the new dsVersion Object with the SystemId.
+			obcVer = new clsDBVER();
+			obcVer.SystemId = SystemId;
+			mcolDBVersion.Add(obcVer, Conversions.ToString(SystemId), null, null);
+			obcVer = null;
+			objTemp = null;
+			obcNew = null;
+		}
+
+        // Remove an item from the Collection
+        public void Remove(ref object vntIndexKey)
+        {
+            if (this.mCol != null)
+            {
+                // The key is tested as text but removal is late-bound with the original value, so
+                // a numeric key removes by position rather than by system id.
+                if (this.mCol.Contains(Conversions.ToString(vntIndexKey)))
+                {
+                    object[] paramArray = new object[] { RuntimeHelpers.GetObjectValue(vntIndexKey) };
+                    bool[] copyBack = new bool[] { true };
+                    NewLateBinding.LateCall(this.mCol, null, "Remove", paramArray, null, null, copyBack, true);
+                    if (copyBack[0])
+                    {
+                        vntIndexKey = RuntimeHelpers.GetObjectValue(paramArray[0]);
+                    }
+                }
+            }
+            // The version entry added in Add is left in mcolDBVersion, so calling Add again with
+            // the same id after Remove still throws on that collection.
+            if (this.mobjMyConnections != null)
+            {
+                if (this.mobjMyConnections.Contains(Conversions.ToString(vntIndexKey)))
+                {
+                    object[] paramArray = new object[] { RuntimeHelpers.GetObjectValue(vntIndexKey) };
+                    bool[] copyBack = new bool[] { true };
+                    NewLateBinding.LateCall(this.mobjMyConnections, null, "Remove", paramArray, null, null, copyBack, true);
+                    if (copyBack[0])
+                    {
+                        vntIndexKey = RuntimeHelpers.GetObjectValue(paramArray[0]);
+                    }
+                }
+            }
+        }
+
+		public dsUserRights()
+		{
+			// All collections are created empty here, so Count is 0 and UserRightsSummary returns
+			// only the defaults until Add is called.
+			mCol = new Microsoft.VisualBasic.Collection();
+			mobjMyConnections = new Microsoft.VisualBasic.Collection();
+			mobjMyUserRights = new Microsoft.VisualBasic.Collection();
+			mcolDBVersion = new Microsoft.VisualBasic.Collection();
+		}
+
+
+		//**********************************************************
+		//  Define Security for a particular database
+		//**********************************************************
+		public string DefineSecurity(int SystemId, string ForUserName, string UserRoles)
+		{
+			// An empty result means success; it also comes back empty when the connection info is
+			// not valid or when an exception is swallowed, so an empty string does not prove the
+			// save happened.
+			string result = "";
+
+			dsUserRight objTemp;
+
+			Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
+
+			try
+			{
+				result = "";
+
+				string tempVar = Conversions.ToString(SystemId);
+				if (Conversions.ToBoolean(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ConnectionInfoValid", new object[]{}, null, null, null)))
+				{
+					objTemp = (dsUserRight)mCol[tempVar];
+                    string tempVar2;
+
+                    dsUserRight withTempType= objTemp;
+
+                    // The stored connection details are copied in before the save so the rights
+                    // object uses this system's login and server.
+                    withTempType.ConnectionInfo.UserName = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "UserName", new object[]{}, null, null, null));
+					withTempType.ConnectionInfo.Password = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "Password", new object[]{}, null, null, null));
+					withTempType.ConnectionInfo.ServerIP = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ServerIP", new object[]{}, null, null, null));
+					withTempType.UserName = ForUserName;
+					withTempType.RoleString = UserRoles;
+					if (withTempType.SaveRoles())
+					{
+						result = "";
+					}
+					else
+					{
+						// The role message is preferred, and the extended error text is used only
+						// when the role message is empty.
+						if (Operators.CompareString(withTempType.RoleMsgString, "", false) == 0)
+						{
+							tempVar2 = withTempType.ErrorExtendedString;
+						}
+						else
+						{
+							tempVar2 = withTempType.RoleMsgString;
+						}
+						result = tempVar2;
+					}
+				}
+			}
+			catch (System.Exception ex)
+			{
+				Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
+				Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
+			}
+
+			return result;
+		}
+
+		public void ReadSecurity(int SystemId, string ForUserName)
+		{
+			Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
+
+			try
+			{
+				dsUserRight objTemp;
+
+				string tempVar = Conversions.ToString(SystemId);
+				if (Conversions.ToBoolean(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ConnectionInfoValid", new object[]{}, null, null, null)))
+				{
+					objTemp = (dsUserRight)mCol[tempVar];
+					{
+					    var withBlock = objTemp;
+					    withBlock.ConnectionInfo.UserName = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "UserName", new object[]{}, null, null, null));
+					    withBlock.ConnectionInfo.Password = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "Password", new object[]{}, null, null, null));
+					    withBlock.ConnectionInfo.ServerIP = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ServerIP", new object[]{}, null, null, null));
+					    withBlock.UserName = ForUserName;
+					    // The lock uses this instance, so concurrent ReadSecurity calls on the
+					    // same collection load roles one after another.
+					    lock (this)
+					    {
+					        withBlock.GetMyRoles();
+					    }
+					}
+				}
+			}
+			catch (System.Exception ex)
+			{
+				Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
+				Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
+			}
+		}
+
+		public string AllRightsTextAsString()
+		{
+			string result;
+
+			// A new, unconnected rights object is used only to produce the text for every role; no
+			// system entry is read.
+			dsUserRight objUserRight = new dsUserRight();
+			string strMyRoles = objUserRight.AllRolesTextAsString();
+
+			objUserRight = null;
+
+			result = strMyRoles;
+
+			return result;
+		}
+
+		//*****************************************************
+		// This function returns a dsUserRight object holding
+		// every right granted on any of the systems
+		//*****************************************************
+		public dsUserRight UserRightsSummary()
+		{
+			dsUserRight result;
+
+			dsUserRight objUserRight;
+
+			// The summary starts from the same defaults as Add, with ChangePassword and both
+			// Disable monitor rights already true, so these three are true even when no system
+			// grants them.
+			objUserRight = new dsUserRight();
+			{
+			    var withBlock = objUserRight;
+			    withBlock.AudioDefaultOn = false;
+			    withBlock.AudioMonitor = false;
+			    withBlock.AnalogOutputUser = false;
+			    withBlock.ChangeColors = false;
+			    withBlock.ReportsInClient = false;
+			    withBlock.ZoneAdmin = false;
+			    withBlock.AlarmActivity = false;
+			    withBlock.AlarmClearer = false;
+			    withBlock.ApplicationExit = false;
+			    withBlock.ApplicationExit = false;
+			    withBlock.ConfigManager = false;
+			    withBlock.ConfigViewer = false;
+			    withBlock.EventViewer = false;
+			    withBlock.ExportUser = false;
+			    withBlock.LiveVideo = false;
+			    withBlock.NoConfig = false;
+			    withBlock.PointStatus = false;
+			    withBlock.PointStatusViewer = false;
+			    withBlock.PrintUser = false;
+			    withBlock.RecordedVideoViewer = false;
+			    withBlock.UserAdmin = false;
+			    withBlock.ErrorViewer = false;
+			    withBlock.ChangePassword = true;
+			    withBlock.DisableErrorMonitor = true;
+			    withBlock.DisableEventMonitor = true;
+			    withBlock.DatabaseAdmin = false;
+			    withBlock.DeleteComputer = false;
+			    withBlock.InformationalMessage = false;
+			    withBlock.WarningMessage = false;
+			    withBlock.CriticalMessage = false;
+			    withBlock.PTZUser = false;
+			}
+
+			// Rights are combined with a logical OR across systems: a right granted on any one
+			// system is true in the result, and nothing is ever reset to false here.
+			foreach (dsUserRight tmpType in mCol)
+			{
+			    dsUserRight units= tmpType;
+
+			    //----------------------------
+			    // Match up the User Rights
+			    //----------------------------
+
+			    if (units.AudioDefaultOn) objUserRight.AudioDefaultOn = true;
+			    if (units.AudioMonitor) objUserRight.AudioMonitor = true;
+			    if (units.AnalogOutputUser) objUserRight.AnalogOutputUser = true;
+			    if (units.ChangeColors) objUserRight.ChangeColors = true;
+			    if (units.ReportsInClient) objUserRight.ReportsInClient = true;
+			    if (units.PTZUser) objUserRight.PTZUser = true;
+			    if (units.ZoneAdmin) objUserRight.ZoneAdmin = true;
+			    if (units.InformationalMessage) objUserRight.InformationalMessage = true;
+			    if (units.WarningMessage) objUserRight.WarningMessage = true;
+			    if (units.CriticalMessage) objUserRight.CriticalMessage = true;
+			    if (units.DeleteComputer) objUserRight.DeleteComputer = true;
+			    if (units.DatabaseAdmin) objUserRight.DatabaseAdmin = true;
+			    if (units.ErrorViewer) objUserRight.ErrorViewer = true;
+			    if (units.AlarmActivity) objUserRight.AlarmActivity = true;
+			    if (units.AlarmClearer) objUserRight.AlarmClearer = true;
+			    if (units.ApplicationExit) objUserRight.ApplicationExit = true;
+			    if (units.ConfigManager) objUserRight.ConfigManager = true;
+			    if (units.ConfigViewer) objUserRight.ConfigViewer = true;
+			    if (units.EventViewer) objUserRight.EventViewer = true;
+			    if (units.ExportUser) objUserRight.ExportUser = true;
+			    if (units.LiveVideo) objUserRight.LiveVideo = true;
+			    if (units.NoConfig) objUserRight.NoConfig = true;
+			    if (units.PointStatus) objUserRight.PointStatus = true;
+			    if (units.PointStatusViewer) objUserRight.PointStatusViewer = true;
+			    if (units.PrintUser) objUserRight.PrintUser = true;
+			    if (units.RecordedVideoViewer) objUserRight.RecordedVideoViewer = true;
+			    if (units.UserAdmin) objUserRight.UserAdmin = true;
+			    if (units.ManualRecord) objUserRight.ManualRecord = true;
+			    if (units.ChangePassword) objUserRight.ChangePassword = true;
+			    if (units.DisableErrorMonitor) objUserRight.DisableErrorMonitor = true;
+			    if (units.DisableEventMonitor) objUserRight.DisableEventMonitor = true;
+			    if (units.TapeInfo) objUserRight.TapeInfo = true;
+			    if (units.TapeRequest) objUserRight.TapeRequest = true;
+			}
+
+			result = objUserRight;
+
+			return result;
+		}
+
+		public bool AddUserWithEncryptedPassword(int SystemId, string UserName, object EncryptedPassword, int PasswordSize)
+		{
+			bool result;
+
+			bool ReturnAddUserEx;
+
+			// The plain password is passed as an empty string, and the true flag tells AddUserEx
+			// to use the encrypted bytes and their size instead.
+			ReturnAddUserEx = this.AddUserEx(SystemId, UserName, "", true, RuntimeHelpers.GetObjectValue(EncryptedPassword), PasswordSize);
+			result = ReturnAddUserEx;
+			
+			return result;
+		}
+
+		public bool AddUser(int SystemId, string UserName, string Password)
+		{
+			bool result;
+
+			// A placeholder object fills the encrypted slot; with the flag false and size 0 the
+			// plain password is used instead.
+			object EncryptedPassword = new object();
+
+			bool ReturnAddUserEx;
+
+			ReturnAddUserEx = this.AddUserEx(SystemId, UserName, Password, false, RuntimeHelpers.GetObjectValue(EncryptedPassword), 0);
+			result = ReturnAddUserEx;
+			
+			return result;
+		}
+
+		//*****************************************************
+		//    Verify the DB Version Number
+		//    IS equal to, or greater than
+		//    CheckVersion dependent upon the Boolean flag
+		//    returned.
+		//*****************************************************
+		private bool DBVersion(string CheckVersion, int SystemId)
+		{
+		    Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();	
+		    bool result;
+			
+			clsDBVER objVersion = null;
+			bool bReturn;
+
+			try
+			{
+				bReturn = false;
+				// An id that Add never registered makes the lookup throw, and the catch turns that
+				// into false.
+				objVersion = (clsDBVER) this.mcolDBVersion[Conversions.ToString(SystemId)];
+
+				if (objVersion != null)
+				{
+					// The version is fetched from the database only once per system, and later
+					// calls reuse the cached value.
+					if (objVersion.VersionSet)
+						bReturn = modMain.DBVersionCheck(objVersion.DBVersion, CheckVersion);
+					else
+					{
+						objVersion.DBVersion = this.GetDBVersion(SystemId);
+
+						// If the fetch still leaves VersionSet false, the check result stays
+						// false.
+						if (objVersion.VersionSet)
+							bReturn = modMain.DBVersionCheck(objVersion.DBVersion, CheckVersion);
+					}
+					objVersion = null;
+				}
+
+				result = bReturn;
+			}
+			catch(System.Exception ex)
+			{
+                Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
+                
+                if (objVersion != null)
+					objVersion = null;
+				
+				// Any failure, whether a lookup or a database error, is reported as "version not
+				// high enough" rather than being raised to the caller.
+				result = false;
+
+				Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
+			}
+			
+			return result;
+		}
+
+    }
+}

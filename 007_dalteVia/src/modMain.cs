@@ -1,0 +1,120 @@
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using System;
+
+namespace dalteVia
+{
+	internal static class modMain
+	{
+
+		// I am leaving this alone since we should not encounter any versions with 16535
+		public static bool DBVersionCheck(string CurrentVersion, string CheckVersion)
+		{
+			Information.Err().Clear();
+
+			bool returnValue;
+
+			try
+			{
+				long CurrentVersionLng = 0;
+				long CheckVersionLng = 0;
+				short i = 0;
+				string TempValue = "";
+				string TempReturn = "";
+
+				if (Operators.CompareString(Strings.Trim(CurrentVersion), "", false) == 0 | Operators.CompareString(Strings.Trim(CheckVersion), "", false) == 0)
+				{
+					returnValue = false;
+				}
+				else
+				{
+					// Every non-digit character is dropped and the digits joined, so 8.0.2 becomes
+					// 802 and 10.1 becomes 101; versions with differing part lengths can compare
+					// wrongly.
+					for (i = 1; i <= Strings.Len(CurrentVersion); i = checked((short) (i + 1)))
+					{
+						if (Operators.CompareString(Strings.Mid(CurrentVersion, i, 1), ".", false) != 0 & Versioned.IsNumeric(Strings.Mid(CurrentVersion, i, 1)))
+						{
+							TempValue = TempValue + Strings.Mid(CurrentVersion, i, 1);
+						}
+					}
+
+					if (Versioned.IsNumeric(TempValue))
+					{
+						CurrentVersionLng = Conversions.ToLong(TempValue);
+					}
+					else
+					{
+						CurrentVersionLng = 0;
+					}
+
+					for (i = 1; i <= Strings.Len(CheckVersion); i = checked((short) (i + 1)))
+					{
+						if (Operators.CompareString(Strings.Mid(CheckVersion, i, 1), ".", false) != 0 & Versioned.IsNumeric(Strings.Mid(CheckVersion, i, 1)))
+						{
+							TempReturn = TempReturn + Strings.Mid(CheckVersion, i, 1);
+						}
+					}
+
+					if (Versioned.IsNumeric(TempReturn))
+					{
+						CheckVersionLng = Conversions.ToLong(TempReturn);
+					}
+					else
+					{
+						CheckVersionLng = 0;
+					}
+
+					// Returns true when the current version is equal to or newer than the required
+					// one; an empty or non-numeric argument yields false or a zero value.
+					returnValue = CurrentVersionLng >= CheckVersionLng;
+
+				}
+			}
+			catch (Exception)
+			{
+				Information.Err().Clear();
+				returnValue = false;
+			}
+
+			return returnValue;
+		}
+
+
+		public static string FixQuotes(string StringToFix)
+		{
+			string returnValue;
+
+			short i = 0;
+			string CleanedString = "";
+
+			// Each single quote is doubled so the text can sit inside a quoted SQL literal; for
+			// example O'Neil becomes O''Neil.
+			if (Strings.InStr(StringToFix, "'", Microsoft.VisualBasic.CompareMethod.Binary) > 0)
+			{
+				// The index is an unchecked short, so text longer than 32767 characters wraps to a
+				// negative index.
+				for (i = 1; i <= Strings.Len(StringToFix); i = (short) (i + 1))
+				{
+					if (Operators.CompareString(Strings.Mid(StringToFix, i, 1), "'", false) == 0)
+					{
+						CleanedString = CleanedString + "''";
+					}
+					else
+					{
+						CleanedString = CleanedString + Strings.Mid(StringToFix, i, 1);
+					}
+				}
+			}
+			else
+			{
+				CleanedString = StringToFix;
+			}
+
+			returnValue = CleanedString;
+
+			return returnValue;
+		}
+
+	}
+}

@@ -1,0 +1,15 @@
+using ObraNia.Sources.UI;
+using System.Windows.Forms;
+using System.Windows;
+using ObraNia.Utilities;
+using Integral.Common.Utility;
+using ObraNia.UI.Windows.Gadgets;
+using System.Windows.Controls;
+
+namespace Syraro
+{
+    /// <summary>
+    /// Callback taking only the sender, raised when something is removed.
+    /// </summary>
+    public delegate void RemovedOverride(object sender);
+}

@@ -1,0 +1,17 @@
+using ObraNia.Sources;
+using ObraNia.Sources.UI;
+using ObraNia.Sources.Plugin;
+using System.Windows;
+
+namespace Syraro
+{
+    /// <summary>
+    /// A content type with nothing added to its base.
+    /// </summary>
+    public class TempRenderPanelOutputContent : RenderPanelOutputContent
+    {
+        public TempRenderPanelOutputContent()
+            {
+            }
+    }
+}

@@ -1,0 +1,39 @@
+using System.ComponentModel;
+using ObraNia.Context;
+using ObraNia.Sources;
+using ObraNia.UI.Windows.PropertyValues;
+using ObraNia.Utilities;
+using Integral.Common.Interfaces.Cameras;
+using Integral.Common.IPCameras.IPFrameGrabber;
+using Integral.Common.Persistence;
+using Integral.Common.Server.FDDS;
+using Integral.Common.Server.Search.FDDS;
+using Integral.Common.Utility.LocalCache;
+
+namespace Syraro.Timers
+{
+    /// <summary>
+    /// Values are stored by number, so keep the assigned numbers fixed; the Description text is the
+    /// label shown for each choice.
+    /// </summary>
+    internal enum LocalCacheUpdateInterval
+    {
+        [Description("Disabled")]
+        Disabled = 0,
+
+        [Description("On Startup")]
+        OnStartup = 1,
+
+        [Description("Hourly")]
+        Hourly = 2,
+
+        [Description("Daily")]
+        Daily = 3,
+
+        [Description("Weekly")]
+        Weekly = 4,
+
+        [Description("Monthly")]
+        Monthly = 5
+    }
+}

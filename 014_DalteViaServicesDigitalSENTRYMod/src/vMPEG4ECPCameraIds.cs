@@ -1,0 +1,10 @@
+namespace DalteViaServices.DigitalSENTRYModel
+{
+    /// <summary>
+    /// Camera id from a view.
+    /// </summary>
+    public class vMPEG4ECPCameraIds
+    {
+        public int CameraId { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+namespace ObraNia.Sources
+{
+    /// <summary>
+    /// Transitional states are negative. Zero and above are settled states.
+    /// </summary>
+    public enum ConnectionState
+    {
+        Uninitialized = -3,
+        Connecting = -2,
+        Disconnecting = -1,
+        Disconnected = 0,
+        Connected = 1,
+        LoggedIn = 2,
+        Unreachable = 3
+    }
+}

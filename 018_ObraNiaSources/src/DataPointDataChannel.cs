@@ -1,0 +1,52 @@
+using System;
+using Zenvito.Common.Utility;
+using GardaRia.ServiceReferences.TD;
+
+namespace ObraNia.Sources
+{
+    /// <summary>
+    /// A Data Channel for the DataPoint Data Source.
+    /// </summary>
+    [Serializable()]
+    sealed class DataPointDataChannel : DataChannel
+    {
+        private Guid _id;
+        private string _manager;
+
+        /// <summary>
+        /// Identifies the data channel.
+        /// </summary>
+        public Guid Id
+        {
+            get { return _id; }
+        }
+
+        /// <summary>
+        /// Identifies the driver manager the data channel is configured on.
+        /// </summary>
+        public string Manager
+        {
+            get { return _manager; }
+        }
+
+        #region IRenderable Members
+
+        /// <summary>
+        /// Initialize and return a rendering provider.
+        /// </summary>
+        /// <param name="parameter">Optional parameter to provide extra information to initialize the provider.</param>
+        /// <returns>The rendering provider created.</returns>
+        internal override object CreateProvider(Zenvito.Common.RenderParameter parameter)
+        {
+            // Only the presence of the DATA_COUNT key matters; its value is discarded. A count
+            // provider is built when it is present, a channel provider otherwise.
+            object dummy;
+            if (null != parameter && parameter.TryGetValue<object>("DATA_COUNT", out dummy))
+            {
+                return new DataPointDataCountProvider(this, parameter);
+            }
+            return new DataPointDataChannelProvider(this, parameter);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+
+using DSGraphSupport;
+
+namespace ObraNia.Sources
+{
+    /// <summary>
+    /// Same forwarding behaviour as the Dragonfly control, with preset numbers 0..mMaxPreset.
+    /// </summary>
+    [Serializable]
+    internal class PtzControlDsGrandeye : PTZControlIPIX
+	{
+        IPTZControl m_CameraPtzControl;
+        int m_cameraID;
+        int m_hWnd;
+
+        public PtzControlDsGrandeye(int streamID,
+                                    IZenvitoPTZ zenvitoptz,
+                                    IPTZControl cameraPtzControl, 
+                                    int cameraId, 
+                                    int hWnd)
+            : base(streamID, zenvitoptz)
+        {
+            m_CameraPtzControl = cameraPtzControl;
+            m_cameraID = cameraId;
+            m_hWnd = hWnd;
+
+        }
+
+        public override int PresetCall(int PresetNumber)
+        {
+            // Preset 0 is valid here, unlike in the base class.
+            if (m_CameraPtzControl != null &&
+                PresetNumber >= 0 &&
+                mMaxPreset > 0 &&
+                PresetNumber <= mMaxPreset)
+            {
+                return m_CameraPtzControl.PresetCall(PresetNumber, m_cameraID, m_hWnd);
+            }
+
+            return -1;
+        }
+
+        public override int PresetSet(int PresetNumber)
+        {
+            if (m_CameraPtzControl != null &&
+                PresetNumber >= 0 &&
+                mMaxPreset > 0 &&
+                PresetNumber <= mMaxPreset)
+            {
+                // The current position from IZenvitoPTZ becomes the stored preset.
+                int pan = mZenvitoPTZ.get_Pan(StreamID);
+                int tilt = mZenvitoPTZ.get_Tilt(StreamID);
+                int zoom = mZenvitoPTZ.get_Zoom(StreamID);
+
+                return m_CameraPtzControl.PresetSet(PresetNumber, pan, tilt, zoom, m_cameraID);
+            }
+
+            return -1;
+        }
+
+        public override int DeletePreset(int PresetNumber)
+        {
+            return -1;
+        }
+
+        public override int PtzSetAbsolute(int pan, int tilt,
+                                           int zoom,
+                                           int windowHandleOfPlayer)
+        {
+            if (m_CameraPtzControl != null)
+            {
+                return m_CameraPtzControl.PtzSetAbsolute(pan, tilt, zoom, windowHandleOfPlayer);
+            }
+
+            return -1;
+        }
+    }
+}

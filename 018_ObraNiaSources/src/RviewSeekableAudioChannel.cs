@@ -1,0 +1,32 @@
+using System;
+using Zenvito.Common.Utility;
+using ZenvitoRVProviders;
+
+namespace ObraNia.Sources
+{
+    [Serializable]
+    sealed class RViewSeekableAudioChannel : SeekableAudioChannel
+    {
+        int _connection;
+
+        internal RViewSeekableAudioChannel(RViewAudioChannel originalChannel, int connection)
+            : base(originalChannel)
+        {
+            _connection = connection;
+        }
+
+        internal override object CreateProvider(RenderParameter parameter)
+        {
+            // The constructor either returns an instance or throws, so the null check never takes
+            // its else branch.
+            IRVSearchAudioProvider providerInstance = new CRVSearchAudioProviderClass();
+            if (providerInstance != null)
+            {
+                providerInstance.SetStreamInfo(_connection, Number);
+                return providerInstance;
+            }
+
+            return null;
+        }
+    }
+}
