@@ -21,7 +21,9 @@ namespace Integral.Archiving.Contracts
         /// <summary>Data archive removal task.</summary>
         ExpireDataTask = 0x0004,
         /// <summary>Generalized archive update operation.</summary>
-        UpdateArchiveTask = 0x0005
+        UpdateArchiveTask = 0x0005,
+        /// <summary>Archive service start-up.</summary>
+        ArchiveServiceStartup = 0x0006
     }
     /// <summary>
     /// Operation type codes indicating the archive operation being performed.
