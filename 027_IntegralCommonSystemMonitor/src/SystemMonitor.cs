@@ -34,17 +34,17 @@ namespace Integral.Common.SystemMonitor
             {
                 using (OpenHw hw = new OpenHw())
                 {
-                    hw.EnabledSensors = Sensors.Cpu | Sensors.Mainboard;
+                    hw.EnabledSensors = Sensors.CPU | Sensors.MainBoard;
                     hw.Open();
                     IList<LocalHardware> hardwareSync = null;
                     switch (function)
                     {
                         case HWSensorFunction.MBTemp:
-                            hardwareSync = hw.GetHardwareSync(Sensors.Mainboard, TimeSpan.FromSeconds(3.0));
+                            hardwareSync = hw.GetHardwareSync(Sensors.MainBoard, TimeSpan.FromSeconds(3.0));
                             break;
 
                         case HWSensorFunction.CPUTemp:
-                            hardwareSync = hw.GetHardwareSync(Sensors.Cpu, TimeSpan.FromSeconds(3.0));
+                            hardwareSync = hw.GetHardwareSync(Sensors.CPU, TimeSpan.FromSeconds(3.0));
                             break;
                     }
                     if ((hardwareSync != null) && (hardwareSync.Count > 0))

@@ -309,6 +309,12 @@ namespace Integral.Common.HealthMonitor
         SceneLoss = 2,
 
         /// <summary>
+        /// Camera is disabled for recording in the database. Set by the monitor itself (analog
+        /// cameras); the server's own status values are 0, 1, 2 and 255.
+        /// </summary>
+        Disabled = 3,
+
+        /// <summary>
         /// Camera status unknown.
         /// </summary>
         Unknown = 255,

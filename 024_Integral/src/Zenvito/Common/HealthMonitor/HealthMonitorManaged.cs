@@ -8,12 +8,12 @@ using System.ServiceProcess;
 using System.Threading;
 
 using Microsoft.Win32;
-using Zenvito.Common.SystemMonitor;
-using Zenvito.Common.SystemInfo;
+using Integral.Common.SystemMonitor;
+using Integral.Common.SystemInfo;
 using Zenvito.License.LOXLicense;
-using Zenvito.ErrorHandler;
+using Integral.ErrorHandler;
 
-namespace Zenvito.Common.HealthMonitor
+namespace Integral.Common.HealthMonitor
 {
     /// <summary>
     /// COM-exposed health monitor. It wires each sub-monitor's event to one client callback and
@@ -76,7 +76,7 @@ namespace Zenvito.Common.HealthMonitor
             }
             #endregion
 
-            HealthMonitorLogger.Write(MessageSeverity.Informational, 6004, "HealthMonitor has started.");
+            HealthMonitorLogger.Write(MessageSeverity.InformationHigh, 6004, "HealthMonitor has started.");
         }
 
         #endregion
@@ -401,7 +401,7 @@ namespace Zenvito.Common.HealthMonitor
         #region Write without severity, use default
         public static void Write(int id)
         {
-            Write(MessageSeverity.Default, id, null);
+            Write(MessageSeverity.None, id, null);
         }
         #endregion
 
@@ -415,7 +415,7 @@ namespace Zenvito.Common.HealthMonitor
         #region Write with message, without severity
         public static void Write(string message)
         {
-            Write(MessageSeverity.Default, 0, message);
+            Write(MessageSeverity.None, 0, message);
         }
         #endregion
 
@@ -795,8 +795,13 @@ namespace Zenvito.Common.HealthMonitor
         public const int CameraStatusSceneLoss = 2;
         public const int CameraStatusUnknown = 255;
         
+        /// <summary>
+        /// dwEventType of an AMEVENT: the bit index of the type in ALARMCONNECTINFO.dwEventTypeMask
+        /// (as 018's RecorderEventType reads it). UNDEFINED marks a type this enum lacks.
+        /// </summary>
         public enum EventType
         {
+            UNDEFINED = -1,
             Alarm = 0,
             Trigger = 1,
             Motion = 2,
@@ -815,7 +820,7 @@ namespace Zenvito.Common.HealthMonitor
         {
             public UInt32 dwFrame;
             public UInt32 dwCamera;
-            public Zenvito.Time.SYSTEMTIME stCaptureTime;
+            public Integral.Time.SYSTEMTIME stCaptureTime;
             public int bPal;
             public UInt32 dwTriggerStatus;
             public UInt32 dwScaleLevel;
@@ -884,8 +889,8 @@ namespace Zenvito.Common.HealthMonitor
             public int dwFrameCount;
             public int dwKey;
             public int bActive;
-            public Zenvito.Time.SYSTEMTIME stBegin;
-            public Zenvito.Time.SYSTEMTIME stEnd;
+            public Integral.Time.SYSTEMTIME stBegin;
+            public Integral.Time.SYSTEMTIME stEnd;
             public int dwEventType;
             public int dwDataSize;
             public int dwMisc;
@@ -985,7 +990,7 @@ namespace Zenvito.Common.HealthMonitor
             int hConnection,
             uint dwCamera,
             uint dwScaleLevel,
-            ref Zenvito.Time.SYSTEMTIME stAfter,
+            ref Integral.Time.SYSTEMTIME stAfter,
             ref FRAMEINFO fi,
             byte[] pFrame);
 
@@ -994,7 +999,7 @@ namespace Zenvito.Common.HealthMonitor
             int hConnection,
             uint dwCamera,
             uint dwScaleLevel,
-            ref Zenvito.Time.SYSTEMTIME stAfter,
+            ref Integral.Time.SYSTEMTIME stAfter,
             ref FRAMEINFO fi,
             byte[] pFrame,
             ref RV_FRAMEREQUEST fr);

@@ -10,12 +10,12 @@ using System.Text;
 using System.Threading;
 using System.Data.SqlClient;
 using System.Security.Principal;
-using Zenvito.Common.Utility;
-using Zenvito.Common.SystemMonitor;
+using Integral.Common.Utility;
+using Integral.Common.SystemMonitor;
 using System.Net;
-using Zenvito.RViewPasswordHelpers;
+using Integral.RViewPasswordHelpers;
 
-namespace Zenvito.Common.HealthMonitor
+namespace Integral.Common.HealthMonitor
 {
     /// <summary>
     /// Polls the local server on a one-shot timer and keeps a second connection on its own thread
@@ -372,7 +372,7 @@ namespace Zenvito.Common.HealthMonitor
                                 // if we didn't have it, we need to check with the server
                                 if (!skipCheck)
                                 {
-                                    Zenvito.Time.SYSTEMTIME dt = new Zenvito.Time.SYSTEMTIME();
+                                    Integral.Time.SYSTEMTIME dt = new Integral.Time.SYSTEMTIME();
                                     // Every field is taken from file time 0, which is 1601-01-01
                                     // 00:00:00 UTC.
                                     DateTime dtZero = DateTime.FromFileTimeUtc(0);

@@ -9,16 +9,13 @@ using System.Security.Cryptography;
 using System.ServiceProcess;
 using System.Threading;
 
-using Zenvito.ErrorHandler;
-using Zenvito.SystemInfo;
-using Zenvito.Time;
+using Integral.ErrorHandler;
+using Integral.Time;
 using Microsoft.Win32;
-using Zenvito.RViewPasswordHelpers;
-using Utility.Communication;
+using Integral.RViewPasswordHelpers;
 
-using LOXDatabase;
 
-namespace Zenvito.Common.HealthMonitor
+namespace Integral.Common.HealthMonitor
 {
     ///<summary>
     /// Monitors the cameras and alarm events of the local video server.
@@ -714,7 +711,7 @@ namespace Zenvito.Common.HealthMonitor
                             {
                                 // Since the DB doesn't keep status anymore, check if it is connected
                                 DateTime epoch = DateTime.FromFileTimeUtc(0);
-                                SYSTEMTIME actualTime = new Zenvito.Time.SYSTEMTIME()
+                                SYSTEMTIME actualTime = new Integral.Time.SYSTEMTIME()
                                 {
                                     wYear = (ushort)epoch.Year,
                                     wMonth = (ushort)epoch.Month,
@@ -894,13 +891,13 @@ namespace Zenvito.Common.HealthMonitor
 
             switch (eventType)
             {
-            case RemoteViewHelper.EventType.POINT_TRIGGER:
+            case RemoteViewHelper.EventType.Trigger:
                 if (eventBuffer.bActive != 0)
                 {
                     FireAlarmEvent("Trigger alarm, point: " + (eventBuffer.dwTrigger + 1) + ", ID: " + eventBuffer.dwMisc);
                 }
                 break;
-            case RemoteViewHelper.EventType.MOTION_DETECTION:
+            case RemoteViewHelper.EventType.Motion:
                 if (eventBuffer.bActive != 0)
                 {
                     RemoteViewHelper.AMEVENTEX_MOTIONDATA motionData = (RemoteViewHelper.AMEVENTEX_MOTIONDATA) RawDeserialize(miscBuffer, typeof(RemoteViewHelper.AMEVENTEX_MOTIONDATA), 0, Marshal.SizeOf(typeof(RemoteViewHelper.AMEVENTEX_MOTIONDATA)));
@@ -909,9 +906,9 @@ namespace Zenvito.Common.HealthMonitor
                     FireAlarmEvent("Motion alarm, camera: " + (eventBuffer.dwCamera + 1) + " (" + cameraName + ")");
                 }
                 break;
-            // Only VIDEO_LOSS acts on an inactive event, and then it raises no alarm. The other
+            // Only Loss acts on an inactive event, and then it raises no alarm. The other
             // types ignore inactive events.
-            case RemoteViewHelper.EventType.VIDEO_LOSS:
+            case RemoteViewHelper.EventType.Loss:
                 // Inactive means camera state back to normal.
                 if (eventBuffer.bActive == 0)
                 {
@@ -954,7 +951,7 @@ namespace Zenvito.Common.HealthMonitor
                     }
                 }
                 break;
-            case RemoteViewHelper.EventType.SERIAL_PORT:
+            case RemoteViewHelper.EventType.Serial:
                 if (eventBuffer.bActive != 0)
                 {
                     // The whole misc buffer is decoded as UTF-16, with NULs trimmed from both
@@ -963,7 +960,7 @@ namespace Zenvito.Common.HealthMonitor
                     FireAlarmEvent("Serial port alarm, ID: " + eventBuffer.dwMisc + ", data: \"" + serialData + "\"");
                 }
                 break;
-            case RemoteViewHelper.EventType.CUSTOM_SOFT_ALARM:
+            case RemoteViewHelper.EventType.SoftAlarm:
                 if (eventBuffer.bActive != 0)
                 {
                     RemoteViewHelper.AMEVENTEX_SOFTALARMDATA alarmInfo = (RemoteViewHelper.AMEVENTEX_SOFTALARMDATA)RawDeserialize(miscBuffer, typeof(RemoteViewHelper.AMEVENTEX_SOFTALARMDATA), 0, Marshal.SizeOf(typeof(RemoteViewHelper.AMEVENTEX_SOFTALARMDATA)));

@@ -2,7 +2,7 @@ using System;
 using System.Management;
 using System.Diagnostics;
 
-namespace Zenvito.Common.SystemInfo
+namespace Integral.Common.SystemInfo
 {
     /// <summary>
     /// Represents one CD-ROM drive by its position in the Win32_CDROMDrive enumeration, so each

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Management;
 using System.Diagnostics;
 
-namespace Zenvito.Common.SystemInfo
+namespace Integral.Common.SystemInfo
 {
     /// <summary>
     /// Builds a CDRomDrive for each WMI instance, numbering them 0, 1, 2... in enumeration order;

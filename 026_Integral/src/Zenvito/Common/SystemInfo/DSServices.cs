@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.ServiceProcess;
 
-namespace Zenvito.Common.SystemInfo
+namespace Integral.Common.SystemInfo
 {
     /// <summary>
     /// Controls the product's Windows services by display name through the Services wrapper; SQL

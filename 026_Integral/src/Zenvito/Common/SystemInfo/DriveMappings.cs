@@ -5,7 +5,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Management;
 
-namespace Zenvito.Common.SystemInfo
+namespace Integral.Common.SystemInfo
 {
     /// <summary>
     /// Lists and changes logical drive mappings: the listing comes from WMI Win32_LogicalDisk, and

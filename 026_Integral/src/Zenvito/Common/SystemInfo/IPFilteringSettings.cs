@@ -4,7 +4,7 @@ using System.Collections;
 using System.Xml.Serialization;
 using System.IO;
 
-namespace Zenvito.Common.SystemInfo
+namespace Integral.Common.SystemInfo
 {
     /// <summary>
     /// XML-serialized settings; the XmlSerializer writes the public fields, so renaming a field

@@ -1,6 +1,6 @@
 using System.Management;
 
-namespace Zenvito.Common.SystemInfo
+namespace Integral.Common.SystemInfo
 {
     /// <summary>
     /// collection of utilities to manage system information
