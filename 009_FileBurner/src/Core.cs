@@ -182,7 +182,7 @@ namespace FileBurner
         /// </summary>
         /// <param name="discRecorder">Disc Recorder</param>
         /// <returns>The friendly name as a string.</returns>
-        public string RecorderFriendlyName(IDiscRecorder2 discRecorder)
+        public static string RecorderFriendlyName(IDiscRecorder2 discRecorder)
         {
             string str = string.Empty;
 
@@ -286,7 +286,7 @@ namespace FileBurner
             {
                 if (recorder != null)
                 {
-                    Marshal.ReleaseComObject(recorder);
+                    ReleaseComObject(recorder);
                 }
             }
         }
@@ -422,7 +422,7 @@ namespace FileBurner
                 // until CloseDiscRecorders.
                 if (discMaster != null)
                 {
-                    Marshal.ReleaseComObject(discMaster);
+                    ReleaseComObject(discMaster);
                 }
             }
         }
@@ -496,12 +496,12 @@ namespace FileBurner
             {
                 if (dataWriter != null)
                 {
-                    Marshal.ReleaseComObject(dataWriter);
+                    ReleaseComObject(dataWriter);
                     dataWriter = null;
                 }
                 if (image != null)
                 {
-                    Marshal.ReleaseComObject(image);
+                    ReleaseComObject(image);
                     image = null;
                 }
             }
@@ -715,7 +715,7 @@ namespace FileBurner
             {
                 if (erase != null)
                 {
-                    Marshal.ReleaseComObject(erase);
+                    ReleaseComObject(erase);
                 }
                 // Clearing the flag and raising FormatComplete in finally means both happen on
                 // every exit path. Note that this event, like the progress and error events, is
@@ -807,7 +807,7 @@ namespace FileBurner
                     {
                         /* The COM objects are apartment threaded, so the stream obtained in this
                          * thread is released here rather than on another thread. */
-                        Marshal.FinalReleaseComObject(dataStream);
+                        FinalReleaseComObject(dataStream);
                     }
                 }
 
@@ -837,7 +837,7 @@ namespace FileBurner
             {
                 if (dataWriter != null)
                 {
-                    Marshal.ReleaseComObject(dataWriter);
+                    ReleaseComObject(dataWriter);
                 }
                 // This is cleared in finally for the same reason as _isFormatting in
                 // FormatWorkerDoWork.
@@ -1020,11 +1020,36 @@ namespace FileBurner
             {
                 if (fileSystem != null)
                 {
-                    Marshal.ReleaseComObject(fileSystem);
+                    ReleaseComObject(fileSystem);
                 }
             }
 
             return bSuccess;
+        }
+
+        #endregion
+
+        #region Release of IMAPI2 objects.
+
+        /// <summary>
+        /// Releases an IMAPI2 object. Only a COM wrapper holds a reference to release: an object of a
+        /// managed IMAPI2 implementation (the stand-in under stubs/IMAPI2) holds none, and Marshal
+        /// rejects it with an ArgumentException.
+        /// </summary>
+        private static void ReleaseComObject(object o)
+        {
+            if (Marshal.IsComObject(o))
+            {
+                Marshal.ReleaseComObject(o);
+            }
+        }
+
+        private static void FinalReleaseComObject(object o)
+        {
+            if (Marshal.IsComObject(o))
+            {
+                Marshal.FinalReleaseComObject(o);
+            }
         }
 
         #endregion

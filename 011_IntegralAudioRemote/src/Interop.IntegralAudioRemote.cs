@@ -114,6 +114,8 @@ namespace IntegralAudioRemote
         [System.Runtime.InteropServices.DispId(10)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         public virtual extern void InitFormat([System.Runtime.InteropServices.In] int Frequency, [System.Runtime.InteropServices.In] int BitsPerSample, [System.Runtime.InteropServices.In] int Format);
+
+        public virtual extern event _IAudioRemoteClientEvents_OnStatusChangeEventHandler OnStatusChange;
     }
 
     [System.Runtime.InteropServices.ComImport]

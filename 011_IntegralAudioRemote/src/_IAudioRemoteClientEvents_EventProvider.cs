@@ -98,7 +98,7 @@ internal sealed partial class _IAudioRemoteClientEvents_EventProvider : _IAudioR
 
     public void Dispose()
     {
-        Finalize();
+        Release();
         GC.SuppressFinalize(this);
     }
 }

@@ -37,7 +37,7 @@ internal sealed partial class _IAudioRemoteHostEvents_EventProvider : _IAudioRem
 
     public void Dispose()
     {
-        Finalize();
+        Release();
         GC.SuppressFinalize(this);
     }
 }

@@ -102,7 +102,8 @@ namespace DXSharp
         /// </summary>
         public byte GetBits(uint value, int startBit, int length)
         {
-            uint mask = uint.MaxValue >> ((sizeof(uint) * 8) - length);
+            // A shift by 32 leaves a uint unchanged in C#, so a length of 0 needs its own empty mask.
+            uint mask = (length == 0) ? 0 : uint.MaxValue >> ((sizeof(uint) * 8) - length);
             return (byte)((value >> ((sizeof(uint) * 8) - startBit - length)) & mask);
         }
     }

@@ -68,7 +68,7 @@ namespace DXSharp
         /// <summary>
         /// A zero month or day throws ArgumentOutOfRangeException, because DateTime rejects them.
         /// </summary>
-        public static DateTime ToDateTime(SYSTEMTIME date, DateTimeKind kind)
+        public static DateTime ToDateTime(this SYSTEMTIME date, DateTimeKind kind)
         {
             return new DateTime(date.wYear, date.wMonth,
                 date.wDay, date.wHour, date.wMinute, date.wSecond,

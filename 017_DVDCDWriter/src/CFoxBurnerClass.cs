@@ -37,5 +37,7 @@ namespace DVDCDWriter
         public virtual extern CDWriterReturnCodes AddDir([In, MarshalAs(UnmanagedType.BStr)] string InputDirName, [In, MarshalAs(UnmanagedType.BStr)] string DestDir, [In, MarshalAs(UnmanagedType.BStr)] string DestFileSpec, [In] int Recursive);
         [DispId(11), MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern CDWriterReturnCodes CreateProject([In] ProjectType type);
+        public virtual extern event _ICDWriterEvents_ProgressEventHandler Progress;
+        public virtual extern event _ICDWriterEvents_HasUserCancelledEventHandler HasUserCancelled;
     }
 }

@@ -212,7 +212,7 @@ namespace DVDCDWriter
 
         public void Dispose()
         {
-            Finalize();
+            Release();
             // Suppressing finalization keeps the cleanup from running a second time on the
             // finalizer thread.
             GC.SuppressFinalize(this);

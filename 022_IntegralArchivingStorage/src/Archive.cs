@@ -703,7 +703,7 @@ namespace Integral.Archiving.Storage
 						"SELECT OperationID, Type, Result, ScheduledStartTime, StartTime, EndTime, ElapsedTime, "
 						+ "PercentProgress, EstimatedTimeRemaining FROM CompletedUpdateOperationStatus "
 						+ "WHERE OperationID = (SELECT MAX(OperationID) FROM CompletedUpdateOperationStatus "
-						+ "WHERE Type = " + (int)ArchiveOperationType.Update + ")";
+						+ "WHERE Type = " + (int)ArchiveOperationType.DataUpdate + ")";
 
 					cmd.Parameters.Clear();
 					using (OleDbDataReader br = cmd.ExecuteReader())
@@ -823,7 +823,7 @@ namespace Integral.Archiving.Storage
 						"SELECT OperationID, SourceID, ErrorSourceType, IntervalStartTime, IntervalEndTime, "
 						+ "RetryCount, ErrorStackTrace FROM OperationError "
 						+ "WHERE OperationID = (SELECT MAX(OperationID) FROM CompletedUpdateOperationStatus "
-						+ "WHERE Type = " + (int)ArchiveOperationType.Update + ") "
+						+ "WHERE Type = " + (int)ArchiveOperationType.DataUpdate + ") "
 						+ "AND SourceID = ? AND ErrorSourceType = ?";
 
 					cmd.Parameters.Clear();
@@ -1492,7 +1492,7 @@ namespace Integral.Archiving.Storage
 		/// </summary>
 		public void RemoveExpiredData()
 		{
-			FileStreamInfo[] expiredFileStreams = GetExpiredFileStreams(RetentionPolicy.NoDelete);
+			FileStreamInfo[] expiredFileStreams = GetExpiredFileStreams(RetentionPolicy.RetainForExactly);
 			
 			// Expired file-stream rows are grouped by file, so each file is judged once against
 			// all its streams.
@@ -2025,8 +2025,8 @@ namespace Integral.Archiving.Storage
 
 		private bool ReduceArchiveSize(long amount)
 		{
-			// Both NoDelete and DeleteAfter streams count here, unlike RemoveExpiredData.
-			FileStreamInfo[] expiredFileStreams = GetExpiredFileStreams(RetentionPolicy.NoDelete, RetentionPolicy.DeleteAfter);
+			// Both RetainForExactly and RetainForAtLeast streams count here, unlike RemoveExpiredData.
+			FileStreamInfo[] expiredFileStreams = GetExpiredFileStreams(RetentionPolicy.RetainForExactly, RetentionPolicy.RetainForAtLeast);
 
 			Dictionary<int, List<FileStreamInfo>> filesExpiredFileStreamsMap = new Dictionary<int, List<FileStreamInfo>>();
 			foreach (FileStreamInfo efsinfo in expiredFileStreams)
@@ -2421,12 +2421,12 @@ namespace Integral.Archiving.Storage
 			StringBuilder cmdText = new StringBuilder(
 				"SELECT FileStreams.StreamID, FileStreams.FileID, StreamIndex, FirstSampleTime, LastSampleTime, Streams.RetentionPeriod "
 					+ "FROM FileStreams INNER JOIN Streams ON FileStreams.StreamID = Streams.StreamID "
-					+ "WHERE Streams.RetentionPolicy IN (" + (int)RetentionPolicy.DeleteAfter + ") "
+					+ "WHERE Streams.RetentionPolicy IN (" + (int)RetentionPolicy.RetainForAtLeast + ") "
 					+ "AND FileStreams.LastSampleTime + (Streams.RetentionPeriod * " + TimeSpan.TicksPerDay + ".) <= ? "); 
 			cmdText.Append(" UNION "
 					+ "SELECT FileStreams.StreamID, FileStreams.FileID, StreamIndex, FirstSampleTime, LastSampleTime, Streams.RetentionPeriod "
 					+ "FROM FileStreams INNER JOIN Streams ON FileStreams.StreamID = Streams.StreamID "
-					+ "WHERE Streams.RetentionPolicy IN (" + (int)RetentionPolicy.NoDelete + ") "
+					+ "WHERE Streams.RetentionPolicy IN (" + (int)RetentionPolicy.RetainForExactly + ") "
 					+ "AND FileStreams.LastSampleTime + (Streams.RetentionPeriod * " + TimeSpan.TicksPerDay + ".) <= ?"); 
 
 			cmdText.Append(" ORDER BY FileStreams.LastSampleTime ASC ");
@@ -2442,8 +2442,8 @@ namespace Integral.Archiving.Storage
 					cmd.CommandText = cmdText.ToString();
 
 					cmd.Parameters.Clear();
-					// The parameters bind in order. DeleteAfter is compared with the start of
-					// today (UTC), so expiry applies at day granularity, while NoDelete is
+					// The parameters bind in order. RetainForAtLeast is compared with the start of
+					// today (UTC), so expiry applies at day granularity, while RetainForExactly is
 					// compared with the current instant.
 					cmd.Parameters.AddWithValue("Atleast", (decimal)DateTime.UtcNow.Date.ToFileTimeUtc());
 					cmd.Parameters.AddWithValue("Exactly", (decimal)DateTime.UtcNow.ToFileTimeUtc());

@@ -31,11 +31,11 @@ namespace Integral.Rview
             Username = user;
             uint channels = 0, objectsNoAccess = 0, accessLevel = 0;
             var result = RV.RV_CreateConnectionEx(ref _hConnection, ip, 0, port);
-            if (result == RV.RetValue.OK)
+            if (result == RV.RetValue.RET_SUCCESS)
             {
                 result = RV.RV_Login(_hConnection, user, Encoding.ASCII.GetBytes(password), 
                     ref channels, ref objectsNoAccess, ref accessLevel);
-                if (result == RV.RetValue.OK)
+                if (result == RV.RetValue.RET_SUCCESS)
                 {
                     RV.RV_SendConnectInfo(_hConnection, (uint)RV.CID_CNT.CID_CNT_NEWTECH_APP, 1, 0, 0, 0,
                         "New Technology Client");
@@ -67,7 +67,7 @@ namespace Integral.Rview
             int notUsed = 0;
             var rc = RV.RV_ConfigCommand(
                     _hConnection,
-                    (uint)RV.CMD.CMD_GET_HW_CONFIG,
+                    (uint)RV.RVConfigCommand.CFG_GETHWCONFIG,
                     0, 0, null, ref notUsed, buf, ref bufSize);
             // A negative return code or an empty reply both mean no configuration could be read,
             // so the caller gets null rather than an exception.
@@ -100,7 +100,7 @@ namespace Integral.Rview
             var data = Raw.Serialize(config);
             // The return code is ignored, so a rejected setting goes unreported to the caller.
             RV.RV_ConfigCommand(_hConnection,
-                (uint) RV.CMD.CMD_SET_HW_CONFIG,
+                (uint) RV.RVConfigCommand.CFG_SETHWCONFIG,
                 0, (uint) data.Length, data,
                 ref notUsed, null, ref notUsed);
         }
@@ -110,7 +110,7 @@ namespace Integral.Rview
             EnsureConnected();
             int notUsed = 0;
             RV.RV_ConfigCommand(_hConnection,
-                (uint) RV.CMD.CMD_SET_VIDEO_BRIGHTNESS,
+                (uint) RV.RVConfigCommand.CFG_SETBRIGHTNESS,
                 0, pValue, null,
                 ref notUsed, null, ref notUsed);
         }
@@ -120,7 +120,7 @@ namespace Integral.Rview
             EnsureConnected();
             int notUsed = 0;
             RV.RV_ConfigCommand(_hConnection,
-                (uint) RV.CMD.CMD_SET_VIDEO_CONTRAST,
+                (uint) RV.RVConfigCommand.CFG_SETCONTRAST,
                 0, pValue, null,
                 ref notUsed, null, ref notUsed);
         }
@@ -130,7 +130,7 @@ namespace Integral.Rview
             EnsureConnected();
             int notUsed = 0;
             RV.RV_ConfigCommand(_hConnection,
-                (uint)RV.CMD.CMD_SET_VIDEO_HUE,
+                (uint)RV.RVConfigCommand.CFG_SETHUE,
                 0, pValue, null,
                 ref notUsed, null, ref notUsed);
         }
@@ -140,7 +140,7 @@ namespace Integral.Rview
             EnsureConnected();
             int notUsed = 0;
             RV.RV_ConfigCommand(_hConnection,
-                (uint)RV.CMD.CMD_SET_VIDEO_SATURATION,
+                (uint)RV.RVConfigCommand.CFG_SETSATURATION,
                 0, pValue, null,
                 ref notUsed, null, ref notUsed);
         }

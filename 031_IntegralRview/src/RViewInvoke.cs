@@ -351,6 +351,17 @@ namespace Integral.Rview
             CFG_INSERTSAMPLEEXTRADATA = 74,
         };
 
+        /// <summary>
+        /// Client types sent as dwType of RV_SendConnectInfo. No header or caller in the tree gives
+        /// the number of CID_CNT_NEWTECH_APP (024's health monitor sends 3 for its own client under
+        /// no name), so the member has no initializer and is 0 until checked against rview.dll's
+        /// header.
+        /// </summary>
+        public enum CID_CNT : uint
+        {
+            CID_CNT_NEWTECH_APP
+        }
+
         public enum GetImageType : uint
         {
             GETIMAGETYPE_NATIVE = 0x00000000,

@@ -319,5 +319,8 @@ namespace DSGraphSupport
         public virtual extern void GetDragonflyCurrentImage([In] int lStreamID, [In] ref int bitmap, [In] ref double dDesiredAspectRatio, [In] int bShowOverlay);
         public virtual extern void GetDragonflyCurrentPtzAbsolute([In] int lStreamID, out int Pan, out int Tilt, out int Zoom);
         public virtual extern void SetDragonflyCurrentPtzAbsolute([In] int lStreamID, [In] int Pan, [In] int Tilt, [In] int Zoom);
+        public virtual extern event _IGenericGraphManagerEvents_OnNewSampleEventHandler OnNewSample;
+        public virtual extern event _IGenericGraphManagerEvents_OnNewGraphEventEventHandler OnNewGraphEvent;
+        public virtual extern event _IGenericGraphManagerEvents_OnNewTDSampleEventHandler OnNewTDSample;
     }
 }

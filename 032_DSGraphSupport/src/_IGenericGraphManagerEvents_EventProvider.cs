@@ -343,7 +343,7 @@ namespace DSGraphSupport
 
         public void Dispose()
         {
-            Finalize();
+            Release();
             GC.SuppressFinalize(this);
         }
     }

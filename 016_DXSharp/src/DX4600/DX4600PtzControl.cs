@@ -134,12 +134,12 @@ namespace DXSharp.DX4600
             else
             {
                 PtzSpeed = Math.Abs(speed);
-                SendCommand((speed > 0) ? PTZCommand.PTZ_ZOOMIN : PTZCommand.PTZ_ZOOMOUT);
+                SendCommand((speed > 0) ? PTZCommand.PTZ_ZOOM_IN : PTZCommand.PTZ_ZOOM_OUT);
             }
         }
         public void Preset(int preset, bool set)
         {
-            SendCommand((set) ? PTZCommand.PTZ_POINT_SET : PTZCommand.PTZ_POINT_MOVE, preset);
+            SendCommand((set) ? PTZCommand.PTZ_PRESET_SET : PTZCommand.PTZ_PRESET_MOVE, preset);
         }
         /// <summary>
         /// Recording a pattern is rejected. A stop request is silently ignored.
@@ -167,7 +167,7 @@ namespace DXSharp.DX4600
             {
                 return;
             }
-            SendCommand((speed > 0) ? PTZCommand.PTZ_FOCUSNEAR : PTZCommand.PTZ_FOCUSFAR);
+            SendCommand((speed > 0) ? PTZCommand.PTZ_FOCUS_IN : PTZCommand.PTZ_FOCUS_OUT);
         }
         public void Iris(int speed)
         {
@@ -175,7 +175,7 @@ namespace DXSharp.DX4600
             {
                 return;
             }
-            SendCommand((speed > 0) ? PTZCommand.PTZ_IRISOPEN : PTZCommand.PTZ_IRISCLOSE);
+            SendCommand((speed > 0) ? PTZCommand.PTZ_IRIS_PLUS : PTZCommand.PTZ_IRIS_MINUS);
         }
         public void Start()
         {

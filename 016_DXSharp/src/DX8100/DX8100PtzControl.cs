@@ -88,19 +88,19 @@ namespace DXSharp.DX8100
                 SendCommand(LastCommand | PtzCommands.DX_PTZ_ACT_STOP, 0);
                 return;
             }
-            uint command = (uint)PtzCommands.DX_PTZ_ACT_START | (uint)(speed > 0 ? PtzCommands.DXPTZ_MOVE_ZOOM_IN : PtzCommands.DXPTZ_MOVE_ZOOM_OUT);
+            uint command = (uint)PtzCommands.DX_PTZ_ACT_START | (uint)(speed > 0 ? PtzCommands.DXPTZ_ZOOM_IN : PtzCommands.DXPTZ_ZOOM_OUT);
             SendCommand((PtzCommands)command, 0);
         }
 
         public void Preset(int preset, bool set)
         {
-            uint command = (uint)PtzCommands.DX_PTZ_ACT_START | (uint)(set ? PtzCommands.DXPTZ_SET_PRESET : PtzCommands.DXPTZ_CLEAR_PRESET);
+            uint command = (uint)PtzCommands.DX_PTZ_ACT_START | (uint)(set ? PtzCommands.DXPTZ_SET_PRESET : PtzCommands.DXPTZ_GOTO_PRESET);
             SendCommand((PtzCommands)command, (uint)preset);
         }
 
         public void PatternRecord(int pattern, bool start)
         {
-            SendCommand(start ? PtzCommands.DXPTZ_START_PATTERN : PtzCommands.DXPTZ_STOP_PATTERN, (uint)pattern);
+            SendCommand(start ? PtzCommands.DXPTZ_PATTERN_START_POINT : PtzCommands.DXPTZ_PATTERN_STOP_POINT, (uint)pattern);
         }
 
         public void Pattern(int pattern)
@@ -125,7 +125,7 @@ namespace DXSharp.DX8100
             }
             // A positive speed focuses near and a negative speed far; only the sign matters,
             // because the speed argument is always 0.
-            uint command = (uint)PtzCommands.DX_PTZ_ACT_START | (uint)(speed > 0 ? PtzCommands.DXPTZ_FOCUS_NEAR : PtzCommands.DXPTZ_FOCUS_FAR);
+            uint command = (uint)PtzCommands.DX_PTZ_ACT_START | (uint)(speed > 0 ? PtzCommands.DXPTZ_FOCUS_IN : PtzCommands.DXPTZ_FOCUS_OUT);
             SendCommand((PtzCommands)command, 0);
         }
 
