@@ -5,14 +5,7 @@ using Equations.Translators;
 
 namespace Equations
 {
-    /// <summary>
-    /// This object can be returned with one or more field values to show autocomplete-notifications
-    /// </summary>
-    public delegate AutoCompleteStringCollection FieldValueSuggestor(Field field);
-    /// <summary>
-    /// Turns what the user typed into the string kept for storage.
-    /// </summary>
-    public delegate string FieldValueConstantCreator(Field field, string FieldValue);
+    // FieldValueSuggestor and FieldValueConstantCreator are built from IPropertyValueProvider.cs.
 
     /// <summary>
     /// These fields are not the same as Properties!

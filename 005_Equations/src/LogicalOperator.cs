@@ -1,5 +1,4 @@
 using System;
-using Integral.Common.Classes;
 
 namespace Equations
 {

@@ -421,7 +421,9 @@ namespace Equations.Translators
 
 		private bool IsTokenOperand(string token)
 		{
-			return !CompareTokenWithRegex(regex_NotOperand, token);
+			// The operator pattern matches inside words too ("[Store]", "'Portland'"), so bracketed
+			// properties and quoted values are operands before it is tried.
+			return IsTokenProperty(token) || token.StartsWith("'") || !CompareTokenWithRegex(regex_NotOperand, token);
 		}
 		private bool CompareTokenWithRegex(string regex, string token)
 		{

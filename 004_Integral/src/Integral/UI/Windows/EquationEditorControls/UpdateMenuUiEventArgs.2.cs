@@ -8,7 +8,7 @@ namespace Integral.UI.Windows.EquationEditorControls
 	/// <remarks>
 	/// Holds the arguments when a property menu needs to be accessed for update.
 	/// </remarks>
-	public class UpdateMenuUiEventArgs: System.EventArgs
+	public partial class UpdateMenuUiEventArgs: System.EventArgs
 	{
 		/// <summary>
 		/// string dictionary

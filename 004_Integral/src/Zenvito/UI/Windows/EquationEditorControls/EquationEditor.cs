@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Collections;
 using Equations;
 
-namespace Zenvito.UI.Windows.EquationEditorControls
+namespace Integral.UI.Windows.EquationEditorControls
 {
 	/// <summary>
 	/// A graphical tool to build an Equation

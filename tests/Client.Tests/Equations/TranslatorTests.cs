@@ -1,0 +1,152 @@
+using System;
+using Equations;
+using Equations.Translators;
+using Xunit;
+
+namespace Client.Tests.Equations
+{
+	public class TranslatorTests
+	{
+		static readonly Property Name = new Property("Name", typeof(string));
+		static readonly Property Amount = new Property("Amount", typeof(decimal));
+
+		static LogicalCondition Compare(LogicalOperator op, Property property, object value)
+		{
+			LogicalCondition condition = new LogicalCondition(op);
+			condition.Operands.Add(new PropertyCondition(property));
+			condition.Operands.Add(new LeafCondition(value));
+			return condition;
+		}
+
+		/// <summary>OR root holding one AND group, the shape the editors build.</summary>
+		static Equation Build(params LogicalCondition[] conditions)
+		{
+			LogicalCondition and = new LogicalCondition(LogicalOperator.And);
+			foreach (LogicalCondition c in conditions)
+				and.Operands.Add(c);
+			LogicalCondition root = new LogicalCondition(LogicalOperator.Or);
+			root.Operands.Add(and);
+			Equation equation = new Equation("Sales");
+			equation.RootCondition = root;
+			return equation;
+		}
+
+		[Fact]
+		public void Xml_RoundTripKeepsTheConditionTree()
+		{
+			Equation equation = Build(Compare(LogicalOperator.Equal, Name, "Bob"), Compare(LogicalOperator.GreaterThanOrEqual, Amount, "10"));
+
+			string xml = XMLTranslator.Instance.Translate(equation);
+			Equation back = XMLTranslator.Instance.Translate(xml);
+
+			Assert.Equal(equation, back);
+			Assert.Equal("Sales", back.Name);
+			PropertyCondition amount = (PropertyCondition)back.RootCondition.Operands[0].Operands[1].Operands[0];
+			Assert.Equal(typeof(decimal), amount.Property.Type);
+		}
+
+		[Fact]
+		public void Xml_ReadBackTreeDiffersWhenAValueDiffers()
+		{
+			string xml = XMLTranslator.Instance.Translate(Build(Compare(LogicalOperator.Equal, Name, "Bob")));
+
+			Assert.NotEqual(Build(Compare(LogicalOperator.Equal, Name, "Ann")), XMLTranslator.Instance.Translate(xml));
+			Assert.NotEqual(Build(Compare(LogicalOperator.NotEqual, Name, "Bob")), XMLTranslator.Instance.Translate(xml));
+		}
+
+		[Fact]
+		public void Sql_WritesWhereTextAndReadsItBack()
+		{
+			Equation equation = Build(Compare(LogicalOperator.Equal, Name, "Bob"), Compare(LogicalOperator.GreaterThanOrEqual, Amount, 10));
+
+			string sql = SQLTranslator.Instance.Translate(equation);
+			Assert.Equal("(([Name] = 'Bob') AND ([Amount] >= '10'))", sql);
+
+			Equation back = SQLTranslator.Instance.Translate(sql);
+			ICondition root = back.RootCondition;
+			Assert.Same(LogicalOperator.And, root.Operator);
+			Assert.Same(LogicalOperator.Equal, root.Operands[0].Operator);
+			Assert.Equal("Name", ((PropertyCondition)root.Operands[0].Operands[0]).Object);
+			Assert.Equal("Bob", ((LeafCondition)root.Operands[0].Operands[1]).Object);
+			Assert.Equal(sql, SQLTranslator.Instance.Translate(back));
+		}
+
+		[Theory]
+		[InlineData("[A] = 'x' AND [B] = 'y' OR [C] = 'z'", "((([A] = 'x') AND ([B] = 'y')) OR ([C] = 'z'))")]
+		[InlineData("[A] = 'x' AND ([B] = 'y' OR [C] = 'z')", "(([A] = 'x') AND (([B] = 'y') OR ([C] = 'z')))")]
+		[InlineData("([A] >= 1 AND [A] <= 5) OR [B] LIKE 'a%'", "((([A] >= '1') AND ([A] <= '5')) OR ([B] LIKE 'a%'))")]
+		[InlineData("[A] IS NOT NULL", "([A] IS NOT NULL)")]
+		[InlineData("[Store] = 'Portland'", "([Store] = 'Portland')")]
+		public void Sql_ComparisonsBindBeforeAndOrAndParenthesesNest(string where, string expected)
+		{
+			Assert.Equal(expected, SQLTranslator.Instance.Translate(SQLTranslator.Instance.Translate(where)));
+		}
+
+		[Theory]
+		[InlineData("[A] = 'x'; DROP TABLE T")]
+		[InlineData("[A] IN ('x')")]
+		[InlineData("NOT [A] = 'x'")]
+		public void Sql_RejectsWhatItDoesNotSupport(string where)
+		{
+			Assert.Throws<NotSupportedException>(() => SQLTranslator.Instance.Translate(where));
+		}
+
+		[Fact]
+		public void Sql_DoublesQuotesInValues()
+		{
+			Assert.Equal("([Name] = 'O''Brien')", SQLTranslator.Instance.Translate(Build(Compare(LogicalOperator.Equal, Name, "O'Brien"))));
+		}
+
+		[Theory]
+		[InlineData("=", "IS")]
+		[InlineData("<>", "IS NOT")]
+		public void Sql_EmptyValueComparesWithNull(string op, string expected)
+		{
+			Equation equation = Build(Compare(LogicalOperator.GetInstance(op), Name, ""));
+			Assert.Equal("([Name] " + expected + " NULL)", SQLTranslator.Instance.Translate(equation));
+		}
+
+		[Fact]
+		public void TransactionSql_SelectsTransactionsPerCondition()
+		{
+			Equation equation = Build(Compare(LogicalOperator.Equal, Name, "Bob"), Compare(LogicalOperator.GreaterThan, Amount, 10));
+
+			string sql = TDSQLTranslator.Instance.Translate(equation);
+
+			const string head = "(dt.ID IN (select DISTINCT ti.DeviceTransactionId from TransactionItems as ti INNER JOIN REPLACE_WITH_TRANSACTION_VALUE_TABLE tv ON tv.transactionItemId = ti.id WHERE ";
+			Assert.Equal("(" + head + "tv.[Name] = 'Bob')) AND " + head + "tv.[Amount] > 10)))", sql);
+		}
+
+		[Fact]
+		public void TransactionSql_LikeEscapesWildcardsAndMatchesPrefix()
+		{
+			string sql = TDSQLTranslator.Instance.Translate(Build(Compare(LogicalOperator.Like, Name, "a_b%")));
+			Assert.EndsWith("WHERE tv.[Name] LIKE 'a!_b!%%'))", sql);
+		}
+
+		[Fact]
+		public void Equation_AsksItsValueProvidersForValuesItHasNot()
+		{
+			Equation equation = new Equation("Sales");
+			int asked = 0;
+			PropertyConditionValueProvider provider = (eq, pc) => { asked++; eq.SetValues(pc.Property, new object[] { "Ann", "Bob" }); };
+			equation.AddValueProvider(provider);
+
+			Assert.Equal(new object[] { "Ann", "Bob" }, equation.GetValues(Name));
+			Assert.Equal(new object[] { "Ann", "Bob" }, equation.GetValues(Name));
+			Assert.Equal(1, asked);
+
+			equation.RemoveValueProvider(provider);
+			Assert.Empty(equation.GetValues(Amount));
+			Assert.Equal(1, asked);
+		}
+
+		[Fact]
+		public void ReadableText_NamesPropertiesAndValues()
+		{
+			Equation equation = Build(Compare(LogicalOperator.Equal, Name, "Bob"), Compare(LogicalOperator.LessThan, Amount, null));
+
+			Assert.Equal("([Name] = Bob AND [Amount] < <nothing>)", equation.ToString());
+		}
+	}
+}
