@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 
 namespace dsServersFile
 {
-    internal class dsRegistry
+    internal partial class dsRegistry
     {
         #region 'Constants'
         /// <summary>

@@ -11,7 +11,7 @@ namespace dsServersFile
     /// </summary>
     [OptionText]
     [StandardModule]
-    sealed class modGlobals
+    sealed partial class modGlobals
     {
         // This module contains structures and declarations 
         // used and inherited by all applications.

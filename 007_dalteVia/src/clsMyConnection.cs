@@ -12,7 +12,7 @@ using Microsoft.VisualBasic.CompilerServices;
 namespace dalteVia
 {
 	[ProgId("clsMyConnection_NET.clsMyConnection" )]
-	public class clsMyConnection
+	public partial class clsMyConnection
 	{
 		private string msErrorString;
 		private int mlErrorNumber;

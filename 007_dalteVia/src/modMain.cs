@@ -4,7 +4,7 @@ using System;
 
 namespace dalteVia
 {
-	internal static class modMain
+	internal static partial class modMain
 	{
 
 		// I am leaving this alone since we should not encounter any versions with 16535

@@ -108,6 +108,47 @@ namespace ZalnoLin
         }
 
         /// <summary>
+        /// Encrypts the source file into the destination file. The key is astrKey, else the
+        /// Password set on this object, else ENCRYPT_PASSWORD. Returns "" when the file was
+        /// written, or the reason it was not: a missing source, or a destination that exists
+        /// while ablnOverwriteFile is off. With ablnDeleteSourceFile on, the source is deleted
+        /// after it is encrypted.
+        /// </summary>
+        public string EncryptFile(string astrSourceFile, ref string astrDestinationFile, [Optional] [DefaultParameterValue("")] ref string astrKey, [Optional] [DefaultParameterValue(true)] ref bool ablnOverwriteFile, [Optional] [DefaultParameterValue(false)] ref bool ablnDeleteSourceFile)
+        {
+            if (!mclsFileUt.FileExists(astrSourceFile))
+            {
+                return OBJ_MODULE_NAME + "File does not exist: " + astrSourceFile;
+            }
+            if (mclsFileUt.FileExists(astrDestinationFile))
+            {
+                if (!ablnOverwriteFile)
+                {
+                    return OBJ_MODULE_NAME + "File already exists: " + astrDestinationFile;
+                }
+                mclsFileUt.KillFile(ref astrDestinationFile);
+            }
+            if (!string.IsNullOrEmpty(astrKey))
+            {
+                mclsEncrypt.Password = astrKey;
+            }
+            else if (!string.IsNullOrEmpty(mstrPassword))
+            {
+                mclsEncrypt.Password = mstrPassword;
+            }
+            else
+            {
+                mclsEncrypt.Password = ENCRYPT_PASSWORD;
+            }
+            mclsEncrypt.EncryptFile(astrSourceFile, astrDestinationFile);
+            if (ablnDeleteSourceFile)
+            {
+                mclsFileUt.KillFile(ref astrSourceFile);
+            }
+            return "";
+        }
+
+        /// <summary>
         /// Write-only, so callers can set it but never read it back.
         /// </summary>
         public string Password
