@@ -7,7 +7,6 @@ namespace DalteViaServices.DigitalSENTRYModel
     using System.Data.Entity.Core.Objects.DataClasses;
     
     using System.Data.SqlClient;
-    using DSModel;
     using DalteViaServices.DigitalSENTRYModel;
     using DalteViaServices;
 

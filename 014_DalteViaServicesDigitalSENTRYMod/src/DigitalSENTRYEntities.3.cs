@@ -4,7 +4,6 @@ using System.Data.Entity.Infrastructure;
 using System.Linq;
 using System.Data.Entity.Core.Objects;
 using System.Data.Entity.Core.Objects.DataClasses;
-using DataEntities;
 
 namespace DalteViaServices.DigitalSENTRYModel
 {

@@ -4,7 +4,6 @@ namespace DalteViaServices.DigitalSENTRYModel
     using System.Data.Entity;
     using System.Data.Entity.Core.Objects;
     using System.Data.Entity.Infrastructure;
-    using ServiceCommon.Extensions;
     
     internal partial class DigitalSENTRYEntities : DbContext
     {

@@ -1,7 +1,5 @@
 using Autofac;
-using DalteViaServices.Services;
 using DSEntities;
-using DSQz2Web.Util;
 using System.Data.SqlClient;
 
 namespace DalteViaServices.DigitalSENTRYModel {

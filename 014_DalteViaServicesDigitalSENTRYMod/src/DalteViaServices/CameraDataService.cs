@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using DalteViaServices.DigitalSENTRYModel;
-using DSEntities.Enumerators;
-using DSEntities.Logging;
 using DSEntities.Models;
 
 namespace DalteViaServices
@@ -97,7 +95,7 @@ namespace DalteViaServices
 				// not listed yields an empty list.
 				switch(scheduleType)
 				{
-					case CameraStorageScheduleType.AnalyticsData:
+					case CameraStorageScheduleType.Analytic:
 						var analyticsSchedule = database.sp_GetCameraAnalyticsStorageSchedule(cameraId).ToList();
 						if(analyticsSchedule.Any())
 						{
@@ -105,14 +103,14 @@ namespace DalteViaServices
 							resultList.AddRange(analyticsSchedule.Select(result => new CameraStorageScheduleResult(result.StartMinuteOfWeek, result.EndMinuteOfWeek, result.AnalyticRules, scheduleType)));
 						}
 						break;
-					case CameraStorageScheduleType.AudioVideoData:
+					case CameraStorageScheduleType.Continuous:
 						var continuousSchedule = database.sp_GetCameraContinuousStorageSchedule(cameraId).ToList();
 						if(continuousSchedule.Any())
 						{
 							resultList.AddRange(continuousSchedule.Select(result => new CameraStorageScheduleResult(result.StartMinuteOfWeek, result.EndMinuteOfWeek, result.ContinuousRules, scheduleType)));
 						}
 						break;
-					case CameraStorageScheduleType.MetadataOnly:
+					case CameraStorageScheduleType.Motion:
 						var motionSchedule = database.sp_GetCameraMotionStorageSchedule(cameraId).ToList();
 						if(motionSchedule.Any())
 						{

@@ -5,7 +5,6 @@ using DalteViaServices.DigitalSENTRYModel;
 using DSEntities.Models;
 using System.Data.Entity.SqlServer;
 using System.Data.SqlClient;
-using DSEntities.Enumerators;
 using ServiceCommon.ControlPointCache;
 
 namespace DalteViaServices
