@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 
 using ObraNia.Sources;
-using ObraNia.UI.Configuration;
 using Integral.Common.Persistence;
 using Integral.Common.Threading;
 using Integral.ErrorHandler.Alarm;

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Windows;
 using ObraNia.Utilities;
 using Integral.Common.Utility;
-using ObraNia.UI.Windows.Gadgets;
 using System.Windows.Controls;
 
 namespace Syraro

@@ -12,8 +12,6 @@ using ObraNia.Runtime;
 using ObraNia.ViewContext.Cameras;
 using Integral.Common.Utility;
 using ObraNia.Selection;
-using ObraNia.UI.Windows.Helpers;
-using ObraNia.UI.Windows.Controls;
 using ObraNia.Sources;
 using Integral.Common.Messages;
 

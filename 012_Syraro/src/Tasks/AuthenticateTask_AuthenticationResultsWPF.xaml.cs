@@ -28,8 +28,8 @@ namespace Syraro.Tasks
             // Opens with the corrupt wording until a result arrives.
             this.Height = 110;
             this.Commands.Add(DialogCommands.Ok);
-            this.Title = Resources.Authenticate_Results_WindowTitle;
-            this.MainInstruction = Resources.Authenticate_Results_MainInstruction_Corrupt;
+            this.Title = Properties.Resources.Authenticate_Results_WindowTitle;
+            this.MainInstruction = Properties.Resources.Authenticate_Results_MainInstruction_Corrupt;
             this.DefaultCommand = DialogCommands.Ok.Name;
         }
 
@@ -45,12 +45,12 @@ namespace Syraro.Tasks
                     if (e.CorruptStreams.Count == 0 &&
                         e.NotSupportedStreams.Count == 0)
                     {
-                        this.MainInstruction = Resources.Authenticate_Results_MainInstruction_Clean;
+                        this.MainInstruction = Properties.Resources.Authenticate_Results_MainInstruction_Clean;
                     }
                     else
                     {
                         // List the streams
-                        this.MainInstruction = Resources.Authenticate_Results_MainInstruction_Corrupt;
+                        this.MainInstruction = Properties.Resources.Authenticate_Results_MainInstruction_Corrupt;
                         // Information is cleared first, so a second result does not append to the
                         // first. For example: "cam1: corrupted\ncam2: not supported\n".
                         this.Information = string.Empty;
@@ -69,12 +69,12 @@ namespace Syraro.Tasks
                 else if (e.AuthenticationResults == AuthenticateResults.NoTsBetaLicense)
                 {
                     // The non-success branches leave Information as it was.
-                    this.MainInstruction = Resources.Authenticate_Results_UnableToAuthenticate;
+                    this.MainInstruction = Properties.Resources.Authenticate_Results_UnableToAuthenticate;
                 }
                 else
                 {
                     // Every result other than Success or NoTsBetaLicense shows the failed message.
-                    this.MainInstruction = Resources.Authenticate_Results_Failed;
+                    this.MainInstruction = Properties.Resources.Authenticate_Results_Failed;
                 }
             }
             else

@@ -10,7 +10,6 @@ using Integral.Common.Persistence;
 using ObraNia.UI.Windows;
 using System.Windows;
 using System.Windows.Forms;
-using ObraNia.UI.Panels;
 using System.Windows.Controls;
 using DSGraphSupport;
 

@@ -2,7 +2,6 @@ using ObraNia.Sources;
 
 using ObraNia.Sources.UI;
 
-using ObraNia.UI.Windows.Controls;
 
 
 

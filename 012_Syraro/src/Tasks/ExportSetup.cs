@@ -19,8 +19,8 @@ namespace Syraro.Tasks
         {
             InitializeComponent();
 
-            Title = Resources.Export_Name;
-            Information = Resources.Export_VideoImageTypes;
+            Title = Properties.Resources.Export_Name;
+            Information = Properties.Resources.Export_VideoImageTypes;
 
             DefaultCommand = DialogCommands.Next.Name;
             Commands.Add(DialogCommands.Next);
@@ -95,8 +95,8 @@ namespace Syraro.Tasks
         {
             InitializeComponent();
 
-            Title = Resources.Export_Name;
-            Information = Resources.Export_ImageInformation; ;
+            Title = Properties.Resources.Export_Name;
+            Information = Properties.Resources.Export_ImageInformation; ;
             DefaultCommand = DialogCommands.Next.Name;
             Commands.Add(DialogCommands.Next);
             Commands.Add(DialogCommands.Cancel);

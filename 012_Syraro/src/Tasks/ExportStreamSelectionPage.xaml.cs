@@ -9,8 +9,6 @@ using System.Windows.Controls.Primitives;
 using ObraNia.Context;
 using ObraNia.Sources;
 using ObraNia.UI.Windows;
-using ObraNia.UI.Windows.Utility;
-using ObraNia.UI.Windows.ComponentModel;
 using ObraNia.Sources.UI;
 
 

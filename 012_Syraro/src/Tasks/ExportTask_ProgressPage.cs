@@ -34,8 +34,8 @@ namespace Syraro.Tasks
         private bool bExportTimerRunning = false;
         public ExportTask_ProgressPage()
         {
-            this.Title = Resources.Export_Name;
-            Information = Resources.Export_Progress;
+            this.Title = Properties.Resources.Export_Name;
+            Information = Properties.Resources.Export_Progress;
             this.Commands.Add(DialogCommands.Cancel);
             this.Progress = true;
             this.ProgressPercentage = 0.0;
@@ -273,8 +273,8 @@ namespace Syraro.Tasks
                 var retryDialog = new TaskDialog
                 {
                     Icon = App.CreateImageSource("Question_Image.png"),
-                    Title = Resources.FileBurner_RetryWrite_Title,
-                    MainInstruction = Resources.FileBurner_RetryWrite_Instructions,
+                    Title = Properties.Resources.FileBurner_RetryWrite_Title,
+                    MainInstruction = Properties.Resources.FileBurner_RetryWrite_Instructions,
                     ShowInTaskbar = false,
                     Width = 400.0
                 };

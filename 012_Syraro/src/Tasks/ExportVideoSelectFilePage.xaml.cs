@@ -60,8 +60,8 @@ namespace Syraro.Tasks
         public ExportVideoSelectFilePage(ExportVideoFormat format, bool ConvertFileToExe, string aExportFileName)
         {
             InitializeComponent();
-            this.Title = Resources.Export_Name;
-            Information = Resources.Export_ChooseFileLocation;
+            this.Title = Properties.Resources.Export_Name;
+            Information = Properties.Resources.Export_ChooseFileLocation;
             this.DefaultCommand = DialogCommands.Next.Name;
             this.Commands.Add(DialogCommands.Next);
             this.Commands.Add(DialogCommands.Back);
@@ -110,8 +110,8 @@ namespace Syraro.Tasks
                     new TaskDialog()
                     {
                         Icon = App.CreateImageSource("Unrender_Image.png"),
-                        Title = Resources.GenericError_Name,
-                        MainInstruction = Resources.GenericError_Name + ": " + ex.Message,
+                        Title = Properties.Resources.GenericError_Name,
+                        MainInstruction = Properties.Resources.GenericError_Name + ": " + ex.Message,
                         ShowInTaskbar = false,
                         Width = 400,
                         Commands = { DialogCommands.Ok }
@@ -161,8 +161,8 @@ namespace Syraro.Tasks
                 new TaskDialog()
                 {
                     Icon = App.CreateImageSource("Unrender_Image.png"),
-                    Title = Resources.GenericError_Name,
-                    MainInstruction = Resources.FileNamingError_MainInstruction,
+                    Title = Properties.Resources.GenericError_Name,
+                    MainInstruction = Properties.Resources.FileNamingError_MainInstruction,
                     ShowInTaskbar = false,
                     Width = 400,
                     Commands = { DialogCommands.Ok }
@@ -183,8 +183,8 @@ namespace Syraro.Tasks
                 if (new TaskDialog()
                 {
                     Icon = App.CreateImageSource("Question_Image.png"),
-                    Title = Resources.ConfirmFolderCreate_Title,
-                    MainInstruction = Resources.ConfirmFolderCreate_MainInstruction,
+                    Title = Properties.Resources.ConfirmFolderCreate_Title,
+                    MainInstruction = Properties.Resources.ConfirmFolderCreate_MainInstruction,
                     ShowInTaskbar = false,
                     Width = 400,
                     Commands = { DialogCommands.Yes, DialogCommands.No }
@@ -461,7 +461,7 @@ namespace Syraro.Tasks
         private void ShowPopup()
         {
             this.InformationPopupTextBlock.Visibility = Visibility.Visible;
-            this.InformationPopupTextBlock.Text = Resources.InvalidFileCharacters_Description;
+            this.InformationPopupTextBlock.Text = Properties.Resources.InvalidFileCharacters_Description;
             this.InformationPopup.PlacementTarget = this.textBoxFileName;
             this.InformationPopup.Placement = PlacementMode.Top;
             this.InformationPopup.VerticalOffset = -5;

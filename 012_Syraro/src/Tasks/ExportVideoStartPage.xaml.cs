@@ -135,8 +135,8 @@ namespace Syraro.Tasks
         public ExportVideoStartPage()
         {
             InitializeComponent();
-            this.Title = Resources.Export_Name;
-            Information = Resources.Export_StartContent;
+            this.Title = Properties.Resources.Export_Name;
+            Information = Properties.Resources.Export_StartContent;
             this.DefaultCommand = DialogCommands.Next.Name;
             this.Commands.Add(DialogCommands.Next);
             this.Commands.Add(DialogCommands.Cancel);

@@ -155,8 +155,8 @@ namespace Syraro.Tasks
         {
             InitializeComponent();
 
-            Title = Resources.Export_Name;
-            Information = Resources.Export_EndContent;
+            Title = Properties.Resources.Export_Name;
+            Information = Properties.Resources.Export_EndContent;
 
             _nextCommand = DialogCommands.Finish;
             DefaultCommand = _nextCommand.Name;

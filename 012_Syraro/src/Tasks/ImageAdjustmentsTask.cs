@@ -26,9 +26,9 @@ namespace Syraro.Tasks
 			_imageAdjustmentPanel.BrightnessValueChanged += new ImageAdjustmentPanel.SliderValueChangedEvent(BrightnessChanged);
 			_imageAdjustmentPanel.InverseChanged += new ImageAdjustmentPanel.CheckboxCheckedEvent(InverseChanged);
 
-			Information = Resources.ImageAdjustments_Content;
+			Information = Properties.Resources.ImageAdjustments_Content;
 			Content = _imageAdjustmentPanel;
-			Title = Resources.ImageAdjustments_Name;
+			Title = Properties.Resources.ImageAdjustments_Name;
 
 			DefaultCommand = DialogCommands.Apply.Name;
 			Commands.Add(DialogCommands.Apply);

@@ -5,7 +5,6 @@ using ObraNia.Context;
 using ObraNia.DataProviders.SQLServer;
 using ObraNia.Sources;
 using ObraNia.Sources.UI;
-using ObraNia.UI.Controls;
 using ObraNia.UI.Windows;
 using ObraNia.Utility;
 using Integral.Common.Persistence;

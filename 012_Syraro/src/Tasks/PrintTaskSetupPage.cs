@@ -109,8 +109,8 @@ namespace Syraro.Tasks
 			// Pages are printed in landscape by default.
 			mImagePrinter.Landscape = true;
 
-			Title = Resources.Print_Name;
-			Information = Resources.Print_Content;
+			Title = Properties.Resources.Print_Name;
+			Information = Properties.Resources.Print_Content;
 			DefaultCommand = DialogCommands.Close.Name;
 			Commands.Add(DialogCommands.Close);
 		}
@@ -164,9 +164,9 @@ namespace Syraro.Tasks
 			}
 			catch (Exception ex)
 			{
-				string strContent = string.Format(Resources.Print_ErrorMessage,ex.Message);
+				string strContent = string.Format(Properties.Resources.Print_ErrorMessage,ex.Message);
 				string strInformation = string.Empty;
-				string strTitle = Resources.Print_ErrorCaption;
+				string strTitle = Properties.Resources.Print_ErrorCaption;
 
 				TaskDialog taskDialog = new TaskDialog()
 				{
@@ -204,9 +204,9 @@ namespace Syraro.Tasks
 			}
 			catch (Exception ex)
 			{
-				string strContent = string.Format(Resources.Print_ErrorMessage,ex.Message);
+				string strContent = string.Format(Properties.Resources.Print_ErrorMessage,ex.Message);
 				string strInformation = string.Empty;
-				string strTitle = Resources.Print_ErrorCaption;
+				string strTitle = Properties.Resources.Print_ErrorCaption;
 
 				TaskDialog taskDialog = new TaskDialog()
 				{

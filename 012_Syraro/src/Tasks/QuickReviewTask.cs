@@ -22,7 +22,6 @@ using ObraNia.Sources.UI;
 
 using Integral.Common.Persistence;
 
-using ObraNia.UI.Windows.Controls;
 
 using Integral.ErrorHandler;
 

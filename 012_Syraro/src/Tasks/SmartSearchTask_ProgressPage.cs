@@ -19,8 +19,8 @@ namespace Syraro.Tasks {
 		private RenderPanelItem[] mRenderPanelItemList = null;
 
 		public SmartSearchTask_ProgressPage() {
-			Title = Resources.SmartSearch_Progress_WindowTitle;
-			Information = Resources.SmartSearch_Progress_MainInstruction;
+			Title = Properties.Resources.SmartSearch_Progress_WindowTitle;
+			Information = Properties.Resources.SmartSearch_Progress_MainInstruction;
 
 			// Cancel Command
 			Commands.Add(DialogCommands.Cancel);

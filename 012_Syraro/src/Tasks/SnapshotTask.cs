@@ -18,7 +18,6 @@ using ObraNia.Context;
 using ObraNia.Sources;
 using ObraNia.Sources.UI;
 using ObraNia.UI.Windows;
-using ObraNia.UI.Windows.Controls;
 using System.Windows.Forms;
 
 namespace Syraro.Tasks

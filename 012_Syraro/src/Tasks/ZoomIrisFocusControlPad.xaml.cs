@@ -7,7 +7,6 @@ using ObraNia.Sources.Output;
 using ObraNia.Sources.Camera;
 using ObraNia.Sources;
 using ObraNia.Context;
-using ObraNia.UI.Controls;
 using ObraNia.UI.Windows;
 
 namespace Syraro.Tasks

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using ObraNia.Context;
 using ObraNia.Sources;
-using ObraNia.UI.Windows.PropertyValues;
 using ObraNia.Utilities;
 using Integral.Common.Interfaces.Cameras;
 using Integral.Common.IPCameras.IPFrameGrabber;

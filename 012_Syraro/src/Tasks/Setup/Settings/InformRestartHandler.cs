@@ -3,7 +3,6 @@ using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using ObraNia.Context;
 using ObraNia.Sources;
-using ObraNia.UI.Windows.PropertyValues;
 using ObraNia.Utilities;
 using Integral.Common.Interfaces.Cameras;
 using Integral.Common.IPCameras.IPFrameGrabber;
