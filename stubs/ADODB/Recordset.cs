@@ -79,15 +79,6 @@ namespace ADODB
             }
         }
 
-        public bool BOF
-        {
-            get
-            {
-                CheckOpen();
-                return (mView.Count == 0 || mPosition < 0) && mNewRow == null;
-            }
-        }
-
         public int RecordCount
         {
             get
@@ -173,18 +164,6 @@ namespace ADODB
             {
                 mPosition++;
             }
-        }
-
-        public void MovePrevious()
-        {
-            CheckOpen();
-            CommitPending();
-            if (BOF)
-            {
-                throw NoCurrentRecord();
-            }
-            mOnDeleted = false;
-            mPosition--;
         }
 
         /// <summary>

@@ -30,11 +30,6 @@ namespace EquationEditor
             }
         }
 
-        public Equation Equation
-        {
-            get { return _equation; }
-        }
-
         public Property Property
         {
             get { return _property; }

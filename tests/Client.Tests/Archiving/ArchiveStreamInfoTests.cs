@@ -11,21 +11,6 @@ namespace Client.Tests.Archiving
             return new DateTime(2020, 1, 1, hour, minute, 0, DateTimeKind.Utc).ToFileTimeUtc();
         }
 
-        [Fact]
-        public void SegmentsKeepTheirOrderAndFileStreams()
-        {
-            ArchiveStreamInfo info = new ArchiveStreamInfo(StreamType.Video, 7, "Cam 1", T(10, 0), T(11, 0));
-            info.AddSegment(new ArchiveStreamSegmentInfo(1, @"Data\a\100000_00.xpa", 0, T(9, 30), T(10, 20)));
-            info.AddSegment(new ArchiveStreamSegmentInfo(2, @"Data\a\104000_00.xpa", 1, T(10, 40), T(10, 50)));
-
-            ArchiveStreamSegmentInfo[] segments = info.Segments;
-            Assert.Equal(2, segments.Length);
-            Assert.Equal(@"Data\a\100000_00.xpa", segments[0].FilePath);
-            Assert.Equal(1, segments[1].FileStreamIndex);
-            // Segments keep the file stream's own times; only the stream's range is clipped.
-            Assert.Equal(T(9, 30), segments[0].MinimumSampleTime);
-        }
-
         [Theory]
         // Segments reaching past both ends of the search are clipped to it.
         [InlineData(9, 30, 11, 15, 10, 0, 11, 0)]

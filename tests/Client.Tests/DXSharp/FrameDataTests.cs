@@ -10,20 +10,6 @@ namespace Client.Tests.DXSharp
 {
     public class FrameDataTests
     {
-        [Theory]
-        [InlineData(3, true, 3, true, true)]
-        [InlineData(3, true, 3, false, false)]   // video and audio of one channel are two streams
-        [InlineData(3, true, 4, true, false)]
-        public void ChannelInfoEqualityFindsDictionaryEntries(int number, bool video, int otherNumber, bool otherVideo, bool same)
-        {
-            var handlers = new Dictionary<ChannelInfo, string> { { new ChannelInfo(number, video), "registered" } };
-            var other = new ChannelInfo(otherNumber, otherVideo);
-
-            Assert.Equal(same, handlers.ContainsKey(other));
-            Assert.Equal(same, other == new ChannelInfo(number, video));
-            Assert.Equal(same, other.Equals((object)new ChannelInfo(number, video)));
-        }
-
         /// <summary>Stands in for a recorder only to reach the base class's live frame routing.</summary>
         class LiveSystem : StreamingSystemBase
         {

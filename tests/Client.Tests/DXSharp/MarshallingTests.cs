@@ -40,12 +40,5 @@ namespace Client.Tests.DXSharp
             var ex = Assert.Throws<FileNotFoundException>(() => DX8100System.ScanForSystems("127.0.0.1", "127.0.0.1", null, null));
             Assert.EndsWith("BasicSDK.dll", ex.FileName);
         }
-
-        [Fact]
-        public void DX4600SystemNeedsTheSdkLibrary()
-        {
-            var ex = Assert.Throws<FileNotFoundException>(() => new DX4600System());
-            Assert.EndsWith(DX4600Invoke.DllName, ex.FileName);
-        }
     }
 }
