@@ -97,7 +97,9 @@ namespace Integral.ErrorHandler
             // the 0 is the retention-days argument.
             if (eventLog.OverflowAction != OverflowAction.OverwriteAsNeeded) 
             {
-                eventLog.ModifyOverflowPolicy(OverflowAction.OverwriteAsNeeded, 0);
+                // Mono's event log cannot change the policy and throws NotSupportedException.
+                try { eventLog.ModifyOverflowPolicy(OverflowAction.OverwriteAsNeeded, 0); }
+                catch (NotSupportedException) { }
             }
         }
 
