@@ -120,24 +120,12 @@ namespace dalteVia
 		private void SetServer(string astrServerName, string strCatalogName = "DigitalSENTRY")
 		{
 			var instanceName = InstanceName;
-			if (!string.IsNullOrEmpty(instanceName))
-			{
-				astrServerName = astrServerName + "\\" + instanceName;
-			}
 			
 			// The static mutex is shared by every instance, so connection string writes and
 			// command execution are serialised across connections in the process.
 			SQLMutex.WaitOne();
-			var builder = new SqlConnectionStringBuilder();
 			CatalogName = strCatalogName;
-			builder.DataSource = astrServerName;
-			builder.InitialCatalog = CatalogName;
-			// Five seconds keeps a failed first attempt short before the retry without the
-			// instance.
-			builder.ConnectTimeout = 5;
-			builder.UserID = msUserName;
-			builder.Password = msPassword;
-			mcnConnection.ConnectionString = builder.ConnectionString;
+			mcnConnection.ConnectionString = BuildConnectionString(astrServerName, instanceName, CatalogName, msUserName, msPassword, mbUseTrustedConnection);
 			SQLMutex.ReleaseMutex();
 		}
 		

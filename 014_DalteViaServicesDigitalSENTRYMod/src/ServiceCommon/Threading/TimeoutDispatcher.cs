@@ -13,20 +13,29 @@ namespace ServiceCommon.Threading
     public class TimeoutDispatcher : ITimeoutDispatcher
     {
         private readonly object _lock = new object();
-        private readonly List<Timer> _timers = new List<Timer>();
+        private readonly List<Entry> _timers = new List<Entry>();
+
+        private class Entry
+        {
+            public Timer Timer;
+            public bool Stopped;
+        }
 
         public void AddRepeating(Action action, TimeSpan interval)
         {
-            var running = new object();
+            var entry = new Entry();
             lock (_lock)
             {
-                _timers.Add(new Timer(state =>
+                _timers.Add(entry);
+                entry.Timer = new Timer(state =>
                 {
-                    if (!Monitor.TryEnter(running))
+                    if (!Monitor.TryEnter(entry))
                         return;
                     try
                     {
-                        action();
+                        // A callback the pool had queued before Clear does nothing.
+                        if (!entry.Stopped)
+                            action();
                     }
                     catch (Exception ex)
                     {
@@ -34,9 +43,9 @@ namespace ServiceCommon.Threading
                     }
                     finally
                     {
-                        Monitor.Exit(running);
+                        Monitor.Exit(entry);
                     }
-                }, null, interval, interval));
+                }, null, interval, interval);
             }
         }
 
@@ -44,14 +53,12 @@ namespace ServiceCommon.Threading
         {
             lock (_lock)
             {
-                foreach (var timer in _timers)
+                foreach (var entry in _timers)
                 {
-                    // Waits for a callback already running to finish, so nothing runs after Clear.
-                    using (var done = new ManualResetEvent(false))
-                    {
-                        if (timer.Dispose(done))
-                            done.WaitOne();
-                    }
+                    entry.Timer.Dispose();
+                    // Waits for a run already in progress to finish, so nothing runs after Clear.
+                    lock (entry)
+                        entry.Stopped = true;
                 }
                 _timers.Clear();
             }
