@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using Dranetia.DSReports.BasicTypes;
-using dsServers;
+using dalteVia;
 
 namespace Dranetia.DSReports.Data
 {

@@ -3,7 +3,7 @@ using System.Data;
 using System.Data.SqlClient;
 using Integral.Common.Persistence;
 using ObraNia.Sources;
-using dsServers;
+using dalteVia;
 
 namespace Syraro.Alarms
 {

@@ -1042,7 +1042,7 @@ namespace Syraro.Alarms
 
                 try
                 {
-                    newConnection.Connection = new dsServers.clsMyConnection(system.UseWindowsAuth);
+                    newConnection.Connection = new dalteVia.clsMyConnection(system.UseWindowsAuth);
 
                     // Credentials come from the DVR only with Windows authentication and a DVR
                     // present; otherwise they come from the system itself.

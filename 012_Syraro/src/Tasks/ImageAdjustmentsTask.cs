@@ -360,7 +360,7 @@ namespace Syraro.Tasks
                 drAdjustment["Brightness"] = _imageAdjustmentPage.VideoOverlayList[0].Brightness;
                 drAdjustment["Contrast"] = _imageAdjustmentPage.VideoOverlayList[0].Contrast;
 
-                using (dsServers.clsMyConnection dsconn = new dsServers.clsMyConnection(system.UseWindowsAuth))
+                using (dalteVia.clsMyConnection dsconn = new dalteVia.clsMyConnection(system.UseWindowsAuth))
                 {
                     dsconn.ServerIP = system.IPAddress;
                     dsconn.UserName = system.Username;

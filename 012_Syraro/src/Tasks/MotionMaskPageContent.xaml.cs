@@ -19,7 +19,7 @@ using Integral.Common.Net;
 
 using Syraro.Properties;
 
-using dsServers;
+using dalteVia;
 
 namespace Syraro.Tasks
 {

@@ -1,6 +1,6 @@
 using ObraNia.Sources;
 using ObraNia.UI.Windows;
-using dsServers;
+using dalteVia;
 using ObraNia.Context;
 using System;
 using System.Drawing;

@@ -10,7 +10,7 @@ using ObraNia.Utility;
 using Integral.Common.Persistence;
 using Integral.Common.Persistence.SQLServer;
 using Syraro.Properties;
-using dsServers;
+using dalteVia;
 using System.Data;
 using System.Data.SqlClient;
 

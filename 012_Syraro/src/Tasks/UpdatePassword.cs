@@ -13,7 +13,7 @@ using System.Text.RegularExpressions;
 using ObraNia.UI.Windows;
 using System.Data.SqlClient;
 using System.Data;
-using dsServers;
+using dalteVia;
 using System.Runtime.InteropServices;
 using Integral.Common.Password;
 using System.Diagnostics;

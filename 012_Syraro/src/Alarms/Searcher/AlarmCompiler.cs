@@ -4,7 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Threading;
 using Integral.Common.Persistence;
-using dsServers;
+using dalteVia;
 
 namespace Syraro.Alarms.Searcher
 {
