@@ -4,8 +4,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
-using Integral.Core;
-using Integral.Core.Services;
 using System.Windows;
 
 namespace ObraNia.Context

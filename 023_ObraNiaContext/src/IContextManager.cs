@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized ;
 using System.ComponentModel.Design;
-using ObraNia.Sources;
 
 namespace ObraNia.Context 
 {
