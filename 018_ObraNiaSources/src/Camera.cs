@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Integral.Common;
-using Integral.Compatibility;
 using Type = System.Type;
 
 namespace ObraNia.Sources

@@ -48,14 +48,14 @@ namespace ObraNia.Sources
 			dir = Application.StartupPath;
 			file = Path.Combine(dir, "..\\Common Files\\IMedia.exe");
 
-			if (File.Exists(file))
+			if (System.IO.File.Exists(file))
 			{
 				return file;
 			}
 	
 			file = Path.Combine(dir, "..\\..\\..\\..\\IMedia\\Debug\\IMedia.exe");
 
-			if (File.Exists(file))
+			if (System.IO.File.Exists(file))
 			{
 				return file;
 			}

@@ -198,7 +198,7 @@ namespace ObraNia.Sources
             int ReturnCode = -1;
             bool ReturnValue = false;
 
-            if (Layout != LayoutFormat.None &&
+            if (Layout != LayoutFormat.NotDefined &&
                 bitmap != null)
             {
                 // Out-of-range positions are rejected. A position already in use is not rejected:
@@ -339,7 +339,7 @@ namespace ObraNia.Sources
 
             if (CompositeWidth > 0 &&
                 CompositeHeight > 0 &&
-                Layout != LayoutFormat.None &&                
+                Layout != LayoutFormat.NotDefined &&                
                 mCompositeBitmapElements.Count > 0)
             {
                 ReturnValue = new Bitmap(CompositeWidth, CompositeHeight);

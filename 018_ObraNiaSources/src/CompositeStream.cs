@@ -1,8 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using Equations;
 using Integral.Archiving.Storage;
-using ObraNia.Sources.Utility;
-using Integral.Common.Date;
 
 namespace ObraNia.Sources
 {

@@ -215,7 +215,7 @@ namespace ObraNia.Sources
       // can be put in first.
       InjectSyncManagerIfNecessary(info);
 
-      DSGSReturnCodes error = DSGSReturnCodes.Success;
+      DSGSReturnCodes error = DSGSReturnCodes.DSGSNoError;
 
       StreamRenderInfo sri = (StreamRenderInfo)info;
 
@@ -223,10 +223,10 @@ namespace ObraNia.Sources
       if (_syncMgr != null)
         error = _syncMgr.Add(sri);
 
-      if (error == DSGSReturnCodes.Success)
+      if (error == DSGSReturnCodes.DSGSNoError)
         error = DShowStreamAdd(sri);
 
-      if (error == DSGSReturnCodes.Success)
+      if (error == DSGSReturnCodes.DSGSNoError)
         error = DShowStreamRender(sri);
       else
       {
@@ -237,7 +237,7 @@ namespace ObraNia.Sources
         throw new COMException("Failed to add stream to graph.", (int)error);
       }
 
-      if (error == DSGSReturnCodes.Success)
+      if (error == DSGSReturnCodes.DSGSNoError)
       {
         sri.IsRendered = true;
         sri.IsExporting = false;
@@ -267,14 +267,14 @@ namespace ObraNia.Sources
 
       StreamRenderInfo sri = (StreamRenderInfo)info;
 
-      DSGSReturnCodes error = DSGSReturnCodes.Success;
+      DSGSReturnCodes error = DSGSReturnCodes.DSGSNoError;
 
       if (_syncMgr != null)
         error = _syncMgr.Remove(sri);
 
       error = DShowStreamRemove(sri);
 
-      if (error != DSGSReturnCodes.Success)
+      if (error != DSGSReturnCodes.DSGSNoError)
         throw new COMException("Failed to unrender stream from graph", (int)error);
 
       sri.IsRendered = false;
@@ -406,7 +406,7 @@ namespace ObraNia.Sources
       DSGSReturnCodes error = _graphMgr.StreamAdd(sri.Provider, ref StreamID);
       _authMgr.StreamAdd(sri);
 
-      if (error == DSGSReturnCodes.Success)
+      if (error == DSGSReturnCodes.DSGSNoError)
       {
         // An ID that is already present would overwrite another stream's entry, so this case is
         // treated as fatal.
@@ -551,7 +551,7 @@ namespace ObraNia.Sources
       sri.StreamNumber = StreamID;
 
       
-      if (error == DSGSReturnCodes.Success)
+      if (error == DSGSReturnCodes.DSGSNoError)
       {
         if (thisControl != null)
         {
@@ -1518,23 +1518,23 @@ namespace ObraNia.Sources
 
       InjectSyncManagerIfNecessary(sri);
 
-      DSGSReturnCodes error = DSGSReturnCodes.Success;
+      DSGSReturnCodes error = DSGSReturnCodes.DSGSNoError;
 
       if (_syncMgr != null)
         error = _syncMgr.Add(sri);
 
-      if (error == DSGSReturnCodes.Success)
+      if (error == DSGSReturnCodes.DSGSNoError)
         error = DShowStreamAdd(sri);
 
       int streamID = GetStreamIdFromStreamRenderInfo(sri);
-      if (error == DSGSReturnCodes.Success)
+      if (error == DSGSReturnCodes.DSGSNoError)
       {
         // The ID is recorded before StreamExport, so the failure branch below can remove it again.
         _streamsAddedForExport.Add(streamID); // to unexport
         error = _graphMgr.StreamExport(streamID);
       }
 
-      if (error == DSGSReturnCodes.Success)
+      if (error == DSGSReturnCodes.DSGSNoError)
       {
         sri.IsRendered = false;
         sri.IsExporting = true;
@@ -1681,7 +1681,7 @@ namespace ObraNia.Sources
       {
         // The first read defaults to 1x1. The rectangles passed to the encoder are zero-filled
         // with one entry per cell of the layout.
-        if (mExportLayoutFormat == LayoutFormat.None)
+        if (mExportLayoutFormat == LayoutFormat.NotDefined)
         {
           mExportLayoutFormat = LayoutFormat._1x1;
           RectangleF[] percentages = LayoutHelper.GetLayoutFormatPercentages(mExportLayoutFormat);
@@ -1898,7 +1898,7 @@ namespace ObraNia.Sources
             results = (this._graphMgr as IIntegralSmartSearch).SmartSearchStart(StreamID, Sensitivity, MinNumBlocks, ref mask);
           }
 
-          if (results == DSGSReturnCodes.Success)
+          if (results == DSGSReturnCodes.DSGSNoError)
           {
             StopMonitoringSmartSearchProgress = false;
             // Progress is polled on a separate thread; its events come from that thread and not
@@ -2243,7 +2243,7 @@ namespace ObraNia.Sources
         long duration = 0;
         DSGSReturnCodes error = (_graphMgr as IIntegralTransport).GetDuration(ref duration);
 
-        if (error == DSGSReturnCodes.Success)
+        if (error == DSGSReturnCodes.DSGSNoError)
           return new TimeSpan(duration);
 
         throw new Exception();
@@ -2261,7 +2261,7 @@ namespace ObraNia.Sources
         long position = 0;
         DSGSReturnCodes error = (_graphMgr as IIntegralTransport).GetCurrentPosition(ref position);
 
-        if (error == DSGSReturnCodes.Success)
+        if (error == DSGSReturnCodes.DSGSNoError)
           return new TimeSpan(position);
 
         return TimeSpan.Zero;
@@ -2277,7 +2277,7 @@ namespace ObraNia.Sources
         long position = value.Ticks;
         DSGSReturnCodes error = (_graphMgr as IIntegralTransport).SetCurrentPosition(position);
 
-        if (error != DSGSReturnCodes.Success)
+        if (error != DSGSReturnCodes.DSGSNoError)
           throw new Exception("Error setting current position.");
       }
     }
@@ -2296,7 +2296,7 @@ namespace ObraNia.Sources
       if (_graphMgr is IIntegralTransport)
         ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).SampleAdvance(Convert.ToInt32(Forward));
 
-      if (ret == DSGSReturnCodes.Success)
+      if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;
 
       return TransportReturnCodes.Error;
@@ -2328,7 +2328,7 @@ namespace ObraNia.Sources
           DSGSReturnCodes retVal = ((DSGSReturnCodes)(-1));
           if (_graphMgr is IIntegralTransport)
               retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayAtRate(1.0);
-        if (retVal == DSGSReturnCodes.Success && _syncMgr != null)
+        if (retVal == DSGSReturnCodes.DSGSNoError && _syncMgr != null)
           ret = _syncMgr.Play(Rate);
       }
       else
@@ -2339,7 +2339,7 @@ namespace ObraNia.Sources
         if (_graphMgr is IIntegralTransport)
             retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayAtRate(Rate);
 
-        if (retVal == DSGSReturnCodes.Success)
+        if (retVal == DSGSReturnCodes.DSGSNoError)
           ret = TransportReturnCodes.NoError;
       }
       // Playing stops the pause refresh timer, since the Grandeye and Dragonfly views update
@@ -2389,13 +2389,13 @@ namespace ObraNia.Sources
           retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).IsRunning(ref IsRunning);
           // The sync manager pauses on its own clock, so the graph itself has to be running for it
           // to pause.
-          if (retVal == DSGSReturnCodes.Success && IsRunning == 0)
+          if (retVal == DSGSReturnCodes.DSGSNoError && IsRunning == 0)
           {
             retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayAtRate(1);
           }
         }
 
-        if (retVal == DSGSReturnCodes.Success)
+        if (retVal == DSGSReturnCodes.DSGSNoError)
           ret = _syncMgr.Pause();
 
         else
@@ -2406,7 +2406,7 @@ namespace ObraNia.Sources
         DSGSReturnCodes retVal = ((DSGSReturnCodes)(-1));
         if (_graphMgr is IIntegralTransport)
             retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).Pause();
-        if (retVal == DSGSReturnCodes.Success)
+        if (retVal == DSGSReturnCodes.DSGSNoError)
           ret = TransportReturnCodes.NoError;
 
         else
@@ -2430,7 +2430,7 @@ namespace ObraNia.Sources
         if (_graphMgr is IIntegralTransport)
         {
             DSGSReturnCodes retVal = (_graphMgr as IIntegralTransport).Stop();
-            if (retVal == DSGSReturnCodes.Success)
+            if (retVal == DSGSReturnCodes.DSGSNoError)
                 ret = TransportReturnCodes.NoError;
 
             else
@@ -2474,7 +2474,7 @@ namespace ObraNia.Sources
       if (_graphMgr is IIntegralTransport)
         ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayReverse();
 
-      if (ret == DSGSReturnCodes.Success)
+      if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;
 
       return TransportReturnCodes.Error;
@@ -2495,7 +2495,7 @@ namespace ObraNia.Sources
       if (_graphMgr is IIntegralTransport)
         ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayFastReverse();
 
-      if (ret == DSGSReturnCodes.Success)
+      if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;
 
       return TransportReturnCodes.Error;
@@ -2516,7 +2516,7 @@ namespace ObraNia.Sources
         if (_graphMgr is IIntegralTransport)
             ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayBOF();
 
-        if (ret == DSGSReturnCodes.Success)
+        if (ret == DSGSReturnCodes.DSGSNoError)
             return TransportReturnCodes.NoError;
 
         return TransportReturnCodes.Error;
@@ -2537,7 +2537,7 @@ namespace ObraNia.Sources
       if (_graphMgr is IIntegralTransport)
         ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayFastForward();
 
-      if (ret == DSGSReturnCodes.Success)
+      if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;
 
       return TransportReturnCodes.Error;
@@ -2558,7 +2558,7 @@ namespace ObraNia.Sources
       if (_graphMgr is IIntegralTransport)
         ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayEOF();
 
-      if (ret == DSGSReturnCodes.Success)
+      if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;
 
       return TransportReturnCodes.Error;
@@ -2620,7 +2620,7 @@ namespace ObraNia.Sources
         {
           DSGSReturnCodes ret = (_graphMgr as IIntegralTransport).SetStopPosition(value.Ticks);
 
-          if (ret != DSGSReturnCodes.Success)
+          if (ret != DSGSReturnCodes.DSGSNoError)
             throw new Exception("DShowPlayer error setting stop position");
         }
       }
@@ -2639,13 +2639,13 @@ namespace ObraNia.Sources
       }
       else
       {
-        DSGSReturnCodes retVal = DSGSReturnCodes.Success;
+        DSGSReturnCodes retVal = DSGSReturnCodes.DSGSNoError;
 
         if (_graphMgr is IIntegralTransport)
         {
           long timeSpanTime = 0;
           retVal = (_graphMgr as IIntegralTransport).ConvertAbsoluteTimeToAdjustedTime(AbsTime.ToFileTimeUtc(), ref timeSpanTime);
-          if (retVal != DSGSReturnCodes.Success)
+          if (retVal != DSGSReturnCodes.DSGSNoError)
             throw new Exception("Error ConvertAbsoluteTimeToAdjustedTime");
 
           ret = TimeSpan.FromTicks(timeSpanTime);
@@ -2665,12 +2665,12 @@ namespace ObraNia.Sources
         }
       else
       {
-        DSGSReturnCodes retVal = DSGSReturnCodes.Success;
+        DSGSReturnCodes retVal = DSGSReturnCodes.DSGSNoError;
         if (_graphMgr is IIntegralTransport)
         {
           long fileTime = 0;
           retVal = (_graphMgr as IIntegralTransport).ConvertAdjustedTimeToAbsoluteTime(AdjustedTime.Ticks, ref fileTime);
-          if (retVal != DSGSReturnCodes.Success)
+          if (retVal != DSGSReturnCodes.DSGSNoError)
             throw new Exception("Error ConvertAdjustedTimeToAbsoluteTime.");
 
           ret = DateTime.FromFileTimeUtc(fileTime);
@@ -2705,7 +2705,7 @@ namespace ObraNia.Sources
       long position = currentPosition.Ticks;
       DSGSReturnCodes error = (_graphMgr as IIntegralTransport).SetCurrentPosition(position);
 
-      if (error != DSGSReturnCodes.Success)
+      if (error != DSGSReturnCodes.DSGSNoError)
         throw new Exception("Error setting current position.");
 
       return TransportReturnCodes.NoError;

@@ -31,11 +31,11 @@ namespace ObraNia.Sources
 
 			// The old output is removed first so a stale VOB cannot be mistaken for fresh output
 			// if mplex fails.
-			if (File.Exists(VOBFileName))
+			if (System.IO.File.Exists(VOBFileName))
 			{
 				try
 				{
-					File.Delete(VOBFileName);
+					System.IO.File.Delete(VOBFileName);
 				}
 				catch (System.Exception)
 				{

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using DXSharp;
+using DSGraphSupport;
 using IntegralBaseSampleProvider;
 
 namespace ObraNia.Sources

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DXSharp;
+using DSGraphSupport;
 using IntegralBaseSampleProvider;
 using Integral.SampleExtraData;
 
@@ -9,7 +10,6 @@ namespace ObraNia.Sources
     using System.Runtime.InteropServices;
 
     using ObraNia.Sources.Features.DirectShow;
-    using ObraNia.Sources.Features.Seek;
 
     /// <summary>
     /// Base for DX sample providers that serve frames to the media pipeline through GetSample.
@@ -421,7 +421,7 @@ namespace ObraNia.Sources
         {
             saSampleTimes = null;
             saSampleRecordFlags = null;
-            return DSGSReturnCodes.DSGS_OK;
+            return DSGSReturnCodes.DSGSNoError;
         }
 
         public virtual DSGSReturnCodes GetSampleMediaInfo(int SampleNumber, out Array saAmMediaType, out Array saMediaFormatBlock, out Array saSampleExtraData)
@@ -439,7 +439,7 @@ namespace ObraNia.Sources
             saMediaFormatBlock = format.GetVideoInfoHeader();
             saSampleExtraData = null;
 
-            return DSGSReturnCodes.DSGS_OK;
+            return DSGSReturnCodes.DSGSNoError;
         }
 
         public virtual void GetSampleProviderCapabilities(out SampleProviderCapabilities pCapabilities)
@@ -457,10 +457,10 @@ namespace ObraNia.Sources
         {
             if (this.ChannelInfo.IsVideo)
             {
-                return StreamTypes.STM_VIDEO;
+                return StreamTypes.StreamTypeVideo;
             }
 
-            return StreamTypes.STM_AUDIO;
+            return StreamTypes.StreamTypeAudio;
         }
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using DSGraphSupport;
 using IntegralBaseSampleProvider;
 namespace ObraNia.Sources
 {
@@ -449,7 +450,7 @@ namespace ObraNia.Sources
             // Only the controller drives the shared playback; calls on the other providers are
             // accepted and ignored.
             if (!IsSearchController)
-                return DSGSReturnCodes.NoError;
+                return DSGSReturnCodes.DSGSNoError;
 
             // The delegate is created once so AddCommandToQueue can recognize and collapse
             // repeated pauses.
@@ -465,12 +466,12 @@ namespace ObraNia.Sources
             if (!SearchPlayback.IsPaused)
                 AddCommandToQueue(PauseCommand);
 
-            return DSGSReturnCodes.NoError;
+            return DSGSReturnCodes.DSGSNoError;
         }
         public DSGSReturnCodes Play(Double dRate)
         {
             if (!IsSearchController)
-                return DSGSReturnCodes.NoError;
+                return DSGSReturnCodes.DSGSNoError;
 
             AddCommandToQueue(
                 new Action<Object>(data =>
@@ -478,7 +479,7 @@ namespace ObraNia.Sources
                         SearchPlayback.Play((int)dRate);
                     }));
 
-            return DSGSReturnCodes.NoError;
+            return DSGSReturnCodes.DSGSNoError;
         }
         Int64 LastSetPosition
         {
@@ -493,11 +494,11 @@ namespace ObraNia.Sources
             if (Final == 0)
             {
                 ClearFrameCache();
-                return DSGSReturnCodes.NoError;
+                return DSGSReturnCodes.DSGSNoError;
             }
 
             if (!IsSearchController)
-                return DSGSReturnCodes.NoError;
+                return DSGSReturnCodes.DSGSNoError;
 
             DateTime pos = DateTime.FromFileTimeUtc(Position);
             Int64 delta = Math.Abs(Position - LastSetPosition);
@@ -510,7 +511,7 @@ namespace ObraNia.Sources
             {
                 // we're stepping
                 Step(forward);
-                return DSGSReturnCodes.NoError;
+                return DSGSReturnCodes.DSGSNoError;
             }
 
             lock (CommandQueue)
@@ -566,7 +567,7 @@ namespace ObraNia.Sources
                         SearchPlayback.Pause();
                     }));
             }
-            return DSGSReturnCodes.NoError;
+            return DSGSReturnCodes.DSGSNoError;
         }
         public void Step(Boolean forward)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 
-using DS = GardaRia.ServiceReferences.TD;
 using Equations;
 
 namespace ObraNia.Sources

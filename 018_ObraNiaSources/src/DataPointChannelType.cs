@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Zenvito.Common.Utility;
+using Integral.Common.Utility;
 using GardaRia.ServiceReferences.TD;
 using Equations;
 

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 
-using Zenvito.ErrorHandler;
-using Zenvito.Common.Net;
-using Zenvito.Common.Utility;
+using Integral.ErrorHandler;
+using Integral.Common.Net;
+using Integral.Common.Utility;
 using GardaRia.ServiceReferences.TD;
 using Equations;
 

@@ -1,5 +1,5 @@
 using System;
-using Zenvito.Common.Utility;
+using Integral.Common.Utility;
 using GardaRia.ServiceReferences.TD;
 
 namespace ObraNia.Sources
@@ -36,7 +36,7 @@ namespace ObraNia.Sources
         /// </summary>
         /// <param name="parameter">Optional parameter to provide extra information to initialize the provider.</param>
         /// <returns>The rendering provider created.</returns>
-        internal override object CreateProvider(Zenvito.Common.RenderParameter parameter)
+        internal override object CreateProvider(RenderParameter parameter)
         {
             // Only the presence of the DATA_COUNT key matters; its value is discarded. A count
             // provider is built when it is present, a channel provider otherwise.

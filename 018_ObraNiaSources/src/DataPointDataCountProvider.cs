@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 
-using Zenvito.Common;
-using Zenvito.Common.Utility;
-using Zenvito.ErrorHandler;
-using Zenvito.Rview;
+using Integral.Common;
+using Integral.Common.Utility;
+using Integral.ErrorHandler;
+using Integral.Rview;
 using GardaRia.ServiceReferences.TD;
-using Zenvito.Time;
+using Integral.Time;
 using Equations;
 
 namespace ObraNia.Sources

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
+using DSGraphSupport;
 using IntegralBaseSampleProvider;
 using Integral.SampleExtraData;
 
@@ -47,13 +48,13 @@ internal class DataSampleProvider : IIntegralSampleProvider2, IDisposable
         // An empty or unset provider reports success and writes zero bytes rather than an error.
         if (_transactionItems == null || _transactionItems.Count == 0)
         {
-            return DSGSReturnCodes.DSGS_SUCCESS;
+            return DSGSReturnCodes.DSGSNoError;
         }
 
         // Sample numbers out of range also return success with zero bytes written.
         if (sampleNumber < 0 || sampleNumber >= _transactionItems.Count)
         {
-            return DSGSReturnCodes.DSGS_SUCCESS;
+            return DSGSReturnCodes.DSGSNoError;
         }
 
         DataTransactionItem item = _transactionItems[sampleNumber];
@@ -76,7 +77,7 @@ internal class DataSampleProvider : IIntegralSampleProvider2, IDisposable
         // Extra data starts right after the frame, and none is written.
         pExtraDataOffset = pBytesWrittenToSampleBuffer;
         pMediaTypeChanged = 0;
-        return DSGSReturnCodes.DSGS_SUCCESS;
+        return DSGSReturnCodes.DSGSNoError;
     }
 
     public int GetSampleCount()
@@ -119,37 +120,13 @@ internal class DataSampleProvider : IIntegralSampleProvider2, IDisposable
             }
         }
 
-        return DSGSReturnCodes.DSGS_SUCCESS;
-    }
-
-    /// <summary>
-    /// Memory structure representing the AM_MEDIA_TYPE structure.
-    /// </summary>
-    private struct AM_MEDIA_TYPE
-    {
-        /// <summary>Major type GUID       </summary>
-        internal Guid majortype;  //GUID majortype
-        /// <summary>Sub type GUID        </summary>
-        internal Guid subtype;    //GUID subType
-        /// <summary>Whether samples are fixed size      </summary>
-        internal bool bFixedSizeSamples;   //BOOL  bFixedSizeSamples
-        /// <summary>Whether temporal compression is used     </summary>
-        internal bool bTemporalCompression;//BOOL  bTemporalCompression
-        /// <summary>Sample size                </summary>
-        internal uint lSampleSize;         //ULONG lSampleSize
-        /// <summary>Format block type      </summary>
-        internal Guid formattype;    //GUID  formattype
-        /// <summary>Future Expansion          </summary>
-        internal uint pUnk;          //UNKNOWNPTR *pUnk
-        /// <summary>Size of the format block      </summary>
-        internal uint cbFormat;      //ULONG cbFormat
-        /// <summary>Format block            </summary>
-        internal IntPtr pbFormat;      //BYTE  *pbFormat
+        return DSGSReturnCodes.DSGSNoError;
     }
 
     public DSGSReturnCodes GetSampleMediaInfo(int SampleNumber, out Array saAmMediaType, out Array saMediaFormatBlock, out Array saSampleExtraData)
     {
-        AM_MEDIA_TYPE type = new AM_MEDIA_TYPE();
+        // The AM_MEDIA_TYPE layout is DShowMediaFormat's (the one copy built).
+        var type = new Features.DirectShow.DShowMediaFormat.AM_MEDIA_TYPE();
         type.majortype = MAJORTYPE;
         type.cbFormat = 0;
         type.pbFormat = IntPtr.Zero;
@@ -161,7 +138,7 @@ internal class DataSampleProvider : IIntegralSampleProvider2, IDisposable
         saMediaFormatBlock = null;
         saSampleExtraData = null;
 
-        return DSGSReturnCodes.DSGS_SUCCESS;
+        return DSGSReturnCodes.DSGSNoError;
     }
 
     public void GetSampleProviderCapabilities(out SampleProviderCapabilities pCapabilities)
@@ -176,7 +153,7 @@ internal class DataSampleProvider : IIntegralSampleProvider2, IDisposable
 
     public StreamTypes GetStreamType()
     {
-        return StreamTypes.STREAM_DATA;
+        return StreamTypes.StreamTypeTD;
     }
     #endregion
 

@@ -4,7 +4,7 @@ using System.Text;
 using System.ComponentModel;
 
 using DS = GardaRia.ServiceReferences.TD;
-using Zenvito.Common.Utility;
+using Integral.Common.Utility;
 
 namespace ObraNia.Sources
 {

@@ -4,7 +4,7 @@ using DXSharp;
 using DxGraph;
 using DXSharp.DX4600;
 using System.Windows.Forms;
-using Zenvito.ErrorHandler;
+using Integral.ErrorHandler;
 using ObraNia.Sources;
 
 namespace ObraNia.Sources

@@ -1,13 +1,13 @@
 using System;
 using System.Drawing;
-using Zenvito.Archiving.Contracts;
+using Integral.Archiving.Contracts;
 using System.Collections.Generic;
-using Zenvito.ErrorHandler;
+using Integral.ErrorHandler;
 using DXSharp;
 using DxGraph;
 using DXSharp.DX4600;
 using GardaRia.ServiceReferences.VideoJetServices;
-using Zenvito.Rview;
+using Integral.Rview;
 
 namespace ObraNia.Sources
 {

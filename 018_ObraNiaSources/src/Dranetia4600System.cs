@@ -1,5 +1,5 @@
 using System;
-using Zenvito.ErrorHandler;
+using Integral.ErrorHandler;
 using ObraNia.Sources;
 
 namespace ObraNia.Sources

@@ -5,7 +5,7 @@ using DxGraph;
 using DXSharp.DX8100;
 using DXSharp.DX8X00;
 using System.Windows.Forms;
-using Zenvito.ErrorHandler;
+using Integral.ErrorHandler;
 
 namespace ObraNia.Sources
 {

@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using DXSharp;
 using System.Diagnostics;
-using Zenvito.Archiving.Contracts;
-using Zenvito.ErrorHandler;
+using Integral.Archiving.Contracts;
+using Integral.ErrorHandler;
 using DXSharp.DX8X00;
 using System.Runtime.InteropServices;
 using ObraNia.Sources;
 using System.Threading;
 using DXSharp.DX8100;
-using Zenvito.Common.Enumerations;
 
 namespace ObraNia.Sources
 {

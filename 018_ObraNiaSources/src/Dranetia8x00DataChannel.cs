@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DXSharp;
 using DxGraph;
 using DXSharp.DX8100;
-using Zenvito.Archiving.Contracts;
+using Integral.Archiving.Contracts;
 using DalteViaServices;
 
 namespace ObraNia.Sources

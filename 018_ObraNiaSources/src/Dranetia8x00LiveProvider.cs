@@ -1,7 +1,7 @@
 using DXSharp;
 using DXSharp.DX8100;
 using ObraNia.Sources.Features.DirectShow;
-using Zenvito.SampleExtraData;
+using Integral.SampleExtraData;
 using System.Drawing;
 namespace ObraNia.Sources
 {

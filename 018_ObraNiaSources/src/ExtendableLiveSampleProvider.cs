@@ -1,4 +1,5 @@
 using System;
+using DSGraphSupport;
 using IntegralBaseSampleProvider;
 
 namespace ObraNia.Sources
@@ -171,12 +172,12 @@ namespace ObraNia.Sources
                     System.Runtime.InteropServices.Marshal.WriteInt32(new IntPtr(ptrSampleBuffer), sample.Buffer.Length);
                     return DSGSReturnCodes.DSGS_E_INSUFICIENTBUFFER;
                 }
-                else if(dsgsReturnCode == DSGSReturnCodes.DSGS_S_OK)
+                else if(dsgsReturnCode == DSGSReturnCodes.DSGSNoError)
                 {
                     // Only successful samples are published. Failed reads and reads that are short
                     // on buffer space never reach subscribers.
                     this.OnNewSample(sample);
-                    return DSGSReturnCodes.DSGS_S_OK;
+                    return DSGSReturnCodes.DSGSNoError;
                 }
 
                 return dsgsReturnCode;

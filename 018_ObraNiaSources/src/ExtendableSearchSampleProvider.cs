@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
+using DSGraphSupport;
 using IntegralBaseSampleProvider;
 
 namespace ObraNia.Sources
@@ -176,7 +177,7 @@ namespace ObraNia.Sources
                     else
                     {
                         sample.Write(ptrSampleBuffer, out pBytesWrittenToSampleBuffer, out pExtraDataOffset, out pMediaTypeChanged);
-                        return DSGSReturnCodes.DSGS_S_OK;
+                        return DSGSReturnCodes.DSGSNoError;
                     }
                 }
                 else

@@ -1,20 +1,20 @@
 using System;
 using System.Runtime.InteropServices;
 using System.IO;
-using ZenvitoFileProvider;
-using ZenvitoBaseSampleProvider;
+using IntegralFileProvider;
+using IntegralBaseSampleProvider;
 
 namespace ObraNia.Sources
 {
 	/// <summary>
 	/// Represents an XPA Archive file as a Source object
 	/// </summary>
-	public class File : SeekableSource, IFile
+	public class File : SeekableSource, IFile, IDataSource
 	{
 		/// <summary>
 		/// One provider is shared by every stream made from this file and is released in Dispose.
 		/// </summary>
-		private CZenvitoFileProvider _fileProvider;
+		private CIntegralFileProvider _fileProvider;
 		private bool _isOpen;
 		private string _fileName;
 		private StreamCollection _streams;
@@ -25,7 +25,7 @@ namespace ObraNia.Sources
 		public File()
 			: base()
 		{
-			_fileProvider = new CZenvitoFileProvider();
+			_fileProvider = new CIntegralFileProvider();
 			_streams = new StreamCollection();
 		}
 
@@ -119,10 +119,10 @@ namespace ObraNia.Sources
 		/// </summary>
 		private void createStreams()
 		{
-			ZenvitoFileProvider.DSGSReturnCodes retVal = ZenvitoFileProvider.DSGSReturnCodes.DSGSR_UNSUCCESSFUL;
+			IntegralFileProvider.DSGSReturnCodes retVal = IntegralFileProvider.DSGSReturnCodes.DSGSR_UNSUCCESSFUL;
 			retVal = _fileProvider.LoadFile(_fileName);
 			// A non-OK load code leaves the collection empty and the file marked as not open.
-			if (retVal != ZenvitoFileProvider.DSGSReturnCodes.DSGSR_OK)
+			if (retVal != IntegralFileProvider.DSGSReturnCodes.DSGSR_OK)
 			{
 				_isOpen = false;
 				return;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Configuration;
-using ObraNia.Sources.ProxyClients;
 using Microsoft.Win32;
-using GardaRia.ServiceReferences;
 
 namespace ObraNia.Sources
 {

@@ -1,5 +1,4 @@
 using System;
-using IntegralBaseSampleProvider;
 
 namespace ObraNia.Sources
 {

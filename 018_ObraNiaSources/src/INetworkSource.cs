@@ -1,5 +1,4 @@
 using System.Security.Principal;
-using Integral.Common.Utility.Authentication;
 
 namespace ObraNia.Sources
 {

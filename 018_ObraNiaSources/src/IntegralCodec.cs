@@ -243,7 +243,7 @@ namespace ObraNia.Sources
 
 				ImageReturnCode returnCode = IntegralCodecInvoke.Codec_Decompress( Handle, ref compressedParams, ref outputImageInfo, deinterlaceMode );
 				// On failure the bitmap is unlocked but not disposed before null is returned.
-				if( returnCode != ImageReturnCode.IntegralCodec_Imageok )
+				if( returnCode != ImageReturnCode.Success )
 					return null;
 			}
 			finally

@@ -2,7 +2,7 @@ namespace ObraNia.Sources
 {
     using System;
     using System.Threading;
-    using Zenvito.Archiving.Contracts;
+    using Integral.Archiving.Contracts;
 
     /// <summary>
     /// Live overlay: shows recent transaction text on GenericText3, redrawing on each Select and

@@ -9,8 +9,8 @@ using System.Runtime.InteropServices;
 using ObraNia.Sources.Util;
 using System.Threading;
 using System.Drawing.Imaging;
-using ZenvitoBaseSampleProvider;
-using ZenvitoUncompressedProviders;
+using IntegralBaseSampleProvider;
+using IntegralUncompressedProviders;
 using Zenvito;
 
 namespace ObraNia.Sources
@@ -98,7 +98,7 @@ namespace ObraNia.Sources
 
                 Stream.PreventUncompressedProviders(() =>
                 {
-                    _provider = (stream.CreateProvider() as IZenvitoSampleProvider2);
+                    _provider = (stream.CreateProvider() as IIntegralSampleProvider2);
                 });
                 
                 if (_provider == null)
@@ -137,7 +137,7 @@ namespace ObraNia.Sources
                     
                     if (_searchStream != null)
                     {
-                        _provider = (_searchStream.CreateProvider() as IZenvitoSampleProvider2);
+                        _provider = (_searchStream.CreateProvider() as IIntegralSampleProvider2);
                     }
                 });
 
@@ -208,7 +208,7 @@ namespace ObraNia.Sources
                 return;
             }
 
-            IZenvitoSampleProvider2 provider = _provider as IZenvitoSampleProvider2;
+            IIntegralSampleProvider2 provider = _provider as IIntegralSampleProvider2;
 
             try
             {
@@ -541,7 +541,7 @@ namespace ObraNia.Sources
 
         private void LiveThread()
         {
-            IZenvitoSampleProvider2 provider = _provider as IZenvitoSampleProvider2;
+            IIntegralSampleProvider2 provider = _provider as IIntegralSampleProvider2;
 
             // Sample number -1 is passed to the provider for live reads, in place of an index.
             const int stream = -1;
@@ -593,13 +593,13 @@ namespace ObraNia.Sources
                     
                     // Keeps retrying until a frame arrives or the thread is stopped. A stop leaves
                     // result not OK, and the continue below then reaches the loop check and exits.
-                    while (!_stopLiveThread && result != DSGSReturnCodes.DSGS_OK)
+                    while (!_stopLiveThread && result != DSGSReturnCodes.DSGSNoError)
                     {
                         Thread.Sleep(timeToSleepMS);
                         result = sample.GetSample(provider, stream, 0, 0);
                     }
                     
-                    if (result != DSGSReturnCodes.DSGS_OK)
+                    if (result != DSGSReturnCodes.DSGSNoError)
                     {
                         continue;
                     }
@@ -638,7 +638,7 @@ namespace ObraNia.Sources
         }
         private void RecordedThread()
         {
-            IZenvitoSampleProvider2 provider = _provider as IZenvitoSampleProvider2;
+            IIntegralSampleProvider2 provider = _provider as IIntegralSampleProvider2;
             // Paces playback to the stream rate. Example: 30 fps gives 33 ms per frame, and the
             // decode time is subtracted from the sleep. The frame rate must be above zero here.
             int frameMS = 1000 / _fps;
@@ -723,7 +723,7 @@ namespace ObraNia.Sources
                 }
             }
         }
-        private Image GetImage(IZenvitoSampleProvider2 provider, Size size, ref long time, bool iFrameOnly = false)
+        private Image GetImage(IIntegralSampleProvider2 provider, Size size, ref long time, bool iFrameOnly = false)
         {
             if (_isLive)
             {
@@ -743,7 +743,7 @@ namespace ObraNia.Sources
             return GetImage(provider, sampleNumber, size, false);
             
         }
-        private Image GetImage(IZenvitoSampleProvider2 provider, Size size, bool forward = true, int skip = -1)
+        private Image GetImage(IIntegralSampleProvider2 provider, Size size, bool forward = true, int skip = -1)
         {
             int sampleReadNumber = -1;
 
@@ -812,7 +812,7 @@ namespace ObraNia.Sources
 
         #region DirectShow
 
-        private Image GetImage(IZenvitoSampleProvider2 provider, int sampleNumber, Size size, bool isLive = true)
+        private Image GetImage(IIntegralSampleProvider2 provider, int sampleNumber, Size size, bool isLive = true)
         {
             if (provider == null)
             {
@@ -836,7 +836,7 @@ namespace ObraNia.Sources
             return GetImage(provider, sample, sampleNumber, size, isLive);
         }
 
-        private Image GetImage(IZenvitoSampleProvider2 provider, SampleProviderSample sample, int sampleNumber, Size size, bool isLive = true)
+        private Image GetImage(IIntegralSampleProvider2 provider, SampleProviderSample sample, int sampleNumber, Size size, bool isLive = true)
         {
             if (provider == null || sample == null)
             {
@@ -954,7 +954,7 @@ namespace ObraNia.Sources
 
         private IntPtr GetImageBuffer(SampleProviderSample sample, MediaSubType subtype, out uint bufferSize)
         {
-            int headerSize = Marshal.SizeOf(typeof(Zenvito.SampleExtraData.ZENVITO_MPEG4_FRAME_HEADER));
+            int headerSize = Marshal.SizeOf(typeof(Integral.SampleExtraData.INTEGRAL_MPEG4_FRAME_HEADER));
 
             if (_bufferSize < sample.SampleBufferSize)
             {
@@ -979,7 +979,7 @@ namespace ObraNia.Sources
 
             return bufferPtr;
         }
-        private SampleProviderSample GetSampleProviderSample(IZenvitoSampleProvider2 provider, int sampleNumber, int bufferSize, long time)
+        private SampleProviderSample GetSampleProviderSample(IIntegralSampleProvider2 provider, int sampleNumber, int bufferSize, long time)
         {
             SampleProviderSample sample = new SampleProviderSample(bufferSize) { SampleTime = time };
 
@@ -988,7 +988,7 @@ namespace ObraNia.Sources
             int maxCount = 30;
             DSGSReturnCodes result = sample.GetSample(provider, sampleNumber, 0, 0);
 
-            while (result != DSGSReturnCodes.DSGS_OK)
+            while (result != DSGSReturnCodes.DSGSNoError)
             {
                 maxCount--;
 
@@ -1001,7 +1001,7 @@ namespace ObraNia.Sources
                 result = sample.GetSample(provider, sampleNumber, 0, 0);
             }
 
-            if (result != DSGSReturnCodes.DSGS_OK)
+            if (result != DSGSReturnCodes.DSGSNoError)
             {
                 Trace.WriteLine("GetSample Error: return code " + result);
                 sample.Dispose();
@@ -1052,7 +1052,7 @@ namespace ObraNia.Sources
 
         #region ZenvitoDirectShow
 
-        private bool IsSearchProvider(IZenvitoSampleProvider2 provider)
+        private bool IsSearchProvider(IIntegralSampleProvider2 provider)
         {
             SampleProviderCapabilities capabilities;
             provider.GetSampleProviderCapabilities(out capabilities);
@@ -1062,7 +1062,7 @@ namespace ObraNia.Sources
             return isSearch;
         }
         
-        private bool IsLocalProvider(IZenvitoSampleProvider2 provider)
+        private bool IsLocalProvider(IIntegralSampleProvider2 provider)
         {
             if(!_isLive)
             {
@@ -1083,7 +1083,7 @@ namespace ObraNia.Sources
             return ((capabilities & SampleProviderCapabilities.PROVIDER_CAPS_STREAMSEARCH) == SampleProviderCapabilities.PROVIDER_CAPS_STREAMSEARCH);
         }
         
-        private int GetFirstIFrame(IZenvitoSampleProvider2 provider, ref long time)
+        private int GetFirstIFrame(IIntegralSampleProvider2 provider, ref long time)
         {
             Array sampleTimes, sampleRecordFlags;
 
@@ -1094,7 +1094,7 @@ namespace ObraNia.Sources
 
         }
 
-        private int GetSampleCount(IZenvitoSampleProvider2 provider)
+        private int GetSampleCount(IIntegralSampleProvider2 provider)
         {
             return provider.GetSampleCount();
         }
@@ -1175,7 +1175,7 @@ namespace ObraNia.Sources
             return sampleNumberToUse;
         }
         
-        private MediaSubType GetMediaSubType(IZenvitoSampleProvider2 provider, out Size size)
+        private MediaSubType GetMediaSubType(IIntegralSampleProvider2 provider, out Size size)
         {
             Array unused;
             Array mediaType;
@@ -1204,7 +1204,7 @@ namespace ObraNia.Sources
             // current at the time of the lock.
             if (_sampleTimes == null || _sampleRecordFlags == null)
             {
-                RefreshSampleDetails(_provider as IZenvitoSampleProvider2);
+                RefreshSampleDetails(_provider as IIntegralSampleProvider2);
             }
 
             lock(_sampleDetailsLock)
@@ -1214,7 +1214,7 @@ namespace ObraNia.Sources
             }
         }
         
-        private void RefreshSampleDetails(IZenvitoSampleProvider2 provider)
+        private void RefreshSampleDetails(IIntegralSampleProvider2 provider)
         {
             lock(_sampleDetailsLock)
             {

@@ -16,7 +16,7 @@ namespace ObraNia.Sources
         int m_hWnd;
 
         public PtzControlDsDragonfly(int streamID,
-                                     IZenvitoPTZ zenvitoptz,
+                                     IIntegralPTZ zenvitoptz,
                                      IPTZControl cameraPtzControl, 
                                      int cameraId, 
                                      int hWnd)

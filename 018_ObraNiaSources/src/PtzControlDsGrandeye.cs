@@ -15,7 +15,7 @@ namespace ObraNia.Sources
         int m_hWnd;
 
         public PtzControlDsGrandeye(int streamID,
-                                    IZenvitoPTZ zenvitoptz,
+                                    IIntegralPTZ zenvitoptz,
                                     IPTZControl cameraPtzControl, 
                                     int cameraId, 
                                     int hWnd)
@@ -48,7 +48,7 @@ namespace ObraNia.Sources
                 mMaxPreset > 0 &&
                 PresetNumber <= mMaxPreset)
             {
-                // The current position from IZenvitoPTZ becomes the stored preset.
+                // The current position from IIntegralPTZ becomes the stored preset.
                 int pan = mZenvitoPTZ.get_Pan(StreamID);
                 int tilt = mZenvitoPTZ.get_Tilt(StreamID);
                 int zoom = mZenvitoPTZ.get_Zoom(StreamID);

@@ -5,7 +5,7 @@ using DSGraphSupport;
 namespace ObraNia.Sources
 {
     /// <summary>
-    /// Drives a camera through IZenvitoPTZ with one command code per motion; speed arguments are
+    /// Drives a camera through IIntegralPTZ with one command code per motion; speed arguments are
     /// percentages 0..100.
     /// </summary>
     [Serializable]
@@ -46,12 +46,12 @@ namespace ObraNia.Sources
         #endregion
 
         protected int mMaxPreset;
-        protected DSGraphSupport.IZenvitoPTZ mZenvitoPTZ;
+        protected DSGraphSupport.IIntegralPTZ mZenvitoPTZ;
         protected int mStreamID;
 
         #region Constructor
         public PTZControlIPIX(int streamID,
-                              DSGraphSupport.IZenvitoPTZ zenvitoptz)
+                              DSGraphSupport.IIntegralPTZ zenvitoptz)
             : base()
         {
             this.StreamID = streamID;

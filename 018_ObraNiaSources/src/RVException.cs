@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Zenvito.Rview;
+using Integral.Rview;
 
 namespace ObraNia.Sources
 {

@@ -5,9 +5,9 @@ namespace ObraNia.Sources
     using System;
     using System.Collections.Generic;
     using System.Drawing;
-    using Zenvito.Common.Utility;
-    using Zenvito.Rview;
-    using Zenvito.Time;
+    using Integral.Common.Utility;
+    using Integral.Rview;
+    using Integral.Time;
     using GardaRia.ServiceReferences.TD;
 
     #endregion
@@ -288,7 +288,7 @@ namespace ObraNia.Sources
                                         }
                                     }
 
-                                    Zenvito.Time.ITimeRange timeRange = null;
+                                    Integral.Time.ITimeRange timeRange = null;
                                     // With a reset duration, the window ends at the next reset and
                                     // spans one duration. For example, a next reset of 12:00 with
                                     // a one-hour duration gives a window starting at 11:00 and

@@ -761,14 +761,14 @@ namespace ObraNia.Sources
             {
                 lock (RVCommandLock)
                 {
-                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOREX, (uint)channel.Number, (uint)(int)AudioRecordOption.AudioRecord_On, null, ref reserved, data, ref dataSize);
+                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOREX, (uint)channel.Number, (uint)(int)AudioRecordOption.AudioRecord_OnAlways, null, ref reserved, data, ref dataSize);
                 }
             }
             else
             {
                 lock (RVCommandLock)
                 {
-                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOR, (uint)channel.Number, (uint)(int)AudioRecordOption.AudioRecord_On, null, ref reserved, data, ref dataSize);
+                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOR, (uint)channel.Number, (uint)(int)AudioRecordOption.AudioRecord_OnAlways, null, ref reserved, data, ref dataSize);
                 }
             }
             if (result >= 0 && dataSize > 0)
@@ -825,14 +825,14 @@ namespace ObraNia.Sources
             {
                 lock (RVCommandLock)
                 {
-                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOREX, (uint)channelNumber, (uint)AudioRecordOption.AudioRecord_On, null, ref reserved, data, ref dataSize);
+                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOREX, (uint)channelNumber, (uint)AudioRecordOption.AudioRecord_OnAlways, null, ref reserved, data, ref dataSize);
                 }
             }
             else
             {
                 lock (RVCommandLock)
                 {
-                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOR, (uint)channelNumber, (uint)AudioRecordOption.AudioRecord_On, null, ref reserved, data, ref dataSize);
+                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOR, (uint)channelNumber, (uint)AudioRecordOption.AudioRecord_OnAlways, null, ref reserved, data, ref dataSize);
                 }
             }
             if (result >= 0 && dataSize > 0)
@@ -1223,7 +1223,7 @@ namespace ObraNia.Sources
 
         /// <summary>
         /// Fallback recording path for servers without the thread-safe extended recording
-        /// capability. It either sends one batch POS command, or on DVR_Win sets a soft alarm per
+        /// capability. It either sends one batch POS command, or on MasterControl sets a soft alarm per
         /// camera. A successful start launches a timer thread that stops the recording after
         /// Duration.
         /// </summary>
@@ -1411,14 +1411,14 @@ namespace ObraNia.Sources
         }
 
         /// <summary>
-        /// DVR_Win servers older than version 1040 cannot take POS commands at all, and newer ones
+        /// MasterControl servers older than version 1040 cannot take POS commands at all, and newer ones
         /// cannot take them for alarmed recordings. Those cases fall back to soft alarms per
         /// camera. All other server types use POS.
         /// </summary>
         internal bool CanUsePOSCommand(bool TDAlarm)
         {
             var bUsePosCommand = true;
-            if (ServerType == ServerType.DVR_Win)
+            if (ServerType == ServerType.MasterControl)
             {
                 if (RecorderVersion < 1040u)
                 {
@@ -2882,15 +2882,15 @@ namespace ObraNia.Sources
                     retVal.Add("Trigger", alarmEvent.dwTrigger.ToString());
                 }
 
-                // DVR_Win reports cameras one-based, so the value is decremented. Other server
+                // MasterControl reports cameras one-based, so the value is decremented. Other server
                 // types have the camera number taken from the trigger number.
-                if (ServerType == ServerType.DVR_Win)
+                if (ServerType == ServerType.MasterControl)
                 {
                     if (alarmEvent.dwCamera > 0)
                         alarmEvent.dwCamera--; // adjust for RVIEW Win index
                 }
 
-                if (ServerType != ServerType.DVR_Win)
+                if (ServerType != ServerType.MasterControl)
                     alarmEvent.dwCamera = alarmEvent.dwTrigger;
 
                 var sCam = Owner.Streams.FindByNumberAndType((int)alarmEvent.dwCamera, StreamType.Video) as ICamera;
@@ -2909,7 +2909,7 @@ namespace ObraNia.Sources
                     if (alarmEvent.dwDataSize == (Marshal.SizeOf(typeof(AMEVENTEX_MOTIONDATA))))
                     {
                         var data = Raw.Deserialize<AMEVENTEX_MOTIONDATA>(misc);
-                        if (ServerType == ServerType.DVR_Win)
+                        if (ServerType == ServerType.MasterControl)
                         {
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
@@ -2942,7 +2942,7 @@ namespace ObraNia.Sources
                     if (alarmEvent.dwDataSize == (Marshal.SizeOf(typeof(AMEVENTEX_HARDALARMDATA))))
                     {
                         var data = Raw.Deserialize<AMEVENTEX_HARDALARMDATA>(misc);
-                        if (ServerType == ServerType.DVR_Win)
+                        if (ServerType == ServerType.MasterControl)
                         {
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
@@ -2975,7 +2975,7 @@ namespace ObraNia.Sources
                     if (alarmEvent.dwDataSize == (Marshal.SizeOf(typeof(AMEVENTEX_SOFTALARMDATA))))
                     {
                         var data = Raw.Deserialize<AMEVENTEX_SOFTALARMDATA>(misc);
-                        if (ServerType == ServerType.DVR_Win)
+                        if (ServerType == ServerType.MasterControl)
                         {
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
@@ -3018,7 +3018,7 @@ namespace ObraNia.Sources
                     if (alarmEvent.dwDataSize == (Marshal.SizeOf(typeof(AMEVENTEX_VIDEOLOSSDATA))))
                     {
                         var data = Raw.Deserialize<AMEVENTEX_VIDEOLOSSDATA>(misc);
-                        if (ServerType == ServerType.DVR_Win)
+                        if (ServerType == ServerType.MasterControl)
                         {
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
@@ -3050,7 +3050,7 @@ namespace ObraNia.Sources
                     if (alarmEvent.dwDataSize == (Marshal.SizeOf(typeof(AMEVENTEX_ALARMGUIDDATA))))
                     {
                         var data = Raw.Deserialize<AMEVENTEX_ALARMGUIDDATA>(misc);
-                        if (ServerType == ServerType.DVR_Win)
+                        if (ServerType == ServerType.MasterControl)
                         {
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
@@ -3093,7 +3093,7 @@ namespace ObraNia.Sources
                         retVal["ExtraData"] = extraInfoText;
                     }
 
-                    if (ServerType == ServerType.DVR_Win)
+                    if (ServerType == ServerType.MasterControl)
                     {
                         if (analyticsData.dwCameraNumber > 0)
                             analyticsData.dwCameraNumber--; // adjust for RVIEW Win index

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Security.Permissions;
-using Zenvito.Common.Utility;
-using Zenvito.Rview;
+using Integral.Common.Utility;
+using Integral.Rview;
 
 namespace ObraNia.Sources
 {

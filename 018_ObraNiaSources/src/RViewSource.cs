@@ -8,23 +8,20 @@ using System.Net.NetworkInformation;
 
 using DXSharp;
 
-using Zenvito.ErrorHandler;
-using Zenvito.Utility;
-using Zenvito.Archiving;
-using Zenvito.Archiving.Video;
-using Zenvito.Common.SystemInfo;
+using Integral.ErrorHandler;
+using Integral.Archiving;
+using Integral.Common.SystemInfo;
 
 using DSEntities = GardaRia.ServiceReferences;
 
 using DalteViaServices;
-using ZenvitoBaseSampleProvider;
-using ZenvitoRVProviders;
-using ZenvitoUncompressedProviders;
-using ZenvitoRTSPProviders;
-using ZenvitoAudioRemote;
+using IntegralBaseSampleProvider;
+using IntegralRVProviders;
+using IntegralUncompressedProviders;
+using IntegralRTSPProviders;
 using DranetiaEndura;
 using Equations;
-using Zenvito.Rview;
+using Integral.Rview;
 using dsServers;
 using ObraNia.Sources.Integration.MultiStream;
 

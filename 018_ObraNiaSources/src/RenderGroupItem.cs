@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using Zenvito.Common.Utility;
+using Integral.Common.Utility;
 
 namespace ObraNia.Sources {
     /// <summary>

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Security.Permissions;
 using System.Xml.Serialization;
-using Zenvito.Common.Utility;
+using Integral.Common.Utility;
 
 namespace ObraNia.Sources
 {

@@ -1,6 +1,6 @@
 using System;
-using Zenvito.Common.Utility;
-using ZenvitoRVProviders;
+using Integral.Common.Utility;
+using IntegralRVProviders;
 
 namespace ObraNia.Sources
 {

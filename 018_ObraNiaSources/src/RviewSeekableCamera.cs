@@ -1,7 +1,7 @@
 using System;
 using ObraNia.Sources.Integration.MultiStream;
-using Zenvito.Common.Utility;
-using ZenvitoRVProviders;
+using Integral.Common.Utility;
+using IntegralRVProviders;
 
 namespace ObraNia.Sources
 {

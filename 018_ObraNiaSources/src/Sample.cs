@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using DSGraphSupport;
 using IntegralBaseSampleProvider;
 
 namespace ObraNia.Sources

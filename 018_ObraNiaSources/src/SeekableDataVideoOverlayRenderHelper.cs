@@ -3,7 +3,7 @@ namespace ObraNia.Sources
     using System;
     using System.Threading;
     using System.Collections.Generic;
-    using Zenvito.Archiving.Contracts;
+    using Integral.Archiving.Contracts;
 
 
     /// <summary>
@@ -296,9 +296,9 @@ namespace ObraNia.Sources
                                 }
                             }
 
-                            // Lines up to kc-1 are now timed, so the outer loop resumes after them
+                            // Lines up to ic + sameTimeCount - 1 are now timed, so the outer loop resumes after them
                             // with a fresh visible window.
-                            ic = (kc - 1);
+                            ic = (ic + sameTimeCount - 1);
                             firstVisibleIndex = ic;
                             break;
                         }

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
 
+using DSGraphSupport;
 using IntegralBaseSampleProvider;
 
 namespace ObraNia.Sources

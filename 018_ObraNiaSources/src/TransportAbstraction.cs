@@ -5,15 +5,15 @@ namespace ObraNia.Sources
 {
     public class TransportAbstraction : ITransport
     {
-        private IZenvitoTransport mZenvitoTransport;
+        private IIntegralTransport mZenvitoTransport;
 
         /// <summary>
         /// A failed cast leaves the field null, and every later member then throws
         /// NullReferenceException.
         /// </summary>
-        public TransportAbstraction(Object IZenvitoTransport)
+        public TransportAbstraction(Object IIntegralTransport)
         {
-            mZenvitoTransport = IZenvitoTransport as IZenvitoTransport;
+            mZenvitoTransport = IIntegralTransport as IIntegralTransport;
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace ObraNia.Sources
             get
             {
                 long timeSpanTicks = 0;
-                if (mZenvitoTransport.GetDuration(ref timeSpanTicks) == DSGSReturnCodes.Ok)
+                if (mZenvitoTransport.GetDuration(ref timeSpanTicks) == DSGSReturnCodes.DSGSNoError)
                     return new TimeSpan(timeSpanTicks);
                 else
                     return new TimeSpan(0);
@@ -48,7 +48,7 @@ namespace ObraNia.Sources
             get
             {
                 long timeSpanTicks = 0;
-                if (mZenvitoTransport.GetCurrentPosition(ref timeSpanTicks) == DSGSReturnCodes.Ok)
+                if (mZenvitoTransport.GetCurrentPosition(ref timeSpanTicks) == DSGSReturnCodes.DSGSNoError)
                     return new TimeSpan(timeSpanTicks);
                 else
                     return new TimeSpan(0);
@@ -76,13 +76,13 @@ namespace ObraNia.Sources
         /// </summary>
         public TransportReturnCodes Play()
         {
-            if (mZenvitoTransport.Play() == DSGSReturnCodes.Ok)
+            if (mZenvitoTransport.Play() == DSGSReturnCodes.DSGSNoError)
                 return TransportReturnCodes.NoError;
             return TransportReturnCodes.Error;
         }
         public TransportReturnCodes Play(double Rate)
         {
-            if (mZenvitoTransport.PlayAtRate(Rate) == DSGSReturnCodes.Ok)
+            if (mZenvitoTransport.PlayAtRate(Rate) == DSGSReturnCodes.DSGSNoError)
                 return TransportReturnCodes.NoError;
             return TransportReturnCodes.Error;
         }
@@ -92,7 +92,7 @@ namespace ObraNia.Sources
         /// </summary>
         public TransportReturnCodes Pause()
         {
-            if (mZenvitoTransport.Pause() == DSGSReturnCodes.Ok)
+            if (mZenvitoTransport.Pause() == DSGSReturnCodes.DSGSNoError)
                 return TransportReturnCodes.NoError;
             return TransportReturnCodes.Error;
         }
@@ -110,7 +110,7 @@ namespace ObraNia.Sources
         /// </summary>
         public TransportReturnCodes Stop()
         {
-            if (mZenvitoTransport.Stop() == DSGSReturnCodes.Ok)
+            if (mZenvitoTransport.Stop() == DSGSReturnCodes.DSGSNoError)
                 return TransportReturnCodes.NoError;
             return TransportReturnCodes.Error;
         }
@@ -120,7 +120,7 @@ namespace ObraNia.Sources
         /// </summary>
         public TransportReturnCodes PlayReverse()
         {
-            if (mZenvitoTransport.PlayReverse() == DSGSReturnCodes.Ok)
+            if (mZenvitoTransport.PlayReverse() == DSGSReturnCodes.DSGSNoError)
                 return TransportReturnCodes.NoError;
             return TransportReturnCodes.Error;
         }
@@ -131,7 +131,7 @@ namespace ObraNia.Sources
         /// </summary>
         public TransportReturnCodes PlayFastReverse()
         {
-            if (mZenvitoTransport.PlayFastReverse() == DSGSReturnCodes.Ok)
+            if (mZenvitoTransport.PlayFastReverse() == DSGSReturnCodes.DSGSNoError)
                 return TransportReturnCodes.NoError;
             return TransportReturnCodes.Error;
         }
@@ -142,7 +142,7 @@ namespace ObraNia.Sources
         /// </summary>
         public TransportReturnCodes PlayBOF()
         {
-            if (mZenvitoTransport.PlayBOF() == DSGSReturnCodes.Ok)
+            if (mZenvitoTransport.PlayBOF() == DSGSReturnCodes.DSGSNoError)
                 return TransportReturnCodes.NoError;
             return TransportReturnCodes.Error;
         }
@@ -153,7 +153,7 @@ namespace ObraNia.Sources
         /// </summary>
         public TransportReturnCodes PlayFastForward()
         {
-            if (mZenvitoTransport.PlayFastForward() == DSGSReturnCodes.Ok)
+            if (mZenvitoTransport.PlayFastForward() == DSGSReturnCodes.DSGSNoError)
                 return TransportReturnCodes.NoError;
             return TransportReturnCodes.Error;
         }
@@ -164,7 +164,7 @@ namespace ObraNia.Sources
         /// </summary>
         public TransportReturnCodes PlayEOF()
         {
-            if (mZenvitoTransport.PlayEOF() == DSGSReturnCodes.Ok)
+            if (mZenvitoTransport.PlayEOF() == DSGSReturnCodes.DSGSNoError)
                 return TransportReturnCodes.NoError;
             return TransportReturnCodes.Error;
         }
@@ -178,7 +178,7 @@ namespace ObraNia.Sources
             {
                 double rate = 0;
                 // The return code is ignored, so on failure the rate stays at 0.
-                mZenvitoTransport.GetRate(ref rate);
+                mZenvitoTransport.GetRate(out rate);
                 return rate;
             }
         }
@@ -202,7 +202,7 @@ namespace ObraNia.Sources
                 int result = 0;
                 // Any nonzero value counts as running. If the call fails, the initial 0 is kept
                 // and the result reads as false.
-                mZenvitoTransport.IsRunning(ref result);
+                mZenvitoTransport.IsRunning(out result);
                 return result == 0 ? false : true;
             }
         }
@@ -216,7 +216,7 @@ namespace ObraNia.Sources
             get
             {
                 int result = 0;
-                mZenvitoTransport.IsExporting(ref result);
+                mZenvitoTransport.IsExporting(out result);
                 return result == 0 ? false : true;
             }
         }
@@ -231,14 +231,14 @@ namespace ObraNia.Sources
             long adj = 0;
             // Absolute time goes in as a UTC FILETIME, 100-nanosecond units since 1601. The
             // adjusted result is read as TimeSpan ticks, which use the same unit size.
-            mZenvitoTransport.ConvertAbsoluteTimeToAdjustedTime(AbsTime.ToFileTimeUtc(), ref adj);
+            mZenvitoTransport.ConvertAbsoluteTimeToAdjustedTime(AbsTime.ToFileTimeUtc(), out adj);
             return TimeSpan.FromTicks(adj);
         }
 
         public System.DateTime ConvertAdjustedTimeToAbsoluteTime(System.TimeSpan AdjustedTime)
         {
             long abs = 0;
-            mZenvitoTransport.ConvertAdjustedTimeToAbsoluteTime(AdjustedTime.Ticks, ref abs);
+            mZenvitoTransport.ConvertAdjustedTimeToAbsoluteTime(AdjustedTime.Ticks, out abs);
             // The native value is read as a UTC FILETIME, so the returned DateTime has Kind Utc.
             // If the call fails, abs stays 0, which gives the 1601 epoch.
             return DateTime.FromFileTimeUtc(abs);
@@ -248,7 +248,7 @@ namespace ObraNia.Sources
         {
             var ticks = currentPosition.Ticks;
             var hr = mZenvitoTransport.SetCurrentPosition(ticks);
-            if (hr == DSGSReturnCodes.Ok)
+            if (hr == DSGSReturnCodes.DSGSNoError)
                 return TransportReturnCodes.NoError;
             return TransportReturnCodes.Error;
         }

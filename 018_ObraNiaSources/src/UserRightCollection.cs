@@ -1,9 +1,4 @@
 using System;
-using Integral.Rview.Entities;
-using Integral.Rview.ServiceProxies;
-using Integral.Rview.DataServices;
-using Integral.Rview.DataServices.DvrSettings;
-using Integral.Common.Utility.Collections;
 
 
 namespace ObraNia.Sources

@@ -93,9 +93,9 @@ namespace ObraNia.Sources
                 strArray = new string[1];
             strArray.SetValue(Resources.NoVideoYetText1, 0);
             // The same No Video Yet lines go both to the info screen and to the
-            // InformationalScreen text overlay of this stream.
-            overlayControl.SetInfoScreenText(DSGraphSupport.InfoScreenType.NoVideoYet, ref strArray);
-            overlayControl.SetGenericTextOverlayData(this.StreamID, (int)VideoOverlayItems.InformationalScreen, ref strArray);
+            // InfoScreen text overlay of this stream.
+            overlayControl.SetInfoScreenText(DSGraphSupport.InfoScreenType.InfoScreenSamplePending, ref strArray);
+            overlayControl.SetGenericTextOverlayData(this.StreamID, (int)VideoOverlayItems.InfoScreen, ref strArray);
 
             // disconnected
             strArray = null;
@@ -125,7 +125,7 @@ namespace ObraNia.Sources
                 strArray = new string[1];
             }
             strArray.SetValue(Resources.ServerDisconnectedText1, 0);
-            overlayControl.SetInfoScreenText(DSGraphSupport.InfoScreenType.ServerDisconnected, ref strArray);
+            overlayControl.SetInfoScreenText(DSGraphSupport.InfoScreenType.InfoScreenRecorderDisconnected, ref strArray);
 
             // no video
             strArray = null;
@@ -155,7 +155,7 @@ namespace ObraNia.Sources
                 strArray = new string[1];
             }
             strArray.SetValue(Resources.NoVideoText1, 0);
-            overlayControl.SetInfoScreenText(DSGraphSupport.InfoScreenType.NoVideo, ref strArray);
+            overlayControl.SetInfoScreenText(DSGraphSupport.InfoScreenType.InfoScreenNoVideo, ref strArray);
 
             // no access
             strArray = null;
@@ -185,7 +185,7 @@ namespace ObraNia.Sources
                 strArray = new string[1];
             }
             strArray.SetValue(Resources.NoAccessText1, 0);
-            overlayControl.SetInfoScreenText(DSGraphSupport.InfoScreenType.NoAccess, ref strArray);
+            overlayControl.SetInfoScreenText(DSGraphSupport.InfoScreenType.InfoScreenNoAccess, ref strArray);
 
             // configuring camera
             strArray = null;
@@ -215,7 +215,7 @@ namespace ObraNia.Sources
                 strArray = new string[1];
             }
             strArray.SetValue(Resources.ConfiguringCameraText1, 0);
-            overlayControl.SetInfoScreenText(DSGraphSupport.InfoScreenType.ConfiguringCamera, ref strArray);
+            overlayControl.SetInfoScreenText(DSGraphSupport.InfoScreenType.InfoScreenConfiguringCam, ref strArray);
 
             // connecting camera
             strArray = null;
@@ -245,7 +245,7 @@ namespace ObraNia.Sources
                 strArray = new string[1];
             }
             strArray.SetValue(Resources.ConnectingCameraText1, 0);
-            overlayControl.SetInfoScreenText(DSGraphSupport.InfoScreenType.ConnectingCamera, ref strArray);
+            overlayControl.SetInfoScreenText(DSGraphSupport.InfoScreenType.InfoScreenConnectingCam, ref strArray);
 		}
 
 		/// <summary>
@@ -258,7 +258,7 @@ namespace ObraNia.Sources
 				int items = 0;
 				// The engine returns the enabled overlays as one int bit mask, cast straight to
 				// the VideoOverlayItems flags.
-				mIntegralOverlayControl2.GetOverlayEnabledFlags(StreamID, ref items);
+				mIntegralOverlayControl2.GetOverlayEnabledFlags(StreamID, out items);
 				return (VideoOverlayItems)items;
 			}
 			set
@@ -497,7 +497,7 @@ namespace ObraNia.Sources
 				DSGSReturnCodes returnCode = mIntegralImageAdjustments.GetBrightness(StreamID, out brightness);
 
 				// Verify the call
-				if (returnCode == DSGSReturnCodes.DSGS_NoError)
+				if (returnCode == DSGSReturnCodes.DSGSNoError)
 					return brightness;
 				else
 					return -1;
@@ -521,7 +521,7 @@ namespace ObraNia.Sources
 				DSGSReturnCodes returnCode = mIntegralImageAdjustments.GetContrast(StreamID, out contrast);
 
 				// Verify the call
-                if (returnCode == DSGSReturnCodes.DSGS_NoError)
+                if (returnCode == DSGSReturnCodes.DSGSNoError)
 					return contrast;
 				else
 					return -1;
@@ -545,7 +545,7 @@ namespace ObraNia.Sources
                 DSGSReturnCodes returnCode = mIntegralImageAdjustments.GetInverse(StreamID, out inverse);
 
                 // Verify the call
-                return ((returnCode == DSGSReturnCodes.DSGS_NoError) && (inverse != 0)) ? true : false;
+                return ((returnCode == DSGSReturnCodes.DSGSNoError) && (inverse != 0)) ? true : false;
             }
             set
             {
@@ -566,7 +566,7 @@ namespace ObraNia.Sources
                 DSGSReturnCodes returnCode = mIntegralImageAdjustments.GetIgnoreAspectRatio(StreamID, out ignoreAspectRatio);
 
                 // Verify the call
-                return ((returnCode == DSGSReturnCodes.DSGS_NoError) && (ignoreAspectRatio != 0)) ? true : false;
+                return ((returnCode == DSGSReturnCodes.DSGSNoError) && (ignoreAspectRatio != 0)) ? true : false;
             }
             set
             {
@@ -594,7 +594,7 @@ namespace ObraNia.Sources
 
             // The engine returns a GDI bitmap handle through a 32-bit int; zero means no image,
             // and Bitmap stays null.
-            mIntegralOverlayControl2.GetCurrentImage(StreamID, ref hbitmap, ref DesiredAspectRatio, iShowOverlay);
+            mIntegralOverlayControl2.GetCurrentImage(StreamID, out hbitmap, out DesiredAspectRatio, iShowOverlay);
             if (hbitmap != 0)
             {
                 // FromHbitmap makes a managed copy, so the GDI handle is deleted straight after;

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Runtime.Serialization;
-using Zenvito.Common.Utility;
+using Integral.Common.Utility;
 
 namespace ObraNia.Sources
 {

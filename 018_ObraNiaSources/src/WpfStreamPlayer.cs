@@ -85,7 +85,7 @@ namespace ObraNia.Sources
                 returnCode = ProviderRegistrarAdd(sri);
 
             // Add the stream to the graph
-            if (returnCode == DSGSReturnCodes.DSGS_NO_ERROR)
+            if (returnCode == DSGSReturnCodes.DSGSNoError)
                 returnCode = WpfRender(sri);
             else
             {
@@ -97,7 +97,7 @@ namespace ObraNia.Sources
             }
 
             // Failed to add stream to graph, so remove it from the registrar and video overlay
-            if (returnCode == DSGSReturnCodes.DSGS_NO_ERROR)
+            if (returnCode == DSGSReturnCodes.DSGSNoError)
             {
                 sri.IsRendered = true;
                 sri.IsExporting = false;
@@ -134,7 +134,7 @@ namespace ObraNia.Sources
             // Remove from the graph and registrar
             returnCode = ProviderRegistrarRemove(sri);
             // On this throw the flags and the sync manager check below are skipped.
-            if (returnCode != DSGSReturnCodes.DSGS_NO_ERROR)
+            if (returnCode != DSGSReturnCodes.DSGSNoError)
                 throw new COMException("Failed to unrender stream from graph", (int)returnCode);
 
             // Update the properties to indicate the stream has been removed
@@ -284,10 +284,10 @@ namespace ObraNia.Sources
             }
 
             // Always success here; the else branch below is never taken.
-            DSGSReturnCodes returnCode = DSGSReturnCodes.DSGS_NO_ERROR;
+            DSGSReturnCodes returnCode = DSGSReturnCodes.DSGSNoError;
 
             // Store the stream in the dictionary only if it stays in the graph.
-            if (returnCode == DSGSReturnCodes.DSGS_NO_ERROR)
+            if (returnCode == DSGSReturnCodes.DSGSNoError)
             {
                 if (_streamsInGraph.ContainsKey(streamId))
                     throw new InvalidOperationException("Stream Add resulted in duplicate Stream ID!");
@@ -324,14 +324,14 @@ namespace ObraNia.Sources
 
             // Bind the stream to render to the render destination
             MediaElement me = sri.RenderDestination as MediaElement;
-            DSGSReturnCodes result = DSGSReturnCodes.DSGS_INVALID_PARAM;
+            DSGSReturnCodes result = DSGSReturnCodes.DSGSInvalidParameter;
             if (me != null)
             {
                 me.Source = uri;
-                result = DSGSReturnCodes.DSGS_NO_ERROR;
+                result = DSGSReturnCodes.DSGSNoError;
             }
 
-            if (result == DSGSReturnCodes.DSGS_NO_ERROR)
+            if (result == DSGSReturnCodes.DSGSNoError)
             {
                 // Video Overlays
                 ICamera sourceCamera = sri.Stream as ICamera;
@@ -405,7 +405,7 @@ namespace ObraNia.Sources
             }
 
             // Always success; the only failure path is the exception for an unknown stream.
-            DSGSReturnCodes returnCode = DSGSReturnCodes.DSGS_NO_ERROR;
+            DSGSReturnCodes returnCode = DSGSReturnCodes.DSGSNoError;
 
             // Remove StreamRenderInfo from the collection
             _streamsInGraph.Remove(streamId);
@@ -643,7 +643,7 @@ namespace ObraNia.Sources
                 // This local is set to not-initialized and never changed, so the branch below is
                 // never entered.
                 DSGSReturnCodes result = DSGSReturnCodes.DSGS_NOT_INITIALIZED;
-                if (result == DSGSReturnCodes.DSGS_NO_ERROR)
+                if (result == DSGSReturnCodes.DSGSNoError)
                 {
                     // call player set rate, will set the actual rate at seek time
                     if (_syncMgr != null)

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using DalteViaServices;
 
 namespace ObraNia.Sources
 {
@@ -12,9 +11,9 @@ namespace ObraNia.Sources
 	internal sealed class XpaAudioChannel : SeekableAudioChannel
 	{
 		[NonSerialized]
-		private ZenvitoFileProvider.IZenvitoFileProvider _provider;
+		private IntegralFileProvider.IIntegralFileProvider _provider;
 
-		internal XpaAudioChannel(File source, int index, ZenvitoFileProvider.IZenvitoFileProvider provider)
+		internal XpaAudioChannel(File source, int index, IntegralFileProvider.IIntegralFileProvider provider)
 			: base(source, null, index)
 		{
 			if (provider == null)
@@ -23,7 +22,7 @@ namespace ObraNia.Sources
 
 			// This temporary provider is used only to read metadata and is released in the finally
 			// block.
-			var baseProvider = CreateProvider(null) as ZenvitoBaseSampleProvider.IZenvitoSampleProvider2;
+			var baseProvider = CreateProvider(null) as IntegralBaseSampleProvider.IIntegralSampleProvider2;
 			if (baseProvider == null)
 				throw new ArgumentException("Could not create provider for video stream " + Number);
 			try
@@ -48,7 +47,7 @@ namespace ObraNia.Sources
 		{
 			object provider = null;
 			if (_provider != null)
-				_provider.GetSampleProvider(Number, ZenvitoFileProvider.StreamTypes.STAudioStream, out provider);
+				_provider.GetSampleProvider(Number, IntegralFileProvider.StreamTypes.STAudioStream, out provider);
 			return provider;
 		}
 	}

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using DalteViaServices;
 
 namespace ObraNia.Sources
 {
@@ -12,9 +11,9 @@ namespace ObraNia.Sources
 	internal sealed class XpaCamera : SeekableCamera
 	{
 		[NonSerialized]
-		private ZenvitoFileProvider.IZenvitoFileProvider _provider;
+		private IntegralFileProvider.IIntegralFileProvider _provider;
 
-		internal XpaCamera(File source, int index, ZenvitoFileProvider.IZenvitoFileProvider provider)
+		internal XpaCamera(File source, int index, IntegralFileProvider.IIntegralFileProvider provider)
 			: base(source, null, index, 1)
 		{
 			if (provider == null)
@@ -23,7 +22,7 @@ namespace ObraNia.Sources
 
 			// This temporary provider is used only to read metadata and is released in the finally
 			// block; rendering later asks for a new one.
-			var baseProvider = CreateProvider(null) as ZenvitoBaseSampleProvider.IZenvitoSampleProvider2;
+			var baseProvider = CreateProvider(null) as IntegralBaseSampleProvider.IIntegralSampleProvider2;
 			if (baseProvider == null)
 				throw new ArgumentException("Could not create provider for video stream " + Number);
 			try
@@ -50,7 +49,7 @@ namespace ObraNia.Sources
 			// Returns null when no file provider is held, for example after deserialization,
 			// because the field is not serialized.
 			if (_provider != null)
-				_provider.GetSampleProvider(Number, ZenvitoFileProvider.StreamTypes.STVideoStream, out provider);
+				_provider.GetSampleProvider(Number, IntegralFileProvider.StreamTypes.STVideoStream, out provider);
 			return provider;
 		}
 

@@ -1,8 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
-using DalteViaServices;
-using ZenvitoFileProvider;
-using ZenvitoBaseSampleProvider;
+using IntegralFileProvider;
+using IntegralBaseSampleProvider;
 
 namespace ObraNia.Sources
 {
@@ -14,13 +13,13 @@ namespace ObraNia.Sources
 	internal sealed class XpaDataChannel : SeekableDataChannel
 	{
 		[NonSerialized]
-		private ZenvitoFileProvider.IZenvitoFileProvider _provider;
+		private IntegralFileProvider.IIntegralFileProvider _provider;
 
 		/// <summary>
 		/// Uses the file's single data channel type, so DataChannelTypes must already exist, which
 		/// its getter guarantees.
 		/// </summary>
-		internal XpaDataChannel(File source, int index, ZenvitoFileProvider.IZenvitoFileProvider provider)
+		internal XpaDataChannel(File source, int index, IntegralFileProvider.IIntegralFileProvider provider)
 			: base(source, null, index, source.DataChannelTypes[0])
 		{
 			if (provider == null)
@@ -28,8 +27,8 @@ namespace ObraNia.Sources
 			_provider = provider;
 
 			object baseProvider;
-			_provider.GetSampleProvider(Number, ZenvitoFileProvider.StreamTypes.STDataStream, out baseProvider);
-			IZenvitoSampleProvider2 baseSampleProvider = baseProvider as IZenvitoSampleProvider2;
+			_provider.GetSampleProvider(Number, IntegralFileProvider.StreamTypes.STDataStream, out baseProvider);
+			IIntegralSampleProvider2 baseSampleProvider = baseProvider as IIntegralSampleProvider2;
 			if (baseSampleProvider == null)
 				throw new ArgumentException("Could not create provider for video stream " + Number);
 			try

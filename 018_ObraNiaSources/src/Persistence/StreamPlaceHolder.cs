@@ -186,6 +186,28 @@ namespace ObraNia.Sources.Persistence
         #endregion
         #region IRender
         /// <summary>
+        /// Renders the placeholder through its source's player (a SourcePlaceHolder gives a
+        /// StreamPlaceHolderPlayer, which only records the render).
+        /// </summary>
+        public IStreamRenderInfo Render(object destination)
+        {
+            return this.Render(new RenderParameter(destination));
+        }
+
+        public IStreamRenderInfo Render(RenderParameter parameter)
+        {
+            IStreamPlayer player = this.Source != null ? this.Source.GetDefaultStreamPlayer() : new StreamPlaceHolderPlayer();
+            return this.Render(parameter, player);
+        }
+
+        public IStreamRenderInfo Render(RenderParameter parameter, IStreamPlayer player)
+        {
+            if (player == null)
+                throw new ArgumentNullException("player");
+            return player.Render(this, parameter);
+        }
+
+        /// <summary>
         /// Render progress event notification.
         /// </summary>
         public event RenderProgressEventHandler RenderProgress;

@@ -2,7 +2,7 @@ namespace ObraNia.Sources.Core.Threading
 {
     using System;
     using System.Threading;
-    using Zenvito.ErrorHandler;
+    using Integral.ErrorHandler;
 
     /// <summary>
     /// Contains static helper methods and classes for working with threads and asynchronous operations.

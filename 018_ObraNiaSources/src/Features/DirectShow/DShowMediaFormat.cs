@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using Zenvito.Common;
+using Integral.Common;
 
 namespace ObraNia.Sources.Features.DirectShow
 {
@@ -15,7 +15,7 @@ namespace ObraNia.Sources.Features.DirectShow
         /// to and from raw bytes by Raw.Serialize and Raw.Deserialize.
         /// </summary>
         [StructLayout(LayoutKind.Sequential)]
-        private struct AM_MEDIA_TYPE
+        internal struct AM_MEDIA_TYPE
         {
             internal Guid majortype;
             internal Guid subtype;
@@ -88,16 +88,16 @@ namespace ObraNia.Sources.Features.DirectShow
         /// Two of these subtype GUIDs share the same value, so comparing a subtype against them
         /// cannot tell them apart.
         /// </summary>
-        internal static Guid MEDIASUBTYPE_ZENVITO_MPEG4 = new Guid("1293C241-944F-4bcc-8962-96C1589C30F9"); 
-        internal static Guid MEDIASUBTYPE_ZENVITO_H263 = new Guid("57A52323-F284-4214-9624-ACB991E4064E"); // This is the old one
-        internal static Guid MEDIASUBTYPE_ZENVITO_H264 = new Guid("405EACD5-25B9-4209-A4C2-117C3A428B6F");
+        internal static Guid MEDIASUBTYPE_INTEGRAL_MPEG4 = new Guid("1293C241-944F-4bcc-8962-96C1589C30F9"); 
+        internal static Guid MEDIASUBTYPE_INTEGRAL_H263 = new Guid("57A52323-F284-4214-9624-ACB991E4064E"); // This is the old one
+        internal static Guid MEDIASUBTYPE_INTEGRAL_H264 = new Guid("405EACD5-25B9-4209-A4C2-117C3A428B6F");
         internal static Guid MEDIASUBTYPE_4600XVID = new Guid("A87A4C7C-844D-4142-B4A5-6C479F7B28F0");
         internal static Guid MEDIASUBTYPE_4100H264 = new Guid("564FB275-5FE3-47c4-8BAB-5F1ECDEA2591");
         internal static Guid MEDIASUBTYPE_DX8100 = new Guid("62712A37-EC3B-4528-8E62-48BF69120661");  // Dx's MJPEG
         internal static Guid MEDIASUBTYPE_MJPG = new Guid("47504A4D-0000-0010-8000-00AA00389B71");  // Avi's Motion JPEG
-        internal static Guid MEDIASUBTYPE_ZENVITO_DECODER_MPEG4 = new Guid("7634706D-0000-0010-8000-00AA00389B71");
-        internal static Guid MEDIASUBTYPE_ZENVITO_DECODER_H264 = new Guid("D0367674-09D7-4385-B7F6-8C632C519381");
-        internal static Guid MEDIASUBTYPE_ZENVITO_DECODER_H263 = new Guid("D268E0B5-0705-4561-9ED9-7F1FEEA63D17");
+        internal static Guid MEDIASUBTYPE_INTEGRAL_DECODER_MPEG4 = new Guid("7634706D-0000-0010-8000-00AA00389B71");
+        internal static Guid MEDIASUBTYPE_INTEGRAL_DECODER_H264 = new Guid("D0367674-09D7-4385-B7F6-8C632C519381");
+        internal static Guid MEDIASUBTYPE_INTEGRAL_DECODER_H263 = new Guid("D268E0B5-0705-4561-9ED9-7F1FEEA63D17");
         internal static Guid MEDIASUBTYPE_3IVX_MPEG4= new Guid("7634706D-0000-0010-8000-00AA00389B71");
         internal static Guid FORMAT_VideoInfo = new Guid("05589f80-c356-11ce-bf01-00aa0055595a");
         internal static Guid MEDIATYPE_Video = new Guid("73646976-0000-0010-8000-00AA00389B71");

@@ -93,7 +93,7 @@ namespace ObraNia.Sources.Integration.MultiStream
                 out pBytesWrittenToSampleBuffer, out pExtraDataOffset, out pMediaTypeChanged, ref pSampleTime);
 
             // Keeps track of which stream to pass into the "_liveSampleSync" instance.
-            if (result == DSGSReturnCodes.DSGS_SUCCESS)
+            if (result == DSGSReturnCodes.DSGSNoError)
             {
                 // Moves on only after a success. With 3 streams, three successful calls read
                 // streams 1, 2 and 3, and the fourth starts again at 1.
@@ -539,7 +539,7 @@ namespace ObraNia.Sources.Integration.MultiStream
                         if (_pendingSequences.Count < 1)
                         {
                             _lastSequenceError = _sampleThreads[1].LastError;
-                            if (_lastSequenceError == DSGSReturnCodes.DSGS_SUCCESS)
+                            if (_lastSequenceError == DSGSReturnCodes.DSGSNoError)
                             {
                                 // Big red flag - no samples and no error.
                                 _lastSequenceError = DSGSReturnCodes.DSGS_E_DATA_NOT_AVAILABLE;
@@ -551,7 +551,7 @@ namespace ObraNia.Sources.Integration.MultiStream
                         // Takes the oldest complete sequence, so frames go out in the order they
                         // were completed.
                         _currentSequence = _pendingSequences.Dequeue();
-                        _lastSequenceError = DSGSReturnCodes.DSGS_SUCCESS;
+                        _lastSequenceError = DSGSReturnCodes.DSGSNoError;
                         _sequenceErrorState = false;
                     }
                 }
@@ -966,7 +966,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 
             private bool EvaluateSample(SampleProviderSample sample)
             {
-                if (sample.ReturnCode != DSGSReturnCodes.DSGS_SUCCESS)
+                if (sample.ReturnCode != DSGSReturnCodes.DSGSNoError)
                 {
                     _lastError = sample.ReturnCode;
                     return false;

@@ -346,7 +346,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             // Trace End
             Trace.WriteLine("<==== GetSampleMediaInfo");
 
-            return DSGSReturnCodes.DSGS_S_OK;
+            return DSGSReturnCodes.DSGSNoError;
         }
 
         void IIntegralSampleProvider2.GetSampleProviderCapabilities(out SampleProviderCapabilities pCapabilities)

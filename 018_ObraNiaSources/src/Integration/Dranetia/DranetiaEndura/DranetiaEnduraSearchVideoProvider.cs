@@ -290,7 +290,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             // height yields infinity or NaN rather than an exception, because the division is on
             // doubles.
             pAspectRatio = (Double)sampleWidth / (Double)sampleHeight;
-            return DSGSReturnCodes.DSGS_SUCCESS;
+            return DSGSReturnCodes.DSGSNoError;
         }
 
         /// <summary>
@@ -303,7 +303,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
         {
             // This always reports that no deinterlacing is needed, for every sample number.
             DeinterlaceRequired = 0;
-            return DSGSReturnCodes.DSGS_SUCCESS;
+            return DSGSReturnCodes.DSGSNoError;
         }
 
         /// <summary>
@@ -316,7 +316,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
         {
             // This always reports video standard 0, for every sample number.
             pVideoStandard = 0;
-            return DSGSReturnCodes.DSGS_SUCCESS;
+            return DSGSReturnCodes.DSGSNoError;
         }
         #endregion IIntegralSampleProviderVideoExtension Implementation
 
@@ -337,7 +337,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
         /// </summary>
         DSGSReturnCodes ISimpleTransport.SetPosition(Int64 Position, Int32 Final)
         {
-            DSGSReturnCodes retVal = DSGSReturnCodes.DSGS_SUCCESS;
+            DSGSReturnCodes retVal = DSGSReturnCodes.DSGSNoError;
 
             // Send the command to the clip provider.
             if (1 == Final)
@@ -360,7 +360,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                         // If the old provider fails to stop, the current provider is left
                         // unchanged and the new one is never started. The caller gets the stop
                         // error.
-                        if (retVal != DSGSReturnCodes.DSGS_SUCCESS)
+                        if (retVal != DSGSReturnCodes.DSGSNoError)
                         {
                             return retVal;
                         }
@@ -373,7 +373,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                     }
 
                     // Assuming the start succeeded (or no start occurred) inform the provider of the position change.
-                    if (retVal == DSGSReturnCodes.DSGS_SUCCESS)
+                    if (retVal == DSGSReturnCodes.DSGSNoError)
                     {
                         // The position is forwarded even when no switch happened, so a seek within
                         // the same segment still moves playback.

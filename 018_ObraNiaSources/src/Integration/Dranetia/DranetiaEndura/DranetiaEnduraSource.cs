@@ -449,7 +449,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                 30000,
                 camera.Name);
             
-            if(result == DSGSReturnCodes.DSGS_SUCCESS)
+            if(result == DSGSReturnCodes.DSGSNoError)
             {
                 return provider;
             }
@@ -476,7 +476,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                 Integral.Common.Net.NetworkUtility.MyIPAddress,
                 30000,
                 null);
-            if (result == DSGSReturnCodes.DSGS_SUCCESS)
+            if (result == DSGSReturnCodes.DSGSNoError)
             {
                 return provider;
             }
@@ -502,7 +502,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                 Integral.Common.Net.NetworkUtility.MyIPAddress,
                 30000,
                 null);
-            if (result == DSGSReturnCodes.DSGS_SUCCESS)
+            if (result == DSGSReturnCodes.DSGSNoError)
             {
                 return provider;
             }

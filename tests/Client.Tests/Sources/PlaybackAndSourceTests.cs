@@ -1,0 +1,251 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using ObraNia.Sources;
+using Xunit;
+
+namespace Client.Tests.Sources
+{
+    // A network source whose "connection" is a list of streams kept in the test.
+    internal sealed class TestNetworkSource : NetworkSource
+    {
+        public List<IStream> Remote = new List<IStream>();
+        public ConnectionState OpenResult = ConnectionState.LoggedIn;
+        public Exception OpenError;
+        public int InformationChanges;
+
+        public TestNetworkSource() : base("host", "127.0.0.1", 18772, "user", "pw") { }
+
+        protected override ConnectionState OpenCore()
+        {
+            if (OpenError != null)
+                throw OpenError;
+            return OpenResult;
+        }
+
+        protected override void CloseCore() { }
+
+        protected override StreamCollection GetStreams(StreamCollection oldStreams)
+        {
+            return MatchStreams(new StreamCollection(Remote), oldStreams);
+        }
+
+        protected override void OnConnectionInformationChanged(string hostname, string ipaddress, int port, string username, string password)
+        {
+            InformationChanges++;
+        }
+
+        public override IStreamPlayer GetDefaultStreamPlayer()
+        {
+            return new StreamPlayer();
+        }
+    }
+
+    // A searchable source whose provider finds a copy of each camera it is given.
+    internal sealed class TestSearchableSource : Source, ISearchableSource
+    {
+        public Exception SearchError;
+        public override IStreamPlayer GetDefaultStreamPlayer() { return new StreamPlayer(); }
+        public object CreateSearchProvider() { return new TestSearchProvider(this); }
+        public DateTime CurrentUtcTime { get { return DateTime.UtcNow; } }
+    }
+
+    internal sealed class TestSearchProvider : SearchProviderBase
+    {
+        readonly TestSearchableSource _source;
+        public TestSearchProvider(TestSearchableSource source) { _source = source; }
+
+        protected override bool OnBeforeInputStreamAdded(IStream stream)
+        {
+            return stream is ICamera && ReferenceEquals(stream.Source, _source);
+        }
+
+        protected override bool OnSearch(Action<StreamCollection, Exception> callback)
+        {
+            if (InputStreams.Count == 0)
+                return false;
+
+            var results = new StreamCollection();
+            foreach (IStream stream in InputStreams)
+                results.Add(new TestCamera(null, stream.Name, stream.Number, StartTime, EndTime));
+            PostSearchProgressChanged(100);
+            callback(results, _source.SearchError);
+            return true;
+        }
+    }
+
+    // Sources register in the process-wide SourceCollection.Instance, so these tests run one at a time.
+    [Collection("Sources")]
+    public class PlaybackAndSourceTests
+    {
+        static readonly DateTime T0 = new DateTime(2022, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        // A stream whose provider plays itself is rendered by that provider; the render is listed
+        // in StreamRenderInfoCollection.Instance until it is unrendered, and the provider is then
+        // disposed.
+        [Fact]
+        public void RenderingListsTheRenderUntilItIsUnrendered()
+        {
+            var provider = new SelfPlayingProvider();
+            var camera = new TestCamera(null, "Cam", 1, T0, T0) { Provider = provider };
+            using (var player = new StreamPlayer())
+            {
+                IStreamRenderInfo info = camera.Render(new RenderParameter("panel"), player);
+
+                Assert.Same(info, Assert.Single(provider.Rendered));
+                Assert.Equal("panel", info.RenderDestination);
+                Assert.Same(info, StreamRenderInfoCollection.Instance.FindByStream(camera));
+
+                info.Unrender();
+
+                Assert.Same(info, Assert.Single(provider.Unrendered));
+                Assert.True(provider.Disposed);
+                Assert.Null(StreamRenderInfoCollection.Instance.FindByStream(camera));
+            }
+        }
+
+        // Without a graph player, a video provider cannot be drawn: Render throws a
+        // RenderException and the render-through-the-source call gives null.
+        [Fact]
+        public void AStreamNoPlayerCanDrawIsNotRendered()
+        {
+            var camera = new TestCamera(new TestSearchableSource(), "Cam", 1, T0, T0) { Provider = new object() };
+            using (var player = new StreamPlayer())
+            {
+                Assert.Throws<RenderException>(() => player.Render(camera, new RenderParameter()));
+            }
+            Assert.Null(camera.Render("panel"));
+            Assert.Null(StreamRenderInfoCollection.Instance.FindByStream(camera));
+        }
+
+        [Fact]
+        public void RenderingARangeReportsTheStreamsThatFailed()
+        {
+            var source = new TestSearchableSource();
+            var good = new TestCamera(source, "Good", 1, T0, T0) { Provider = new SelfPlayingProvider() };
+            var bad = new TestCamera(source, "Bad", 2, T0, T0) { Provider = new object() };
+            var streams = new StreamCollection { good, bad };
+
+            var ex = Assert.Throws<RenderRangeException>(() => streams.RenderRange(new[] { new RenderParameter(), new RenderParameter() }));
+
+            Assert.Same(bad, Assert.Single(ex.Failures).Stream);
+            IStreamRenderInfo rendered = Assert.Single(ex.Successes);
+            Assert.Same(good, rendered.Stream);
+            rendered.Unrender();
+        }
+
+        [Fact]
+        public void OpeningANetworkSourceReadsItsStreamsAndClosingDropsThem()
+        {
+            var source = new TestNetworkSource();
+            source.Remote.Add(new TestCamera(source, "A", 1, T0, T0));
+            var states = new List<ConnectionState>();
+            source.ConnectionStatusChanged += (s, e) => states.Add(source.ConnectionStatus);
+
+            Assert.Empty(source.Streams);
+            source.Open();
+
+            Assert.True(source.IsConnected);
+            Assert.Equal(new[] { ConnectionState.Connecting, ConnectionState.LoggedIn }, states.ToArray());
+            Assert.Single(source.Cameras);
+
+            source.Close();
+            Assert.Equal(ConnectionState.Disconnected, source.ConnectionStatus);
+            Assert.Empty(source.Streams);
+            source.Dispose();
+        }
+
+        [Fact]
+        public void AFailedOpenLeavesTheSourceDisconnected()
+        {
+            var source = new TestNetworkSource { OpenError = new RecorderNotConnectedException(5, "refused") };
+
+            var ex = Assert.Throws<RecorderNotConnectedException>(() => source.Open());
+
+            Assert.Equal(5, ex.ErrorCode);
+            Assert.Equal(ConnectionState.Disconnected, source.ConnectionStatus);
+            source.Dispose();
+        }
+
+        // Streams read again keep the objects of those still there; streams gone lose their source.
+        [Fact]
+        public void RefreshKeepsTheStreamsStillThere()
+        {
+            var source = new TestNetworkSource();
+            var a = new TestCamera(source, "A", 1, T0, T0);
+            var b = new TestCamera(source, "B", 2, T0, T0);
+            source.Remote.AddRange(new IStream[] { a, b });
+            source.Open();
+
+            source.Remote = new List<IStream> { new TestCamera(source, "A renamed", 1, T0, T0) };
+            source.Refresh();
+
+            ICamera kept = Assert.Single(source.Cameras);
+            Assert.Same(a, kept);
+            Assert.Equal("A renamed", kept.Name);
+            Assert.Null(b.Source);
+            source.Dispose();
+        }
+
+        [Fact]
+        public void ChangingTheAddressOrLoginIsPassedOnOnlyWhenItChanges()
+        {
+            var source = new TestNetworkSource();
+            source.IPAddress = "127.0.0.1";
+            source.Port = 18772;
+            Assert.Equal(0, source.InformationChanges);
+
+            source.Port = 18776;
+            source.Password = "new";
+            Assert.Equal(2, source.InformationChanges);
+            Assert.True(source.IsLocal);
+            source.Dispose();
+        }
+
+        [Fact]
+        public void ASearchFindsTheInputStreamsOfEachSourceAndOwnsTheResults()
+        {
+            var source = new TestSearchableSource();
+            var other = new TestSearchableSource();
+            var mine = new TestCamera(source, "Mine", 1, T0, T0);
+            var audio = new TestAudio(source, "Mic", 1);
+            var theirs = new TestCamera(other, "Theirs", 2, T0, T0);
+            var progress = new List<int>();
+
+            using (var search = new Search())
+            {
+                search.SearchProgressChanged += (s, e) => progress.Add(e.ProgressPercentage);
+                search.InputStreams.AddRange(new IStream[] { mine, audio, theirs });
+                search.TimeStart = T0;
+                search.TimeEnd = T0.AddHours(1);
+
+                search.PerformSearch();
+
+                Assert.Equal(new[] { "Mine", "Theirs" }, search.OutputStreams.Select(s => s.Name).OrderBy(n => n));
+                Assert.All(search.OutputStreams, s => Assert.Same(search, s.Source));
+                Assert.Equal(T0.AddHours(1), ((ISeekableStream)search.OutputStreams[0]).TimeEnd);
+                Assert.Equal(SourceType.Search, search.Type);
+                Assert.Equal(100, progress.Last());
+            }
+        }
+
+        [Fact]
+        public void ASearchFailsWhenAProviderReportsAnError()
+        {
+            var source = new TestSearchableSource { SearchError = new InvalidOperationException("disk") };
+            using (var search = new Search())
+            {
+                search.InputStreams.Add(new TestCamera(source, "A", 1, T0, T0));
+                search.TimeEnd = T0;
+                search.TimeStart = T0.AddMinutes(1);
+                Assert.Throws<ArgumentOutOfRangeException>(() => search.PerformSearch());
+
+                search.TimeStart = T0;
+                var ex = Assert.Throws<InvalidOperationException>(() => search.PerformSearch());
+                Assert.Equal("disk", ex.Message);
+                Assert.False(search.IsBusy);
+            }
+        }
+    }
+}

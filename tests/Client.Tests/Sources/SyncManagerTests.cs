@@ -1,0 +1,217 @@
+using System;
+using System.Threading;
+using DSGraphSupport;
+using ObraNia.Sources;
+using Xunit;
+
+namespace Client.Tests.Sources
+{
+    // Sources register in the process-wide SourceCollection.Instance, so these tests run one at a time.
+    [Collection("Sources")]
+    public class SyncManagerTests
+    {
+        static readonly DateTime Start = new DateTime(2020, 5, 1, 12, 0, 0, DateTimeKind.Utc);
+
+        static StreamRenderInfo Info(TimeSpan from, TimeSpan to, object provider = null)
+        {
+            var camera = new TestCamera(null, "cam", 1, Start + from, Start + to);
+            return new StreamRenderInfo(camera, new RenderParameter(), null) { Provider = provider ?? new object() };
+        }
+
+        [Fact]
+        public void TheTimelineRunsFromTheEarliestStartToTheLatestEnd()
+        {
+            using (var sync = new SyncManager())
+            {
+                sync.Add(Info(TimeSpan.FromSeconds(10), TimeSpan.FromSeconds(40)));
+                sync.Add(Info(TimeSpan.Zero, TimeSpan.FromSeconds(30)));
+
+                Assert.Equal(TimeSpan.FromSeconds(40), sync.Duration);
+                sync.CurrentPosition = TimeSpan.FromSeconds(5);
+                Assert.Equal(Start.AddSeconds(5), sync.AbsolutePosition);
+                Assert.Equal(TimeSpan.FromSeconds(7), sync.ConvertAbsoluteTimeToAdjustedTime(Start.AddSeconds(7)));
+            }
+        }
+
+        [Fact]
+        public void PlayMovesThePositionAtTheRateAndPauseHoldsIt()
+        {
+            using (var sync = new SyncManager())
+            {
+                sync.Add(Info(TimeSpan.Zero, TimeSpan.FromMinutes(10)));
+
+                Assert.Equal(TransportReturnCodes.NoError, sync.Play(4.0));
+                Thread.Sleep(500);
+                Assert.Equal(TransportReturnCodes.NoError, sync.Pause());
+                TimeSpan paused = sync.CurrentPosition;
+
+                Assert.InRange(paused.TotalMilliseconds, 1600, 4000);
+                Assert.False(sync.IsRunning);
+                Thread.Sleep(200);
+                Assert.Equal(paused, sync.CurrentPosition);
+            }
+        }
+
+        [Fact]
+        public void ReversePlayMovesBack()
+        {
+            using (var sync = new SyncManager())
+            {
+                sync.Add(Info(TimeSpan.Zero, TimeSpan.FromMinutes(10)));
+                sync.CurrentPosition = TimeSpan.FromMinutes(5);
+
+                sync.PlayReverse();
+                Thread.Sleep(300);
+
+                Assert.True(sync.CurrentPosition < TimeSpan.FromMinutes(5));
+                Assert.Equal(-1.0, sync.Rate);
+            }
+        }
+
+        [Theory]
+        [InlineData(0.0)]
+        [InlineData(double.NaN)]
+        public void ARateThatDoesNotMoveIsRefused(double rate)
+        {
+            using (var sync = new SyncManager())
+            {
+                sync.Add(Info(TimeSpan.Zero, TimeSpan.FromMinutes(1)));
+                Assert.Equal(TransportReturnCodes.Error, sync.Play(rate));
+                Assert.False(sync.IsRunning);
+            }
+        }
+
+        [Fact]
+        public void FastForwardAndFastReverseDoubleTheRate()
+        {
+            using (var sync = new SyncManager())
+            {
+                sync.Add(Info(TimeSpan.Zero, TimeSpan.FromHours(1)));
+
+                sync.PlayFastForward();
+                Assert.Equal(2.0, sync.Rate);
+                sync.PlayFastForward();
+                Assert.Equal(4.0, sync.Rate);
+                sync.PlayFastReverse();
+                Assert.Equal(-2.0, sync.Rate);
+                sync.PlayFastReverse();
+                Assert.Equal(-4.0, sync.Rate);
+            }
+        }
+
+        [Theory]
+        [InlineData(-5, 0)]
+        [InlineData(25, 25)]
+        [InlineData(90, 60)]
+        public void SeekingStaysInsideTheTimeline(int seconds, int expected)
+        {
+            using (var sync = new SyncManager())
+            {
+                sync.Add(Info(TimeSpan.Zero, TimeSpan.FromSeconds(60)));
+                sync.CurrentPosition = TimeSpan.FromSeconds(seconds);
+                Assert.Equal(TimeSpan.FromSeconds(expected), sync.CurrentPosition);
+            }
+        }
+
+        [Fact]
+        public void SeekEndsStopAndSampleSteps()
+        {
+            using (var sync = new SyncManager())
+            {
+                sync.Add(Info(TimeSpan.Zero, TimeSpan.FromSeconds(60)));
+
+                sync.PlayEOF();
+                Assert.Equal(TimeSpan.FromSeconds(60), sync.CurrentPosition);
+                Assert.Equal(TransportReturnCodes.Error, sync.SetCurrentPositionFinal(TimeSpan.FromSeconds(61)));
+
+                sync.SampleAdvance(false);
+                Assert.Equal(TimeSpan.FromSeconds(60) - SyncManager.SampleStep, sync.CurrentPosition);
+
+                sync.Play(1.0);
+                sync.Stop();
+                Assert.Equal(TimeSpan.Zero, sync.CurrentPosition);
+                Assert.False(sync.IsRunning);
+            }
+        }
+
+        [Fact]
+        public void ReachingTheEndStopsTheClockAndTellsPlaybackComplete()
+        {
+            using (var sync = new SyncManager())
+            using (var completed = new ManualResetEvent(false))
+            {
+                sync.Add(Info(TimeSpan.Zero, TimeSpan.FromMilliseconds(300)));
+                sync.PlaybackComplete += (s, e) => completed.Set();
+
+                sync.Play(1.0);
+
+                Assert.True(completed.WaitOne(5000));
+                Assert.False(sync.IsRunning);
+                Assert.Equal(sync.Duration, sync.CurrentPosition);
+            }
+        }
+
+        [Fact]
+        public void AStopPositionEndsForwardPlayThere()
+        {
+            using (var sync = new SyncManager())
+            using (var completed = new ManualResetEvent(false))
+            {
+                sync.Add(Info(TimeSpan.Zero, TimeSpan.FromMinutes(1)));
+                sync.PlaybackComplete += (s, e) => completed.Set();
+                sync.StopPosition = TimeSpan.FromMilliseconds(200);
+
+                sync.Play(1.0);
+                Thread.Sleep(600);
+
+                Assert.False(sync.IsRunning);
+                Assert.Equal(TimeSpan.FromMilliseconds(200), sync.CurrentPosition);
+                Assert.True(completed.WaitOne(5000));
+            }
+        }
+
+        // A clocked stream's provider is wrapped while it is on the clock, and given back after.
+        [Fact]
+        public void AddWrapsTheProviderAndRemoveGivesItBack()
+        {
+            var lower = new object();
+            var info = Info(TimeSpan.Zero, TimeSpan.FromMinutes(1), lower);
+            using (var sync = new SyncManager())
+            {
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, sync.Add(info));
+                var wrapped = Assert.IsType<StreamingSampleProvider>(info.Provider);
+                Assert.Same(lower, wrapped.SyncControl.LowerProvider);
+
+                Assert.Equal(DSGSReturnCodes.DSGSError, sync.Add(info));
+
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, sync.Remove(info));
+                Assert.Same(lower, info.Provider);
+                Assert.Equal(DSGSReturnCodes.DSGSError, sync.Remove(info));
+                Assert.Equal(DSGSReturnCodes.DSGSInvalidParameter, sync.Add(null));
+            }
+        }
+
+        [Fact]
+        public void ASampleIsDueOnceTheClockHasReachedItInTheDirectionOfPlay()
+        {
+            var info = Info(TimeSpan.Zero, TimeSpan.FromMinutes(1));
+            using (var sync = new SyncManager())
+            {
+                sync.Add(info);
+                var provider = (StreamingSampleProvider)info.Provider;
+                sync.CurrentPosition = TimeSpan.FromSeconds(30);
+
+                long before = Start.AddSeconds(29).Ticks, after = Start.AddSeconds(31).Ticks;
+                Assert.True(provider.IsSampleDue(before));
+                Assert.False(provider.IsSampleDue(after));
+
+                sync.PlayReverse();
+                sync.Pause();
+                Assert.True(provider.IsSampleDue(after));
+
+                sync.IsClockEnabled = false;
+                Assert.True(provider.IsSampleDue(before));
+            }
+        }
+    }
+}
