@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 using JpegExportAPI.Tcp;
 using System.Text;
-using ObraNia.Core;
 
 namespace JpegExportAPI
 {
@@ -224,7 +223,7 @@ namespace JpegExportAPI
         /// <returns></returns>
         public static string CreateInitialTextMessage(InitialAlarmInfo initAlmInfo)
         {
-            bool isReal = (initAlmInfo.AlarmType == AlarmType.REALALARM);
+            bool isReal = (initAlmInfo.AlarmType == InitialAlarmInfo.AlmType.Valid);
             string ret = string.Empty;
 
             ret = "Alarm Type: " + (isReal ? "Real" : "False") + " Alarm";
