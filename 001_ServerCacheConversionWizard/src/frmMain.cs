@@ -599,7 +599,9 @@ namespace ServerCacheConversionWizard
                         }
 
                         //Go to beginning of the current system (i.e. [SystemName]
-                        while (text != "[" + tempSystem.Name + "]")
+                        // A name with no [SystemName] section runs to the end of the file (null)
+                        // and keeps its address with the default settings.
+                        while (text != null && text != "[" + tempSystem.Name + "]")
                         {
                             text = sReader.ReadLine();
                         }
@@ -607,7 +609,7 @@ namespace ServerCacheConversionWizard
                         text = sReader.ReadLine();
 
                         //Loop while to beginning of new system.
-                        while (!text.StartsWith("["))
+                        while (text != null && !text.StartsWith("["))
                         {
 
                             if (text.StartsWith("AutoConnect"))
@@ -631,10 +633,6 @@ namespace ServerCacheConversionWizard
                                     systemComment = systemComment + _resourceManager.GetString("Error_Dial_Up", CultureInfo.CurrentCulture) + "\r\n";
                                     errorList.Add(tempSystem.Name + ":  " + _resourceManager.GetString("Error_Dial_Up", CultureInfo.CurrentCulture));
                                     isOk = false;
-                                }
-                                else
-                                {
-                                    isOk = true;
                                 }
                             }
                             text = sReader.ReadLine();
@@ -736,9 +734,12 @@ namespace ServerCacheConversionWizard
                                 string systemComment = _resourceManager.GetString("Adding_System", CultureInfo.CurrentCulture) + tempSystem.Name + "\r\n";
 
                                 //Setup AutoConnect Setting.
+                                // A TCPIPAddress line passed on the way belongs to this system.
+                                string addressLine = null;
                                 while (!text.StartsWith("AutoConnect"))
                                 {
                                     text = sReader.ReadLine();
+                                    if (text.StartsWith("TCPIPAddress")) { addressLine = text; }
                                 }
 
                                 // Here only the exact, case-sensitive value "True" turns auto
@@ -755,11 +756,11 @@ namespace ServerCacheConversionWizard
 
 
                                 //Setup IPAddress.
-                                while (!text.StartsWith("TCPIPAddress"))
+                                while (addressLine == null && !text.StartsWith("TCPIPAddress"))
                                 {
                                     text = sReader.ReadLine();
                                 }
-                                tempSystem.IpAddress = (text.Split('='))[1];
+                                tempSystem.IpAddress = ((addressLine ?? text).Split('='))[1];
                                 systemComment = systemComment + "    *Address:  " + tempSystem.IpAddress + "\r\n";
 
 

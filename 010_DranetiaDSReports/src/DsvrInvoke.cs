@@ -32,7 +32,7 @@ namespace Dranetia.DSReports
             // connection.
             _currentSystem = new DSSystem(dsSystem);
             // Port 18772 is fixed; the system type passed is always DS.
-            _system = SystemFactory.FindOrCreateSystem<IDVRSystem>(_currentSystem.IPAddress.ToString(), 18772, _currentSystem.Username, _currentSystem.Password, SystemType.DS);
+            _system = SystemFactory.FindOrCreateSystem<IDVRSystem>(_currentSystem.IPAddress.ToString(), 18772, _currentSystem.Username, _currentSystem.Password, SystemType.DigitalSENTRY);
             _system.UseWindowsAuth = _currentSystem.UseWinAuth;
             _system.Open();
         }

@@ -57,11 +57,24 @@ namespace Dranetia.DSReports
 
         private void AddResources()
         {
-            Files.Add(Dranetia.DSReports.Properties.Resources.libeay32, "libeay32.dll");
-            Files.Add(Dranetia.DSReports.Properties.Resources.libgcc_s_dw2_1, "libgcc_s_dw2-1.dll");
-            Files.Add(Dranetia.DSReports.Properties.Resources.mingwm10, "mingwm10.dll");
-            Files.Add(Dranetia.DSReports.Properties.Resources.ssleay32, "ssleay32.dll");
-            Files.Add(Dranetia.DSReports.Properties.Resources.wkhtmltopdf, HTML_TO_PDF);
+            AddFile(Dranetia.DSReports.Properties.Resources.libeay32, "libeay32.dll");
+            AddFile(Dranetia.DSReports.Properties.Resources.libgcc_s_dw2_1, "libgcc_s_dw2-1.dll");
+            AddFile(Dranetia.DSReports.Properties.Resources.mingwm10, "mingwm10.dll");
+            AddFile(Dranetia.DSReports.Properties.Resources.ssleay32, "ssleay32.dll");
+            AddFile(Dranetia.DSReports.Properties.Resources.wkhtmltopdf, HTML_TO_PDF);
+        }
+
+        /// <summary>
+        /// The .resx ships without the converter's files (binaries can't be shipped), so a
+        /// resource it lacks is left out and Init extracts nothing for it; the PDF step then runs
+        /// whatever converter stands at HtmlToPdfPath.
+        /// </summary>
+        private void AddFile(byte[] file, string name)
+        {
+            if (file != null)
+            {
+                Files.Add(file, name);
+            }
         }
 
         public void Init()

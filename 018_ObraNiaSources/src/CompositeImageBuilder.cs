@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Collections;
 using System.Collections.Generic;
 
-using dsEntities.Layouts;
 
 namespace ObraNia.Sources
 {

@@ -3,7 +3,6 @@ namespace ObraNia.Sources
     using System;
     using System.Collections.Generic;
     using DXSharp;
-    using Integral.Video.Rendering;
 
     /// <summary>
     /// Converts events from a streaming system into DataTransactionItems for this channel's

@@ -192,7 +192,7 @@ namespace ObraNia.Sources
             if (this.LastFrameReceivedTime == DateTime.MinValue)
             {
                 // no frame received yet, don't block while waiting for the remote to become available
-                return DSGSReturnCodes.DSGS_ENOSAMPLEDATA;
+                return DSGSReturnCodes.DSGSSampleNotAccessible;
             }
             else if (DXSettings.NoFrameInterval != TimeSpan.Zero)
             {
@@ -200,7 +200,7 @@ namespace ObraNia.Sources
                 // reported as having no data; a zero interval turns this check off.
                 if (DateTime.Now.Subtract(this.LastFrameReceivedTime) > DXSettings.NoFrameInterval)
                 {
-                    return DSGSReturnCodes.DSGS_ENOSAMPLEDATA;
+                    return DSGSReturnCodes.DSGSSampleNotAccessible;
                 }
             }
 

@@ -100,7 +100,7 @@ namespace ObraNia.Sources
             // check if we have at least one live frame or one search frame
             if (this.LastFrame == null)
             {
-                return DSGSReturnCodes.DSGS_ENOSAMPLEDATA;
+                return DSGSReturnCodes.DSGSSampleNotAccessible;
             }
 
             // don't return data past the channel's end time
@@ -112,7 +112,7 @@ namespace ObraNia.Sources
                 // end time before end of stream is reported.
                 if (data.Time > end && data.Time.AddSeconds(-2) > end)
                 {
-                    return DSGSReturnCodes.DSGS_EENDOFSTREAM;
+                    return DSGSReturnCodes.DSGSEndOfStream;
                 }
             }
 
@@ -131,7 +131,7 @@ namespace ObraNia.Sources
             // if the frame is the one we already returned, there is no new frame available
             if (data == this.CurrentFrame && !this.ResendCurrentFrame)
             {
-                return DSGSReturnCodes.DSGS_EBUFFERING;
+                return DSGSReturnCodes.DSGSProviderPendingVideo;
             }
 
             var buffer = new IntPtr(PtrSampleBuffer);
@@ -147,7 +147,7 @@ namespace ObraNia.Sources
             {
                 // if the provided buffer is smaller than the required size, return it in the first bytes of the buffer
                 Marshal.WriteInt32(buffer, 0, totalLength);
-                return DSGSReturnCodes.DSGS_ESAMPLE_BUFFER_SIZE;
+                return DSGSReturnCodes.DSGSBufferTooSmall;
             }
 
             // write the header at the start of the buffer
@@ -195,7 +195,7 @@ namespace ObraNia.Sources
             var sampleDescription = new INTEGRAL_SAMPLE_DESCRIPTION()
             {
                 dwSize = (uint)DXSampleProviderBase.DSImageInfoSize,
-                dwType = (uint)INTEGRAL_SAMPLE_DESCRIPTION_TYPE.INTEGRALSAMPLEDESCRIPTIONTTYPE_DSIMAGEINFO_VERSION_1
+                dwType = (uint)INTEGRAL_SAMPLE_TYPES.INTEGRAL_SAMPLE_TYPE_DSIMAGEINFO
             };
             this.WriteToBuffer(buffer, pExtraDataOffset, sampleDescription);
 
@@ -315,7 +315,7 @@ namespace ObraNia.Sources
 
         protected virtual DSGSReturnCodes GetNoFrameReturnCode()
         {
-            return DSGSReturnCodes.DSGS_EBUFFERING;
+            return DSGSReturnCodes.DSGSProviderPendingVideo;
         }
 
         /// <summary>
@@ -330,8 +330,8 @@ namespace ObraNia.Sources
 
                 switch (data4600.CodecType)
                 {
-                    case DXSharp.DX4600.CodecType.Mpeg4:
-                    case DXSharp.DX4600.CodecType.Mpeg4_2:
+                    case DXSharp.DX4600.CodecType.MPEG4:
+                    // Mpeg4_2: DXSharp has no such codec value.
                     case DXSharp.DX4600.CodecType.H264:
                         var header = new INTEGRAL_MPEG4_FRAME_HEADER();
                         header.FrameLength = (uint)data4600.Data.Length;
@@ -355,13 +355,10 @@ namespace ObraNia.Sources
 
                 switch (data8100.VideoFormat)
                 {
-                    case DXSharp.DX8100.VideoFormat.MJpeg:
-                    case DXSharp.DX8100.VideoFormat.H264:
-                    case DXSharp.DX8100.VideoFormat.H264Baseline:
-                    case DXSharp.DX8100.VideoFormat.H264Main:
-                    case DXSharp.DX8100.VideoFormat.H264IFrame:
-                    case DXSharp.DX8100.VideoFormat.H264IFrameMCI:
-                    case DXSharp.DX8100.VideoFormat.H264IFrameMCMD:
+                    case DXSharp.DX8100.VideoFormat.FORMAT_DXCODEC_UNI_MJPEG:
+                    case DXSharp.DX8100.VideoFormat.FORMAT_DXCODEC_UNI_H264:
+                    // H264Baseline, H264Main, H264IFrame, H264IFrameMCI, H264IFrameMCMD: DXSharp
+                    // has no such format values.
                         var header = new INTEGRAL_DX8100_FRAME_HEADER();
                         header.dwStartCode = 0x00000001;
                         header.wHeaderSize = (UInt16)Marshal.SizeOf(header);

@@ -801,7 +801,7 @@ namespace ObraNia.Sources
 
                         if (null != dt.Fields)
                         {
-                            foreach (Field field in dt.Fields)
+                            foreach (GardaRia.ServiceReferences.TD.Field field in dt.Fields)
                             {
                                 IDataField dataField = new DataPointField(_source, dct, field);
                                 if (!fields.Contains(dataField))

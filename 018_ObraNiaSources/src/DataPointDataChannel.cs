@@ -14,6 +14,18 @@ namespace ObraNia.Sources
         private string _manager;
 
         /// <summary>
+        /// A channel for a device of the TD host. Its number is the hash code of the device id,
+        /// which is how transactions find their channel (DataTransaction, FindByNumber); the
+        /// channel type is looked up among the host's device types.
+        /// </summary>
+        internal DataPointDataChannel(DataPointSource source, Device device)
+            : base(source, device.Name, device.Id.GetHashCode(), source.Connection.DataChannelTypes.FindByID(device.DeviceTypeId))
+        {
+            _id = device.Id;
+            _manager = device.DriverManagerName;
+        }
+
+        /// <summary>
         /// Identifies the data channel.
         /// </summary>
         public Guid Id

@@ -48,7 +48,7 @@ namespace ObraNia.Sources
 				}
 				catch ( Exception e )
 				{
-					ErrorHandler.ErrorDebug.DebugMsg( "Failed to poll for TransactionItems on [{0}]. {1}",
+					Integral.ErrorHandler.ErrorDebug.DebugMsg( "Failed to poll for TransactionItems on [{0}]. {1}",
 						( (INetworkSource) DataChannel.Source ).IPAddress,
 						e.Message );
 
@@ -60,7 +60,7 @@ namespace ObraNia.Sources
 				{
 					// Items are assumed ordered by ID, so the last one marks where the next poll
 					// resumes.
-					_lastPolledItemId = items[items.Count - 1].ID;
+					_lastPolledItemId = items[items.Count - 1].Id;
 				}
 			}
 

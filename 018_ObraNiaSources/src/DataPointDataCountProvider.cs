@@ -146,7 +146,7 @@ namespace ObraNia.Sources
                 // between the null check and its use.
                 IStreamRenderInfo info = this.RenderInfo;   // Thread-Safe Read
                 IDataFilter filter;
-                if (info != null && this.RenderParameter.TryGetValue<IDataFilter>("DATA_FILTER", out filter, info.RenderParameters))
+                if (info != null && RenderParameter.TryGetValue<IDataFilter>("DATA_FILTER", out filter, info.RenderParameters))
                 {
                     return filter;
                 }
@@ -160,7 +160,7 @@ namespace ObraNia.Sources
             {
                 IStreamRenderInfo info = this.RenderInfo;   // Thread-Safe Read
                 ITimeRange timeRange;
-                if (info != null && this.RenderParameter.TryGetValue<ITimeRange>("DATA_COUNT_TIMERANGE", out timeRange, info.RenderParameters))
+                if (info != null && RenderParameter.TryGetValue<ITimeRange>("DATA_COUNT_TIMERANGE", out timeRange, info.RenderParameters))
                 {
                     return timeRange;
                 }

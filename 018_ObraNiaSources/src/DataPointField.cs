@@ -97,7 +97,7 @@ namespace ObraNia.Sources
 		{
 			get
 			{
-				return _info.Type;
+				return (DataFieldType)_info.Type;
 			}
 		}
 

@@ -11,7 +11,7 @@ namespace ObraNia.Sources
 	{
 		private Guid _id;
 
-		internal DataPointFilter( DataPointSource source, TD.ServiceReferences.TD.DeviceTypeFilter info )
+		internal DataPointFilter( DataPointSource source, GardaRia.ServiceReferences.TD.DeviceTypeFilter info )
 			: base( source )
 		{
 			if ( info == null )
@@ -40,7 +40,7 @@ namespace ObraNia.Sources
 				type.SetEquationProperties( Filter );
 			}
 
-			UsageType = info.Usage;
+			UsageType = (DataFilterUsageTypes)info.Usage;
 			_id = info.Id;
 		}
 

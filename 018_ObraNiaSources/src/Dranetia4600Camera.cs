@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using DXSharp;
-using DxGraph;
 using DXSharp.DX4600;
 using System.Windows.Forms;
 using Integral.ErrorHandler;

@@ -5,8 +5,6 @@ namespace ObraNia.Sources
 	using System.Collections.Generic;
 	using System.Diagnostics;
 
-	using RenderCam = Integral.Video.Rendering.RenderCam;
-	using Integral.Video.Rendering;
 	using DXSharp;
 	using DXSharp.DX4600;
 

@@ -6,7 +6,6 @@ namespace ObraNia.Sources
 
 	using DXSharp;
 	using DXSharp.DX4600;
-	using Integral.Video.Rendering;
 
 	[Serializable]
 	class Dranetia4600DataChannel : DataChannel

@@ -4,7 +4,6 @@ namespace ObraNia.Sources
     using System.Linq;
     using DXSharp;
     using DXSharp.DX4600;
-    using Integral.Video.Rendering;
 
     /// <summary>
     /// Adds DX4600-specific event classification and keeps only the Dranetia4600Camera entries of the

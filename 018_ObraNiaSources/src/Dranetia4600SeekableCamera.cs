@@ -1,6 +1,5 @@
 using System;
 using ObraNia.Sources;
-using Integral.Video;
 
 namespace ObraNia.Sources
 {

@@ -4,9 +4,7 @@ using Integral.Archiving.Contracts;
 using System.Collections.Generic;
 using Integral.ErrorHandler;
 using DXSharp;
-using DxGraph;
 using DXSharp.DX4600;
-using GardaRia.ServiceReferences.VideoJetServices;
 using Integral.Rview;
 
 namespace ObraNia.Sources

@@ -1,9 +1,7 @@
 using System;
 using System.Drawing;
 using DXSharp;
-using DxGraph;
 using DXSharp.DX8100;
-using DXSharp.DX8X00;
 using System.Windows.Forms;
 using Integral.ErrorHandler;
 

@@ -4,7 +4,6 @@ using DXSharp;
 using System.Diagnostics;
 using Integral.Archiving.Contracts;
 using Integral.ErrorHandler;
-using DXSharp.DX8X00;
 using System.Runtime.InteropServices;
 using ObraNia.Sources;
 using System.Threading;

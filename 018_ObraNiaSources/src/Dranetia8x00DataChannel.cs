@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using DXSharp;
-using DxGraph;
 using DXSharp.DX8100;
 using Integral.Archiving.Contracts;
-using DalteViaServices;
 
 namespace ObraNia.Sources
 {

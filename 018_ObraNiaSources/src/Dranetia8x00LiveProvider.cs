@@ -72,19 +72,19 @@ namespace ObraNia.Sources
             {
                 // Each matching mode overwrites the flag rather than combining with it, so the
                 // last match wins in the order Manual, Alarm, Motion, Continuous.
-                if ((dx8100Frame.RecordMode & DXVRecordMode.Continuous) != 0)
+                if ((dx8100Frame.RecordMode & RecordMode.Normal) != 0)
                 {
                     info.dwImageFlags = ImageFlags.IMAGEFLAG_CONTINUOUS;
                 }
-                if ((dx8100Frame.RecordMode & DXVRecordMode.Motion) != 0)
+                if ((dx8100Frame.RecordMode & RecordMode.Motion) != 0)
                 {
                     info.dwImageFlags = ImageFlags.IMAGEFLAG_MOTION;
                 }
-                if ((dx8100Frame.RecordMode & DXVRecordMode.Alarm) != 0)
+                if ((dx8100Frame.RecordMode & RecordMode.Alarm) != 0)
                 {
                     info.dwImageFlags = ImageFlags.IMAGEFLAG_ALARM;
                 }
-                if ((dx8100Frame.RecordMode & DXVRecordMode.Manual) != 0)
+                if ((dx8100Frame.RecordMode & RecordMode.Manual) != 0)
                 {
                     info.dwImageFlags = ImageFlags.IMAGEFLAG_MANUAL;
                 }

@@ -1,7 +1,6 @@
 using System;
 using ObraNia.Sources.Features.DirectShow;
 using Integral.SampleExtraData;
-using GardaRia.SDK.Licensing;
 using DXSharp;
 using DXSharp.DX8100;
 using System.Drawing;
@@ -115,26 +114,26 @@ namespace ObraNia.Sources
             {
 
                 // image marked as Continious
-                if ((dx8100FrameData.RecordMode & DX8100RecordMode.Continuos) == DX8100RecordMode.Continuos)
+                if ((dx8100FrameData.RecordMode & RecordMode.Normal) == RecordMode.Normal)
                 {
                     imageInfo.dwImageFlags = ImageFlags.IMAGEFLAG_CONTINUOUS;
                 }
 
                 // image marked as Motion
-                if ((dx8100FrameData.RecordMode & DX8100RecordMode.Motion) == DX8100RecordMode.Motion)
+                if ((dx8100FrameData.RecordMode & RecordMode.Motion) == RecordMode.Motion)
                 {
                     imageInfo.dwImageFlags = ImageFlags.IMAGEFLAG_MOTION;
                 }
 
                 // image marked as Alarm
-                if ((dx8100FrameData.RecordMode & DX8100RecordMode.Alarm) == DX8100RecordMode.Alarm)
+                if ((dx8100FrameData.RecordMode & RecordMode.Alarm) == RecordMode.Alarm)
                 {
                     imageInfo.dwImageFlags = ImageFlags.IMAGEFLAG_ALARM;
 
                 }
 
                 // image marked as Manual
-                if ((dx8100FrameData.RecordMode & DX8100RecordMode.ManualEvent) == DX8100RecordMode.ManualEvent)
+                if ((dx8100FrameData.RecordMode & RecordMode.Manual) == RecordMode.Manual)
                 {
                     imageInfo.dwImageFlags = ImageFlags.IMAGEFLAG_MANUAL;
                 }

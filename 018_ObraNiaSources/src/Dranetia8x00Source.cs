@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-using GardaRia.SDK.Licensing;
 
 namespace ObraNia.Sources
 {

@@ -43,7 +43,7 @@ namespace ObraNia.Sources
         private readonly object _syncLock = new object();
 
         /// <summary>
-        /// Time end for the provider. Once the provider hits this timestamp the GetSample method will return DSGSReturnCode.DSGS_E_NOMOREDATA.
+        /// Time end for the provider. Once the provider hits this timestamp the GetSample method will return DSGSReturnCodes.DSGSEndOfStream.
         /// </summary>
         private readonly long _timeEnd;
 
@@ -151,7 +151,7 @@ namespace ObraNia.Sources
                     pExtraDataOffset = 0;
                     pMediaTypeChanged = 0;
                     this.OnCompleted();
-                    return DSGSReturnCodes.DSGS_E_NOMOREDATA;
+                    return DSGSReturnCodes.DSGSEndOfStream;
                 }
 
                 var sample = new Sample();
@@ -165,12 +165,12 @@ namespace ObraNia.Sources
                     dsgsReturnCode = sample.Fill(_liveSampleProvider, sampleNumber, ptrSampleBuffer, sampleBufferSize, out pBytesWrittenToSampleBuffer, out pExtraDataOffset, out pMediaTypeChanged, ref pSampleTime);
                 }
 
-                if (dsgsReturnCode == DSGSReturnCodes.DSGS_E_INSUFICIENTBUFFER)
+                if (dsgsReturnCode == DSGSReturnCodes.DSGSBufferTooSmall)
                 {
                     // The size written into the caller's buffer is the cached Buffer length, and
                     // that is the sampleBufferSize the caller offered.
                     System.Runtime.InteropServices.Marshal.WriteInt32(new IntPtr(ptrSampleBuffer), sample.Buffer.Length);
-                    return DSGSReturnCodes.DSGS_E_INSUFICIENTBUFFER;
+                    return DSGSReturnCodes.DSGSBufferTooSmall;
                 }
                 else if(dsgsReturnCode == DSGSReturnCodes.DSGSNoError)
                 {

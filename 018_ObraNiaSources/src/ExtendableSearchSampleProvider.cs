@@ -170,9 +170,9 @@ namespace ObraNia.Sources
 
                         // When the caller's buffer is too small, the required size is written into
                         // the first four bytes of that buffer, and it is returned together with
-                        // DSGS_E_INSUFICIENTBUFFER.
+                        // DSGSBufferTooSmall.
                         Marshal.WriteInt32(new IntPtr(ptrSampleBuffer), sample.Buffer.Length);
-                        return DSGSReturnCodes.DSGS_E_INSUFICIENTBUFFER;
+                        return DSGSReturnCodes.DSGSBufferTooSmall;
                     }
                     else
                     {
@@ -185,7 +185,7 @@ namespace ObraNia.Sources
                     pBytesWrittenToSampleBuffer = 0;
                     pExtraDataOffset = 0;
                     pMediaTypeChanged = 0;
-                    return DSGSReturnCodes.DSGS_E_NOMOREDATA;
+                    return DSGSReturnCodes.DSGSEndOfStream;
                 }
             }
             catch (Exception e)

@@ -5,9 +5,9 @@ using System.Linq;
 
 using Integral.Common.Net;
 using Integral.Rview;
-using Integral.Rview.RViewInvoke;
+using static Integral.Rview.RViewInvoke;
 
-using dsServers;
+using dalteVia;
 
 namespace ObraNia.Sources
 {

@@ -31,12 +31,12 @@ namespace ObraNia.Sources
 
 			_videoSizeInMB = archive.FileSize;
 			_fileStatus = archive.FileStatus;
-			_locationOfVideo = archive.LocationOfVideo;
+			_locationOfVideo = (VideoLocation)archive.LocationOfVideo;
 			_alarmImageCount = archive.NumberAlarmImages;
 			_eventImageCount = archive.NumberEventImages;
 			_totalImageCount = archive.NumberFileImages;
 			_motionImageCount = archive.NumberMotionImages;
-			_recordInfo = archive.RecordInfo;
+			_recordInfo = (VideoRecordInfo)archive.RecordInfo;
 		}
 	}
 }

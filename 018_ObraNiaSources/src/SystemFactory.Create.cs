@@ -291,7 +291,7 @@ namespace ObraNia.Sources
 		{
 			try
 			{
-				using (dsServers.clsMyConnection conn = new dsServers.clsMyConnection(string.IsNullOrEmpty(username) || username.Contains("\\")))
+				using (dalteVia.clsMyConnection conn = new dalteVia.clsMyConnection(string.IsNullOrEmpty(username) || username.Contains("\\")))
 				{
 					conn.ServerIP = hostnameOrIpAddress;
 					conn.UserName = username;

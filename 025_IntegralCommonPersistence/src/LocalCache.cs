@@ -13,6 +13,8 @@ using System.Threading;
 using System.Collections.ObjectModel;
 using System.Text.RegularExpressions;
 using System.Text;
+// ObraNia.Sources.File would hide System.IO.File here.
+using File = System.IO.File;
 
 namespace Integral.Common.Persistence
 {

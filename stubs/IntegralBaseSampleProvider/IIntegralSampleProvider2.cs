@@ -1,5 +1,7 @@
 // Stands in for IIntegralSampleProvider2 of the IntegralBaseSampleProvider COM interop: the
 // interface every sample provider (live, search, file, data) gives the DirectShow graph.
+// The flag values of its enums (SampleProviderCapabilities, SampleBufferContentsFlags) are this
+// stand-in's own, not the native interop's.
 using System;
 using DSGraphSupport;
 
@@ -38,7 +40,8 @@ namespace IntegralBaseSampleProvider
     {
         None = 0,
         Capability_Search = 1,
-        SPC_TRICKPLAYSTANDARD = 2
+        SPC_TRICKPLAYSTANDARD = 2,
+        SPC_LIVE = 4
     }
 
     /// <summary>

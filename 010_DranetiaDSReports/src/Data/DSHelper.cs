@@ -1,5 +1,6 @@
 using ObraNia.Sources;
 using System.Collections.Generic;
+using Dranetia.DSReports.BasicTypes;
 
 namespace Dranetia.DSReports.Data
 {

@@ -3,6 +3,7 @@ namespace ObraNia.Sources
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.ComponentModel;
 
     /// <summary>
     /// Base of the typed collections: a list with search helpers that can be turned into a
@@ -141,28 +142,62 @@ namespace ObraNia.Sources
             return copy;
         }
 
+        /// <summary>
+        /// Raised before a change, while the item concerned is still at e.NewIndex.
+        /// </summary>
+        [field: NonSerialized]
+        public event ListChangedEventHandler ListChanging;
+
+        /// <summary>
+        /// Raised after a change; for an added item e.NewIndex is where it now is.
+        /// </summary>
+        [field: NonSerialized]
+        public event ListChangedEventHandler ListChanged;
+
         protected override void InsertItem(int index, T item)
         {
             CheckWritable();
+            OnListChanging(new ListChangedEventArgs(ListChangedType.ItemAdded, index));
             base.InsertItem(index, item);
+            OnListChanged(new ListChangedEventArgs(ListChangedType.ItemAdded, index));
         }
 
         protected override void SetItem(int index, T item)
         {
             CheckWritable();
+            OnListChanging(new ListChangedEventArgs(ListChangedType.ItemChanged, index));
             base.SetItem(index, item);
+            OnListChanged(new ListChangedEventArgs(ListChangedType.ItemChanged, index));
         }
 
         protected override void RemoveItem(int index)
         {
             CheckWritable();
+            OnListChanging(new ListChangedEventArgs(ListChangedType.ItemDeleted, index));
             base.RemoveItem(index);
+            OnListChanged(new ListChangedEventArgs(ListChangedType.ItemDeleted, index));
         }
 
         protected override void ClearItems()
         {
             CheckWritable();
+            OnListChanging(new ListChangedEventArgs(ListChangedType.Reset, -1));
             base.ClearItems();
+            OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
+        }
+
+        protected virtual void OnListChanging(ListChangedEventArgs e)
+        {
+            ListChangedEventHandler handler = ListChanging;
+            if (handler != null)
+                handler(this, e);
+        }
+
+        protected virtual void OnListChanged(ListChangedEventArgs e)
+        {
+            ListChangedEventHandler handler = ListChanged;
+            if (handler != null)
+                handler(this, e);
         }
 
         private void CheckWritable()

@@ -197,6 +197,16 @@ namespace ObraNia.Sources
 
         #region Methods
 
+        /// <summary>
+        /// Gives a new player on each call: the live streams of a network source do not share a
+        /// transport, so each plays on its own.
+        /// </summary>
+        public override IStreamPlayer GetDefaultStreamPlayer()
+        {
+            RaiseExceptionIfNecessary();
+            return new StreamPlayer();
+        }
+
         public void Open()
         {
             Open(true);

@@ -23,6 +23,14 @@ namespace ObraNia.Sources
             CreationTime = DateTime.UtcNow;
         }
 
+        /// <summary>
+        /// An entry read from the TD host; the host's item carries no values beyond its text.
+        /// </summary>
+        internal DataTransactionItem(IDataChannel channel, GardaRia.ServiceReferences.TD.TransactionItem item)
+            : this(channel, item.ID, item.TimeStamp, item.DaylightBias, item.StandardBias, item.Text, item.Alarmed, null)
+        {
+        }
+
         public IDataChannel Channel { get; private set; }
 
         /// <summary>
@@ -87,6 +95,11 @@ namespace ObraNia.Sources
 
         public DataTransactionItemCollection(IEnumerable<DataTransactionItem> items)
             : base(items)
+        {
+        }
+
+        public DataTransactionItemCollection(int capacity)
+            : base(capacity)
         {
         }
 

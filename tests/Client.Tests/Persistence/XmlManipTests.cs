@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml;
+using Integral.Common.Persistence;
+using ObraNia.Sources.UI;
+using Xunit;
+
+namespace Client.Tests.Persistence
+{
+    [Collection("LocalCache")]
+    public class XmlManipTests : IDisposable
+    {
+        private readonly string _dir;
+        private static readonly Type XmlManip =
+            typeof(LocalCache).Assembly.GetType("Integral.Common.Persistence.XmlConfig.XmlManip", true);
+
+        public XmlManipTests()
+        {
+            _dir = Path.Combine(Path.GetTempPath(), "XmlManip-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_dir);
+            LocalCache.CustomApplicationData = Path.Combine(_dir, "AppData");
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_dir, true);
+        }
+
+        /// <summary>Writes a cache file through LocalCache itself.</summary>
+        private string Cache(string name, ClientTimeFormat timeFormat, params string[] systems)
+        {
+            LocalCache.Load();
+            File.Delete(LocalCache.FileName);
+            LocalCache.Load();
+            LocalCache.Instance.TimeFormat = timeFormat;
+            foreach (string system in systems)
+                LocalCache.Instance.Systems.Add(new IntegralSystem(system, "10.0.0." + system.Length));
+            string path = Path.Combine(_dir, name + ".xml");
+            LocalCache.Instance.Save(path);
+            return path;
+        }
+
+        private static void Combine(string left, string right, string merged, string action)
+        {
+            Type actionOption = XmlManip.GetNestedType("ActionOption");
+            MethodInfo combine = XmlManip.GetMethod("CombineTwoCacheFiles",
+                new[] { typeof(string), typeof(string), typeof(string), actionOption });
+            combine.Invoke(null, new[] { left, right, merged, Enum.Parse(actionOption, action) });
+        }
+
+        private static XmlDocument Read(string path)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(path);
+            return doc;
+        }
+
+        private static string[] SystemNames(XmlDocument doc)
+        {
+            return doc.DocumentElement["Systems"].ChildNodes.Cast<XmlNode>().Select(n => n["Name"].InnerText).ToArray();
+        }
+
+        [Fact]
+        public void MergeAddsTheLeftSystemsMissingOnTheRightAndTakesTheLeftValues()
+        {
+            string left = Cache("left", ClientTimeFormat.GMT, "Alpha", "Bravo");
+            string right = Cache("right", ClientTimeFormat.Local, "Alpha", "Charlie");
+            string merged = Path.Combine(_dir, "merged.xml");
+
+            Combine(left, right, merged, "Merge");
+
+            XmlDocument doc = Read(merged);
+            Assert.Equal(new[] { "Alpha", "Charlie", "Bravo" }, SystemNames(doc));
+            Assert.Equal("GMT", doc.DocumentElement["TimeFormat"].InnerText);
+        }
+
+        [Fact]
+        public void ReplaceTakesTheLeftSections()
+        {
+            string left = Cache("left", ClientTimeFormat.GMT, "Bravo");
+            string right = Cache("right", ClientTimeFormat.Local, "Alpha", "Charlie");
+            string merged = Path.Combine(_dir, "merged.xml");
+
+            Combine(left, right, merged, "Replace");
+
+            XmlDocument doc = Read(merged);
+            Assert.Equal(new[] { "Bravo" }, SystemNames(doc));
+            Assert.Equal("GMT", doc.DocumentElement["TimeFormat"].InnerText);
+        }
+    }
+}
