@@ -178,9 +178,9 @@ namespace ObraNia.Sources.Context
 
             if( lc != null )
             {
+                int i = 0;
                 foreach( IntegralSystem sys in lc.Systems )
                 {
-                    int i = 0;
                     // A connected system and a disconnected system get different icons. A system
                     // in any other connection state gets no node at all.
                     if( sys.IsConnected )

@@ -164,6 +164,8 @@ namespace ObraNia.Sources
         Dranetia8x00 = 16,
         Dranetia4x00 = 32,
         DranetiaEndura = 64,
+        Local = 128,
+        Search = 256,
     }
 
     /// <summary>

@@ -8,16 +8,25 @@ namespace ObraNia.Sources
     /// <summary>
     /// One sample read from a sample provider into an unmanaged buffer of its own, with what the
     /// provider told about it. A buffer too small is grown to the size the provider asks for
-    /// (written into the buffer's first DWORD) and the sample is read again.
+    /// (written into the buffer's first DWORD) and the sample is read again. A buffer given by the
+    /// caller (the graph's own) is written into as it is: it is neither grown nor freed here.
     /// </summary>
     internal class SampleProviderSample : IDisposable
     {
         private IntPtr _buffer;
         private int _bufferSize;
+        private bool _ownsBuffer = true;
 
         public SampleProviderSample(int bufferSize)
         {
             Allocate(Math.Max(bufferSize, sizeof(int)));
+        }
+
+        public SampleProviderSample(IntPtr buffer, int bufferSize)
+        {
+            _buffer = buffer;
+            _bufferSize = bufferSize;
+            _ownsBuffer = false;
         }
 
         public SampleProviderSample(int bufferSize, long sampleTime)
@@ -44,8 +53,11 @@ namespace ObraNia.Sources
         /// </summary>
         public long SampleTime { get; set; }
 
-        public int BytesWrittenToSampleBuffer { get; private set; }
-        public int ExtraDataOffset { get; private set; }
+        /// <summary>
+        /// Gets or sets the bytes written; the sample's extra data, once appended, is counted in it.
+        /// </summary>
+        public int BytesWrittenToSampleBuffer { get; set; }
+        public int ExtraDataOffset { get; set; }
         public int MediaTypeChanged { get; private set; }
         public DSGSReturnCodes ReturnCode { get; private set; }
 
@@ -70,7 +82,7 @@ namespace ObraNia.Sources
                 DSGSReturnCodes result = provider.GetSample(sampleNumber, _buffer.ToInt32(), _bufferSize,
                     out written, out extraDataOffset, out mediaTypeChanged, ref requested);
 
-                if (result == DSGSReturnCodes.DSGSBufferTooSmall && attempts++ <= retries)
+                if (result == DSGSReturnCodes.DSGSBufferTooSmall && _ownsBuffer && attempts++ <= retries)
                 {
                     int needed = Marshal.ReadInt32(_buffer);
                     if (needed > _bufferSize)
@@ -113,7 +125,8 @@ namespace ObraNia.Sources
         {
             if (_buffer != IntPtr.Zero)
             {
-                Marshal.FreeHGlobal(_buffer);
+                if (_ownsBuffer)
+                    Marshal.FreeHGlobal(_buffer);
                 _buffer = IntPtr.Zero;
             }
             GC.SuppressFinalize(this);
@@ -121,7 +134,7 @@ namespace ObraNia.Sources
 
         ~SampleProviderSample()
         {
-            if (_buffer != IntPtr.Zero)
+            if (_buffer != IntPtr.Zero && _ownsBuffer)
                 Marshal.FreeHGlobal(_buffer);
         }
     }

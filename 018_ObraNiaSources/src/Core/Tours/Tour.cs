@@ -25,6 +25,17 @@ namespace ObraNia.Sources
             _name = name;
         }
 
+        /// <summary>
+        /// Copy: each item is copied with a clone of its group, so editing the copy leaves the
+        /// source tour unchanged.
+        /// </summary>
+        public Tour(Tour clone)
+        {
+            _name = clone.Name;
+            foreach (TourItem item in clone.Items)
+                _items.Add(new TourItem(item.Name, new RenderGroup(item.RenderGroup), item.DwellTime));
+        }
+
         public string Name
         {
             get { return _name; }

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using Integral.SampleExtraData;
-using Dranetia.Endura.Stream;
 
 namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
 {
@@ -192,11 +191,11 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             return SampleTime.CompareTo(other.SampleTime);
         }
 
-        public IntegralBaseSampleProvider.DSGSReturnCodes GetSample()
+        public DSGraphSupport.DSGSReturnCodes GetSample()
         {
-            IntegralBaseSampleProvider.DSGSReturnCodes returnCode =
+            DSGraphSupport.DSGSReturnCodes returnCode =
                 _sample.GetSample(_provider, 0 /*use default sample number*/, 0 /*use default time*/, 0 /*no sample flag*/);
-            if (returnCode == IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS)
+            if (returnCode == DSGraphSupport.DSGSReturnCodes.DSGSNoError)
             {
                 // Frame info must be read before parsing, because it sets _userDataStartIndex,
                 // which the parser needs.
@@ -214,7 +213,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             _frameType = (DranetiaEnduraFrameType)frameType;
         }
 
-        private IntegralBaseSampleProvider.DSGSReturnCodes ParseUserDataSection()
+        private DSGraphSupport.DSGSReturnCodes ParseUserDataSection()
         {
             // Extra data starts where the video payload ends. ExtraDataOffset is set to this point
             // once any extra data has been added.
@@ -233,12 +232,12 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                         // as a UTC FILETIME.
                         _sample.SampleTime = section.TimeStamp.ToDateTime().ToFileTimeUtc();
                     }
-                    IntegralBaseSampleProvider.DSGSReturnCodes sts;
+                    DSGraphSupport.DSGSReturnCodes sts;
                     if (section.IsMotionDataPresent)
                     {
                         sts = AddRawDataToSample(INTEGRAL_SAMPLE_TYPES.INTEGRAL_SAMPLE_TYPE_ENDURA_CAMERA_MOTION,
                             section.UserDataBuffer, section.MotionDataStartPos, section.MotionDataLength);
-                        if (sts != IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS)
+                        if (sts != DSGraphSupport.DSGSReturnCodes.DSGSNoError)
                         {
                             return sts;
                         }
@@ -266,7 +265,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                             if (trackData != null)
                             {
                                 sts = AddRawDataToSample(INTEGRAL_SAMPLE_TYPES.INTEGRAL_SAMPLE_TYPE_ENDURA_TRACK_LINES, trackData, 0, trackData.Length);
-                                if (sts != IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS)
+                                if (sts != DSGraphSupport.DSGSReturnCodes.DSGSNoError)
                                 {
                                     return sts;
                                 }
@@ -275,7 +274,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
 
                         sts = AddRawDataToSample(INTEGRAL_SAMPLE_TYPES.INTEGRAL_SAMPLE_TYPE_ENDURA_DRAWING_PRIMITIVES,
                             section.UserDataBuffer, section.DrawingPrimitivesStartPos, section.DrawingPrimitivesLength);
-                        if (sts != IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS)
+                        if (sts != DSGraphSupport.DSGSReturnCodes.DSGSNoError)
                         {
                             return sts;
                         }
@@ -284,10 +283,10 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                     section = p.GetNextSection();
                 }
             }
-            return IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS;
+            return DSGraphSupport.DSGSReturnCodes.DSGSNoError;
         }
 
-        private IntegralBaseSampleProvider.DSGSReturnCodes AddRawDataToSample(INTEGRAL_SAMPLE_TYPES type, byte[] buffer, int offset, int length)
+        private DSGraphSupport.DSGSReturnCodes AddRawDataToSample(INTEGRAL_SAMPLE_TYPES type, byte[] buffer, int offset, int length)
         {
             //check if we have room to write the raw data
             int byteCountToAdd = Marshal.SizeOf(typeof(INTEGRAL_SAMPLE_DESCRIPTION)) + length;
@@ -295,7 +294,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             {
                 //set DWORD value to the size we need to successfully retrieve this sample
                 Marshal.WriteInt32(_sample.SampleBuffer, _sample.SampleBufferSize + byteCountToAdd);
-                return IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SAMPLE_BUFFER_TOO_SMALL;
+                return DSGraphSupport.DSGSReturnCodes.DSGSBufferTooSmall;
             }
 
             //write the raw data that follows the sync fields
@@ -307,7 +306,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             Marshal.Copy(buffer, offset, dest, length);
             _sample.BytesWrittenToSampleBuffer += length;
 
-            return IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS;
+            return DSGraphSupport.DSGSReturnCodes.DSGSNoError;
         }
 
         private byte[] GetUserDataBlock()

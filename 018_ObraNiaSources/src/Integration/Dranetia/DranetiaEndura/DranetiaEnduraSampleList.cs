@@ -2,8 +2,6 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
 {
     using System.Collections.Generic;
 
-    using Dranetia.Endura.Stream;
-
     /// <summary>
     /// Keeps samples ordered by SampleTime and owns them: every removal path disposes the removed
     /// samples.

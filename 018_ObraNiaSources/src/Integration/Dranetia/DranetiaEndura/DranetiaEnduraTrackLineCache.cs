@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Integral.SampleExtraData;
-using Dranetia.Endura;
 using System.Drawing;
 
 namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
