@@ -22,7 +22,7 @@ namespace dalteVia
 
 		/// <summary>
 		/// True logs in with the Windows account of the process; UserName and Password are then
-		/// not sent.
+		/// ignored.
 		/// </summary>
 		public bool UseTrustedConnection
 		{
@@ -34,36 +34,6 @@ namespace dalteVia
 			{
 				mbUseTrustedConnection = value;
 			}
-		}
-
-		/// <summary>
-		/// The connection string SetServer gives the connection: the server, followed by
-		/// "\instance" when an instance name is given, the catalog, a 5 s timeout, and either
-		/// the Windows account (trusted) or the SQL login.
-		/// </summary>
-		public static string BuildConnectionString(string astrServerName, string astrInstanceName, string strCatalogName, string astrUserName, string astrPassword, bool abUseTrustedConnection)
-		{
-			if (!string.IsNullOrEmpty(astrInstanceName))
-			{
-				astrServerName = astrServerName + "\\" + astrInstanceName;
-			}
-
-			var builder = new SqlConnectionStringBuilder();
-			builder.DataSource = astrServerName;
-			builder.InitialCatalog = strCatalogName;
-			// Five seconds keeps a failed first attempt short before the retry without the
-			// instance.
-			builder.ConnectTimeout = 5;
-			if (abUseTrustedConnection)
-			{
-				builder.IntegratedSecurity = true;
-			}
-			else
-			{
-				builder.UserID = astrUserName;
-				builder.Password = astrPassword;
-			}
-			return builder.ConnectionString;
 		}
 
 		/// <summary>

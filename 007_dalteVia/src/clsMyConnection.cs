@@ -120,12 +120,27 @@ namespace dalteVia
 		private void SetServer(string astrServerName, string strCatalogName = "DigitalSENTRY")
 		{
 			var instanceName = InstanceName;
+			if (!string.IsNullOrEmpty(instanceName))
+			{
+				astrServerName = astrServerName + "\\" + instanceName;
+			}
 			
 			// The static mutex is shared by every instance, so connection string writes and
 			// command execution are serialised across connections in the process.
 			SQLMutex.WaitOne();
+			var builder = new SqlConnectionStringBuilder();
 			CatalogName = strCatalogName;
-			mcnConnection.ConnectionString = BuildConnectionString(astrServerName, instanceName, CatalogName, msUserName, msPassword, mbUseTrustedConnection);
+			builder.DataSource = astrServerName;
+			builder.InitialCatalog = CatalogName;
+			// Five seconds keeps a failed first attempt short before the retry without the
+			// instance.
+			builder.ConnectTimeout = 5;
+			builder.UserID = msUserName;
+			builder.Password = msPassword;
+			// A trusted connection logs in with the Windows account of the process; SqlClient
+			// then ignores the user ID and password.
+			builder.IntegratedSecurity = mbUseTrustedConnection;
+			mcnConnection.ConnectionString = builder.ConnectionString;
 			SQLMutex.ReleaseMutex();
 		}
 		

@@ -18,10 +18,6 @@ namespace ObraNia.UI.Windows
         private string _mainInstruction;
         private bool _allowCancel = true;
 
-        public CustomWinTaskDialog()
-        {
-        }
-
         public string WindowTitle { get; set; }
 
         public Image Image { get; set; }

@@ -26,16 +26,6 @@ namespace ADODB
     {
         private readonly List<Parameter> mItems = new List<Parameter>();
 
-        public int Count
-        {
-            get { return mItems.Count; }
-        }
-
-        public void Append(object Object)
-        {
-            mItems.Add((Parameter)Object);
-        }
-
         public IEnumerator GetEnumerator()
         {
             return mItems.GetEnumerator();
@@ -46,7 +36,6 @@ namespace ADODB
     {
         public string Name { get; set; } = "";
         public DataTypeEnum Type { get; set; } = DataTypeEnum.adEmpty;
-        public ParameterDirectionEnum Direction { get; set; } = ParameterDirectionEnum.adParamInput;
         public int Size { get; set; }
         public object Value { get; set; }
     }

@@ -4,25 +4,20 @@ namespace ADODB
     public enum AffectEnum
     {
         adAffectCurrent = 1,
-        adAffectGroup = 2,
         adAffectAll = 3,
-        adAffectAllChapters = 4
     }
 
     public enum CommandTypeEnum
     {
         adCmdUnspecified = -1,
         adCmdText = 1,
-        adCmdTable = 2,
         adCmdStoredProc = 4,
         adCmdUnknown = 8,
-        adCmdFile = 256,
         adCmdTableDirect = 512
     }
 
     public enum CursorLocationEnum
     {
-        adUseNone = 1,
         adUseServer = 2,
         adUseClient = 3
     }
@@ -31,8 +26,6 @@ namespace ADODB
     {
         adOpenUnspecified = -1,
         adOpenForwardOnly = 0,
-        adOpenKeyset = 1,
-        adOpenDynamic = 2,
         adOpenStatic = 3
     }
 
@@ -40,9 +33,7 @@ namespace ADODB
     {
         adLockUnspecified = -1,
         adLockReadOnly = 1,
-        adLockPessimistic = 2,
         adLockOptimistic = 3,
-        adLockBatchOptimistic = 4
     }
 
     public enum SearchDirectionEnum
@@ -54,31 +45,12 @@ namespace ADODB
     public enum PersistFormatEnum
     {
         adPersistADTG = 0,
-        adPersistXML = 1
     }
 
     public enum FieldAttributeEnum
     {
         adFldUnspecified = -1,
-        adFldMayDefer = 0x2,
-        adFldUpdatable = 0x4,
-        adFldUnknownUpdatable = 0x8,
-        adFldFixed = 0x10,
         adFldIsNullable = 0x20,
-        adFldMayBeNull = 0x40,
-        adFldLong = 0x80,
-        adFldRowID = 0x100,
-        adFldRowVersion = 0x200,
-        adFldCacheDeferred = 0x1000
-    }
-
-    public enum ParameterDirectionEnum
-    {
-        adParamUnknown = 0,
-        adParamInput = 1,
-        adParamOutput = 2,
-        adParamInputOutput = 3,
-        adParamReturnValue = 4
     }
 
     public enum DataTypeEnum

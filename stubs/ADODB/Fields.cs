@@ -17,11 +17,6 @@ namespace ADODB
             mRecordset = recordset;
         }
 
-        public int Count
-        {
-            get { return mRecordset.Table.Columns.Count; }
-        }
-
         /// <summary>A field by name (case ignored, as in ADO) or by zero-based position.</summary>
         public Field this[object Index]
         {
@@ -142,11 +137,6 @@ namespace ADODB
             mColumn = column;
         }
 
-        public string Name
-        {
-            get { return mColumn.ColumnName; }
-        }
-
         public DataTypeEnum Type
         {
             get
@@ -154,11 +144,6 @@ namespace ADODB
                 object stored = mColumn.ExtendedProperties[Fields.AdoTypeProperty];
                 return stored == null ? DataTypeEnum.adVariant : (DataTypeEnum)int.Parse(stored.ToString());
             }
-        }
-
-        public int DefinedSize
-        {
-            get { return mColumn.MaxLength; }
         }
 
         /// <summary>
