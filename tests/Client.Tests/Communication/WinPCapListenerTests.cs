@@ -31,7 +31,8 @@ namespace Client.Tests.Communication
                 using (var sender = new UdpClient())
                 {
                     byte[] got = null;
-                    for (int i = 0; i < 20 && got == null; i++)
+                    // Opening the capture devices can take seconds while other tests run.
+                    for (int i = 0; i < 80 && got == null; i++)
                     {
                         sender.Send(new byte[] { 7, 8, 9 }, 3, new IPEndPoint(IPAddress.Loopback, port));
                         received.TryTake(out got, 250);

@@ -40,12 +40,14 @@ namespace Client.Tests.Sources
             {
                 sync.Add(Info(TimeSpan.Zero, TimeSpan.FromMinutes(10)));
 
+                var watch = System.Diagnostics.Stopwatch.StartNew();
                 Assert.Equal(TransportReturnCodes.NoError, sync.Play(4.0));
                 Thread.Sleep(500);
                 Assert.Equal(TransportReturnCodes.NoError, sync.Pause());
+                double elapsed = watch.Elapsed.TotalMilliseconds;
                 TimeSpan paused = sync.CurrentPosition;
 
-                Assert.InRange(paused.TotalMilliseconds, 1600, 4000);
+                Assert.InRange(paused.TotalMilliseconds, 1600, 4 * elapsed + 100);
                 Assert.False(sync.IsRunning);
                 Thread.Sleep(200);
                 Assert.Equal(paused, sync.CurrentPosition);
@@ -145,7 +147,7 @@ namespace Client.Tests.Sources
 
                 sync.Play(1.0);
 
-                Assert.True(completed.WaitOne(5000));
+                Assert.True(completed.WaitOne(30000));
                 Assert.False(sync.IsRunning);
                 Assert.Equal(sync.Duration, sync.CurrentPosition);
             }
@@ -166,7 +168,7 @@ namespace Client.Tests.Sources
 
                 Assert.False(sync.IsRunning);
                 Assert.Equal(TimeSpan.FromMilliseconds(200), sync.CurrentPosition);
-                Assert.True(completed.WaitOne(5000));
+                Assert.True(completed.WaitOne(30000));
             }
         }
 

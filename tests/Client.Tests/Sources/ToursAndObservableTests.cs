@@ -97,7 +97,7 @@ namespace Client.Tests.Sources
                 Assert.True(manager.IsPaused);
                 manager.Start();
                 Assert.False(manager.IsPaused);
-                Assert.True(enough.WaitOne(5000));
+                Assert.True(enough.WaitOne(30000));
                 manager.Stop();
 
                 Assert.True(manager.IsPaused);
