@@ -702,7 +702,7 @@ namespace ObraNia.Sources
 
       try
       {
-        using (dsServers.clsMyConnection conn = new dsServers.clsMyConnection(source.DVRSystem.UseWindowsAuth))
+        using (dalteVia.clsMyConnection conn = new dalteVia.clsMyConnection(source.DVRSystem.UseWindowsAuth))
         {
           conn.ServerIP = source.IPAddress;
           conn.UserName = source.Username;

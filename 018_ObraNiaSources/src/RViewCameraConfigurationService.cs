@@ -160,7 +160,7 @@ namespace ObraNia.Sources
 		/// <param name="ipInfo"></param>
 		private void SaveIpInfoToDatabase(DataRow ipInfo)
 		{
-			using (dsServers.clsMyConnection myConn = new dsServers.clsMyConnection(this.System.UseWindowsAuth))
+			using (dalteVia.clsMyConnection myConn = new dalteVia.clsMyConnection(this.System.UseWindowsAuth))
 			{
 				myConn.ServerIP = this.System.IPAddress;
 				myConn.UserName = this.System.Username;
@@ -230,7 +230,7 @@ namespace ObraNia.Sources
 		{
 			DSSystem system = this.System;
 
-			using (dsServers.clsMyConnection myConn = new dsServers.clsMyConnection(system.UseWindowsAuth))
+			using (dalteVia.clsMyConnection myConn = new dalteVia.clsMyConnection(system.UseWindowsAuth))
 			{
 				myConn.ServerIP = system.IPAddress;
 				myConn.UserName = system.Username;
@@ -338,7 +338,7 @@ namespace ObraNia.Sources
 		/// <returns></returns>
 		protected DataRow GetSettings(int pCameraId)
 		{
-			using (dsServers.clsMyConnection myConn = new dsServers.clsMyConnection(this.System.UseWindowsAuth))
+			using (dalteVia.clsMyConnection myConn = new dalteVia.clsMyConnection(this.System.UseWindowsAuth))
 			{
 				myConn.ServerIP = this.System.IPAddress;
 				myConn.UserName = this.System.Username;
@@ -392,7 +392,7 @@ namespace ObraNia.Sources
 		/// <returns></returns>
 		protected DataRow GetIpInfo(int cameraId)
 		{
-			using (dsServers.clsMyConnection myConn = new dsServers.clsMyConnection(this.System.UseWindowsAuth))
+			using (dalteVia.clsMyConnection myConn = new dalteVia.clsMyConnection(this.System.UseWindowsAuth))
 			{
 				myConn.ServerIP = this.System.IPAddress;
 				myConn.UserName = this.System.Username;
