@@ -60,7 +60,7 @@ namespace ObraNia.Sources
 				{
 					// Items are assumed ordered by ID, so the last one marks where the next poll
 					// resumes.
-					_lastPolledItemId = items[items.Count - 1].Id;
+					_lastPolledItemId = items[items.Count - 1].ID;
 				}
 			}
 

@@ -123,10 +123,34 @@ internal class DataSampleProvider : IIntegralSampleProvider2, IDisposable
         return DSGSReturnCodes.DSGSNoError;
     }
 
+    /// <summary>
+    /// Memory structure representing the AM_MEDIA_TYPE structure.
+    /// </summary>
+    private struct AM_MEDIA_TYPE
+    {
+        /// <summary>Major type GUID       </summary>
+        internal Guid majortype;  //GUID majortype
+        /// <summary>Sub type GUID        </summary>
+        internal Guid subtype;    //GUID subType
+        /// <summary>Whether samples are fixed size      </summary>
+        internal bool bFixedSizeSamples;   //BOOL  bFixedSizeSamples
+        /// <summary>Whether temporal compression is used     </summary>
+        internal bool bTemporalCompression;//BOOL  bTemporalCompression
+        /// <summary>Sample size                </summary>
+        internal uint lSampleSize;         //ULONG lSampleSize
+        /// <summary>Format block type      </summary>
+        internal Guid formattype;    //GUID  formattype
+        /// <summary>Future Expansion          </summary>
+        internal uint pUnk;          //UNKNOWNPTR *pUnk
+        /// <summary>Size of the format block      </summary>
+        internal uint cbFormat;      //ULONG cbFormat
+        /// <summary>Format block            </summary>
+        internal IntPtr pbFormat;      //BYTE  *pbFormat
+    }
+
     public DSGSReturnCodes GetSampleMediaInfo(int SampleNumber, out Array saAmMediaType, out Array saMediaFormatBlock, out Array saSampleExtraData)
     {
-        // The AM_MEDIA_TYPE layout is DShowMediaFormat's (the one copy built).
-        var type = new Features.DirectShow.DShowMediaFormat.AM_MEDIA_TYPE();
+        AM_MEDIA_TYPE type = new AM_MEDIA_TYPE();
         type.majortype = MAJORTYPE;
         type.cbFormat = 0;
         type.pbFormat = IntPtr.Zero;

@@ -200,20 +200,6 @@ namespace ObraNia.Sources
         public event EventHandler VideoSizeChanged;
         public event EventHandler PlaybackComplete;
 
-        internal void OnVideoSizeChanged(object sender, EventArgs e)
-        {
-            EventHandler handler = VideoSizeChanged;
-            if (handler != null)
-                handler(this, e);
-        }
-
-        internal void OnPlaybackComplete(object sender, EventArgs e)
-        {
-            EventHandler handler = PlaybackComplete;
-            if (handler != null)
-                handler(this, e);
-        }
-
         #endregion
 
         public void Dispose()

@@ -163,32 +163,6 @@ namespace ObraNia.Sources
             }
         }
 
-        /// <summary>
-        /// Gets the time a counter was last reset, or null.
-        /// </summary>
-        internal DateTime? GetCountResetTime(VideoOverlayItems item)
-        {
-            lock (_countResetTimes)
-            {
-                DateTime time;
-                return _countResetTimes.TryGetValue(item, out time) ? time : (DateTime?)null;
-            }
-        }
-
-        internal void RaiseNewSampleReceived(int channelType, int sampleNumber, int sampleSize, decimal sampleTime, object extendedData)
-        {
-            NewSampleDelegate handler = NewSampleReceived;
-            if (handler != null)
-                handler(channelType, sampleNumber, sampleSize, sampleTime, extendedData);
-        }
-
-        internal void RaiseVideoSizeChanged()
-        {
-            EventHandler handler = VideoSizeChanged;
-            if (handler != null)
-                handler(this, EventArgs.Empty);
-        }
-
         public event NewSampleDelegate NewSampleReceived;
         public event EventHandler VideoSizeChanged;
 

@@ -316,7 +316,7 @@ namespace ObraNia.Sources
         }
 
         /// <summary>
-        /// Gets the blocks of recorded video of some cameras; a system that cannot tell gives none.
+        /// Gets the blocks of recorded video of some cameras; a system that keeps no history throws.
         /// </summary>
         public virtual RecordedVideoBlock[] GetRecordedHistory(DateTime timeStart, DateTime timeEnd, CameraCollection cameras, int blkGranularitySecs = 0)
         {

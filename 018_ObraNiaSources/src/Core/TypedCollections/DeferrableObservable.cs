@@ -29,14 +29,6 @@ namespace ObraNia.Sources.Core.TypedCollections
         }
 
         /// <summary>
-        /// Gets whether notifications are being held back.
-        /// </summary>
-        public bool IsDeferred
-        {
-            get { return _deferCount > 0; }
-        }
-
-        /// <summary>
         /// Holds notifications back until the returned object is disposed.
         /// </summary>
         public IDisposable DeferChanges()

@@ -13,7 +13,7 @@ namespace ObraNia.Sources
         public DataTransactionItem(IDataChannel channel, long id, DateTime timeStamp, int daylightBias, int standardBias, string text, bool alarmed, object data)
         {
             Channel = channel;
-            Id = id;
+            ID = id;
             TimeStamp = timeStamp;
             DaylightBias = daylightBias;
             StandardBias = standardBias;
@@ -37,7 +37,7 @@ namespace ObraNia.Sources
         /// Gets when this entry was received here (UTC).
         /// </summary>
         public DateTime CreationTime { get; private set; }
-        public long Id { get; private set; }
+        public long ID { get; private set; }
 
         /// <summary>
         /// Gets the time of the entry (UTC).
@@ -73,7 +73,7 @@ namespace ObraNia.Sources
             if (other == null)
                 return 1;
             int result = TimeStamp.CompareTo(other.TimeStamp);
-            return result != 0 ? result : Id.CompareTo(other.Id);
+            return result != 0 ? result : ID.CompareTo(other.ID);
         }
 
         public override string ToString()

@@ -15,7 +15,7 @@ namespace ObraNia.Sources.Features.DirectShow
         /// to and from raw bytes by Raw.Serialize and Raw.Deserialize.
         /// </summary>
         [StructLayout(LayoutKind.Sequential)]
-        internal struct AM_MEDIA_TYPE
+        private struct AM_MEDIA_TYPE
         {
             internal Guid majortype;
             internal Guid subtype;
