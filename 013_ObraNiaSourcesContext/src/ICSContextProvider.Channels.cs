@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ObraNia.Context;
 
@@ -10,57 +11,40 @@ namespace ObraNia.Sources.Context
     {
         private IContextNode[] GetCameraNodes(object ctx)
         {
-            IEnumerable<ICamera> cameras = ICSDataRetriever.GetCameras(ctx);
-            int count = 0;
-
-            List<IContextNode> nodes = new List<IContextNode>();
-            foreach (ICamera camera in cameras)
-            {
-                ContextNode node = new ContextNode(KeyCamera);
-                node.ContextObject = camera;
-                node.Tags.Add(Properties.Resources.Camera_Detail_Number, camera.Number);
-                node.Tags.Add(Properties.Resources.Camera_Detail_Type, camera.CameraSourceType);
-                node.Image = GenerateImageResourceName("Camera_Image.png");
-                // The running index keeps names unique when cameras of several recorders share a name.
-                node.Name = string.Format("{0}_{1}", camera.Name, count++);
-                nodes.Add(node);
-            }
-            return nodes.ToArray();
+            return GetStreamNodes(ICSDataRetriever.GetCameras(ctx), KeyCamera,
+                Properties.Resources.Camera_Detail_Number, Properties.Resources.Camera_Detail_Type,
+                camera => camera.CameraSourceType, "Camera_Image.png");
         }
 
         private IContextNode[] GetAudioChannelNodes(object ctx)
         {
-            IEnumerable<IAudioChannel> channels = ICSDataRetriever.GetAudioChannels(ctx);
-            int count = 0;
-
-            List<IContextNode> nodes = new List<IContextNode>();
-            foreach (IAudioChannel channel in channels)
-            {
-                ContextNode node = new ContextNode(KeyAudioChannel);
-                node.ContextObject = channel;
-                node.Tags.Add(Properties.Resources.AudioChannel_Detail_Number, channel.Number);
-                node.Tags.Add(Properties.Resources.AudioChannel_Detail_Type, channel.Type);
-                node.Image = GenerateImageResourceName("AudioChannel_Image.png");
-                node.Name = string.Format("{0}_{1}", channel.Name, count++);
-                nodes.Add(node);
-            }
-            return nodes.ToArray();
+            return GetStreamNodes(ICSDataRetriever.GetAudioChannels(ctx), KeyAudioChannel,
+                Properties.Resources.AudioChannel_Detail_Number, Properties.Resources.AudioChannel_Detail_Type,
+                channel => channel.Type, "AudioChannel_Image.png");
         }
 
         private IContextNode[] GetDataChannelNodes(object ctx)
         {
-            IEnumerable<IDataChannel> channels = ICSDataRetriever.GetDataChannels(ctx);
+            return GetStreamNodes(ICSDataRetriever.GetDataChannels(ctx), KeyDataChannel,
+                Properties.Resources.DataChannel_Detail_Number, Properties.Resources.DataChannel_Detail_Type,
+                channel => channel.ChannelType, "DataChannel_Image.png");
+        }
+
+        private IContextNode[] GetStreamNodes<T>(IEnumerable<T> streams, string key, string numberTag, string typeTag,
+            Func<T, object> type, string image) where T : IStream
+        {
             int count = 0;
 
             List<IContextNode> nodes = new List<IContextNode>();
-            foreach (IDataChannel channel in channels)
+            foreach (T stream in streams)
             {
-                ContextNode node = new ContextNode(KeyDataChannel);
-                node.ContextObject = channel;
-                node.Tags.Add(Properties.Resources.DataChannel_Detail_Number, channel.Number);
-                node.Tags.Add(Properties.Resources.DataChannel_Detail_Type, channel.ChannelType);
-                node.Image = GenerateImageResourceName("DataChannel_Image.png");
-                node.Name = string.Format("{0}_{1}", channel.Name, count++);
+                ContextNode node = new ContextNode(key);
+                node.ContextObject = stream;
+                node.Tags.Add(numberTag, stream.Number);
+                node.Tags.Add(typeTag, type(stream));
+                node.Image = GenerateImageResourceName(image);
+                // The running index keeps names unique when streams of several recorders share a name.
+                node.Name = string.Format("{0}_{1}", stream.Name, count++);
                 nodes.Add(node);
             }
             return nodes.ToArray();
