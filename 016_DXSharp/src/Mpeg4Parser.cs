@@ -24,13 +24,13 @@ namespace DXSharp
                 if (startIndex < 0) { return false; }
                 startIndex += StartCode.Length;
 
-                if (startIndex > data.Length) { return false; }
+                if (startIndex >= data.Length) { return false; }
                 // Start codes not followed by 0xB6, the VOP start code, are skipped.
                 videoObjectStartCode = data[startIndex];
             } while (videoObjectStartCode != VopStartCode);
             startIndex++;
 
-            if (startIndex > data.Length) { return false; }
+            if (startIndex >= data.Length) { return false; }
             // The top two bits are the MPEG-4 vop_coding_type, where 0 means an I-VOP.
             byte type = (byte)(data[startIndex] >> 6);
 

@@ -51,6 +51,7 @@ namespace Client.Tests.DXSharp
         [InlineData("000001B0 F5 000001B5 09 000001 20 08 000001B6 10 00", true)] // headers before the VOP skipped
         [InlineData("000001B0 F5 000001 20 08 C8 0D", false)]                     // no VOP
         [InlineData("01 02 03 04 05 06", false)]                                  // no start code
+        [InlineData("000001B6", false)]                                           // ends right after the VOP start code
         public void Mpeg4ParserFindsKeyFrames(string hex, bool isKeyFrame)
         {
             Assert.Equal(isKeyFrame, new Mpeg4Parser().IsKeyFrame(Bytes(hex)));
