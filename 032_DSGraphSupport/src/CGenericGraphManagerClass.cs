@@ -228,6 +228,10 @@ namespace DSGraphSupport
         public virtual extern int get_Zoom([In] int lStreamID);
         [SpecialName]
         public virtual extern void set_Zoom([In] int lStreamID, [In] int pVal);
+        [SpecialName]
+        public virtual extern int get_Pan([In] int lStreamID);
+        [SpecialName]
+        public virtual extern void set_Pan([In] int lStreamID, [In] int pVal);
         /// <summary>
         /// This is a put-only COM property. lStreamID, newState and newX are passed as indexes and
         /// the final argument p3 is the assigned value, so argument order must match the native

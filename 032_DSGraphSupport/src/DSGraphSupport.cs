@@ -14,8 +14,8 @@ namespace DSGraphSupport
         [MethodImpl(MethodImplOptions.InternalCall), DispId(1)]
         DSGSReturnCodes SendPTZCommand([In] int lStreamID, [In] int nCommand, [In] int nSpeed);
         /// <summary>
-        /// Tilt and Zoom are indexed properties keyed by stream ID, which is why getter and setter
-        /// share a DispId; DispId 2 is not used.
+        /// Tilt, Zoom and Pan are indexed properties keyed by stream ID, which is why getter and
+        /// setter share a DispId.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall), DispId(3), SpecialName]
         int get_Tilt([In] int lStreamID);
@@ -25,6 +25,10 @@ namespace DSGraphSupport
         int get_Zoom([In] int lStreamID);
         [DispId(4), SpecialName, MethodImpl(MethodImplOptions.InternalCall)]
         void set_Zoom([In] int lStreamID, [In] int pVal);
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(2), SpecialName]
+        int get_Pan([In] int lStreamID);
+        [DispId(2), MethodImpl(MethodImplOptions.InternalCall), SpecialName]
+        void set_Pan([In] int lStreamID, [In] int pVal);
     }
 
     /// <summary>
