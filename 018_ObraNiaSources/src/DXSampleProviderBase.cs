@@ -331,7 +331,7 @@ namespace ObraNia.Sources
                 switch (data4600.CodecType)
                 {
                     case DXSharp.DX4600.CodecType.MPEG4:
-                    // Mpeg4_2: DXSharp has no such codec value.
+                    case DXSharp.DX4600.CodecType.MPEG4_2:
                     case DXSharp.DX4600.CodecType.H264:
                         var header = new INTEGRAL_MPEG4_FRAME_HEADER();
                         header.FrameLength = (uint)data4600.Data.Length;
@@ -357,8 +357,11 @@ namespace ObraNia.Sources
                 {
                     case DXSharp.DX8100.VideoFormat.FORMAT_DXCODEC_UNI_MJPEG:
                     case DXSharp.DX8100.VideoFormat.FORMAT_DXCODEC_UNI_H264:
-                    // H264Baseline, H264Main, H264IFrame, H264IFrameMCI, H264IFrameMCMD: DXSharp
-                    // has no such format values.
+                    case DXSharp.DX8100.VideoFormat.FORMAT_DXCODEC_UNI_H264_BASELINE:
+                    case DXSharp.DX8100.VideoFormat.FORMAT_DXCODEC_UNI_H264_MAIN:
+                    case DXSharp.DX8100.VideoFormat.FORMAT_DXCODEC_UNI_H264_IFRAME:
+                    case DXSharp.DX8100.VideoFormat.FORMAT_DXCODEC_UNI_H264_IFRAME_MCI:
+                    case DXSharp.DX8100.VideoFormat.FORMAT_DXCODEC_UNI_H264_IFRAME_MCMD:
                         var header = new INTEGRAL_DX8100_FRAME_HEADER();
                         header.dwStartCode = 0x00000001;
                         header.wHeaderSize = (UInt16)Marshal.SizeOf(header);

@@ -282,7 +282,7 @@ namespace ObraNia.Sources
 			get; private set;
 		}
 
-		internal ServerType ServerType { get; private set; }
+		internal DXSharp.DX4600.ServerType ServerType { get; private set; }
 		internal TimeSpan TimezoneOffset { get; private set; }
 
 		/// <summary>
@@ -328,9 +328,9 @@ namespace ObraNia.Sources
 					{
 						switch ((DXSharp.DX4600.UserType)this.Connection.LoginResult)
 						{
-							case UserType.Administrator:
-							case UserType.SystemUser:
-							case UserType.RegularUser:
+							case UserType.ADMINISTRATOR:
+							case UserType.POWER_USER:
+							case UserType.NORMAL_USER:
 								collection.Add(new Dranetia4600Camera(this.Source, channel, channel.Name, channel.ChannelNumber, channel.IsPtz));
 								break;
 							default:

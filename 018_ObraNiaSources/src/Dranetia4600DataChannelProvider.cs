@@ -34,10 +34,10 @@ namespace ObraNia.Sources
 
                     switch (type)
                     {
-                        case LogTypeMerged.DVR_LOG_ALARM_VIDEO_LOSS:
+                        case LogTypeMerged.LOG_VIDEOLOSS_DETECTED:
                             return RecorderEventType.VideoLoss;
 
-                        case LogTypeMerged.DVR_LOG_TRIGGER_ON:
+                        case LogTypeMerged.LOG_TRIGGER_ON:
                             return RecorderEventType.Trigger;
                     }
                 }
@@ -47,10 +47,10 @@ namespace ObraNia.Sources
 
                     switch (type)
                     {
-                        case LogTypeMergedOld.DVR_LOG_ALARM_VIDEO_LOSS:
+                        case LogTypeMergedOld.LOG_VIDEOLOSS_DETECTED:
                             return RecorderEventType.VideoLoss;
 
-                        case LogTypeMergedOld.DVR_LOG_TRIGGER_ON:
+                        case LogTypeMergedOld.LOG_TRIGGER_ON:
                             return RecorderEventType.Trigger;
                     }
                 }
@@ -61,13 +61,13 @@ namespace ObraNia.Sources
                 var sysData = data as DX4600EventLogData;
                 switch (sysData.EventLogItem.EventType)
                 {
-                    case EventType.EVENT_TRIGGER:
+                    case EventType.EVENT_TYPE_TRIGGER:
                         return RecorderEventType.Trigger;
 
-                    case EventType.EVENT_MOTION:
+                    case EventType.EVENT_TYPE_MOTION:
                         return RecorderEventType.Motion;
 
-                    case EventType.EVENT_ALARM:
+                    case EventType.EVENT_TYPE_ALARM_IN:
                         return RecorderEventType.HardAlarm;
                 }
             }

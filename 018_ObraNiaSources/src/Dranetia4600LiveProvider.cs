@@ -30,20 +30,20 @@ namespace ObraNia.Sources
         /// </summary>
         internal static CodecType GetDefaultCodecType(IRecorder recorder)
         {
-            var codec = CodecType.Xvid;
+            var codec = CodecType.XVID;
             // The recorder must be a Dranetia4600Source, or this cast throws.
             switch (((Dranetia4600Source)recorder).Connection.ServerType)
             {
-                case ServerType.Dx8000:
-                case ServerType.Dx4000:
-                    codec = CodecType.Xvid;
+                case DXSharp.DX4600.ServerType.SERVER_DX8000:
+                case DXSharp.DX4600.ServerType.SERVER_DX4000:
+                    codec = CodecType.XVID;
                     break;
 
-                case ServerType.Dx8100:
-                    codec = CodecType.Dranetia;
+                case DXSharp.DX4600.ServerType.SERVER_DX8100:
+                    codec = CodecType.DRANETIA;
                     break;
                 
-                case ServerType.EnduraNVR:
+                case DXSharp.DX4600.ServerType.SERVER_ENDURANVR:
                 default:
                     codec = CodecType.H264;
                     break;
@@ -55,15 +55,15 @@ namespace ObraNia.Sources
         {
             switch (codec)
             {
-                case CodecType.Mpeg4:
-                case CodecType.Mpeg4_2:
+                case CodecType.MPEG4:
+                case CodecType.MPEG4_2:
                 case CodecType.H264:
                     return DShowMediaFormat.MEDIASUBTYPE_INTEGRAL_H264;
 
-                case CodecType.Dranetia:
+                case CodecType.DRANETIA:
                     return DShowMediaFormat.MEDIASUBTYPE_DX8100;
 
-                case CodecType.MJpeg:
+                case CodecType.MJPEG:
                     return DShowMediaFormat.MEDIASUBTYPE_MJPG;
 
                 // Every codec not listed here, Xvid included, maps to the 4600 Xvid subtype.
@@ -80,7 +80,7 @@ namespace ObraNia.Sources
         {
             var resolution = this.Channel.Resolution;
 
-            CodecType codec = CodecType.Xvid;
+            CodecType codec = CodecType.XVID;
             if (data != null)
             {
                 // Frames must be DX4600FrameData, or this cast throws.
@@ -134,16 +134,16 @@ namespace ObraNia.Sources
             {
                 switch (f4600.SaveType)
                 {
-                    case SaveType.TimeLapse:
+                    case SaveType.R_NORMAL:
                         // SaveTypes not listed here leave dwImageFlags at its default value.
                         imageInfo.dwImageFlags = ImageFlags.IMAGEFLAG_CONTINUOUS;
                         break;
 
-                    case SaveType.MotionDetection:
+                    case SaveType.R_MOTION:
                         imageInfo.dwImageFlags = ImageFlags.IMAGEFLAG_MOTION;
                         break;
 
-                    case SaveType.Alarm:
+                    case SaveType.R_ALARM:
                         imageInfo.dwImageFlags = ImageFlags.IMAGEFLAG_ALARM;
                         break;
                 }

@@ -85,13 +85,13 @@ namespace ObraNia.Sources
                 // Other save types keep the flags set by the base class.
                 switch (DXFrame.SaveType)
                 {
-                    case SaveType.Continuous:
+                    case SaveType.R_NORMAL:
                         ret.dwImageFlags = ImageFlags.IMAGEFLAG_CONTINUOUS;
                         break;
-                    case SaveType.Motion:
+                    case SaveType.R_MOTION:
                         ret.dwImageFlags = ImageFlags.IMAGEFLAG_MOTION;
                         break;
-                    case SaveType.Alert:
+                    case SaveType.R_ALARM:
                         ret.dwImageFlags = ImageFlags.IMAGEFLAG_ALARM;
                         break;
                 }

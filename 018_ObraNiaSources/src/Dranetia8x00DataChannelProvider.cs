@@ -92,7 +92,7 @@ namespace ObraNia.Sources
             // motion events on the same channel cannot both see the alarm as closed.
             lock(PreviousEvents)
             {
-                if (eventData.RemoteEvent.EventType == DX8100.EventType.MotionDetect)
+                if (eventData.RemoteEvent.EventType == DX8100.EventType.DXSDK_EVENT_TYPE_MOTION)
                 {
                     DateTime previousTime = GetLastEventTime(eventData.RemoteEvent.EventType, eventData.RemoteEvent.EventChannel);
                     // An open event stores the current time, so every repeated open pushes the
@@ -195,23 +195,23 @@ namespace ObraNia.Sources
                 DX8100.DX8100EventData eventData = data as DX8100.DX8100EventData;
                 switch (eventData.RemoteEvent.EventType)
                 {
-                    case DX8100.EventType.ExternalTrigger:
+                    case DX8100.EventType.DXSDK_EVENT_TYPE_TRIGGER:
                         {
                             return RecorderEventType.Trigger;
                         }
-                    case DX8100.EventType.HardAlarm:
+                    case DX8100.EventType.DXSDK_EVENT_TYPE_ALARM:
                         {
                             return RecorderEventType.HardAlarm;
                         }
-                    case DX8100.EventType.ManualRecord:
+                    case DX8100.EventType.DXSDK_EVENT_TYPE_MANUAL:
                         {
                             return RecorderEventType.Manual;
                         }
-                    case DX8100.EventType.MotionDetect:
+                    case DX8100.EventType.DXSDK_EVENT_TYPE_MOTION:
                         {
                             return RecorderEventType.Motion;
                         }
-                    case DX8100.EventType.VideoLost:
+                    case DX8100.EventType.DXSDK_EVENT_TYPE_VLOSS:
                         {
                             return RecorderEventType.VideoLoss;
                         }

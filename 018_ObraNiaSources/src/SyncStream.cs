@@ -14,6 +14,19 @@ namespace ObraNia.Sources
     }
 
     /// <summary>
+    /// Requests a DX search sample provider takes as the sample number, besides the plain
+    /// previous, closest and next (-1, 0, 1, as in SyncSampleType). They are answered with key
+    /// frames only; the sign gives the direction, as above.
+    /// </summary>
+    internal enum SearchRequestType
+    {
+        StepForward = 2,
+        StepBackward = -2,
+        EndNewFile = 3,
+        Last = 4
+    }
+
+    /// <summary>
     /// Each Getting state has an Unknown counterpart for when the answer is not yet known.
     /// </summary>
     internal enum SyncStreamControlState

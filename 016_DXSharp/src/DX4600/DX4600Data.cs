@@ -33,6 +33,14 @@ namespace DXSharp.DX4600
         MPA = 16,
         IMA_ADPCM = 17,
         MAX_SUPPORT_CODEC = 18,
+        /// <summary>
+        /// Codecs the client names for older recorders; not in the SDK's list above, so they take
+        /// the next values after MAX_SUPPORT_CODEC.
+        /// </summary>
+        XVID = 19,
+        DRANETIA = 20,
+        MPEG4_2 = 21,
+        DVD = 22,
     }
 
     /// <summary>

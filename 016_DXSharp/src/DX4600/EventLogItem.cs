@@ -25,6 +25,7 @@ namespace DXSharp.DX4600
         EVENT_FILTER_ALL = 0,
         EVENT_TYPE_ALARM_IN = 0x1,
         EVENT_TYPE_MOTION = 0x2,
-        EVENT_TYPE_ATMPOS = 0x4
+        EVENT_TYPE_ATMPOS = 0x4,
+        EVENT_TYPE_TRIGGER = 0x8
     }
 }

@@ -97,7 +97,11 @@ namespace DXSharp.DX4600
         /// Event entries carry head LOG_EVENT (9): 0x09110000.
         /// </summary>
         LOG_VIDEOLOSS_DETECTED = ((uint)LogTypeHead.LOG_EVENT << 24) | ((uint)LogTypeParam.LOG_VLOSS << 16),
-        LOG_ALARM_DETECTED = ((uint)LogTypeHead.LOG_EVENT << 24) | ((uint)LogTypeParam.LOG_ALARM << 16)
+        LOG_ALARM_DETECTED = ((uint)LogTypeHead.LOG_EVENT << 24) | ((uint)LogTypeParam.LOG_ALARM << 16),
+        /// <summary>
+        /// The SDK's table above has no trigger entry: 0x15, the next param after LOG_OUT.
+        /// </summary>
+        LOG_TRIGGER_ON = ((uint)LogTypeHead.LOG_EVENT << 24) | (0x15 << 16)
         
     }
 }

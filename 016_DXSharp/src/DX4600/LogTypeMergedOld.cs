@@ -89,7 +89,8 @@ namespace DXSharp.DX4600
         /// Without the LOG_EVENT head this is 0x00110000.
         /// </summary>
         LOG_VIDEOLOSS_DETECTED = ((uint)LogTypeParam.LOG_VLOSS << 16),
-        LOG_ALARM_DETECTED = ((uint)LogTypeParam.LOG_ALARM << 16)
+        LOG_ALARM_DETECTED = ((uint)LogTypeParam.LOG_ALARM << 16),
+        LOG_TRIGGER_ON = (0x15 << 16)
         
     }
 }

@@ -1,7 +1,7 @@
 namespace DXSharp.DX4600
 {
     /// <summary>
-    /// Members are numbered 0 to 6 in declaration order. SystemInfo reports the model through this
+    /// Members are numbered 0 to 8 in declaration order. SystemInfo reports the model through this
     /// enum.
     /// </summary>
     public enum ServerType : uint
@@ -12,6 +12,8 @@ namespace DXSharp.DX4600
         SERVER_DX8100,
         SERVER_DX4100,
         SERVER_DX4700,
-        SERVER_DX4800
+        SERVER_DX4800,
+        SERVER_DX8000,
+        SERVER_ENDURANVR
     }
 }
