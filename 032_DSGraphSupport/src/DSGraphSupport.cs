@@ -369,7 +369,8 @@ namespace DSGraphSupport
         StreamTypeAudio = 1,
         StreamTypeTD = 2,
         StreamTypeUnknown = 0,
-        StreamTypeVideo = 4
+        StreamTypeVideo = 4,
+        DSGS_STREAM_TYPE_MPEG4 = 8
     }
 
     [Guid("FB44541A-BA62-4D77-A135-A9CC40B6B22D")]

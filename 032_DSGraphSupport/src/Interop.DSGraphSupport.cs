@@ -131,6 +131,25 @@ namespace DSGraphSupport {
 
         /// Upper range of list released
         DSGSMaxError = -26,
+
+        /// The provider could not be set up (codes below -26 and the warning 1 are not in the
+        /// component's list: see the README's chosen values)
+        DSGS_E_ERROR_INITIALIZING = -27,
+
+        /// The provider's data source failed
+        DSGS_E_DATA_PROVIDER_ERROR = -28,
+
+        /// No sample is available yet; ask again
+        DSGS_RC_SAMPLE_NOT_AVAILABLE_YET = -29,
+
+        /// The sample was read, but samples before it may have been dropped
+        DSGS_W_SAMPLES_MIGHT_BE_DROPPED = 1,
+
+        /// COM's unspecified failure (HRESULT)
+        E_FAIL = unchecked((int)0x80004005),
+
+        /// COM's invalid argument (HRESULT)
+        E_INVALIDARG = unchecked((int)0x80070057),
     }
 
     /// <summary>

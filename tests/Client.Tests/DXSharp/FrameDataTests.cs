@@ -11,7 +11,7 @@ namespace Client.Tests.DXSharp
     public class FrameDataTests
     {
         /// <summary>Stands in for a recorder only to reach the base class's live frame routing.</summary>
-        class LiveSystem : StreamingSystemBase
+        internal class LiveSystem : StreamingSystemBase
         {
             public int StreamChanges;
             public void Receive(FrameData data) { OnLiveFrameReceived(data); }

@@ -66,7 +66,7 @@ namespace Client.Tests.Sources
 
         // The native RTP receiver as the sample reads it: it writes one frame followed by the
         // frame's user data and says where the user data starts.
-        class RecordedFrameProvider : IntegralRTSPProviders.CRTSPMPEG4LiveVideoProvider
+        class RecordedFrameProvider : IntegralRTSPProviders.CRTSPMPEG4LiveVideoProviderClass
         {
             readonly byte[] _frame;
             readonly int _userDataStart;
@@ -81,7 +81,7 @@ namespace Client.Tests.Sources
                 _time = time;
             }
 
-            public DSGSReturnCodes GetSample(int sampleNumber, int ptrSampleBuffer, int sampleBufferSize, out int written, out int extraDataOffset, out int mediaTypeChanged, ref long sampleTime)
+            public override DSGSReturnCodes GetSample(int sampleNumber, int ptrSampleBuffer, int sampleBufferSize, out int written, out int extraDataOffset, out int mediaTypeChanged, ref long sampleTime)
             {
                 Marshal.Copy(_frame, 0, new IntPtr(ptrSampleBuffer), _frame.Length);
                 written = _frame.Length;
@@ -91,20 +91,13 @@ namespace Client.Tests.Sources
                 return DSGSReturnCodes.DSGSNoError;
             }
 
-            public void GetSampleInfo(out int width, out int height, out int frameType, out int userDataStartIndex)
+            public override void GetSampleInfo(out int width, out int height, out int frameType, out int userDataStartIndex)
             {
                 width = 352;
                 height = 240;
                 frameType = _frameType;
                 userDataStartIndex = _userDataStart;
             }
-
-            public int GetSampleCount() { throw new NotSupportedException(); }
-            public DSGSReturnCodes GetSampleDetails(out Array times, out Array flags) { throw new NotSupportedException(); }
-            public DSGSReturnCodes GetSampleMediaInfo(int n, out Array mt, out Array fb, out Array ed) { throw new NotSupportedException(); }
-            public void GetSampleProviderCapabilities(out SampleProviderCapabilities caps) { throw new NotSupportedException(); }
-            public string GetStreamName() { throw new NotSupportedException(); }
-            public StreamTypes GetStreamType() { throw new NotSupportedException(); }
         }
 
         static void BigEndian(List<byte> to, uint value)

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using Dranetia.Endura.Services.PositioningControl;
 using DSGraphSupport;
 using ObraNia.Sources;
+using ObraNia.Sources.Integration.Dranetia.DranetiaEndura;
 using Xunit;
 
 namespace Client.Tests.Sources
@@ -88,6 +90,29 @@ namespace Client.Tests.Sources
             Assert.Equal(0, ptz.PresetCall(3));
             Assert.Equal(-1, ptz.PresetSet(11));
             Assert.Equal(new[] { "set 0 5 6 7 42", "call 3 42 99" }, camera.Calls);
+        }
+
+        [Fact]
+        public void EnduraPositionsKeepOnlyTheAxesTheDeviceSpecifies()
+        {
+            var velocity = new Velocity
+            {
+                rotation = new Xyz { x = 1400, xSpecified = true, y = 99 },
+                translation = new Xyz { xSpecified = true, ySpecified = true }
+            };
+            EnduraPositionData data = velocity.ToEnduraPositionData();
+            Assert.Equal(new int?[] { 1400, null, 0, 0 }, new[] { data.RotationX, data.RotationY, data.TranslationX, data.TranslationY });
+
+            Velocity back = data.ToVelocity();
+            Assert.True(back.rotation.xSpecified && !back.rotation.ySpecified && back.translation.xSpecified && back.translation.ySpecified);
+            Assert.Equal(1400, back.rotation.x);
+            Assert.Null(new EnduraPositionData().ToVelocity().translation);
+
+            var limits = new VelocityLimits { rotation = new Xyzlimits { xMax = 14000, xMaxSpecified = true, yMax = 4400 } }.ToEnduraPositionDataLimits();
+            Assert.Equal(new int?[] { 14000, null }, new[] { limits.RotationXMax, limits.RotationYMax });
+            Xyzlimits axis = limits.ToAxisLimits().rotation;
+            Assert.True(axis.xMaxSpecified && !axis.yMaxSpecified);
+            Assert.Equal(14000, axis.xMax);
         }
     }
 }

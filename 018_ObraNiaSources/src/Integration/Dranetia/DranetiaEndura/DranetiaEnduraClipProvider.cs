@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Runtime.InteropServices;
-using Integral.Video;
-using Integral.Video.DsGraphs;
 using Dranetia.Endura;
 using Dranetia.Endura.Stream;
 
@@ -88,7 +86,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
         /// <exception cref="System.InvalidOperationException"></exception>
         /// <exception cref="System.Exception"></exception>
         /// <exception cref="System.Runtime.InteropServices.COMException"></exception>
-        public IntegralBaseSampleProvider.DSGSReturnCodes SetStreamInfo(DranetiaEnduraStreamParameters param, string ip, int port, string name)
+        public DSGraphSupport.DSGSReturnCodes SetStreamInfo(DranetiaEnduraStreamParameters param, string ip, int port, string name)
         {
             // The lock keeps a second caller from racing past the running-provider check while the
             // first is still setting up.
@@ -123,11 +121,11 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                     throw new System.Runtime.InteropServices.COMException("RTSP video stream configuration failed.", result);
                 }
             }
-            return IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS;
+            return DSGraphSupport.DSGSReturnCodes.DSGSNoError;
         }
 
         /// <exception cref="System.InvalidOperationException"></exception>
-        public IntegralBaseSampleProvider.DSGSReturnCodes StartProvider()
+        public DSGraphSupport.DSGSReturnCodes StartProvider()
         {
             lock (this)
             {
@@ -162,10 +160,10 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                 _captureThread.Name = "Endura Clip Provider";
                 _captureThread.Start();
             }
-            return IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS;
+            return DSGraphSupport.DSGSReturnCodes.DSGSNoError;
         }
 
-        public IntegralBaseSampleProvider.DSGSReturnCodes StopProvider()
+        public DSGraphSupport.DSGSReturnCodes StopProvider()
         {
             // The thread is joined outside the lock. Its handlers take the same lock, so joining
             // while holding it could deadlock.
@@ -207,10 +205,10 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             _retrievedSampleIndex = -1;
 
             _newPosition = -1;
-            return IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS;
+            return DSGraphSupport.DSGSReturnCodes.DSGSNoError;
         }
 
-        public IntegralBaseSampleProvider.DSGSReturnCodes GetSample(int sampleNumber, int sampleBuffer, int sampleBufferSize,
+        public DSGraphSupport.DSGSReturnCodes GetSample(int sampleNumber, int sampleBuffer, int sampleBufferSize,
             out int bytesWrittenToSampleBuffer, out int extraDataOffset, out int mediaTypeChanged, ref long sampleTime)
         {
             bytesWrittenToSampleBuffer = 0;
@@ -219,7 +217,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
 
             if (sampleBuffer == 0)
             {
-                return IntegralBaseSampleProvider.DSGSReturnCodes.E_INVALIDARG;
+                return DSGraphSupport.DSGSReturnCodes.E_INVALIDARG;
             }
 
 
@@ -227,7 +225,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             // untouched.
             if (HoldCurrentFrame)
             {
-                return IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SAMPLE_NOT_AVAILABLE_YET;
+                return DSGraphSupport.DSGSReturnCodes.DSGS_RC_SAMPLE_NOT_AVAILABLE_YET;
             }
 
             // GetSample waits here until the capture thread has finished a seek, so it never
@@ -245,7 +243,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                     // not a SyncSampleType value is rejected before the cast.
                     if (!Enum.IsDefined(typeof(SyncSampleType), sampleNumber))
                     {
-                        return IntegralBaseSampleProvider.DSGSReturnCodes.E_INVALIDARG;
+                        return DSGraphSupport.DSGSReturnCodes.E_INVALIDARG;
                     }
                     SyncSampleType ssType = (SyncSampleType)sampleNumber;
                     int index = _sampleList.FindSampleIndex(ssType, sampleTime);
@@ -257,7 +255,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                             // Convention: the first DWORD of the caller's buffer receives the size
                             // it needs, so the caller can grow the buffer and ask again.
                             Marshal.WriteInt32(new IntPtr(sampleBuffer), sample.SampleBufferSize);
-                            return IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SAMPLE_BUFFER_TOO_SMALL;
+                            return DSGraphSupport.DSGSReturnCodes.DSGSBufferTooSmall;
                         }
 
                         _retrievedSampleIndex = index;
@@ -285,12 +283,12 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                         // Space has opened in the cache, so this wakes a capture thread that
                         // stopped at MAX_SAMPLE_THRESHOLD.
                         _threadEvent.Set();
-                        return IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS;
+                        return DSGraphSupport.DSGSReturnCodes.DSGSNoError;
                     }
                 }
             }
 
-            return IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SAMPLE_NOT_AVAILABLE_YET;
+            return DSGraphSupport.DSGSReturnCodes.DSGS_RC_SAMPLE_NOT_AVAILABLE_YET;
         }
 
         public int GetSampleCount()
@@ -301,13 +299,13 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
         /// <summary>
         /// Return the sample information from the internal RTSP provider
         /// </summary>
-        public IntegralBaseSampleProvider.DSGSReturnCodes GetSampleDetails(out Array saSampleTimes, out Array saSampleRecordFlags)
+        public DSGraphSupport.DSGSReturnCodes GetSampleDetails(out Array saSampleTimes, out Array saSampleRecordFlags)
         {
             return (_rtspProvider as IntegralBaseSampleProvider.IIntegralSampleProvider2).GetSampleDetails(
                 out saSampleTimes, out saSampleRecordFlags);
         }
 
-        public IntegralBaseSampleProvider.DSGSReturnCodes GetSampleMediaInfo(int SampleNumber, out Array saAmMediaType, out Array saMediaFormatBlock, out Array saSampleExtraData)
+        public DSGraphSupport.DSGSReturnCodes GetSampleMediaInfo(int SampleNumber, out Array saAmMediaType, out Array saMediaFormatBlock, out Array saSampleExtraData)
         {
             EnterFunction("GetSampleMediaInfo");
 
@@ -326,7 +324,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             {
                 ExitFunction("GetSampleMediaInfo");
                 
-                return IntegralBaseSampleProvider.DSGSReturnCodes.E_FAIL;
+                return DSGraphSupport.DSGSReturnCodes.E_FAIL;
             }
             Features.DirectShow.DShowMediaFormat majorTypeFormat = new Features.DirectShow.DShowMediaFormat();
             majorTypeFormat.Planes = 1;
@@ -347,12 +345,12 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             saSampleExtraData = null;
 
             ExitFunction("GetSampleMediaInfo");
-            return IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS;
+            return DSGraphSupport.DSGSReturnCodes.DSGSNoError;
         }
 
         public void GetSampleProviderCapabilities(out IntegralBaseSampleProvider.SampleProviderCapabilities pCapabilities)
         {
-            pCapabilities = IntegralBaseSampleProvider.SampleProviderCapabilities.DSGS_CAPS_NONE;
+            pCapabilities = IntegralBaseSampleProvider.SampleProviderCapabilities.None;
         }
 
         /// <exception cref="System.NotImplementedException"></exception>
@@ -361,14 +359,14 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             throw new System.NotImplementedException("GetStreamName is not implemented in the Endura clip provider.");
         }
 
-        public IntegralBaseSampleProvider.StreamTypes GetStreamType()
+        public DSGraphSupport.StreamTypes GetStreamType()
         {
-            return IntegralBaseSampleProvider.StreamTypes.DSGS_STREAM_TYPE_MPEG4;
+            return DSGraphSupport.StreamTypes.DSGS_STREAM_TYPE_MPEG4;
         }
         
-        public IntegralBaseSampleProvider.DSGSReturnCodes Pause()
+        public DSGraphSupport.DSGSReturnCodes Pause()
         {
-            IntegralBaseSampleProvider.DSGSReturnCodes result = IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS;
+            DSGraphSupport.DSGSReturnCodes result = DSGraphSupport.DSGSReturnCodes.DSGSNoError;
             lock (this)
             {
                 // Pause does not stop the stream. It resets the speed to 1x in the current
@@ -384,18 +382,18 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                 _rateChanged = true;
                 if (!_threadEvent.Set())
                 {
-                    result = IntegralBaseSampleProvider.DSGSReturnCodes.E_FAIL;
+                    result = DSGraphSupport.DSGSReturnCodes.E_FAIL;
                 }
             }
             return result;
         }
 
-        public IntegralBaseSampleProvider.DSGSReturnCodes Play(double rate)
+        public DSGraphSupport.DSGSReturnCodes Play(double rate)
         {
             Trace.WriteLine(String.Format("--- Rate: {0}", rate));
             if (rate == 0)
             {
-                return IntegralBaseSampleProvider.DSGSReturnCodes.E_INVALIDARG;
+                return DSGraphSupport.DSGSReturnCodes.E_INVALIDARG;
             }
 
             lock (this)
@@ -410,13 +408,13 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                 _rateChanged = true;
                 if (!_threadEvent.Set())
                 {
-                    return IntegralBaseSampleProvider.DSGSReturnCodes.E_FAIL;
+                    return DSGraphSupport.DSGSReturnCodes.E_FAIL;
                 }
             }
-            return IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS;
+            return DSGraphSupport.DSGSReturnCodes.DSGSNoError;
         }
 
-        public IntegralBaseSampleProvider.DSGSReturnCodes SetPosition(long position, int final)
+        public DSGraphSupport.DSGSReturnCodes SetPosition(long position, int final)
         {
             lock (this)
             {
@@ -424,10 +422,10 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                 _positionChanged = true;
                 if (!_threadEvent.Set())
                 {
-                    return IntegralBaseSampleProvider.DSGSReturnCodes.E_FAIL;
+                    return DSGraphSupport.DSGSReturnCodes.E_FAIL;
                 }
             }
-            return IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS;
+            return DSGraphSupport.DSGSReturnCodes.DSGSNoError;
         }
 
         public void Dispose()
@@ -558,8 +556,8 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                 return null;
             }
 
-            IntegralBaseSampleProvider.DSGSReturnCodes sts = result.GetSample();
-            if (sts == IntegralBaseSampleProvider.DSGSReturnCodes.DSGS_RC_SUCCESS)
+            DSGraphSupport.DSGSReturnCodes sts = result.GetSample();
+            if (sts == DSGraphSupport.DSGSReturnCodes.DSGSNoError)
             {
                 return result;
             }

@@ -2,6 +2,7 @@
 using IntegralRTSPProviders;
 using ObraNia.Sources.Features.DirectShow;
 using IntegralBaseSampleProvider;
+using DSGraphSupport;
 using Dranetia.Endura;
 using Dranetia.Endura.Services.VideoOutput;
 using Dranetia.Endura.Stream;
@@ -351,7 +352,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
 
         void IIntegralSampleProvider2.GetSampleProviderCapabilities(out SampleProviderCapabilities pCapabilities)
         {
-            pCapabilities = SampleProviderCapabilities.DSGS_SPC_NONE;
+            pCapabilities = SampleProviderCapabilities.None;
         }
 
         string IIntegralSampleProvider2.GetStreamName()

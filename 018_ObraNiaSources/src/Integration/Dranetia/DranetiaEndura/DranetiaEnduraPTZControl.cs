@@ -1,8 +1,8 @@
 namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
 {
     using System;
-    using Dranetia.Endura.Services.PositioningControl;
-    using Dranetia.Endura.Stream;
+    using global::Dranetia.Endura.Services.PositioningControl;
+    using global::Dranetia.Endura.Stream;
 
     /// <summary>
     /// Wraps one DranetiaEnduraPTZConnection; every command returns 0 on success and -1 when the

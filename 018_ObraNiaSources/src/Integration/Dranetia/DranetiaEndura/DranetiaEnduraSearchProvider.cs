@@ -3,7 +3,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
     using System;
     using System.Collections.Generic;
 
-    using Dranetia.Endura.Stream;
+    using global::Dranetia.Endura.Stream;
     
     internal sealed class DranetiaEnduraSearchProvider : SearchProviderBase
     {

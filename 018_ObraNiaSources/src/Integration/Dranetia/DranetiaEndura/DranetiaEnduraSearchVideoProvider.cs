@@ -4,6 +4,7 @@ using Integral.Common;
 using System.IO;
 using System.Collections.Generic;
 using IntegralBaseSampleProvider;
+using DSGraphSupport;
 using Dranetia.Endura.Stream;
 using Dranetia.Endura;
 using IGMStreamParams = Dranetia.Endura.Stream.DranetiaEnduraStreamParameters;

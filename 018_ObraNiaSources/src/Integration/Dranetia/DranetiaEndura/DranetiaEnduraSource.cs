@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Net;
-using IntegralBaseSampleProvider;
+using DSGraphSupport;
 using Dranetia.Endura;
 using Dranetia.Endura.Stream;
 using Integral;
