@@ -16,9 +16,13 @@ namespace ServerCacheConversionWizard
             OutputTextBox.Dock = DockStyle.Fill;
             OutputTextBox.HideSelection = false;
             OutputTextBox.Multiline = true;
+            // Given the height of the panel it fills, as a multiline box keeps the size it is given.
+            OutputTextBox.Size = Size;
             OutputTextBox.ReadOnly = true;
             OutputTextBox.ScrollBars = ScrollBars.Both;
             OutputTextBox.WordWrap = false;
+            // The box has no menu of its own: the wizard gives it the errors and warnings menu.
+            OutputTextBox.ContextMenu = null;
 
             Controls.Add(OutputTextBox);
         }

@@ -630,15 +630,13 @@ namespace ServerCacheConversionWizard
                             {
                                 if ((text.Split('='))[1] != null && (text.Split('='))[1] != "")
                                 {
-                                    systemComment = systemComment + _resourceManager.GetString("Error_Dial_Up", CultureInfo.CurrentCulture) + "\r\n";
+                                    systemComment = systemComment + tempSystem.Name + ":  " + _resourceManager.GetString("Error_Dial_Up", CultureInfo.CurrentCulture) + "\r\n";
                                     errorList.Add(tempSystem.Name + ":  " + _resourceManager.GetString("Error_Dial_Up", CultureInfo.CurrentCulture));
                                     isOk = false;
                                 }
                             }
+                            // Past the last line ReadLine gives null, which ends the loop.
                             text = sReader.ReadLine();
-                            // Leaving the loop at the end of the stream keeps the next pass from
-                            // calling StartsWith on the null that ReadLine returns past the end.
-                            if (sReader.EndOfStream) { break; }
                         }
 
                         //DSServers
@@ -939,10 +937,12 @@ namespace ServerCacheConversionWizard
 
         public static void SetControlVisibility(Control ctrl, bool visible)
         {
-            if (ctrl.InvokeRequired)
+            // A control that was never shown has no handle to invoke on: its form marshals the call.
+            Control owner = ctrl.FindForm() ?? ctrl;
+            if (owner.InvokeRequired)
             {
                 object[] pList = { ctrl, visible };
-                ctrl.Invoke(new SetControlVisibilityDelegate(SetControlVisibility), pList);
+                owner.Invoke(new SetControlVisibilityDelegate(SetControlVisibility), pList);
             }
             else
             {

@@ -127,29 +127,37 @@ TCPIPAddress=10.0.0.4
         }
 
         [Fact]
-        public void RvClientRejectsDialUpSystemsAndSystemsWithoutAddress()
+        public void RvClientRejectsDialUpSystemsAndSystemsWithoutAddress_AndTheMenuStepsThroughTheErrors()
         {
+            // The dial-up system's section ends the file.
             Convert(Write("RVClient.dat",
 @"[Servers]
-Modem=10.0.0.9
 NoAddress=
 Alpha=10.0.0.1
-[Modem]
-AutoConnect=1
-PhoneNumber=5551234
+Modem=10.0.0.9
 [NoAddress]
 AutoConnect=1
 PhoneNumber=
 [Alpha]
 AutoConnect=1
 PhoneNumber=
+[Modem]
+AutoConnect=1
+PhoneNumber=5551234
 "));
 
             Assert.Equal(new[] { "Alpha" }, SavedSystems().Select(s => s.Name));
             ArrayList errors = Field<ArrayList>("errorList");
-            Assert.Equal(2, errors.Count);
-            Assert.Contains("Modem:  " + Strings.GetString("Error_Dial_Up"), errors.Cast<string>());
-            Assert.Contains(string.Format(Strings.GetString("Error_No_IPAddress"), "NoAddress"), errors.Cast<string>());
+            Assert.Equal(new[] { string.Format(Strings.GetString("Error_No_IPAddress"), "NoAddress"), "Modem:  " + Strings.GetString("Error_Dial_Up") },
+                errors.Cast<string>());
+            // Next Error selects each entry of the list in the log in turn.
+            ToolStripMenuItem menu = Field<ToolStripMenuItem>("errorContextMenuItem");
+            MethodInfo clicked = typeof(frmMain).GetMethod("errorContextMenuItem_DropDownItemClicked", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (string error in errors)
+            {
+                clicked.Invoke(_form, new object[] { menu, new ToolStripItemClickedEventArgs(menu.DropDownItems[1]) });
+                Assert.Equal(error, Field<StatusOutputPanel>("_statusOutputPanel").OutputTextBox.SelectedText);
+            }
         }
 
         [Fact]
