@@ -59,6 +59,7 @@ namespace Client.Tests.Common
         [Theory]
         [InlineData("192.168.5.77", "255.255.255.0", "192.168.5.0", "192.168.5.255")]
         [InlineData("10.1.130.9", "255.255.192.0", "10.1.128.0", "10.1.191.255")]
+        [InlineData("10.1.130.9", "255.255.255.255", "10.1.130.9", "10.1.130.9")]
         public void NetworkUtility_GetIPAddressRange_GivesTheSubnetsFirstAndLastAddress(string ip, string mask, string first, string last)
         {
             IPAddressRange range = NetworkUtility.GetIPAddressRange(ip, mask);

@@ -79,7 +79,7 @@ namespace Integral.Common.Net
 			IPAddress ip = IPAddress.Parse(pIPAddress);
 			int bits = GetNeworkAddressBitCount(pSubnetMask);
 
-			uint mask = ~(uint.MaxValue >> bits);
+			uint mask = ~(uint)(0xFFFFFFFFUL >> bits);
 
 			// Convert the mask object to an array
 			if (ip != null)
