@@ -47,7 +47,7 @@ namespace Integral.Common.Persistence
         private string _description;
         [DataMember(Name = "Favorite", Order = 13, IsRequired = false, EmitDefaultValue = false)]
         private bool _favorite;
-        [DataMember(Name = "AlarmPopup", Order = 14, IsRequired = false, EmitDefaultValue = false)]
+        [DataMember(Name = "AlarmPopupEnabled", Order = 14, IsRequired = false, EmitDefaultValue = false)]
         private bool _alarmPopup;
         [DataMember(Name = "LogicalGrouping", Order = 15, IsRequired = false, EmitDefaultValue = false)]
         private string _logicalGrouping;

@@ -77,6 +77,24 @@ namespace Client.Tests.Persistence
         }
 
         [Fact]
+        public void MergeTakesTheLeftAlarmPopupSettingsBesideASystemThatShowsAlarmPopups()
+        {
+            LocalCache.Load();
+            File.Delete(LocalCache.FileName);
+            LocalCache.Load();
+            LocalCache.Instance.Systems.Add(new IntegralSystem("Alpha", "10.0.0.5") { AlarmPopup = true });
+            LocalCache.Instance.AlarmPopup.ShowMotionAlarms = false;
+            string left = Path.Combine(_dir, "left.xml");
+            LocalCache.Instance.Save(left);
+            string right = Cache("right", ClientTimeFormat.Local, "Alpha");
+            string merged = Path.Combine(_dir, "merged.xml");
+
+            Combine(left, right, merged, "Merge");
+
+            Assert.Equal("false", Read(merged).DocumentElement["AlarmPopup"]["ShowMotionAlarms"].InnerText);
+        }
+
+        [Fact]
         public void ReplaceTakesTheLeftSections()
         {
             string left = Cache("left", ClientTimeFormat.GMT, "Bravo");
