@@ -2,7 +2,6 @@ using System;
 
 namespace Integral.Time
 {
-    // (This file is not named SystemTime.cs: that name clashes with SYSTEMTIME.cs on Windows file systems.)
     /// <summary>
     /// Conversions between DateTime and the Win32 SYSTEMTIME layout. A SYSTEMTIME carries no time
     /// zone: its fields are the clock reading as given, and the DateTime made from one is of

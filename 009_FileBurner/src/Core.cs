@@ -1032,9 +1032,8 @@ namespace FileBurner
         #region Release of IMAPI2 objects.
 
         /// <summary>
-        /// Releases an IMAPI2 object. Only a COM wrapper holds a reference to release: an object of a
-        /// managed IMAPI2 implementation (the stand-in under stubs/IMAPI2) holds none, and Marshal
-        /// rejects it with an ArgumentException.
+        /// Releases an IMAPI2 object's COM reference. An object that is no COM wrapper holds no
+        /// reference, and is left alone.
         /// </summary>
         private static void ReleaseComObject(object o)
         {

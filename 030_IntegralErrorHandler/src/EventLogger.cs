@@ -97,7 +97,7 @@ namespace Integral.ErrorHandler
             // the 0 is the retention-days argument.
             if (eventLog.OverflowAction != OverflowAction.OverwriteAsNeeded) 
             {
-                // Mono's event log cannot change the policy and throws NotSupportedException.
+                // A log whose policy cannot be changed (NotSupportedException) keeps its own.
                 try { eventLog.ModifyOverflowPolicy(OverflowAction.OverwriteAsNeeded, 0); }
                 catch (NotSupportedException) { }
             }
