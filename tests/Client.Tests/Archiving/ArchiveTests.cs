@@ -73,7 +73,7 @@ namespace Client.Tests.Archiving
             string storage = Path.Combine(root, "new");
             Directory.CreateDirectory(storage);
 
-            Archive.CheckArchiveLocation(storage);
+            Assert.Null(Record.Exception(() => Archive.CheckArchiveLocation(storage)));
         }
 
         [Fact]

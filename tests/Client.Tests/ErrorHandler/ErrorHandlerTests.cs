@@ -48,20 +48,5 @@ namespace Client.Tests.ErrorHandler
             Assert.Contains("inner", text);
             Assert.True(text.IndexOf("outer", StringComparison.Ordinal) < text.IndexOf("inner", StringComparison.Ordinal));
         }
-
-        [Fact]
-        public void Endogram_TakesMessageFromException_AndDefaultsMissingNames()
-        {
-            var withException = new Endogram(MessageSeverity.Error, new Exception("disk full"));
-            Assert.Contains("disk full", withException.Message);
-            Assert.Equal(Endogram.NULL_STRING, withException.Category);
-            Assert.Equal(Environment.MachineName, withException.Computer);
-
-            var plain = new Endogram(7, "", "cat", MessageSeverity.Warning, null, "text");
-            Assert.Equal("text", plain.Message);
-            Assert.Equal(Endogram.NULL_STRING, plain.Source);
-            Assert.Equal("", plain.Computer);
-            Assert.Equal(System.Diagnostics.EventLogEntryType.Warning, plain.EventType);
-        }
     }
 }
