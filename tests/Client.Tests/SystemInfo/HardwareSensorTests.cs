@@ -1,7 +1,8 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
+using System.Diagnostics;
+using System.IO;
 using Dranetia;
+using Integral.Common.SystemMonitor;
 using OpenHardwareMonitor.Hardware;
 using Xunit;
 using HwSensorType = OpenHardwareMonitor.Hardware.SensorType;
@@ -10,22 +11,45 @@ namespace Client.Tests.SystemInfo
 {
     public class HardwareSensorTests
     {
+        /// <summary>
+        /// The monitor in a child process that sees its own /sys/class/hwmon (a private mount
+        /// namespace, so the test runs as root): a CPU chip and a board chip with known readings.
+        /// </summary>
         [Fact]
-        public void OpenHw_FindsTheMemoryThroughTheStandIn_AndFiltersBySensor()
+        public void MotherboardMonitor_ReadsTheCpuAndBoardTemperatures()
         {
-            using (var hw = new OpenHw())
+            string dir = Path.Combine(Path.GetTempPath(), "sysmon-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
             {
-                hw.EnabledSensors = Sensors.RAM;
-                hw.Open();
+                string bin = Path.GetDirectoryName(new Uri(typeof(SystemMonitorManager).Assembly.CodeBase).LocalPath);
+                File.WriteAllText(Path.Combine(dir, "monitor.cs"),
+                    "class M { static void Main() { var m = Integral.Common.SystemMonitor.SystemMonitorManager.MotherboardMonitor;"
+                    + " System.Console.Write(m.CPUTemp + \" \" + m.MotherboardTemp); } }");
+                Run(dir, "mcs", "-out:monitor.exe -lib:\"" + bin + "\" -r:Integral.Common.SystemMonitor.dll -r:Integral.Common.SystemInfo.dll monitor.cs");
+                string hwmon = "mount -t tmpfs none /sys/class && cd /sys/class && mkdir -p hwmon/hwmon0 hwmon/hwmon1"
+                    + " && echo coretemp > hwmon/hwmon0/name && echo 45000 > hwmon/hwmon0/temp1_input && echo 50800 > hwmon/hwmon0/temp2_input"
+                    + " && echo nct6775 > hwmon/hwmon1/name && echo 35000 > hwmon/hwmon1/temp1_input"
+                    + " && MONO_PATH='" + bin + "' exec mono '" + Path.Combine(dir, "monitor.exe") + "'";
 
-                IList<LocalHardware> ram = hw.GetHardwareSync(Sensors.RAM, TimeSpan.FromSeconds(3));
+                // The CPU's two readings average 47.9, cut to 47; the board chip reads 35.
+                Assert.Equal("47 35", Run(dir, "unshare", "-m sh -c \"" + hwmon + "\""));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
 
-                Assert.Single(ram);
-                float load = ram[0].GetValue(global::Dranetia.SensorType.Load);
-                Assert.InRange(load, 0.001f, 100f);
-                // Only hardware whose category lies inside the mask is returned.
-                Assert.Empty(hw.GetHardware(Sensors.CPU | Sensors.MainBoard));
-                Assert.Single(hw.GetHardware(Sensors.All));
+        private static string Run(string dir, string file, string arguments)
+        {
+            var info = new ProcessStartInfo(file, arguments) { UseShellExecute = false, WorkingDirectory = dir, RedirectStandardOutput = true };
+            using (Process p = Process.Start(info))
+            {
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                Assert.True(p.ExitCode == 0, file + " failed");
+                return output;
             }
         }
 
