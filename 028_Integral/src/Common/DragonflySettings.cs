@@ -1,10 +1,14 @@
 using System.Runtime.Serialization;
 
-namespace ObraNia.Sources.UI
+namespace Integral.Common
 {
     /// <summary>
     /// The panoramic (Dragonfly) camera view settings the user last applied; the client pushes them
     /// to each panoramic player it opens. Flags are kept as bools; the player takes them as 0/1.
+    /// The local cache (Integral.Common.Persistence) sees it through its enclosing namespace; the
+    /// main program's settings dialog names the editor control of the same name
+    /// (ObraNia.Sources.UI.Controls.DragonflySettingEditor) beside both usings, so this class can
+    /// stand in neither of those namespaces.
     /// </summary>
     [DataContract(Name = "DragonflySettings", Namespace = "http://schemas.vendor.example/2007/07/Persistence", IsReference = false)]
     public sealed class DragonflySettings
