@@ -1,0 +1,103 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+
+namespace ObraNia.Sources.UI
+{
+    /// <summary>
+    /// Base of the panel's render extensions: offers to replace an item's content with the streams
+    /// it accepts, creates its destination control, and renders each of the item's streams into it
+    /// through the panel's StreamPlayer (audio only while the item's audio is enabled). A stream
+    /// that cannot be rendered is named in the item's text. The panel unrenders the items' render
+    /// infos itself; unrendering here clears what RenderRange set on the item.
+    /// </summary>
+    public abstract class StreamRenderExtension : IRenderExtension
+    {
+        /// <summary>
+        /// The control the streams are drawn in; null: none, the item shows text.
+        /// </summary>
+        protected abstract Type Destination { get; }
+
+        protected abstract bool Accepts(StreamCollection streams);
+
+        public virtual RenderPossibility[] GetRenderPossibilities(RenderPanelItem existingItem, StreamCollection newStreams, string destinationType)
+        {
+            if (!Accepts(newStreams))
+                return null;
+            return new[]
+            {
+                new RenderPossibility
+                {
+                    RenderAction = RenderAction.Replace,
+                    DestinationType = Destination != null ? Destination.FullName : null,
+                    RenderProvider = this
+                }
+            };
+        }
+
+        public virtual object CreateDestination(string destinationType)
+        {
+            if (string.IsNullOrEmpty(destinationType) || Destination == null)
+                return null;
+            return Activator.CreateInstance(Destination);
+        }
+
+        public virtual void RenderRange(RenderPanelItem[] items)
+        {
+            for (int i = 0; i < items.Length; i++)
+            {
+                RenderPanelItem item = items[i];
+                foreach (IStream stream in item.Streams.Where(s => !(s is IAudioChannel)))
+                    Render(item, stream, CreateParameter(item, stream));
+                RenderPanel panel = item.Owner as RenderPanel;
+                if (panel != null)
+                    panel.RenderAudio(item);
+                OnRenderProgress((i + 1) * 100 / items.Length);
+            }
+        }
+
+        public virtual void UnrenderRange(RenderPanelItem[] items)
+        {
+            foreach (RenderPanelItem item in items)
+                item.ClearValue(RenderPanelItem.TextProperty);
+        }
+
+        public bool SupportsBackgroundRendering
+        {
+            get { return false; }
+        }
+
+        public event RenderProgressEventHandler RenderProgress;
+
+        protected void OnRenderProgress(int percent)
+        {
+            RenderProgressEventHandler handler = RenderProgress;
+            if (handler != null)
+                handler(this, new RenderProgressEventArgs(percent));
+        }
+
+        protected virtual RenderParameter CreateParameter(RenderPanelItem item, IStream stream)
+        {
+            return new RenderParameter(item.RenderDestination);
+        }
+
+        protected static void Render(RenderPanelItem item, IStream stream, RenderParameter parameter)
+        {
+            RenderPanel panel = item.Owner as RenderPanel;
+            if (panel == null)
+                return;
+            try
+            {
+                item.StreamRenderInfos.Add(panel.Player.Render(stream, parameter));
+            }
+            catch (RenderException e)
+            {
+                Trace.WriteLine(string.Format("{0} cannot be rendered: {1}", stream.Name, e));
+                string reason = e.InnerException != null ? e.InnerException.Message : e.Message;
+                item.Text = string.IsNullOrEmpty(item.Text)
+                    ? string.Format("{0}: {1}", stream.Name, reason)
+                    : string.Format("{0}\n{1}: {2}", item.Text, stream.Name, reason);
+            }
+        }
+    }
+}
