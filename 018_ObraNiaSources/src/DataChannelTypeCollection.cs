@@ -8,7 +8,7 @@ namespace ObraNia.Sources
     /// Represents a collection of <see cref="IDataChannelType"/> instances.
     /// </summary>
     [Serializable]
-    public partial class DataChannelTypeCollection : ReadOnlyCollection<IDataChannelType>
+    public class DataChannelTypeCollection : ReadOnlyCollection<IDataChannelType>
     {
         #region Constructors
 
@@ -82,6 +82,22 @@ namespace ObraNia.Sources
             return list.FindIndex(match);
         }
 
+        /// <summary>
+        /// Forwards request to underlying list instance.
+        /// </summary>
+        public IDataChannelType FindByID(int id)
+        {
+            // Declared outside the lambda and reused for each item; only entries of type
+            // DataPointChannelType can match an ID.
+            DataPointChannelType dataPointChannelType = null;
+
+            return this.Find(type =>
+            {
+                dataPointChannelType = type as DataPointChannelType;
+
+                return (dataPointChannelType != null) && (dataPointChannelType.ID == id);
+            });
+        }
 
         /// <summary>
         /// Forwards request to underlying list instance.

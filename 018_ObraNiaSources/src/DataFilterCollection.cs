@@ -7,7 +7,7 @@ namespace ObraNia.Sources
     /// A collection for storing and manipulating instances of <see cref="IDataFilter"/>
     /// </summary>
     [Serializable]
-    public partial class DataFilterCollection : BaseCollection<IDataFilter>
+    public class DataFilterCollection : BaseCollection<IDataFilter>
     {
         #region Constructors
 
@@ -49,6 +49,24 @@ namespace ObraNia.Sources
             get { return FindByName(name); }
         }
 
+        /// <summary>
+        /// Finds the first element that matches the specified <see cref="DataPointFilter.Id"/> value.
+        /// </summary>
+        /// <param name="id">The <see cref="DataPointFilter.Id"/> value to locate.</param>
+        /// <returns>The first element that matches the value, otherwise, returns null.</returns>
+        internal IDataFilter FindByID(Guid id)
+        {
+            DataPointFilter filter = null;
+
+            return Find(f =>
+            {
+                // Only DataPointFilter entries carry an Id; any other filter is skipped.
+                filter = f as DataPointFilter;
+
+                // object.Equals boxes both Guids and compares them by value.
+                return filter != null && object.Equals(filter.Id, id);
+            });
+        }
 
         /// <summary>
         /// Finds the first element that matches the specified <see cref="IDataFilter.Name"/> value.
