@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ObraNia.Sources;
+using DSGraphSupport;
 using IntegralBaseSampleProvider;
 using IntegralRVProviders;
 
@@ -94,7 +95,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 
 			// A timed-out call does not advance the round-robin, so the retry asks the same stream
 			// again.
-			if (result != DSGSReturnCodes.XRSGSE_CALLTIMEDOUT)
+			if (result != DSGSReturnCodes.DSGSProviderPendingVideo)
 			{
 				// update stream prop so each call to GetSample fetches from the next stream
 				_streamNumber++;
@@ -212,7 +213,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 			_authenticator.Authenticate();
 			// Authentication runs on the thread pool, so OK here only means it was queued. Results
 			// are valid after the status callback's Complete has fired.
-			return DSGSReturnCodes.XRSGSE_OK;
+			return DSGSReturnCodes.DSGSNoError;
 		}
 
 		public void CancelAuthenticateSamples()
@@ -226,7 +227,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 		public DSGSReturnCodes GetAuthenticateSamplesSupported(out int bSampleAuthenticationSupported)
 		{
 			bSampleAuthenticationSupported = 1;
-			return DSGSReturnCodes.XRSGSE_OK;
+			return DSGSReturnCodes.DSGSNoError;
 		}
 
 		public DSGSReturnCodes GetAuthenticateSamplesResults(out int NumSamples, out int NumSamplesAuthentic,
@@ -241,7 +242,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 
 			List<int> corruptList = new List<int>();
 			Array corruptArray;
-			DSGSReturnCodes returnStatus = DSGSReturnCodes.XRSGSE_OK;
+			DSGSReturnCodes returnStatus = DSGSReturnCodes.DSGSNoError;
 
 			// tally up the total number of samples
 			NumSamples = _authenticator.GetTotalSamplesAuthenticated();
@@ -253,7 +254,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 				returnStatus = _authenticator.GetAuthenticateSamplesResults(provider, 
 					out numAuthentic, out numCorrupt, out numCorruptMerged,
 					out corruptArray);
-				if (returnStatus != DSGSReturnCodes.XRSGSE_OK)
+				if (returnStatus != DSGSReturnCodes.DSGSNoError)
 				{
 					// error
 					break;
@@ -701,7 +702,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 			public DSGSReturnCodes GetAuthenticateSamplesResults(object provider, out int NumSamples, out int NumSamplesAuthentic,
 				out int NumSamplesCorrupt, out Array saCorruptSampleNumbers)
 			{
-				DSGSReturnCodes returnCodes = DSGSReturnCodes.XRSGSE_GENERALERROR;
+				DSGSReturnCodes returnCodes = DSGSReturnCodes.DSGSError;
 				int numSamples = m_NumSamples;
 				List<int> corruptList = new List<int>();
 
@@ -727,7 +728,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 										}
 									}
 								}
-								returnCodes = DSGSReturnCodes.XRSGSE_OK;
+								returnCodes = DSGSReturnCodes.DSGSNoError;
 							}
 						}
 					}
@@ -745,7 +746,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 			public DSGSReturnCodes GetAuthenticateSamplesResults(out int NumSamples, out int NumSamplesAuthentic,
 				out int NumSamplesCorrupt, out Array saCorruptSampleNumbers)
 			{
-				DSGSReturnCodes returnCodes = DSGSReturnCodes.XRSGSE_GENERALERROR;
+				DSGSReturnCodes returnCodes = DSGSReturnCodes.DSGSError;
 				int numSamples = m_NumSamples;
 				List<int> corruptList = new List<int>();
 
@@ -767,7 +768,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 								}
 							}
 						}
-						returnCodes = DSGSReturnCodes.XRSGSE_OK;
+						returnCodes = DSGSReturnCodes.DSGSNoError;
 					}
 				}
 
@@ -780,7 +781,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 
 			private void GetAuthenticationStatus(object provider, ref AuthenticationRecord record)
 			{
-				DSGSReturnCodes returnCodes = DSGSReturnCodes.XRSGSE_GENERALERROR;
+				DSGSReturnCodes returnCodes = DSGSReturnCodes.DSGSError;
 
 				int NumSamples = 0;
 				int NumSamplesAuthentic = 0;
@@ -797,7 +798,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 						returnCodes = (provider as IIntegralSampleProviderSampleAuthentication).GetAuthenticateSamplesResults(
 							out NumSamples, out NumSamplesAuthentic, out NumSamplesCorrupt, out corruptArray);
 
-						if (returnCodes == DSGSReturnCodes.XRSGSE_OK)
+						if (returnCodes == DSGSReturnCodes.DSGSNoError)
 						{
 							if (NumSamplesCorrupt > 0)
 							{
@@ -1045,7 +1046,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 				Trace.WriteLine(string.Format("\tPopulateSampleDetails(): get sample details from provider took {0} ms", DateTime.Now.Subtract(timeMark).TotalMilliseconds));
 				
 				timeMark = DateTime.Now;
-				if (result != DSGSReturnCodes.XRSGSE_OK)
+				if (result != DSGSReturnCodes.DSGSNoError)
 				{
 					return false;
 				}
@@ -1082,7 +1083,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 					// If this read fails, the failure code is returned and the stream fails
 					// initialization.
 					var sampleResult = sample.GetSample(Provider, 0, 0L, 0);
-					if (sampleResult != DSGSReturnCodes.XRSGSE_OK)
+					if (sampleResult != DSGSReturnCodes.DSGSNoError)
 					{
 						Trace.WriteLine("\tInitializeSampleDetails failed!");
 						return sampleResult;
@@ -1351,7 +1352,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 				try
 				{
 					if (!CheckInit())
-						return DSGSReturnCodes.XRSGSE_GENERALERROR;
+						return DSGSReturnCodes.DSGSError;
 
 					var mergedSampleTimes = new long[GetMergedSampleCount()];
 					var mergedSampleRecordFlags = new int[GetMergedSampleCount()];
@@ -1370,12 +1371,12 @@ namespace ObraNia.Sources.Integration.MultiStream
 
 					sampleTimes = mergedSampleTimes;
 					sampleRecordFlags = mergedSampleRecordFlags;
-					return DSGSReturnCodes.XRSGSE_OK;
+					return DSGSReturnCodes.DSGSNoError;
 				}
 				catch (Exception e)
 				{
 					Trace.WriteLine(e);
-					return DSGSReturnCodes.XRSGSE_GENERALERROR;
+					return DSGSReturnCodes.DSGSError;
 				}
 			}
 
@@ -1385,7 +1386,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 			{
 				bytesWritten = extraDataOffset = mediaTypeChanged = 0;
 				if (!CheckInit())
-					return DSGSReturnCodes.XRSGSE_GENERALERROR;
+					return DSGSReturnCodes.DSGSError;
 
 				var indices = GetStreamAndSampleIndex(mergedSampleNumber);
 				var provider = indices[0];
@@ -1404,7 +1405,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 				mediaTypes = mediaFormatBlocks = mta;
 
 				if (!CheckInit())
-					return DSGSReturnCodes.XRSGSE_GENERALERROR;
+					return DSGSReturnCodes.DSGSError;
 				try
 				{
 					var indices = GetStreamAndSampleIndex(mergedSampleNumber);
@@ -1420,7 +1421,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 				catch (Exception e)
 				{
 					Trace.WriteLine(e);
-					return DSGSReturnCodes.XRSGSE_GENERALERROR;
+					return DSGSReturnCodes.DSGSError;
 				}
 			}
 
@@ -1500,7 +1501,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 				try
 				{
 					if (!CheckInit())
-						return DSGSReturnCodes.XRSGSE_GENERALERROR;
+						return DSGSReturnCodes.DSGSError;
 
 					var sampleDetails = GetSampleDetails(streamNumber - 1);
 					var sampleCount = sampleDetails.Count;
@@ -1516,12 +1517,12 @@ namespace ObraNia.Sources.Integration.MultiStream
 
 					sampleTimes = times;
 					sampleRecordFlags = flags;
-					return DSGSReturnCodes.XRSGSE_OK;
+					return DSGSReturnCodes.DSGSNoError;
 				}
 				catch (Exception e)
 				{
 					Trace.WriteLine(e);
-					return DSGSReturnCodes.XRSGSE_GENERALERROR;
+					return DSGSReturnCodes.DSGSError;
 				}
 			}
 
@@ -1531,7 +1532,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 			{
 				bytesWritten = extraDataOffset = mediaTypeChanged = 0;
 				if (!CheckInit())
-					return DSGSReturnCodes.XRSGSE_GENERALERROR;
+					return DSGSReturnCodes.DSGSError;
 
 				var provider = GetProvider(streamNumber - 1);
 				// The sample number indexes the merged per-stream list, not the provider's own
@@ -1623,7 +1624,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 				mediaTypes = mediaFormatBlocks = mta;
 
 				if (!CheckInit())
-					return DSGSReturnCodes.XRSGSE_GENERALERROR;
+					return DSGSReturnCodes.DSGSError;
 				try
 				{
 					var provider = GetProvider(streamNumber - 1);
@@ -1636,7 +1637,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 				catch (Exception e)
 				{
 					Trace.WriteLine(e);
-					return DSGSReturnCodes.XRSGSE_GENERALERROR;
+					return DSGSReturnCodes.DSGSError;
 				}
 			}
 

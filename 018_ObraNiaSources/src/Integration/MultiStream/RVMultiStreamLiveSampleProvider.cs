@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Integral.Common.Utility;
+using DSGraphSupport;
 using IntegralBaseSampleProvider;
 using IntegralRVProviders;
 
@@ -476,7 +477,7 @@ namespace ObraNia.Sources.Integration.MultiStream
                                 // buffer and returns the sample untouched. The caller can resize
                                 // and ask again for the same sample.
                                 SetNeededBufferSize(pSampleBuffer, _bufferSize);
-                                return DSGSReturnCodes.DSGS_E_COPYFAILED;
+                                return DSGSReturnCodes.DSGSBufferTooSmall;
                             }
                         }
                         else
@@ -491,7 +492,7 @@ namespace ObraNia.Sources.Integration.MultiStream
                         {
                             WriteLine("***sample was null");
                             _sequenceErrorState = true;
-                            _lastSequenceError = DSGSReturnCodes.DSGS_E_FAIL;
+                            _lastSequenceError = DSGSReturnCodes.DSGSError;
                             return _lastSequenceError;
                         }
 
@@ -542,7 +543,7 @@ namespace ObraNia.Sources.Integration.MultiStream
                             if (_lastSequenceError == DSGSReturnCodes.DSGSNoError)
                             {
                                 // Big red flag - no samples and no error.
-                                _lastSequenceError = DSGSReturnCodes.DSGS_E_DATA_NOT_AVAILABLE;
+                                _lastSequenceError = DSGSReturnCodes.DSGSSampleNotAccessible;
                             }
                             _sequenceErrorState = true;
                             return;
