@@ -58,10 +58,7 @@ namespace Integral.Time
         /// </summary>
         public static bool operator ==(SYSTEMTIME left, SystemTime right)
         {
-            SYSTEMTIME r = right._value;
-            return left.wYear == r.wYear && left.wMonth == r.wMonth && left.wDay == r.wDay
-                && left.wHour == r.wHour && left.wMinute == r.wMinute && left.wSecond == r.wSecond
-                && left.wMilliseconds == r.wMilliseconds;
+            return left == right._value;
         }
 
         public static bool operator !=(SYSTEMTIME left, SystemTime right)
@@ -84,7 +81,7 @@ namespace Integral.Time
 
         public override int GetHashCode()
         {
-            return ((_value.wYear * 12 + _value.wMonth) * 31 + _value.wDay) ^ (((_value.wHour * 60 + _value.wMinute) * 60 + _value.wSecond) * 1000 + _value.wMilliseconds);
+            return _value.GetHashCode();
         }
     }
 }

@@ -3,10 +3,17 @@ using System.Collections.Generic;
 
 namespace DSEntities.Models
 {
+    /// <summary>
+    /// RViewChild (streams a recorder serves as children of one camera) and MultiStreaming
+    /// (concurrent streams of one IP camera) are the modes 018 reads; the camera data service
+    /// maps the stored configuration to Immersive or Mosaic only.
+    /// </summary>
     public enum MultiStreamMode
     {
         Immersive,
-        Mosaic
+        Mosaic,
+        RViewChild,
+        MultiStreaming
     }
 
     #region MultiStreamCamera 

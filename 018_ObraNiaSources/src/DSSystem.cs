@@ -22,7 +22,6 @@ using Integral.Common.Utility;
 using Integral.Common.SystemInfo;
 using Integral.ErrorHandler;
 
-using ObraNia.Sources.Integration.RView;
 using ObraNia.Sources.Integration.MultiStream;
 
 namespace ObraNia.Sources
@@ -389,7 +388,7 @@ namespace ObraNia.Sources
                                                                  ip,
                                                                  0,
                                                                  port);
-            if (result == RViewInvoke.RetValue.RV_SUCCESS)
+            if (result == RViewInvoke.RetValue.RET_SUCCESS)
             {
                 RViewInvoke.RV_CloseConnection(connID);
                 return true;
@@ -709,7 +708,7 @@ namespace ObraNia.Sources
             }
 
             DSServices svc = new DSServices();
-            if (svc.DSServiceRunning(DSServices.DSServiceName.DSVIDEOSERVER))
+            if (svc.DSServiceRunning(DSServices.DSServiceName.VideoService))
             {
                 return true;
             }
@@ -1206,7 +1205,7 @@ namespace ObraNia.Sources
                         archiveSearch.InputStreams.Add(camera);
                         archiveSearch.PerformSearch();
 
-                        var videoStream = (dalteVia.Stream)archiveSearch.OutputStreams.FirstOrDefault();
+                        var videoStream = (Stream)archiveSearch.OutputStreams.FirstOrDefault();
                         if (videoStream != null)
                         {
                             IntegralBaseSampleProvider.IIntegralSampleProvider2 uncompressed = null;

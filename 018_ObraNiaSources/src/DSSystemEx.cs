@@ -2,14 +2,7 @@ using System;
 
 
 using DSEntities;
-using DSServerBusiness;
 using GardaRia.ServiceReferences;
-using GardaRia.ServiceReferences.ArchivingService;
-using GardaRia.CameraSources;
-using GardaRia.VideoSources;
-using GardaRia.Entities;
-using DalteVia;
-using GardaRia.Utility;
 
 namespace ObraNia.Sources
 {

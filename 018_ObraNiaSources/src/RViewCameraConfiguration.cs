@@ -1,8 +1,4 @@
-using GardaRia.Entities;
-using RviewServerSampleProvider;
-using GardaRia.CameraSources;
 using Equations;
-using GardaRia.Utility;
 
 namespace ObraNia.Sources
 {

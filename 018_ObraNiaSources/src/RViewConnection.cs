@@ -9,22 +9,16 @@ using System.Threading;
 using System.Windows.Forms;
 using Integral.ErrorHandler;
 using Integral.Rview;
-using Integral.Rview.SourceSearch;
 using Integral.Time;
 using Integral.Common;
 using Integral.Common.Net;
-using Integral.AddressResolution;
 using System.Runtime.InteropServices;
 
 using DSEntities.Models;
 using DalteViaServices;
-using GardaRia.Streaming;
-using ObraNia.Sources.Tools;
 namespace ObraNia.Sources
 {
-    using Utility;
     using Integration.MultiStream;
-    using UISourcesMonitor;
     using System.Net;
 
     internal sealed class RViewConnection : RViewInvoke, IDisposable, IAudioServer, IVideoServer
@@ -574,7 +568,7 @@ namespace ObraNia.Sources
                 RetValue result;
                 lock (RVCommandLock)
                 {
-                    result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.RVCONFIG_SLIDEFRAMEDATA, (uint)CameraNum, (uint)aefd.Length, aefd, ref reserved, null, ref dataSize);
+                    result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.CFG_SETACTIVEYEDATA, (uint)CameraNum, (uint)aefd.Length, aefd, ref reserved, null, ref dataSize);
                 }
 
                 if (result < 0)
@@ -615,7 +609,7 @@ namespace ObraNia.Sources
                 RetValue result;
                 lock (RVCommandLock)
                 {
-                    result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.RVCONFIG_INSERT_SAMPLE_EXTRA_DATA, (uint)CameraNum, (uint)data.Length, data, ref reserved, null, ref dataSize);
+                    result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.CFG_INSERTSAMPLEEXTRADATA, (uint)CameraNum, (uint)data.Length, data, ref reserved, null, ref dataSize);
                 }
 
                 if (result < 0)
@@ -684,7 +678,7 @@ namespace ObraNia.Sources
                 RetValue result;
                 lock (RVCommandLock)
                 {
-                    result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.RVCONFIG_CAMNAME, (uint)CameraNum, (uint)dataSize, data, ref dataSize, null, ref reserved);
+                    result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.CFG_SETCAMERANAME, (uint)CameraNum, (uint)dataSize, data, ref dataSize, null, ref reserved);
                 }
 
                 if (result < 0)
@@ -719,7 +713,7 @@ namespace ObraNia.Sources
             RetValue result;
             lock (RVCommandLock)
             {
-                result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.RVCONFIG_AUDIORECORD, (uint)channelNumber, (uint)value, null, ref reserved, null, ref dataSize);
+                result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.CFG_SETAUDIORECORD, (uint)channelNumber, (uint)value, null, ref reserved, null, ref dataSize);
             }
 
             if (result < 0)
@@ -882,7 +876,7 @@ namespace ObraNia.Sources
             RetValue result;
             lock (RVCommandLock)
             {
-                result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.RVCONFIG_AUDIONAME, (uint)channelNumber, (uint)dataSize, data, ref dataSize, null, ref reserved);
+                result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.CFG_SETAUDIONAME, (uint)channelNumber, (uint)dataSize, data, ref dataSize, null, ref reserved);
             }
 
             if (result < 0)
@@ -924,7 +918,7 @@ namespace ObraNia.Sources
                 RetValue result;
                 lock (RVCommandLock)
                 {
-                    result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.RVCONFIG_AUDIOASSOCIATION, (uint)cameraNumber, 0, null, ref reserved, data, ref dataSize);
+                    result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.CFG_GETAUDIOASSOCIATION, (uint)cameraNumber, 0, null, ref reserved, data, ref dataSize);
                 }
 
                 if (result >= 0)
@@ -959,7 +953,7 @@ namespace ObraNia.Sources
             RetValue result;
             lock (RVCommandLock)
             {
-                result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.RVCONFIG_AUDIOASSOCIATE, (uint)cameraNumber, (uint)dataSize, data, ref dataSize, null, ref reserved);
+                result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.CFG_SETAUDIOASSOCIATION, (uint)cameraNumber, (uint)dataSize, data, ref dataSize, null, ref reserved);
             }
 
             if (result < 0)
@@ -1003,7 +997,7 @@ namespace ObraNia.Sources
                     RetValue result;
                     lock (RVCommandLock)
                     {
-                        result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.RVCONFIG_QUERYAUDIO, 0, 0, null, ref audioMax, data, ref dataSize);
+                        result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.CFG_GETAUDIOCHANNELS, 0, 0, null, ref audioMax, data, ref dataSize);
                     }
                     // Only a positive result is accepted, and audioMax is then overwritten with
                     // the number of entries returned. Entries with blank names are skipped.
@@ -1144,7 +1138,7 @@ namespace ObraNia.Sources
                         0u, 
                         0u, 
                         0u, 
-                        "New Technology Client") == RetValue.RETVAL_GOOD;
+                        "New Technology Client") == RetValue.RET_SUCCESS;
                 }
             }
             else
@@ -1158,7 +1152,7 @@ namespace ObraNia.Sources
                         0u,
                         0u,
                         0u,
-                        "New Technology Client") == RetValue.RETVAL_GOOD;
+                        "New Technology Client") == RetValue.RET_SUCCESS;
                 }
             }
             return retVal;
@@ -1479,7 +1473,7 @@ namespace ObraNia.Sources
             }
             try
             {
-                if (!IsRVFeatureSupported(this.mServerCapsEnum, AdvancedServerCapabilities.AdvancedServerCapability_Recording_Ex_Threadsafe))
+                if (!IsRVFeatureSupported(this.mServerCapsEnum, AdvancedServerCapabilities.RecordCameraEx))
                 {
                     var timeReturned = new List<double>();
                     retValue = StartStopRecording(
@@ -1595,7 +1589,7 @@ namespace ObraNia.Sources
 
             try
             {
-                if (!IsRVFeatureSupported(mServerCapsEnum, AdvancedServerCapabilities.AdvancedServerCapability_Recording_Ex_Threadsafe))
+                if (!IsRVFeatureSupported(mServerCapsEnum, AdvancedServerCapabilities.RecordCameraEx))
                 {
                     POSCommandSessionData posCommandSessionData = null;
                     foreach (POSCommandSessionData temp in mPOSCommandSessionData)
@@ -2170,7 +2164,7 @@ namespace ObraNia.Sources
                     RetValue result;
                     lock (RVCommandLock)
                     {
-                        result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.RVCONFIG_PTZCONFIG, 0, 0, null, ref ptzMax, data, ref size);
+                        result = RV_ConfigCommand(mRVConn, (uint)RVConfigCommand.CFG_GETPTZCONFIG, 0, 0, null, ref ptzMax, data, ref size);
                     }
 
                     if (result > 0)
@@ -2291,20 +2285,20 @@ namespace ObraNia.Sources
                         res = RV_GetLiveFrameExInfo(mRVConn, (uint)pCameraNumber, 0, ref time, ref fi, frame, ref fr, ref frameSize);
                         if (res > RetValue.RETVAL_LOST_SYNC)
                         {
-                            res = RetValue.RETVAL_GOOD;
+                            res = RetValue.RET_SUCCESS;
                         }
                     }
 
-                    if (res == RetValue.RETVAL_GENERIC &&
+                    if (res == RetValue.RET_ERROR &&
                         frameSize > frame.Length)
                     {
-                        res = RetValue.RETVAL_ERR_BUFFERTOOSMALL;
+                        res = RetValue.RET_BUFFERTOOSMALL;
                     }
 
                     // A frame that is too large for the buffer still proves the camera is
                     // delivering video, so it counts as online.
-                    retVal = (res == RetValue.RETVAL_GOOD
-                        || res == RetValue.RETVAL_ERR_BUFFERTOOSMALL
+                    retVal = (res == RetValue.RET_SUCCESS
+                        || res == RetValue.RET_BUFFERTOOSMALL
                         || res > RetValue.RETVAL_FRAME_LOSS);
                 }
                 else
@@ -2478,10 +2472,10 @@ namespace ObraNia.Sources
 
             if (retValue == (RetValue)0)
             {
-                // The advanced capability list is fetched only from servers that report the RVSRV
-                // capability bit. For other servers the array stays all zero, so the thread-safe
+                // The advanced capability list is fetched only from servers that report the
+                // capability-list bit. For other servers the array stays all zero, so the thread-safe
                 // recording check fails and the POS fallback is used.
-                if (IsRVFeatureSupported(mServerCaps, ServerCapabilities.ServerCapability_RVSRV_Server))
+                if (IsRVFeatureSupported(mServerCaps, ServerCapabilities.ServerCapsEnum))
                 {
                     uint nElements = (uint)mServerCapsEnum.Length;
                     lock (RVCommandLock)
@@ -2579,7 +2573,7 @@ namespace ObraNia.Sources
                     // Before assuming that the connection is closed, test the connection
                     //  by pinging it.
                     retValue = RV_Ping(rvConn);
-                    if (retValue == RetValue.RETVAL_GOOD)
+                    if (retValue == RetValue.RET_SUCCESS)
                     {
                         continue;
                     }
@@ -3004,7 +2998,7 @@ namespace ObraNia.Sources
                     }
                     break;
 
-                case RecorderEventType.HardTrigger:
+                case RecorderEventType.Trigger:
                     if (alarmEvent.dwDataSize == (Marshal.SizeOf(typeof(AMEVENTEX_HARDTRIGGERDATA))))
                     {
                         var data = Raw.Deserialize<AMEVENTEX_HARDTRIGGERDATA>(misc);
@@ -3046,7 +3040,7 @@ namespace ObraNia.Sources
                         retVal.Add("VideoSceneLoss", data.bVideoLoss == 0 ? "scene" : "video");
                     }
                     break;
-                case RecorderEventType.AlarmGuid:
+                case RecorderEventType.Manual:
                     if (alarmEvent.dwDataSize == (Marshal.SizeOf(typeof(AMEVENTEX_ALARMGUIDDATA))))
                     {
                         var data = Raw.Deserialize<AMEVENTEX_ALARMGUIDDATA>(misc);

@@ -15,11 +15,11 @@ using Integral.Common.SystemInfo;
 using DSEntities = GardaRia.ServiceReferences;
 
 using DalteViaServices;
+using DSGraphSupport;
 using IntegralBaseSampleProvider;
 using IntegralRVProviders;
 using IntegralUncompressedProviders;
 using IntegralRTSPProviders;
-using DranetiaEndura;
 using Equations;
 using Integral.Rview;
 using dsServers;
@@ -385,7 +385,7 @@ namespace ObraNia.Sources
 				if (_system == null)
 				{
 					throw new ApplicationException(Properties.Resources.ConnectToSystemRatherThanRecorder
-						+ " " + Properties.Resources.Contact_ContactZenvitoForFreeUpgrade);
+						+ " " + Properties.Resources.Contact_ContactIntegralForFreeUpgrade);
 				}
 
 				return _system;
@@ -816,7 +816,7 @@ namespace ObraNia.Sources
 				}
 				if (uncompressedProvider != null)
 				{
-					var res = DSGSReturnCodes.DSGSR_UNSUCCESSFUL;
+					var res = DSGSReturnCodes.DSGSError;
 					try
 					{
 						// The last argument, 30, is passed as given; any failure or a non-OK code
@@ -827,7 +827,7 @@ namespace ObraNia.Sources
 					{
 						ErrorDebug.DebugMsg("Failed to set stream info for UncompressedProvider: {0}", ex);
 					}
-					if (res == DSGSReturnCodes.DSGSR_OK)
+					if (res == DSGSReturnCodes.DSGSNoError)
 					{
 						provider = uncompressedProvider;
 					}
@@ -858,7 +858,7 @@ namespace ObraNia.Sources
 				// shares a single bandwidth throttle; DVRSystem throws if no system exists.
 				DSGSReturnCodes res = (DSGSReturnCodes)videoProvider.SetStreamInfo(IPAddress, Username, Password, Port, camera.Number);
 				(videoProvider as IBandwidthThrottleProvider).SetThrottleKey((camera.Source as RViewSource).DVRSystem.IPAddress);
-				if (res == DSGSReturnCodes.DSGSR_OK)
+				if (res == DSGSReturnCodes.DSGSNoError)
 				{
 					provider = videoProvider;
 				}

@@ -1,5 +1,4 @@
 using Integral.Rview;
-using Integral.Common.Drawing;
 
 namespace ObraNia.Sources
 {

@@ -76,7 +76,7 @@ namespace ObraNia.Sources
         public override CameraSourceType CameraSourceType
         {
             get {
-                return Client.Sources.CameraSourceType.DigitalSentry;
+                return ObraNia.Sources.CameraSourceType.DigitalSentry;
             }
         }
     }

@@ -289,7 +289,8 @@ namespace Integral.Rview
             SEARCHTYPE_ALARMEVENT = 0x00030000,
             SEARCHTYPE_MOTIONEVENT = 0x00040000,
             SEARCHTYPE_MOTIONVIDEO = 0x00050000,
-            SEARCHTYPE_MOTIONALARMVIDEO = 0x00060000
+            SEARCHTYPE_MOTIONALARMVIDEO = 0x00060000,
+            SEARCHTYPE_NEW = 0x00070000         // Not in the tree: next free value, to check against rview.dll
         } ;
 
 
@@ -304,6 +305,8 @@ namespace Integral.Rview
             RET_LIVEFRAMENOVIDEO = 5,
             RET_LIVEFRAMENOACCESS = 6,
             RET_MAXERROR = 9,
+            RETVAL_LOST_SYNC = 7,               // Not in the tree: next free warning values,
+            RETVAL_FRAME_LOSS = 8,              // to check against rview.dll
             RET_NOVIDEO_FRAME = 2420,
             /*Error codes */
             RET_ERROR = -1,
@@ -314,7 +317,8 @@ namespace Integral.Rview
             RET_INVALIDACCESS = -6,
             RET_NOADMINACCESS = -7,
             RET_RECORDIDNOTFOUND = -8,
-            RET_RECORDGUIDINUSE = -9
+            RET_RECORDGUIDINUSE = -9,
+            RETVAL_ERR_BADARGUMENTS = -10       // Not in the tree: next free error value, to check against rview.dll
         };
 
         public enum RVConfigCommand : int
@@ -349,17 +353,66 @@ namespace Integral.Rview
             CFG_SETACTIVEYEDATA = 72,	// Set Active Speaker Data
             CFG_UPDATECAMCONFIG = 73,   // Force server to read updated CAMCFG.INI file (ServerV4 only)
             CFG_INSERTSAMPLEEXTRADATA = 74,
+            RVCONFIG_UPDATEAUDIOCHANNELS = 75,  // Re-enumerate the audio channels. Not in the tree: next free value, to check against rview.dll
         };
 
         /// <summary>
         /// Client types sent as dwType of RV_SendConnectInfo. No header or caller in the tree gives
-        /// the number of CID_CNT_NEWTECH_APP (024's health monitor sends 3 for its own client under
-        /// no name), so the member has no initializer and is 0 until checked against rview.dll's
-        /// header.
+        /// the number of CID_CNT_NEWTECH_APP: 024's health monitor sends 3 for its own client under
+        /// no name, so it takes the next free value, to check against rview.dll's header.
         /// </summary>
         public enum CID_CNT : uint
         {
-            CID_CNT_NEWTECH_APP
+            CID_CNT_NEWTECH_APP = 4
+        }
+
+        /// <summary>
+        /// Also sent as dwType of RV_SendConnectInfo: which time the connection's frames, searches
+        /// and clock use. Not in the tree: the next free values after CID_CNT's, to check against
+        /// rview.dll's header.
+        /// </summary>
+        public enum RVConnectInformation : uint
+        {
+            RVCONN_INFO_UTCTIME = 5,
+            RVCONN_INFO_LOCALTIME = 6
+        }
+
+        /// <summary>
+        /// dwFrameFlags of RV_FRAMEREQUEST; 0 asks for normal frames. Not in the tree: the next
+        /// free flag, to check against rview.dll's header.
+        /// </summary>
+        [Flags]
+        public enum RVFrameFlags : uint
+        {
+            RVFRAMEFLAG_BYTEOUT = 0x00000001
+        }
+
+        /// <summary>
+        /// dwFrameType of RV_FRAMEREQUEST, as FRAMEINFO.dwFrameType: jpeg(1), mjpeg(2), bmp(3);
+        /// none is the free value 0.
+        /// </summary>
+        public enum RVFrameTypes : uint
+        {
+            RVFRAMETYPE_NONE = 0
+        }
+
+        /// <summary>
+        /// dwCommand of RV_OutputCommand: switch one input to an output, or lay several cameras out
+        /// on one output (MULTIOUTCONFIG). Not in the tree: numbered from 1 as the config
+        /// commands are, to check against rview.dll's header.
+        /// </summary>
+        public enum RVOutputCommand : uint
+        {
+            SWITCH_1to1 = 1,
+            LAYOUT_MULTI = 2
+        }
+
+        /// <summary>
+        /// FunctionType of RVPTZCommandPacket; a move is the variable-speed function.
+        /// </summary>
+        public enum PTZFunctionType : short
+        {
+            PTZFT_MOVE = PTZ_VARSPEED
         }
 
         public enum GetImageType : uint

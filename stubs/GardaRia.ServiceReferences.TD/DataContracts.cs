@@ -113,7 +113,9 @@ namespace GardaRia.ServiceReferences.TD
     }
 
     /// <summary>
-    /// A count shown over video: its id, the overlay slot code and the label.
+    /// A count shown over video: its id, the overlay slot code and the label; the device whose
+    /// transactions it counts, the filter applied (Guid.Empty for none), and when the count
+    /// starts again (every ResetDuration, next at NextReset) if it has a reset duration.
     /// </summary>
     [DataContract]
     public class OSDCountDisplay
@@ -121,5 +123,10 @@ namespace GardaRia.ServiceReferences.TD
         [DataMember] public int Id { get; set; }
         [DataMember] public int OsdEnumId { get; set; }
         [DataMember] public string DisplayText { get; set; }
+        [DataMember] public Guid DeviceId { get; set; }
+        [DataMember] public Guid FilterId { get; set; }
+        [DataMember] public bool HasResetDuration { get; set; }
+        [DataMember] public DateTime NextReset { get; set; }
+        [DataMember] public TimeSpan ResetDuration { get; set; }
     }
 }

@@ -9,6 +9,10 @@ namespace ObraNia.Sources
     [Serializable]
     internal abstract class AudioChannel : Stream, IAudioChannel
     {
+        protected AudioChannel()
+        {
+        }
+
         protected AudioChannel(ISource source, string name, int number)
             : base(source, name, number)
         {

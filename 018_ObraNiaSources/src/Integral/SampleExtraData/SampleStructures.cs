@@ -121,4 +121,17 @@ namespace Integral.SampleExtraData
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
         public char[] pTDText;
     }
+
+    /// <summary>
+    /// The event text shown in a box over recorded video (sample extra data type
+    /// EventTextWithBox): the length, then the text, laid out as GARDARIA_FRAME's; the order of the
+    /// two fields is not in the tree.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct INTEGRAL_EVENT_W_BOX
+    {
+        public UInt32 TextLength;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        public char[] EventText;
+    }
 }
