@@ -468,7 +468,7 @@ namespace ObraNia.Sources
 			{
 				_streamCount = 0;
 
-                foreach(var sri in m_StreamRenderInfoCollection)
+                foreach(StreamRenderInfo sri in m_StreamRenderInfoCollection)
                 {
                     if (SRIAuthRecordDictionary[sri].Status == AuthenticationStatus.Corrupt)
                         corruptStreams.Add(sri.Stream);

@@ -15,11 +15,8 @@ using System.Windows.Forms;
 using DSGraphSupport;
 using IntegralBaseSampleProvider;
 using Integral.Rview;
-using GardaRia.ServiceReferences.ManagementServices;
 using System.Collections.Generic;
-using DranetiaEndura;
 using Equations;
-using IntegralStaticProvidersManager;
 
 namespace ObraNia.Sources
 {
@@ -121,7 +118,7 @@ namespace ObraNia.Sources
       int IsGrandeyeStream = 0;
       if (currentLiveGEstream_ >= 0)
       {
-        _graphMgr.StreamSupportsCapability(currentLiveGEstream_, StreamCapability.StreamCapabilityGrandeyeCamera, ref IsGrandeyeStream);
+        _graphMgr.StreamSupportsCapability(currentLiveGEstream_, StreamCapability.Capability_Grandeye, out IsGrandeyeStream);
       }
       return IsGrandeyeStream!=0;
     }
@@ -148,7 +145,7 @@ namespace ObraNia.Sources
       int IsDragonflyStream = 0;
       if (currentLiveDragonflyStream_ >= 0)
       {
-        _graphMgr.StreamSupportsCapability(currentLiveDragonflyStream_, StreamCapability.StreamCapabilityDragonflyCamera, ref IsDragonflyStream);
+        _graphMgr.StreamSupportsCapability(currentLiveDragonflyStream_, StreamCapability.Capability_Dragonfly, out IsDragonflyStream);
       }
       return IsDragonflyStream!=0;
     }
@@ -190,7 +187,7 @@ namespace ObraNia.Sources
             {
                 int error = 0;
                 int NewVideoDIBSTruct = 0;
-                _graphMgr.SetWindowPos(kvp.Key, control.Width, control.Height, ref NewVideoDIBSTruct, ref error);
+                _graphMgr.SetWindowPos(kvp.Key, control.Width, control.Height, out NewVideoDIBSTruct, out error);
             }
         }
 
@@ -322,7 +319,7 @@ namespace ObraNia.Sources
         long CurrentPosition = 0;
         long AbsTime = 0;
         (_graphMgr as IIntegralTransport).GetCurrentPosition(ref CurrentPosition);
-        (_graphMgr as IIntegralTransport).ConvertAdjustedTimeToAbsoluteTime(CurrentPosition, ref AbsTime);
+        (_graphMgr as IIntegralTransport).ConvertAdjustedTimeToAbsoluteTime(CurrentPosition, out AbsTime);
         // DSGS absolute times are Windows FILETIME values, so they are converted as UTC file
         // times.
         return (DateTime.FromFileTimeUtc(AbsTime));
@@ -403,7 +400,7 @@ namespace ObraNia.Sources
       int StreamID = 0;
 
       // The authentication manager is told about the stream even when the DSGS add fails.
-      DSGSReturnCodes error = _graphMgr.StreamAdd(sri.Provider, ref StreamID);
+      DSGSReturnCodes error = _graphMgr.StreamAdd(sri.Provider, out StreamID);
       _authMgr.StreamAdd(sri);
 
       if (error == DSGSReturnCodes.DSGSNoError)
@@ -528,8 +525,8 @@ namespace ObraNia.Sources
       int IsDragonflyStream = 0;
       // The capabilities are queried and the camera flags set even when the render failed, so the
       // flags always show the latest attempt.
-      _graphMgr.StreamSupportsCapability(StreamID, StreamCapability.StreamCapabilityGrandeyeCamera, ref IsGrandeyeStream);
-      _graphMgr.StreamSupportsCapability(StreamID, StreamCapability.StreamCapabilityDragonflyCamera, ref IsDragonflyStream);
+      _graphMgr.StreamSupportsCapability(StreamID, StreamCapability.Capability_Grandeye, out IsGrandeyeStream);
+      _graphMgr.StreamSupportsCapability(StreamID, StreamCapability.Capability_Dragonfly, out IsDragonflyStream);
       if (IsGrandeyeStream != 0)
       {
         currentLiveGEstream_ = StreamID;
@@ -638,7 +635,7 @@ namespace ObraNia.Sources
             if (ptz == null)
             {
               int supports = 0;
-              _graphMgr.StreamSupportsCapability(StreamID, StreamCapability.StreamCapabilityMousePan, ref supports);
+              _graphMgr.StreamSupportsCapability(StreamID, StreamCapability.Capability_IPIX, out supports);
               if (supports != 0)
                 ptz = new PTZControlIPIX(StreamID, _graphMgr as IIntegralPTZ);
             }
@@ -696,7 +693,7 @@ namespace ObraNia.Sources
     /// </summary>
     private void SetVideoCharecteristics(StreamRenderInfo sri, int cameraId)
     {
-      RViewSource source = sri.Source as Integral.Rview.RViewSource;
+      RViewSource source = sri.Source as RViewSource;
       if (source == null)
         return;
 
@@ -749,7 +746,7 @@ namespace ObraNia.Sources
       // Before a Grandeye stream is removed, its current ePTZ view is saved on the render info so
       // the next render can bring it back; on failure the values are -1 and ValidPtz is 0.
       int IsGrandeyeStream = 0;
-      _graphMgr.StreamSupportsCapability(StreamID, StreamCapability.StreamCapabilityGrandeyeCamera, ref IsGrandeyeStream);
+      _graphMgr.StreamSupportsCapability(StreamID, StreamCapability.Capability_Grandeye, out IsGrandeyeStream);
       if (IsGrandeyeStream != 0)
       {
         int GEpanX, GEpanY, GEpanZ;
@@ -773,7 +770,7 @@ namespace ObraNia.Sources
                 localUniqueId = srcUniqueId;
               }
             }
-            gsettings.GetGrandeyeCurrentPtzAbsolute(StreamID, ref GEpanX, ref GEpanY, ref GEpanZ);
+            gsettings.GetGrandeyeCurrentPtzAbsolute(StreamID, out GEpanX, out GEpanY, out GEpanZ);
             sri.Pan = GEpanX;
             sri.Tilt = GEpanY;
             sri.Zoom = GEpanZ;
@@ -791,7 +788,7 @@ namespace ObraNia.Sources
         }
       }
       int IsDragonflyStream = 0;
-      _graphMgr.StreamSupportsCapability(StreamID, StreamCapability.StreamCapabilityDragonflyCamera, ref IsDragonflyStream);
+      _graphMgr.StreamSupportsCapability(StreamID, StreamCapability.Capability_Dragonfly, out IsDragonflyStream);
       if (IsDragonflyStream != 0)
       {
           int GEpanX, GEpanY, GEpanZ;
@@ -813,7 +810,7 @@ namespace ObraNia.Sources
                           localUniqueId = srcUniqueId;
                       }
                   }
-                  gsettings.GetDragonflyCurrentPtzAbsolute(StreamID, ref GEpanX, ref GEpanY, ref GEpanZ);
+                  gsettings.GetDragonflyCurrentPtzAbsolute(StreamID, out GEpanX, out GEpanY, out GEpanZ);
                   sri.Pan = GEpanX;
                   sri.Tilt = GEpanY;
                   sri.Zoom = GEpanZ;
@@ -1240,7 +1237,7 @@ namespace ObraNia.Sources
                 {
                     int error = 0;
                     int NewVideoDIBSTruct = 0;
-                    _graphMgr.SetWindowPos(kvp.Key, control.Width, control.Height, ref NewVideoDIBSTruct, ref error);
+                    _graphMgr.SetWindowPos(kvp.Key, control.Width, control.Height, out NewVideoDIBSTruct, out error);
                     break;
                 }
                 else
@@ -1443,14 +1440,14 @@ namespace ObraNia.Sources
       {
         ExportVideoFormat currentExportFormat = mExportVideoFormat;
         if (currentExportFormat != (ExportVideoFormat)_graphMgr.ExportFormat)
-          _graphMgr.ExportFormat = mExportVideoFormat;
+          _graphMgr.ExportFormat = (StreamExportFormats)mExportVideoFormat;
 
         return mExportVideoFormat;
       }
       set
       {
         mExportVideoFormat = value;
-        _graphMgr.ExportFormat = mExportVideoFormat;
+        _graphMgr.ExportFormat = (StreamExportFormats)mExportVideoFormat;
       }
     }
 
@@ -1609,7 +1606,7 @@ namespace ObraNia.Sources
       {
         int currentExportQuality = 0;
 
-        (_graphMgr as IIntegralExportEncoder).GetExportEncoderQuality(ref currentExportQuality);
+        (_graphMgr as IIntegralExportEncoder).GetExportEncoderQuality(out currentExportQuality);
         if (currentExportQuality != mExportQuality)
         {
           (_graphMgr as IIntegralExportEncoder).SetExportEncoderQuality(mExportQuality);
@@ -1636,7 +1633,7 @@ namespace ObraNia.Sources
         int width = 0;
         int height = 0;
 
-        (_graphMgr as IIntegralExportEncoder).GetExportEncoderResolution(ref width, ref height);
+        (_graphMgr as IIntegralExportEncoder).GetExportEncoderResolution(out width, out height);
 
         Size currentExportResolution = new Size(width, height);
 
@@ -1660,7 +1657,7 @@ namespace ObraNia.Sources
       {
         double currentExportFrameRate = 0;
 
-        (_graphMgr as IIntegralExportEncoder).GetExportEncoderFrameRate(ref currentExportFrameRate);
+        (_graphMgr as IIntegralExportEncoder).GetExportEncoderFrameRate(out currentExportFrameRate);
         if (currentExportFrameRate != mExportFrameRate)
         {
           (_graphMgr as IIntegralExportEncoder).SetExportEncoderFrameRate(mExportFrameRate);
@@ -1960,7 +1957,7 @@ namespace ObraNia.Sources
 
       int supported = 0;
       int StreamID = this.GetStreamIdFromStreamRenderInfo(info);
-      (this._graphMgr as IIntegralSmartSearch).GetSmartSearchSupported(StreamID, ref supported);
+      (this._graphMgr as IIntegralSmartSearch).GetSmartSearchSupported(StreamID, out supported);
       bool res = Convert.ToBoolean(supported);
       return res;
     }
@@ -1970,7 +1967,7 @@ namespace ObraNia.Sources
       int StreamID = this.GetStreamIdFromStreamRenderInfo(info);
       int iwidth = 0;
       int iheight = 0;
-      (this._graphMgr as IIntegralSmartSearch).GetSmartSearchResolution(StreamID, ref iwidth, ref iheight);
+      (this._graphMgr as IIntegralSmartSearch).GetSmartSearchResolution(StreamID, out iwidth, out iheight);
       Size res = new System.Drawing.Size(iwidth, iheight);
       return res;
     }
@@ -2036,7 +2033,7 @@ namespace ObraNia.Sources
         while (this.StopMonitoringSmartSearchProgress == false)
         {
           int progress = 0;
-          (this._graphMgr as IIntegralSmartSearch).GetProgress(thisStreamID, ref progress);
+          (this._graphMgr as IIntegralSmartSearch).GetProgress(thisStreamID, out progress);
           if (progress < 100)
           {
             SmartSearchProgressEventArgs e = new SmartSearchProgressEventArgs(progress);
@@ -2189,7 +2186,7 @@ namespace ObraNia.Sources
       {
         int streamId = this.GetStreamIdFromStreamRenderInfo(renderInfo);
         if (streamId != -1)
-          videoFormat.GetAspectRatio(streamId, ref aspectRatio);
+          videoFormat.GetAspectRatio(streamId, out aspectRatio);
         else
           throw new Exception();
       }
@@ -2204,7 +2201,7 @@ namespace ObraNia.Sources
       IIntegralVideoFormat videoFormat = _graphMgr as IIntegralVideoFormat;
       int streamId = this.GetStreamIdFromStreamRenderInfo(renderInfo);
       if (streamId != -1)
-        videoFormat.GetDeinterlaceRequired(streamId, ref deinterlace);
+        videoFormat.GetDeinterlaceRequired(streamId, out deinterlace);
       else
         throw new Exception();
 
@@ -2225,7 +2222,7 @@ namespace ObraNia.Sources
       int samples = 0;
 
       if (StreamID != -1)
-        samples = _graphMgr.get_NumSamplesBySampleType(StreamID, types);
+        samples = _graphMgr.get_NumSamplesBySampleType(StreamID, (IncludedSamples)types);
       else
         throw new Exception();
 
@@ -2386,7 +2383,7 @@ namespace ObraNia.Sources
         if (_graphMgr is IIntegralTransport)
         {
           int IsRunning = 0;
-          retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).IsRunning(ref IsRunning);
+          retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).IsRunning(out IsRunning);
           // The sync manager pauses on its own clock, so the graph itself has to be running for it
           // to pause.
           if (retVal == DSGSReturnCodes.DSGSNoError && IsRunning == 0)
@@ -2574,7 +2571,7 @@ namespace ObraNia.Sources
 
         double rate = 0.0;
         if (_graphMgr is IIntegralTransport)
-          (_graphMgr as IIntegralTransport).GetRate(ref rate);
+          (_graphMgr as IIntegralTransport).GetRate(out rate);
 
         return rate;
       }
@@ -2602,7 +2599,7 @@ namespace ObraNia.Sources
         int ret = 0;
 
         if (_graphMgr is IIntegralTransport)
-          (_graphMgr as IIntegralTransport).IsRunning(ref ret);
+          (_graphMgr as IIntegralTransport).IsRunning(out ret);
 
         return Convert.ToBoolean(ret);
       }
@@ -2644,7 +2641,7 @@ namespace ObraNia.Sources
         if (_graphMgr is IIntegralTransport)
         {
           long timeSpanTime = 0;
-          retVal = (_graphMgr as IIntegralTransport).ConvertAbsoluteTimeToAdjustedTime(AbsTime.ToFileTimeUtc(), ref timeSpanTime);
+          retVal = (_graphMgr as IIntegralTransport).ConvertAbsoluteTimeToAdjustedTime(AbsTime.ToFileTimeUtc(), out timeSpanTime);
           if (retVal != DSGSReturnCodes.DSGSNoError)
             throw new Exception("Error ConvertAbsoluteTimeToAdjustedTime");
 
@@ -2669,7 +2666,7 @@ namespace ObraNia.Sources
         if (_graphMgr is IIntegralTransport)
         {
           long fileTime = 0;
-          retVal = (_graphMgr as IIntegralTransport).ConvertAdjustedTimeToAbsoluteTime(AdjustedTime.Ticks, ref fileTime);
+          retVal = (_graphMgr as IIntegralTransport).ConvertAdjustedTimeToAbsoluteTime(AdjustedTime.Ticks, out fileTime);
           if (retVal != DSGSReturnCodes.DSGSNoError)
             throw new Exception("Error ConvertAdjustedTimeToAbsoluteTime.");
 
@@ -2691,7 +2688,7 @@ namespace ObraNia.Sources
 
         int ret = 0;
         if (_graphMgr is IIntegralTransport)
-          (_graphMgr as IIntegralTransport).IsExporting(ref ret);
+          (_graphMgr as IIntegralTransport).IsExporting(out ret);
 
         return Convert.ToBoolean(ret);
       }
@@ -2721,7 +2718,7 @@ namespace ObraNia.Sources
         if (_syncMgr != null)
           throw new InvalidOperationException("IncludedSamples is not currently supported");
 
-        return _graphMgr.SamplesIncluded;
+        return (SampleTypes)_graphMgr.SamplesIncluded;
       }
       set
       {
@@ -2731,7 +2728,7 @@ namespace ObraNia.Sources
         if (value == SampleTypes.None)
           throw new ArgumentException("IncludedSamples must be set to a valid sample type");
 
-        _graphMgr.SamplesIncluded = value;
+        _graphMgr.SamplesIncluded = (IncludedSamples)value;
       }
     }
 

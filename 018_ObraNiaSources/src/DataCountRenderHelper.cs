@@ -151,46 +151,55 @@ internal class DataCountRenderHelper : IDataCountHandler
         RenderParameter.TryGetValue("DATA_OVERLAYITEM", out c, info.RenderParameters);
         if (c != null)
         {
-            item = (VideoOverlayItems)c.OsdEnumId;
-            // An OsdEnumId that is already a counter slot is used as is; otherwise the numeric Id
-            // picks the slot, so Id 3 maps to Counter3.
-            switch (item)
-            {
-                case VideoOverlayItems.Counter1:
-                case VideoOverlayItems.Counter2:
-                case VideoOverlayItems.Counter3:
-                case VideoOverlayItems.Counter4:
-                    break;
-                default:
-                    switch (c.Id)
-                    {
-                        case 1:
-                            item = VideoOverlayItems.Counter1;
-                            break;
-                        case 2:
-                            item = VideoOverlayItems.Counter2;
-                            break;
-                        case 3:
-                            item = VideoOverlayItems.Counter3;
-                            break;
-                        case 4:
-                            item = VideoOverlayItems.Counter4;
-                            break;
-                        // Ids outside 1 to 4 get no slot and the update is dropped.
-                        default:
-                            item = VideoOverlayItems.None;
-                            break;
-                    }
-
-                    break;
-            }
-
+            item = CounterOf(c);
+            // Ids outside 1 to 4 get no slot and the update is dropped.
             if (item != VideoOverlayItems.None)
             {
                 // The text is the display label followed by the count, for example "Items: 12".
                 overlay.SetGenericTextOverlayData(item, new string[] { c.DisplayText + ": " + count });
             }
         }
+    }
+
+    /// <summary>
+    /// The counter slot a count display draws to.
+    /// </summary>
+    internal static VideoOverlayItems CounterOf(OSDCountDisplay c)
+    {
+        VideoOverlayItems item = (VideoOverlayItems)c.OsdEnumId;
+        // An OsdEnumId that is already a counter slot is used as is; otherwise the numeric Id
+        // picks the slot, so Id 3 maps to Counter3.
+        switch (item)
+        {
+            case VideoOverlayItems.Counter1:
+            case VideoOverlayItems.Counter2:
+            case VideoOverlayItems.Counter3:
+            case VideoOverlayItems.Counter4:
+                break;
+            default:
+                switch (c.Id)
+                {
+                    case 1:
+                        item = VideoOverlayItems.Counter1;
+                        break;
+                    case 2:
+                        item = VideoOverlayItems.Counter2;
+                        break;
+                    case 3:
+                        item = VideoOverlayItems.Counter3;
+                        break;
+                    case 4:
+                        item = VideoOverlayItems.Counter4;
+                        break;
+                    default:
+                        item = VideoOverlayItems.None;
+                        break;
+                }
+
+                break;
+        }
+
+        return item;
     }
 
     private void Control_Update(IStreamRenderInfo info, int count)

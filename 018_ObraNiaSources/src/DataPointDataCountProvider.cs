@@ -72,9 +72,11 @@ namespace ObraNia.Sources
             DataPointDataChannel channel = this.DataChannel;
             if (null != connection && null != channel)
             {
-                // By default the window runs from the last render to now, both in UTC; a
-                // DATA_COUNT_TIMERANGE parameter may replace either bound.
-                DateTime start = _renderTime;
+                // By default the window runs from the last render, or the last reset of the
+                // render's counter, to now, both in UTC; a DATA_COUNT_TIMERANGE parameter may
+                // replace either bound.
+                StreamRenderInfo info = this.RenderInfo as StreamRenderInfo;
+                DateTime start = info != null ? info.CountStart(_renderTime) : _renderTime;
                 DateTime end = DateTime.UtcNow;
                 ITimeRange timeRange = this.TimeRange;
                 if (null != timeRange)

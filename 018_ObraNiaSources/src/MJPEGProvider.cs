@@ -1,4 +1,3 @@
-using ObraNia.Sources.Features.Expanded;
 using ObraNia.Sources.Features.DirectShow;
 using System;
 using System.Diagnostics;
@@ -9,9 +8,9 @@ using System.Runtime.InteropServices;
 using ObraNia.Sources.Util;
 using System.Threading;
 using System.Drawing.Imaging;
+using DSGraphSupport;
 using IntegralBaseSampleProvider;
 using IntegralUncompressedProviders;
-using Zenvito;
 
 namespace ObraNia.Sources
 {
@@ -21,7 +20,7 @@ namespace ObraNia.Sources
         private const int K = 1024;
 
         //Recorded Streams
-        private readonly ZenvitoCodec Codec = new ZenvitoCodec();
+        private readonly IntegralCodec Codec = new IntegralCodec();
         private readonly object _recordedLock = new object();
         private readonly object _recordedControlLock = new object();
         private readonly TimeSpan _recordedImageControlTimeout = TimeSpan.FromMilliseconds(5000);
@@ -1080,7 +1079,7 @@ namespace ObraNia.Sources
         private bool IsSearchProvider(SampleProviderCapabilities capabilities)
         {
             // True only when the stream-search capability bit is set.
-            return ((capabilities & SampleProviderCapabilities.PROVIDER_CAPS_STREAMSEARCH) == SampleProviderCapabilities.PROVIDER_CAPS_STREAMSEARCH);
+            return ((capabilities & SampleProviderCapabilities.Capability_Search) == SampleProviderCapabilities.Capability_Search);
         }
         
         private int GetFirstIFrame(IIntegralSampleProvider2 provider, ref long time)
@@ -1188,12 +1187,12 @@ namespace ObraNia.Sources
                 size = new Size();
                 // Without media info, the code falls back to H.264 with an empty size, so the
                 // caller applies its size defaults.
-                return MediaSubType.MediaSubType_ZENVITO_DECODER_H264;
+                return MediaSubType.MediaSubType_INTEGRAL_DECODER_H264;
             }
 
             var badFormat = new DShowMediaFormat(mediaType as byte[], mediaTypeStructure as byte[]);
             size = new Size(badFormat.Width, badFormat.Height);
-            MediaSubType subtype = ZenvitoCodec.GetMediaSubTypeFromGuid(badFormat.SubType);
+            MediaSubType subtype = IntegralCodec.GetMediaSubTypeFromGuid(badFormat.SubType);
 
             return subtype;
         }

@@ -27,7 +27,7 @@ namespace ObraNia.Sources
         /// <returns>Created provider.</returns>
         /// <remarks>Deriving classes should override this operation to provide proper provider creation.
         /// The platform automatically calls this method when necessary.</remarks>
-        internal abstract object CreateProvider(RenderParameter parameter);
+        internal abstract object CreateProvider(RenderParameter parameter = null);
 
         /// <summary>
         /// Services are created lazily, cached here, and reused for every later request of a

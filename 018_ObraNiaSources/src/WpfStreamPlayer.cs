@@ -12,6 +12,7 @@ using DSGraphSupport;
 using dsServers;
 
 using IntegralBaseSampleProvider;
+using IntegralStaticProvidersManager;
 
 namespace ObraNia.Sources
 {
@@ -19,7 +20,7 @@ namespace ObraNia.Sources
     /// Used in place of DShowPlayer for rendering streams to WPF components, this is a 
     /// "wrapper" to implementation classes and specific WPF functionality. No display-specific properties are available.
     /// </summary>
-    class WpfStreamPlayer : IInternalStreamPlayer
+    class WpfStreamPlayer : IInternalStreamPlayer, ITransport, IDisposable
     {
         /// <summary>
         /// The dictionary maps a generated GUID string to each rendered stream; it is the only
@@ -470,7 +471,7 @@ namespace ObraNia.Sources
                 
                 if (provider != null)
                 {
-                    SampleProviderCapabilities caps = SampleProviderCapabilities.SPC_NONE;
+                    SampleProviderCapabilities caps = SampleProviderCapabilities.None;
                     provider.GetSampleProviderCapabilities(out caps);
 
                     if ((caps & SampleProviderCapabilities.SPC_TIME_PROVIDER) != SampleProviderCapabilities.SPC_TIME_PROVIDER)

@@ -247,6 +247,8 @@ namespace DSGraphSupport
         public virtual extern void set_MouseWheelScroll([In] int lStreamID, [In] int p1);
         [SpecialName]
         public virtual extern void set_MousePtzState([In] int lStreamID, [In] int p1);
+        [SpecialName]
+        public virtual extern void set_LMBChanged([In] int lStreamID, [In] byte newState, [In] int newX, [In] int p3);
         public virtual extern DSGSReturnCodes GetAspectRatio([In] int StreamID, out double AspectRatio);
         public virtual extern DSGSReturnCodes GetDeinterlaceRequired([In] int StreamID, out int DeinterlaceRequired);
         public virtual extern DSGSReturnCodes SetExportEncoderQuality([In] int Quality);

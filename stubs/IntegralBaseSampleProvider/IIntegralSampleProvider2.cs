@@ -41,7 +41,11 @@ namespace IntegralBaseSampleProvider
         None = 0,
         Capability_Search = 1,
         SPC_TRICKPLAYSTANDARD = 2,
-        SPC_LIVE = 4
+        SPC_LIVE = 4,
+        /// <summary>The provider gives its samples in time order, accurate to the graph's clock.</summary>
+        SupportsSortedSamples = 8,
+        /// <summary>The provider's samples carry the timing the graph plays them by.</summary>
+        SPC_TIME_PROVIDER = 16
     }
 
     /// <summary>

@@ -119,6 +119,25 @@ namespace Client.Tests.Sources
             Assert.Null(StreamRenderInfoCollection.Instance.FindByStream(camera));
         }
 
+        // ResetCount restarts the count of the counter a DATA_COUNT render draws, not another's:
+        // the data count provider counts from the later of its render and the reset.
+        [Fact]
+        public void ResettingARendersCounterMovesTheStartOfItsCount()
+        {
+            var parameter = new RenderParameter("panel");
+            parameter.AddParameter(RenderParameter.DATA_Count, null);
+            parameter.AddParameter(RenderParameter.DATA_OverlayItem, new GardaRia.ServiceReferences.TD.OSDCountDisplay { Id = 2 });
+            var info = new StreamRenderInfo(new TestCamera(null, "Till", 1, T0, T0), parameter, null);
+            DateTime reset = T0.AddMinutes(5);
+
+            Assert.Equal(VideoOverlayItems.Counter2, info.DataCountItems);
+            info.ResetCount(VideoOverlayItems.Counter1, reset);
+            Assert.Equal(T0, info.CountStart(T0));
+            info.ResetCount(VideoOverlayItems.CounterAll, reset);
+            Assert.Equal(reset, info.CountStart(T0));
+            Assert.Equal(reset.AddMinutes(1), info.CountStart(reset.AddMinutes(1)));
+        }
+
         [Fact]
         public void RenderingARangeReportsTheStreamsThatFailed()
         {

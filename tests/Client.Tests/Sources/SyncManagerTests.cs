@@ -15,7 +15,22 @@ namespace Client.Tests.Sources
         static StreamRenderInfo Info(TimeSpan from, TimeSpan to, object provider = null)
         {
             var camera = new TestCamera(null, "cam", 1, Start + from, Start + to);
-            return new StreamRenderInfo(camera, new RenderParameter(), null) { Provider = provider ?? new object() };
+            return new StreamRenderInfo(camera, new RenderParameter(), null) { Provider = provider ?? new TimedProvider(Start + from, Start + to) };
+        }
+
+        // Asks for the graph's next sample as the graph does, whatever the number.
+        static DSGSReturnCodes Next(StreamRenderInfo info, out DateTime time)
+        {
+            int written, extra, changed;
+            long stamp = 0;
+            var result = ((StreamingSampleProvider)info.Provider).GetSample(0, 0, 0, out written, out extra, out changed, ref stamp);
+            time = result == DSGSReturnCodes.DSGSNoError ? DateTime.FromFileTimeUtc(stamp) : DateTime.MinValue;
+            return result;
+        }
+
+        static DateTime[] Seconds(params int[] seconds)
+        {
+            return Array.ConvertAll(seconds, s => Start.AddSeconds(s));
         }
 
         [Fact]
@@ -153,6 +168,7 @@ namespace Client.Tests.Sources
             }
         }
 
+        // A stop position set while the clock runs ends play there, with no one reading the clock.
         [Fact]
         public void AStopPositionEndsForwardPlayThere()
         {
@@ -161,14 +177,13 @@ namespace Client.Tests.Sources
             {
                 sync.Add(Info(TimeSpan.Zero, TimeSpan.FromMinutes(1)));
                 sync.PlaybackComplete += (s, e) => completed.Set();
-                sync.StopPosition = TimeSpan.FromMilliseconds(200);
 
                 sync.Play(1.0);
-                Thread.Sleep(600);
+                sync.StopPosition = TimeSpan.FromMilliseconds(200);
 
+                Assert.True(completed.WaitOne(20000));
                 Assert.False(sync.IsRunning);
                 Assert.Equal(TimeSpan.FromMilliseconds(200), sync.CurrentPosition);
-                Assert.True(completed.WaitOne(30000));
             }
         }
 
@@ -176,7 +191,7 @@ namespace Client.Tests.Sources
         [Fact]
         public void AddWrapsTheProviderAndRemoveGivesItBack()
         {
-            var lower = new object();
+            var lower = new TimedProvider(Start);
             var info = Info(TimeSpan.Zero, TimeSpan.FromMinutes(1), lower);
             using (var sync = new SyncManager())
             {
@@ -203,7 +218,7 @@ namespace Client.Tests.Sources
                 var provider = (StreamingSampleProvider)info.Provider;
                 sync.CurrentPosition = TimeSpan.FromSeconds(30);
 
-                long before = Start.AddSeconds(29).Ticks, after = Start.AddSeconds(31).Ticks;
+                long before = Start.AddSeconds(29).ToFileTimeUtc(), after = Start.AddSeconds(31).ToFileTimeUtc();
                 Assert.True(provider.IsSampleDue(before));
                 Assert.False(provider.IsSampleDue(after));
 
@@ -213,6 +228,81 @@ namespace Client.Tests.Sources
 
                 sync.IsClockEnabled = false;
                 Assert.True(provider.IsSampleDue(before));
+            }
+        }
+    
+        // The graph reads the wrapped provider: after a seek it gets the sample the position has
+        // reached, then each next sample once the clock reaches it, then the end of the stream.
+        [Fact]
+        public void TheGraphGetsEachSampleOnceTheClockReachesIt()
+        {
+            var lower = new TimedProvider(Seconds(0, 1, 2, 3));
+            var info = Info(TimeSpan.Zero, TimeSpan.FromSeconds(3), lower);
+            using (var sync = new SyncManager())
+            {
+                sync.Add(info);
+                DateTime time;
+
+                sync.CurrentPosition = TimeSpan.FromSeconds(1.5);
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, Next(info, out time));
+                Assert.Equal(Start.AddSeconds(1), time);
+                Assert.Equal(DSGSReturnCodes.DSGSProviderPendingVideo, Next(info, out time));
+
+                sync.CurrentPosition = TimeSpan.FromSeconds(2);
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, Next(info, out time));
+                Assert.Equal(Start.AddSeconds(2), time);
+
+                sync.PlayEOF();
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, Next(info, out time));
+                Assert.Equal(DSGSReturnCodes.DSGSEndOfStream, Next(info, out time));
+                Assert.Equal(new[] { 1, 2, 3 }, lower.Read.ToArray());
+            }
+        }
+
+        // Once the clock has run past several samples, the graph gets each of them in turn, or with
+        // SkipFramePlayback only the last one reached.
+        [Theory]
+        [InlineData(false, 1)]
+        [InlineData(true, 4)]
+        public void SkipFramePlaybackHandsOnTheLastSampleReached(bool skip, int expected)
+        {
+            var info = Info(TimeSpan.Zero, TimeSpan.FromSeconds(4), new TimedProvider(Seconds(0, 1, 2, 3, 4)));
+            using (var sync = new SyncManager())
+            using (var completed = new ManualResetEvent(false))
+            {
+                sync.Add(info);
+                sync.PlaybackComplete += (s, e) => completed.Set();
+                sync.SkipFramePlayback = skip;
+                DateTime time;
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, Next(info, out time));
+
+                sync.Play(100.0);
+                Assert.True(completed.WaitOne(20000));
+
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, Next(info, out time));
+                Assert.Equal(Start.AddSeconds(expected), time);
+            }
+        }
+
+        // In scrunch mode the clock does not wait through a gap in the recording.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ScrunchModeSkipsAGapWithNoSamples(bool scrunch)
+        {
+            var info = Info(TimeSpan.Zero, TimeSpan.FromHours(1), new TimedProvider(Seconds(0, 1800)));
+            using (var sync = new SyncManager())
+            {
+                sync.Add(info);
+                sync.EnableScrunchMode = scrunch;
+                DateTime time;
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, Next(info, out time));
+
+                sync.Play(1.0);
+                Assert.Equal(DSGSReturnCodes.DSGSProviderPendingVideo, Next(info, out time));
+
+                Assert.Equal(scrunch, sync.CurrentPosition >= TimeSpan.FromSeconds(1800));
+                Assert.Equal(scrunch ? DSGSReturnCodes.DSGSNoError : DSGSReturnCodes.DSGSProviderPendingVideo, Next(info, out time));
             }
         }
     }

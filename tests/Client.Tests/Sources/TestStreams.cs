@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using DSGraphSupport;
+using IntegralBaseSampleProvider;
 using ObraNia.Sources;
 
 namespace Client.Tests.Sources
@@ -53,5 +55,47 @@ namespace Client.Tests.Sources
         public void Stop() { }
         public DateTime AbsolutePosition { get { return new DateTime(2020, 1, 1); } }
         public void Dispose() { Disposed = true; }
+    }
+
+    // A recorded sample provider whose samples are stamped with the given UTC times; it records
+    // which sample numbers it was asked for.
+    internal class TimedProvider : IIntegralSampleProvider2
+    {
+        public readonly long[] Times;
+        public readonly List<int> Read = new List<int>();
+
+        public TimedProvider(params DateTime[] times)
+        {
+            Times = Array.ConvertAll(times, t => t.ToFileTimeUtc());
+        }
+
+        public DSGSReturnCodes GetSample(int sampleNumber, int ptrSampleBuffer, int sampleBufferSize, out int pBytesWrittenToSampleBuffer, out int pExtraDataOffset, out int pMediaTypeChanged, ref long pSampleTime)
+        {
+            Read.Add(sampleNumber);
+            pBytesWrittenToSampleBuffer = 1;
+            pExtraDataOffset = 1;
+            pMediaTypeChanged = 0;
+            pSampleTime = Times[sampleNumber];
+            return DSGSReturnCodes.DSGSNoError;
+        }
+
+        public int GetSampleCount() { return Times.Length; }
+
+        public DSGSReturnCodes GetSampleDetails(out Array saSampleTimes, out Array saSampleRecordFlags)
+        {
+            saSampleTimes = (long[])Times.Clone();
+            saSampleRecordFlags = new int[Times.Length];
+            return DSGSReturnCodes.DSGSNoError;
+        }
+
+        public DSGSReturnCodes GetSampleMediaInfo(int sampleNumber, out Array saAmMediaType, out Array saMediaFormatBlock, out Array saSampleExtraData)
+        {
+            saAmMediaType = saMediaFormatBlock = saSampleExtraData = null;
+            return DSGSReturnCodes.DSGSNoError;
+        }
+
+        public void GetSampleProviderCapabilities(out SampleProviderCapabilities pCapabilities) { pCapabilities = SampleProviderCapabilities.Capability_Search; }
+        public string GetStreamName() { return "timed"; }
+        public StreamTypes GetStreamType() { return StreamTypes.StreamTypeVideo; }
     }
 }

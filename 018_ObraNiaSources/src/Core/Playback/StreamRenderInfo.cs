@@ -2,6 +2,7 @@ namespace ObraNia.Sources
 {
     using System;
     using System.Collections.Generic;
+    using GardaRia.ServiceReferences.TD;
 
     /// <summary>
     /// What one render of a stream holds: the stream, where and how it is drawn, the player
@@ -115,16 +116,21 @@ namespace ObraNia.Sources
         }
 
         /// <summary>
-        /// Gets the counters asked for with the DATA_COUNT render parameter.
+        /// Gets the counter a DATA_COUNT render draws, as DataCountRenderHelper draws it: its
+        /// DATA_OVERLAYITEM, an overlay item or the host's count display (Counter1 without one).
         /// </summary>
         public VideoOverlayItems DataCountItems
         {
             get
             {
-                VideoOverlayItems items;
-                if (RenderParameter.TryGetValue(RenderParameter.DATA_Count, out items, RenderParameters))
-                    return items;
-                return VideoOverlayItems.None;
+                object count, item;
+                if (!RenderParameter.TryGetValue(RenderParameter.DATA_Count, out count, RenderParameters))
+                    return VideoOverlayItems.None;
+
+                RenderParameter.TryGetValue(RenderParameter.DATA_OverlayItem, out item, RenderParameters);
+                if (item is OSDCountDisplay)
+                    return DataCountRenderHelper.CounterOf((OSDCountDisplay)item);
+                return item is VideoOverlayItems ? (VideoOverlayItems)item : VideoOverlayItems.Counter1;
             }
         }
 
@@ -158,13 +164,48 @@ namespace ObraNia.Sources
                 foreach (VideoOverlayItems item in Enum.GetValues(typeof(VideoOverlayItems)))
                 {
                     if (item != VideoOverlayItems.None && (active & item) == item)
-                        _countResetTimes[item] = resetTime;
+                        _countResetTimes[item] = resetTime.ToUniversalTime();
                 }
             }
         }
 
+        /// <summary>
+        /// Gets where this render's count starts: the latest reset of its counter after
+        /// <paramref name="since"/> (UTC), else <paramref name="since"/>.
+        /// </summary>
+        internal DateTime CountStart(DateTime since)
+        {
+            VideoOverlayItems active = DataCountItems;
+            lock (_countResetTimes)
+            {
+                foreach (KeyValuePair<VideoOverlayItems, DateTime> reset in _countResetTimes)
+                {
+                    if ((active & reset.Key) == reset.Key && reset.Value > since)
+                        since = reset.Value;
+                }
+            }
+            return since;
+        }
+
         public event NewSampleDelegate NewSampleReceived;
         public event EventHandler VideoSizeChanged;
+
+        /// <summary>
+        /// Tells the handlers of a sample the player has drawn for this render.
+        /// </summary>
+        internal void OnNewSample(int channelType, int sampleNumber, int sampleSize, decimal sampleTime, object extendedData)
+        {
+            NewSampleDelegate handler = NewSampleReceived;
+            if (handler != null)
+                handler(channelType, sampleNumber, sampleSize, sampleTime, extendedData);
+        }
+
+        internal void OnVideoSizeChanged()
+        {
+            EventHandler handler = VideoSizeChanged;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
+        }
 
         public override string ToString()
         {

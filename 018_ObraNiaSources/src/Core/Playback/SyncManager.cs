@@ -29,6 +29,7 @@ namespace ObraNia.Sources
         private bool _isRunning;
         private bool _isClockEnabled = true;
         private TimeSpan? _stopPosition;
+        private int _seekCount;
         private bool _disposed;
 
         public SyncManager()
@@ -148,7 +149,16 @@ namespace ObraNia.Sources
         public TimeSpan CurrentPosition
         {
             get { lock (_lock) return CurrentPositionCore(); }
-            set { lock (_lock) SetPositionCore(value); }
+            set { lock (_lock) Seek(value); }
+        }
+
+        /// <summary>
+        /// Gets how many times the position was moved other than by playing; a stream's provider
+        /// finds its place again when this changes.
+        /// </summary>
+        internal int SeekCount
+        {
+            get { lock (_lock) return _seekCount; }
         }
 
         public DateTime AbsolutePosition
@@ -190,11 +200,20 @@ namespace ObraNia.Sources
         public bool EnableScrunchMode { get; set; }
 
         /// <summary>
-        /// Sets a position at which forward playback ends.
+        /// Sets a position at which forward playback ends; a running clock looks again when it is
+        /// reached.
         /// </summary>
         public TimeSpan StopPosition
         {
-            set { lock (_lock) _stopPosition = value; }
+            set
+            {
+                lock (_lock)
+                {
+                    TimeSpan position = CurrentPositionCore();
+                    _stopPosition = value;
+                    SetPositionCore(position);
+                }
+            }
         }
 
         public TimeSpan ConvertAbsoluteTimeToAdjustedTime(DateTime absTime)
@@ -242,7 +261,7 @@ namespace ObraNia.Sources
             {
                 _isRunning = false;
                 _rate = 1.0;
-                SetPositionCore(TimeSpan.Zero);
+                Seek(TimeSpan.Zero);
             }
             return TransportReturnCodes.NoError;
         }
@@ -272,13 +291,13 @@ namespace ObraNia.Sources
 
         public TransportReturnCodes PlayBOF()
         {
-            lock (_lock) SetPositionCore(TimeSpan.Zero);
+            lock (_lock) Seek(TimeSpan.Zero);
             return TransportReturnCodes.NoError;
         }
 
         public TransportReturnCodes PlayEOF()
         {
-            lock (_lock) SetPositionCore(Duration);
+            lock (_lock) Seek(Duration);
             return TransportReturnCodes.NoError;
         }
 
@@ -291,7 +310,7 @@ namespace ObraNia.Sources
             {
                 TimeSpan position = CurrentPositionCore();
                 _isRunning = false;
-                SetPositionCore(forward ? position + SampleStep : position - SampleStep);
+                Seek(forward ? position + SampleStep : position - SampleStep);
             }
             return TransportReturnCodes.NoError;
         }
@@ -306,20 +325,69 @@ namespace ObraNia.Sources
         }
 
         /// <summary>
-        /// Gets whether a sample stamped <paramref name="sampleTime"/> (DateTime ticks) is due:
-        /// always while the clock does not run the show, else once the position has reached it
-        /// in the direction of play.
+        /// Gets whether a sample stamped <paramref name="sampleTime"/> (a UTC file time, as the
+        /// providers stamp their samples) is due: always while the clock does not run the show,
+        /// else once the position has reached it.
         /// </summary>
         public bool IsSampleDue(long sampleTime)
         {
             if (!IsSynchronized || !IsClockEnabled || IsExporting)
                 return true;
 
-            long position = AbsolutePosition.Ticks;
-            return Rate >= 0 ? sampleTime <= position : sampleTime >= position;
+            return HasReached(sampleTime);
+        }
+
+        /// <summary>
+        /// Gets whether the position has reached the UTC file time <paramref name="sampleTime"/>
+        /// in the direction of play.
+        /// </summary>
+        internal bool HasReached(long sampleTime)
+        {
+            lock (_lock)
+            {
+                long position = ToFileTime(CurrentPositionCore());
+                return _rate >= 0 ? sampleTime <= position : sampleTime >= position;
+            }
+        }
+
+        /// <summary>
+        /// With EnableScrunchMode, a running clock does not wait through a gap in which no stream
+        /// has a sample: it moves on to the first sample ahead in the direction of play.
+        /// </summary>
+        internal void Scrunch()
+        {
+            lock (_lock)
+            {
+                if (!EnableScrunchMode || !_isRunning || !_isClockEnabled || IsExporting)
+                    return;
+
+                bool forward = _rate > 0;
+                long position = ToFileTime(CurrentPositionCore());
+                long? ahead = null;
+                foreach (StreamRenderInfo sri in _streams)
+                {
+                    StreamingSampleProvider provider = sri.Provider as StreamingSampleProvider;
+                    long? next = provider != null ? provider.NextSampleTime(forward) : null;
+                    if (!next.HasValue)
+                        continue;
+                    if (forward ? next.Value <= position : next.Value >= position)
+                        return;
+                    if (!ahead.HasValue || (forward ? next.Value < ahead.Value : next.Value > ahead.Value))
+                        ahead = next;
+                }
+
+                if (ahead.HasValue)
+                    SetPositionCore(TimeSpan.FromTicks(ahead.Value - ToFileTime(TimeSpan.Zero)));
+            }
         }
 
         public event EventHandler PlaybackComplete;
+
+        private long ToFileTime(TimeSpan adjustedTime)
+        {
+            DateTime start = TimeStart;
+            return start == DateTime.MinValue ? 0 : (start + adjustedTime).ToFileTimeUtc();
+        }
 
         private TimeSpan CurrentPositionCore()
         {
@@ -330,9 +398,7 @@ namespace ObraNia.Sources
                 position += TimeSpan.FromTicks((long)(elapsed.Ticks * _rate));
             }
 
-            TimeSpan end = Duration;
-            if (_stopPosition.HasValue && _stopPosition.Value < end && _rate > 0)
-                end = _stopPosition.Value;
+            TimeSpan end = EndPosition;
 
             if (_isRunning && ((_rate > 0 && position >= end) || (_rate < 0 && position <= TimeSpan.Zero)))
             {
@@ -347,6 +413,24 @@ namespace ObraNia.Sources
             return Clamp(position);
         }
 
+        /// <summary>
+        /// Gets where forward play ends: the stop position when it comes before the end.
+        /// </summary>
+        private TimeSpan EndPosition
+        {
+            get
+            {
+                TimeSpan end = Duration;
+                return _stopPosition.HasValue && _stopPosition.Value < end && _rate > 0 ? _stopPosition.Value : end;
+            }
+        }
+
+        private void Seek(TimeSpan position)
+        {
+            _seekCount++;
+            SetPositionCore(position);
+        }
+
         private void SetPositionCore(TimeSpan position)
         {
             _anchorPosition = Clamp(position);
@@ -358,7 +442,7 @@ namespace ObraNia.Sources
             // While running, a timer looks again when the end should be reached.
             if (_isRunning && _isClockEnabled)
             {
-                TimeSpan end = _rate > 0 ? Duration - _anchorPosition : _anchorPosition;
+                TimeSpan end = _rate > 0 ? EndPosition - _anchorPosition : _anchorPosition;
                 long due = (long)Math.Max(0, end.TotalMilliseconds / Math.Abs(_rate)) + 1;
                 _endTimer.Change(Math.Min(due, int.MaxValue - 1), Timeout.Infinite);
             }
