@@ -12,7 +12,7 @@ namespace ObraNia.Sources
 	/// Wraps one DX4600System session. Open, Close and GetCameras serialise on SyncRoot, and once
 	/// disposed every setter and Open throw ObjectDisposedException.
 	/// </summary>
-	internal sealed class Dranetia4600Connection : INetworkEndpoint
+	internal sealed class Dranetia4600Connection : INetworkEndpoint, IDisposable
 	{
 		
 		string _address;

@@ -33,6 +33,203 @@ namespace ObraNia.Sources
     }
 
     /// <summary>
+    /// Manages the soft-alarm description injection, an API feature (see "S_INJECT_DESCRIPTION" in API.pdf)
+    /// </summary>
+    internal class InjectionManager : IDisposable
+    {
+        /// <summary>
+        /// One scheduled caption: shown at StartTime, then cleared once EndTime is reached.
+        /// </summary>
+        private class InjectionInfo
+        {
+            public RViewConnection.InjectSoftAlarmDescriptionInfo Info;
+            public DateTime StartTime;
+            public DateTime EndTime;
+            public bool IsInjected;
+        }
+
+        /// <summary>
+        /// Also the lock and Monitor object that wakes the worker thread on every change.
+        /// </summary>
+        private readonly List<InjectionInfo> InjectionList = new List<InjectionInfo>();
+
+        public InjectionManager(RViewConnection con)
+        {
+            Connection = con;
+        }
+
+        /// <summary>
+        /// Clearing InjectionThread makes the running worker see it is no longer current and exit;
+        /// the pulse wakes it from any wait.
+        /// </summary>
+        public void Stop()
+        {
+            lock (InjectionList)
+            {
+                InjectionList.Clear();
+                InjectionThread = null;
+                Monitor.PulseAll(InjectionList);
+            }
+        }
+
+        public void Inject(RViewConnection.InjectSoftAlarmDescriptionInfo info)
+        {
+            lock (InjectionList)
+            {
+                var item = new InjectionInfo
+                {
+                    Info = info,
+                    StartTime = DateTime.Now.Add(info.BeginRecordDelay),
+                    EndTime = DateTime.Now.Add(TimeSpan.FromSeconds(2))
+                };
+                InjectionList.Add(item);
+
+                // Only one worker runs at a time; it is started lazily on the first item after
+                // idling.
+                if (InjectionThread == null)
+                {
+                    InjectionThread = new Thread(RunInjectionThread);
+                    InjectionThread.Start();
+                }
+
+                Monitor.PulseAll(InjectionList);
+            }
+        }
+
+        /// <summary>
+        /// Loops until stopped or idle for 5 seconds, then exits so a later Inject can start a new
+        /// thread.
+        /// </summary>
+        private void RunInjectionThread()
+        {
+            try
+            {
+                while (true)
+                {
+                    lock (InjectionList)
+                    {
+                        // A replaced or stopped worker returns here, so a stale thread never
+                        // processes items.
+                        if (InjectionThread != Thread.CurrentThread)
+                            return;
+                        if (InjectionList.Count == 0)
+                        {
+                            Monitor.Wait(InjectionList, TimeSpan.FromSeconds(5));
+                            if (InjectionList.Count == 0)
+                                return;
+                        }
+                    }
+
+                    ProcessNextInjection();
+                }
+            }
+            finally
+            {
+                lock (InjectionList)
+                {
+                    if (InjectionThread == Thread.CurrentThread)
+                    {
+                        InjectionThread = null;
+                    }
+                }
+            }
+        }
+
+        private void ProcessNextInjection()
+        {
+            InjectionInfo info;
+            var now = DateTime.Now;
+            lock (InjectionList)
+            {
+
+                // Takes the first item whose next action (show or clear) is not yet overdue in
+                // list order; if all are overdue, the earliest is taken.
+                info = InjectionList.FirstOrDefault(item => now <= (item.IsInjected ? item.EndTime : item.StartTime));
+                if (info == null)
+                {
+                    // fallback, get first item
+                    info = InjectionList.OrderBy(item => item.IsInjected ? item.EndTime : item.StartTime).FirstOrDefault();
+                }
+
+                if (info == null)
+                    return;
+
+                var scheduleTime = (info.IsInjected ? info.EndTime : info.StartTime);
+                if (scheduleTime > now)
+                {
+                    // Waits until the action is due or the list changes, then returns so the
+                    // choice is made again from fresh state.
+                    Monitor.Wait(InjectionList, scheduleTime.Subtract(now));
+                    return;
+                }
+
+                // An item being cleared is removed before the send, so it is handled only once.
+                if (info.IsInjected)
+                {
+                    InjectionList.Remove(info);
+                }
+            }
+
+            // Sent outside the lock so a slow connection does not block Inject or Stop.
+            ProcessInjection(info);
+            // Set after sending, so the same item's next pass sends the clear.
+            info.IsInjected = true;
+        }
+
+        private void ProcessInjection(InjectionInfo info)
+        {
+            try
+            {
+                byte[] eventTextBoxBuffer;
+                if (!info.IsInjected)
+                {
+                    Integral.SampleExtraData.INTEGRAL_EVENT_W_BOX eventTextBox = new Integral.SampleExtraData.INTEGRAL_EVENT_W_BOX();
+
+                    string eventDescription = info.Info.Description;
+
+                    eventTextBox.EventText = new char[256];
+                    // Descriptions longer than 256 chars are truncated.
+                    eventTextBox.TextLength = (uint)Math.Min(eventTextBox.EventText.Length, eventDescription.Length);
+                    eventDescription.CopyTo(0, eventTextBox.EventText, 0, (int)eventTextBox.TextLength);
+                    eventTextBoxBuffer = Integral.Common.Raw.Serialize(eventTextBox);
+                }
+                else
+                {
+                    // whole variable is dummy, used to stop the red box in Rview
+                    eventTextBoxBuffer = new byte[] { 1 };
+                }
+
+                // send to all current cams in the event
+                foreach (ICamera cam in info.Info.Cameras)
+                {
+                    Connection.InsertSampleExtraData(cam.Number, info.Info.Guid, !info.IsInjected,
+                        -1, SampleExtraDataType.EventTextWithBox, eventTextBoxBuffer);
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private Thread InjectionThread
+        {
+            get;
+            set;
+        }
+
+        protected RViewConnection Connection { get; set; }
+
+        #region IDisposable Members
+
+        public void Dispose()
+        {
+            Stop();
+        }
+
+        #endregion
+    }
+
+    /// <summary>
     /// Defines an association between an audiochannel and an overlay group channel.
     /// </summary>
     public class AudioAssociation : IAudioAssociation

@@ -105,10 +105,11 @@ namespace Client.Tests.Sources
             }
         }
 
-        // Without a graph player, a video provider cannot be drawn: Render throws a
-        // RenderException and the render-through-the-source call gives null.
+        // A stream the graph player cannot draw (its provider is no sample provider; here the
+        // DirectShow graph itself cannot be made) is not rendered: Render throws a RenderException,
+        // the provider is let go, and the render-through-the-source call gives null.
         [Fact]
-        public void AStreamNoPlayerCanDrawIsNotRendered()
+        public void AStreamTheGraphCannotDrawIsNotRendered()
         {
             var camera = new TestCamera(new TestSearchableSource(), "Cam", 1, T0, T0) { Provider = new object() };
             using (var player = new StreamPlayer())

@@ -9,34 +9,76 @@ namespace ObraNia.Sources
     /// that draws video and audio. A provider that is a player itself (the data channels'
     /// polling and eventing providers) renders its own stream.
     /// </summary>
-    public partial class StreamPlayer : IStreamPlayer, IDisposable
+    public class StreamPlayer : IStreamPlayer, IDisposable
     {
         private readonly object _lock = new object();
         private readonly Dictionary<IStreamRenderInfo, IInternalStreamPlayer> _players = new Dictionary<IStreamRenderInfo, IInternalStreamPlayer>();
         private IInternalStreamPlayer _graphPlayer;
         private bool _disposed;
 
-        public StreamPlayer()
+        /// <summary>
+        /// Gets the graph player, made the first time a stream or one of its interfaces needs it:
+        /// a WpfStreamPlayer for a stream drawn to a WPF element, else a DShowPlayer.
+        /// </summary>
+        private IInternalStreamPlayer GetGraphPlayer(object destination)
         {
-            CreateGraphPlayer(ref _graphPlayer);
+            lock (_lock)
+            {
+                if (_graphPlayer == null && !_disposed)
+                    _graphPlayer = CreateGraphPlayer(destination);
+                return _graphPlayer;
+            }
+        }
+
+        private IInternalStreamPlayer CreateGraphPlayer(object destination)
+        {
+            if (destination is System.Windows.DependencyObject)
+                return new WpfStreamPlayer();
+
+            DShowPlayer player = new DShowPlayer();
+            player.DShowPlaybackComplete += OnGraphPlaybackComplete;
+            player.VideoSizeChanged += OnGraphVideoSizeChanged;
+            return player;
+        }
+
+        private void OnGraphPlaybackComplete(object sender, EventArgs e)
+        {
+            EventHandler handler = PlaybackComplete;
+            if (handler != null)
+                handler(this, e);
         }
 
         /// <summary>
-        /// Creates the graph player (DShowPlayer / WpfStreamPlayer) of this player. It stands in
-        /// the part that builds with the IntegralBaseSampleProvider interop; without it only
-        /// streams whose provider plays itself render.
+        /// The graph's video size changed: each render it draws is told, then this player's handlers.
         /// </summary>
-        partial void CreateGraphPlayer(ref IInternalStreamPlayer player);
+        private void OnGraphVideoSizeChanged(object sender, EventArgs e)
+        {
+            List<StreamRenderInfo> infos = new List<StreamRenderInfo>();
+            lock (_lock)
+            {
+                foreach (KeyValuePair<IStreamRenderInfo, IInternalStreamPlayer> pair in _players)
+                {
+                    if (pair.Value == sender && pair.Key is StreamRenderInfo)
+                        infos.Add((StreamRenderInfo)pair.Key);
+                }
+            }
+            foreach (StreamRenderInfo info in infos)
+                info.OnVideoSizeChanged();
+
+            EventHandler handler = VideoSizeChanged;
+            if (handler != null)
+                handler(this, e);
+        }
 
         #region IStreamPlayer
 
-        public ITransport Transport { get { return _graphPlayer as ITransport; } }
-        public IExport Export { get { return _graphPlayer as IExport; } }
-        public ISmartSearch SmartSearch { get { return _graphPlayer as ISmartSearch; } }
-        public ISmartSearchData SmartSearchData { get { return _graphPlayer as ISmartSearchData; } }
-        public ISampleAuthentication SampleAuthentication { get { return _graphPlayer as ISampleAuthentication; } }
-        public IStreamVideoFormat StreamVideoFormat { get { return _graphPlayer as IStreamVideoFormat; } }
-        public IStreamPlayerQuality Quality { get { return _graphPlayer as IStreamPlayerQuality; } }
+        public ITransport Transport { get { return GetGraphPlayer(null) as ITransport; } }
+        public IExport Export { get { return GetGraphPlayer(null) as IExport; } }
+        public ISmartSearch SmartSearch { get { return GetGraphPlayer(null) as ISmartSearch; } }
+        public ISmartSearchData SmartSearchData { get { return GetGraphPlayer(null) as ISmartSearchData; } }
+        public ISampleAuthentication SampleAuthentication { get { return GetGraphPlayer(null) as ISampleAuthentication; } }
+        public IStreamVideoFormat StreamVideoFormat { get { return GetGraphPlayer(null) as IStreamVideoFormat; } }
+        public IStreamPlayerQuality Quality { get { return GetGraphPlayer(null) as IStreamPlayerQuality; } }
 
         /// <summary>
         /// Gets the absolute time the player stands at (MinValue when it has none).
@@ -94,15 +136,11 @@ namespace ObraNia.Sources
                 throw new RenderException(stream, parameter, e);
             }
 
-            IInternalStreamPlayer player = info.Provider as IInternalStreamPlayer ?? _graphPlayer;
-            if (player == null)
-            {
-                s.DestroyProvider(info.Provider);
-                throw new RenderException(stream, parameter, new NotSupportedException("No player is available for this stream."));
-            }
-
+            IInternalStreamPlayer player = info.Provider as IInternalStreamPlayer;
             try
             {
+                if (player == null)
+                    player = GetGraphPlayer(info.RenderDestination);
                 player.Render(info);
             }
             catch (Exception e)
@@ -177,24 +215,23 @@ namespace ObraNia.Sources
         }
 
         /// <summary>
-        /// Adds a handler for the samples of the streams rendered with number <paramref name="StreamID"/>.
+        /// Adds a handler for the samples the graph draws of its stream <paramref name="StreamID"/>
+        /// (a render's StreamNumber).
         /// </summary>
         public void AddNewSampleHandler(int StreamID, NewSampleDelegate del)
         {
-            foreach (IStreamRenderInfo info in RenderInfos)
-            {
-                if (info.StreamNumber == StreamID)
-                    info.NewSampleReceived += del;
-            }
+            DShowPlayer graph = GetGraphPlayer(null) as DShowPlayer;
+            if (graph != null)
+                graph.AddNewSampleHandler(StreamID, del);
         }
 
         public void RemoveNewSampleHandler(int StreamID, NewSampleDelegate del)
         {
-            foreach (IStreamRenderInfo info in RenderInfos)
-            {
-                if (info.StreamNumber == StreamID)
-                    info.NewSampleReceived -= del;
-            }
+            DShowPlayer graph;
+            lock (_lock)
+                graph = _graphPlayer as DShowPlayer;
+            if (graph != null)
+                graph.RemoveNewSampleHandler(StreamID, del);
         }
 
         public event EventHandler VideoSizeChanged;
