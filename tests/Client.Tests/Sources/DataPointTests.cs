@@ -17,7 +17,7 @@ namespace Client.Tests.Sources
 
     public class DataPointTests
     {
-        private static int ClosedLoopbackPort()
+        internal static int ClosedLoopbackPort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -1,7 +1,4 @@
 using System;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using ObraNia.Sources;
 using Xunit;
@@ -12,21 +9,12 @@ namespace Client.Tests.Sources
     [Collection("Sources")]
     public class SystemFactoryTests
     {
-        static int ClosedLoopbackPort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         // A system is created once and found again by its address and port: under its user, or
         // under any user when none is given; removing it drops it from the cache.
         [Fact]
         public void ACreatedSystemIsFoundInTheCacheUntilItIsRemoved()
         {
-            int port = ClosedLoopbackPort();
+            int port = DataPointTests.ClosedLoopbackPort();
             var system = SystemFactory.FindOrCreateSystem<ITransactionalDataSource>("127.0.0.1", port, "user", "pw");
             try
             {
@@ -50,7 +38,7 @@ namespace Client.Tests.Sources
         [Fact]
         public void AnAddressWhereNothingListensGivesNoRecorderSystem()
         {
-            int port = ClosedLoopbackPort();
+            int port = DataPointTests.ClosedLoopbackPort();
             var probe = Task.Run(() => SystemFactory.FindOrCreateSystem<IDVRSystem>("127.0.0.1", port, "user", "pw"));
 
             Assert.True(probe.Wait(TimeSpan.FromMinutes(2)));
