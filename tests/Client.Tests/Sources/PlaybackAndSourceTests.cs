@@ -105,9 +105,9 @@ namespace Client.Tests.Sources
             }
         }
 
-        // A stream the graph player cannot draw (its provider is no sample provider; here the
-        // DirectShow graph itself cannot be made) is not rendered: Render throws a RenderException,
-        // the provider is let go, and the render-through-the-source call gives null.
+        // A stream the graph player cannot draw (its provider is no sample provider; under Mono,
+        // which has neither WPF nor DirectShow, no graph player can be made at all) is not
+        // rendered: Render throws a RenderException and the render through the source gives null.
         [Fact]
         public void AStreamTheGraphCannotDrawIsNotRendered()
         {

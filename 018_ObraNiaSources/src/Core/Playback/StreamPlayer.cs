@@ -18,7 +18,7 @@ namespace ObraNia.Sources
 
         /// <summary>
         /// Gets the graph player, made the first time a stream or one of its interfaces needs it:
-        /// a WpfStreamPlayer for a stream drawn to a WPF element, else a DShowPlayer.
+        /// a WpfStreamPlayer for a stream drawn to a WPF MediaElement, else a DShowPlayer.
         /// </summary>
         private IInternalStreamPlayer GetGraphPlayer(object destination)
         {
@@ -32,7 +32,7 @@ namespace ObraNia.Sources
 
         private IInternalStreamPlayer CreateGraphPlayer(object destination)
         {
-            if (destination is System.Windows.DependencyObject)
+            if (destination is System.Windows.Controls.MediaElement)
                 return new WpfStreamPlayer();
 
             DShowPlayer player = new DShowPlayer();
