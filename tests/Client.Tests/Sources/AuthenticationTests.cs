@@ -14,6 +14,7 @@ namespace Client.Tests.Sources
     {
         public int Corrupt;
         public bool HoldBack;
+        public readonly ManualResetEvent Started = new ManualResetEvent(false);
         public readonly ManualResetEvent Cancelled = new ManualResetEvent(false);
         int _checked;
 
@@ -23,6 +24,7 @@ namespace Client.Tests.Sources
         {
             var status = (IIntegralSampleProviderSampleAuthenticationStatus)SampleAuthenticationStatus;
             int count = EndingSampleNumber - StartingSampleNumber + 1;
+            Started.Set();
             ThreadPool.QueueUserWorkItem(state =>
             {
                 if (HoldBack)
@@ -108,7 +110,7 @@ namespace Client.Tests.Sources
             {
                 manager.StreamAdd(info);
                 manager.Authenticate();
-                SpinWait.SpinUntil(() => manager.AuthenticationRunning, 20000);
+                Assert.True(provider.Started.WaitOne(20000));
 
                 manager.AuthenticateCancel();
 
