@@ -8,11 +8,7 @@ using System.Windows.Threading;
 
 using ObraNia.Sources;
 using Integral.Common.Persistence;
-using Integral.Common.Threading;
-using Integral.ErrorHandler.Alarm;
-using Integral.ErrorHandler.Log;
 using Syraro.Alarms;
-using Syraro.Export;
 using Syraro.Properties;
 
 namespace Syraro
@@ -166,13 +162,13 @@ namespace Syraro
 					break;
 			}
 			
-			if (type == RecorderEventType.Hard.ToString())
+			if (type == RecorderEventType.HardAlarm.ToString())
 				return LocalCache.Instance.AlarmPopup.ShowHardAlarms;
 
-			if (type == RecorderEventType.Operator.ToString())
+			if (type == RecorderEventType.Manual.ToString())
 				return LocalCache.Instance.AlarmPopup.ShowManualRecAlarms;
 
-			if (type == RecorderEventType.Analytic.ToString())
+			if (type == RecorderEventType.Analytics.ToString())
 				return LocalCache.Instance.AlarmPopup.ShowAnalyticAlarms;
 
 			if (type == RecorderEventType.Motion.ToString())
@@ -181,13 +177,13 @@ namespace Syraro
 			if (type == RecorderEventType.Serial.ToString())
 				return LocalCache.Instance.AlarmPopup.ShowSerialAlarms;
 
-			if (type == RecorderEventType.Soft.ToString())
+			if (type == RecorderEventType.SoftAlarm.ToString())
 				return LocalCache.Instance.AlarmPopup.ShowSoftAlarms;
 
 			if (type == RecorderEventType.Trigger.ToString())
 				return LocalCache.Instance.AlarmPopup.ShowTriggerAlarms;
 
-			if (type == RecorderEventType.Lost.ToString())
+			if (type == RecorderEventType.VideoLoss.ToString())
 				return LocalCache.Instance.AlarmPopup.ShowVideoLossAlarms;
 
 			if (type == RecorderEventType.Stop.ToString())
@@ -199,13 +195,13 @@ namespace Syraro
 
 		public bool ShouldForceRefresh(string type)
 		{
-			if (type == RecorderEventType.Hard.ToString())
+			if (type == RecorderEventType.HardAlarm.ToString())
 				return true;
 
 			if (type == RecorderEventType.Motion.ToString())
 				return _dsErrorMessages.HasMotionZones;
 
-			if (type == RecorderEventType.Analytic.ToString())
+			if (type == RecorderEventType.Analytics.ToString())
 				return _dsErrorMessages.HasAnalyticZones;
 
 			if (type == RecorderEventType.Serial.ToString())
@@ -214,10 +210,10 @@ namespace Syraro
 			if (type == RecorderEventType.Trigger.ToString())
 				return true;
 
-			if (type == RecorderEventType.Lost.ToString())
+			if (type == RecorderEventType.VideoLoss.ToString())
 				return true;
 
-			if (type == RecorderEventType.Soft.ToString())
+			if (type == RecorderEventType.SoftAlarm.ToString())
 				return true;
 
 			return false;
@@ -739,7 +735,7 @@ namespace Syraro
 			RenderParameter rp = new RenderParameter(App.IntegralApplication.AlarmList);
 			if (LocalCache.Instance.AlarmPopup.JPEGExportEnabled)
 			{
-				var recorderEventFilter = RecorderEventType.Soft | RecorderEventType.Trigger;
+				var recorderEventFilter = RecorderEventType.SoftAlarm | RecorderEventType.Trigger;
 				rp.AddParameter("DATA_FILTER", recorderEventFilter); // recorder event type is what is used for per recorder parameters (JTR-1264)
 			}
 			else

@@ -28,7 +28,7 @@ namespace Syraro
         public AnalogOutputContent()
         {
             RenderPanel lp = RenderPanelHelper.GenerateSemiBasicAnalogRenderPanel();
-            lp.LayoutFormat = LayoutFormat.L2x2;
+            lp.LayoutFormat = LayoutFormat._2x2;
             lp.CanAcceptDrops = false;
 
             // The layout and drop settings are applied before any handler is attached, so this
@@ -93,13 +93,13 @@ namespace Syraro
             // 3x3 is 2 and 4x4 is 3.
             switch (LivePanel.LayoutFormat)
             {
-                case LayoutFormat.L1x1:
+                case LayoutFormat._1x1:
                     return (short)0;
-                case LayoutFormat.L2x2:
+                case LayoutFormat._2x2:
                     return (short)1;
-                case LayoutFormat.L3x3:
+                case LayoutFormat._3x3:
                     return (short)2;
-                case LayoutFormat.L4x4:
+                case LayoutFormat._4x4:
                     return (short)3;
                 // Any other format is sent as index 1, the same value as 2x2.
                 default:
@@ -345,7 +345,7 @@ namespace Syraro
                 _isClosing = true;
                 // Handlers are not detached here. Calling Dispose again resets the group again,
                 // and nothing is pushed.
-                _livePanel.RenderGroup = new RenderGroup(LayoutFormat.L2x2);
+                _livePanel.RenderGroup = new RenderGroup(LayoutFormat._2x2);
             }
         }
         #endregion

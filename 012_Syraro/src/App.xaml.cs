@@ -237,7 +237,7 @@ namespace Syraro
             // application exits.
             string navigationFile = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
             navigationFile += "\\navigation.xml";
-            if (!File.Exists(navigationFile))
+            if (!System.IO.File.Exists(navigationFile))
             {
                 WinTaskDialog dialog = new WinTaskDialog();
                 dialog.RelativeToWindow = true;

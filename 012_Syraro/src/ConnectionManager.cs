@@ -9,7 +9,6 @@ using System.Windows;
 using System.ComponentModel;
 
 using ObraNia.UI.Windows;
-using Blackjack.Client.Context;
 using ObraNia.Context;
 using ObraNia.Sources;
 using ObraNia.Sources.UI;
@@ -131,10 +130,10 @@ namespace Syraro
                 foreach (IIntegralSystem system in _disconnectedSystems.ToList())
                 {
                     // Reconnect if not already connected or if re-connect was not attempted
-                    if (system.ConnectionState != ConnectionState.In_Progress &&
+                    if (system.ConnectionState != ConnectionState.Connecting &&
                         system.ConnectionState != ConnectionState.Connected &&
                         system.ConnectionState != ConnectionState.Partially_Connected &&
-                        (system.ConnectionState != ConnectionState.Unknown))
+                        (system.ConnectionState != ConnectionState.Uninitialized))
                     {
                         BeginReconnection(system);
                     }
@@ -324,7 +323,7 @@ namespace Syraro
                     // A connect starts its progress bar at 0 and counts up. A disconnect starts at
                     // 100 and counts down in DisconnectSystem.
                     item.System.ConnectionProgress = 0;
-                    item.System.ConnectionState = ConnectionState.In_Progress;
+                    item.System.ConnectionState = ConnectionState.Connecting;
                 }
                 else
                 {
@@ -700,7 +699,7 @@ namespace Syraro
 
             // Thrown after setup, so TryConnect records it and disconnects when the server type
             // could not be identified.
-            if (dvrSystem == null && integralSystem.SystemType == SystemType.Undetermined)
+            if (dvrSystem == null && integralSystem.SystemType == SystemType.Unknown)
             {
                 throw new System.ArgumentException(Properties.Resources.ConnectionManager_SystemTypeError);
             }
@@ -891,7 +890,7 @@ namespace Syraro
             // For a server of unknown type, the cache is saved without the password when
             // resetPassword is set. The in-memory password is then restored for the rest of this
             // attempt.
-            if (system.SystemType == SystemType.Undetermined)
+            if (system.SystemType == SystemType.Unknown)
             {
                 if (state.ResetPassword) system.Password = string.Empty;
                 LocalCache.Instance.Save();

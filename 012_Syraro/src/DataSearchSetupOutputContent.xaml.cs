@@ -31,7 +31,7 @@ namespace Syraro
             _renderPanel.RegisterRenderExtension(new WasteManagementSearchSetupRenderExtension());
             _renderPanel.RegisterRenderExtension(new iOmniscientSearchSetupRenderExtension());
             // Single layout holds one channel at a time for the setup wizards.
-            _renderPanel.LayoutFormat = LayoutFormat.Single;
+            _renderPanel.LayoutFormat = LayoutFormat._1x1;
             _app = App.IntegralApplication;
 
         }

@@ -141,7 +141,7 @@ namespace Syraro
             string extension = Path.GetExtension(originalFilename); 
 
             string result = Path.Combine(Path.GetTempPath(), originalFilename);
-            if (File.Exists(result) == true)
+            if (System.IO.File.Exists(result) == true)
             {
                 // For example, report.jpg already in temp becomes report2.jpg, then report3.jpg,
                 // and so on.
@@ -150,7 +150,7 @@ namespace Syraro
 					// Combine into a path and test for existence.
                     string path = string.Format("{0}{1}{2}{3}", Path.GetTempPath(), name, counter, extension); 
                     // Test for existence.
-                    if (File.Exists(path) == false)
+                    if (System.IO.File.Exists(path) == false)
                     {
                         result = path;
                         break;

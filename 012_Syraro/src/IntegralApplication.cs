@@ -224,7 +224,7 @@ namespace Syraro
 
                 fileName = Path.Combine(fileName, "Helpfile.chm");
 
-                if (!File.Exists(fileName))
+                if (!System.IO.File.Exists(fileName))
                     fileName = Path.Combine(ApplicationTaskHelpers.SyraroApplicationFolder, "Helpfile.chm");
 
                 result = Process.Start(fileName);
@@ -1031,7 +1031,7 @@ namespace Syraro
                           break;
 
                       case 185:
-                          ChangeLayout(panel, LayoutFormat.Quad);
+                          ChangeLayout(panel, LayoutFormat._2x2);
                           break;
 
                       case 186:
@@ -1039,7 +1039,7 @@ namespace Syraro
                           break;
 
                       case 187:
-                          ChangeLayout(panel, LayoutFormat.Single);
+                          ChangeLayout(panel, LayoutFormat._1x1);
                           break;
 
                       case 188:

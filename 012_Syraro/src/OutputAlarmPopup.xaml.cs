@@ -9,9 +9,7 @@ using ObraNia.Sources.UI;
 using System.Windows.Threading;
 using Integral.Common.Utility;
 using Integral.Common;
-using Integral.Common.Exceptions;
 using Integral.Common.Persistence;
-using Syraro.Workspace.Outputs;
 
 namespace Syraro
 {

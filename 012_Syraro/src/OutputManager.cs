@@ -11,8 +11,6 @@ using System.Windows.Controls.Primitives;
 using System.Diagnostics;
 using System.Windows.Threading;
 
-using Integral.Common.Objects;
-using Integral.Common.TaskScheduler;
 
 using Microsoft.Win32;
 using ObraNia.UI.Windows;
@@ -666,7 +664,7 @@ namespace Syraro
     public bool SetOutput(IOutputContent content)
     {
       // The default placement opens the content as a new first tab.
-      return SetOutput(content, OutputManager.SetOutputType.First);
+      return SetOutput(content, SetOutputType.First);
     }
 
     /// <summary>
@@ -784,24 +782,24 @@ namespace Syraro
         int index = _outputTabs.SelectedIndex;
         switch (type)
         {
-          case OutputManager.SetOutputType.First:
+          case SetOutputType.First:
             {
               _outputTabs.Items.Insert(0, tab);
               break;
             }
-          case OutputManager.SetOutputType.Last:
+          case SetOutputType.Last:
             {
               _outputTabs.Items.Add(tab);
               break;
             }
-          case OutputManager.SetOutputType.Before:
+          case SetOutputType.Before:
             {
               // Math.Min(0, index) is 0 for any selected tab and -1 when none is selected, which
               // makes Insert throw.
               _outputTabs.Items.Insert(Math.Min(0, index), tab);
               break;
             }
-          case OutputManager.SetOutputType.After:
+          case SetOutputType.After:
             {
               // After the last tab Add is used; with no selection index is -1, so the tab goes
               // first.
@@ -2173,22 +2171,6 @@ namespace Syraro
     static public String CloseTab_Description = Syraro.Properties.Resources.CloseTab_Description;
 
     #endregion
-
-    public enum SetOutputType
-    {
-      [StringResourceAttribute("Resources", "SetOutputType_First", "First", "OutputManager.cs - SetOutputType")]
-      First,
-      [StringResourceAttribute("Resources", "SetOutputType_Before", "Before", "OutputManager.cs - SetOutputType")]
-      Before,
-      [StringResourceAttribute("Resources", "SetOutputType_After", "After", "OutputManager.cs - SetOutputType")]
-      After,
-      [StringResourceAttribute("Resources", "SetOutputType_Last", "Last", "OutputManager.cs - SetOutputType")]
-      Last,
-      [StringResourceAttribute("Resources", "SetOutputType_Replace", "Replace", "OutputManager.cs - SetOutputType")]
-      Replace,
-      [StringResourceAttribute("Resources", "SetOutputType_Float", "Float", "OutputManager.cs - SetOutputType")]
-      Float,
-    }
 
     internal IEnumerable<OutputContentControl> OutputControls
     {

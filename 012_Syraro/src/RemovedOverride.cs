@@ -1,7 +1,6 @@
 using ObraNia.Sources.UI;
 using System.Windows.Forms;
 using System.Windows;
-using ObraNia.Utilities;
 using Integral.Common.Utility;
 using System.Windows.Controls;
 

@@ -51,7 +51,7 @@ namespace Syraro
                     IDVRSystem sys = SystemFactory.FindSystem<IDVRSystem>(ep.IPAddress, ep.Port, ep.Username);
                     // When no system matches the endpoint's address, port and user, the channel is
                     // still returned; the View right is checked only when a system is found.
-                    if (sys == null || sys.UserRights.HasRight(sys, UserRightList.View))
+                    if (sys == null || sys.UserRights.HasRight(sys, UserRightList.LiveVideo))
                     {
                         return chn;
                     }
@@ -243,17 +243,17 @@ namespace Syraro
             {
                 // derive the appropriate layoutformat from count
                 if (streams.Count <= 1)
-                    group = new RenderGroup(LayoutFormat.x1);
+                    group = new RenderGroup(LayoutFormat._1x1);
                 else if (streams.Count <= 4)
-                    group = new RenderGroup(LayoutFormat.x2);
+                    group = new RenderGroup(LayoutFormat._2x2);
                 else if (streams.Count <= 9)
-                    group = new RenderGroup(LayoutFormat.x3);
+                    group = new RenderGroup(LayoutFormat._3x3);
                 else if (streams.Count <= 16)
-                    group = new RenderGroup(LayoutFormat.x4);
+                    group = new RenderGroup(LayoutFormat._4x4);
                 else if (streams.Count <= 25)
-                    group = new RenderGroup(LayoutFormat.x5);
+                    group = new RenderGroup(LayoutFormat._5x5);
                 else
-                    group = new RenderGroup(LayoutFormat.x6);
+                    group = new RenderGroup(LayoutFormat._6x6);
 
                 // for each stream, map one to one with a camera
                 int id = 0;

@@ -144,7 +144,7 @@ namespace Syraro
             panel.Name = UniqueName;
             
             // set the render group to a 1x1
-            panel.RenderGroup = new RenderGroup(LayoutFormat.x1);
+            panel.RenderGroup = new RenderGroup(LayoutFormat._1x1);
 
             // done
             return panel;
@@ -168,7 +168,7 @@ namespace Syraro
             panel.Name = UniqueName;
 
             // create a group builder group
-            panel.RenderGroup = new RenderGroup(LayoutFormat.x2);
+            panel.RenderGroup = new RenderGroup(LayoutFormat._2x2);
 
             // done
             return panel;
@@ -198,7 +198,7 @@ namespace Syraro
             panel.Name = UniqueName;
 
             // set the render group to a 1x1
-            panel.RenderGroup = new RenderGroup(LayoutFormat.x1);
+            panel.RenderGroup = new RenderGroup(LayoutFormat._1x1);
 
             // done
             return panel;
@@ -239,16 +239,16 @@ namespace Syraro
                 // smallest to largest. When no size is allowed, the layout falls back to 1x1;
                 // every other mode uses 2x2.
                 if (LocalCache.Instance.Configurations.BWAllow1Camera)
-                    panel.RenderGroup = new RenderGroup(LayoutFormat.x1);
+                    panel.RenderGroup = new RenderGroup(LayoutFormat._1x1);
                 else if (LocalCache.Instance.Configurations.BWAllow4Cameras)
-                    panel.RenderGroup = new RenderGroup(LayoutFormat.x2);
+                    panel.RenderGroup = new RenderGroup(LayoutFormat._2x2);
                 else if (LocalCache.Instance.Configurations.BWAllow9Cameras)
-                    panel.RenderGroup = new RenderGroup(LayoutFormat.x3);
+                    panel.RenderGroup = new RenderGroup(LayoutFormat._3x3);
                 else
-                    panel.RenderGroup = new RenderGroup(LayoutFormat.x1);
+                    panel.RenderGroup = new RenderGroup(LayoutFormat._1x1);
             }
             else
-                panel.RenderGroup = new RenderGroup(LayoutFormat.x2);
+                panel.RenderGroup = new RenderGroup(LayoutFormat._2x2);
 
             // done
             return panel;
@@ -312,7 +312,7 @@ namespace Syraro
             panel.Name = UniqueName;
 
             // create a group builder group
-            panel.RenderGroup = new RenderGroup(LayoutFormat.x2);
+            panel.RenderGroup = new RenderGroup(LayoutFormat._2x2);
 
             // done
             return panel;

@@ -151,7 +151,7 @@ namespace Syraro
             // No known system means no rights check, so the stream is allowed.
             if (system != null)
             {
-                if (!system.UserRights.HasRight(system, ObraNia.Sources.UserRightList.Search))
+                if (!system.UserRights.HasRight(system, ObraNia.Sources.UserRightList.RecordedVideoViewer))
                     return false;
             }
 

@@ -1,6 +1,5 @@
 using ObraNia.Sources;
 using ObraNia.Sources.UI;
-using ObraNia.Sources.Plugin;
 using System.Windows;
 
 namespace Syraro

@@ -25,7 +25,7 @@ namespace Syraro.Alarms
                 // No connection object counts as disconnected, and no SQL state is read then.
                 if (Connection == null) return false;
 
-                return SqlConnection.State == ConnectionState.Open;
+                return SqlConnection.State == System.Data.ConnectionState.Open;
             }
         }
         public Dictionary<string, int> Guids { get; set; }

@@ -304,9 +304,9 @@ namespace Syraro.Alarms
             }
 
             return LocalCache.Instance.AlarmPopup.ShowDsErrorAlarms &&
-                   (dvrSys.UserRights.HasRight(dvrSys, UserRightList.ShowCriticalErrors) ||
-                    dvrSys.UserRights.HasRight(dvrSys, UserRightList.ShowWarningErrors) ||
-                    dvrSys.UserRights.HasRight(dvrSys, UserRightList.ShowInformationalErrors));
+                   (dvrSys.UserRights.HasRight(dvrSys, UserRightList.CriticalMessage) ||
+                    dvrSys.UserRights.HasRight(dvrSys, UserRightList.WarningMessage) ||
+                    dvrSys.UserRights.HasRight(dvrSys, UserRightList.InformationalMessage));
         }
 
         /// <summary>
@@ -358,11 +358,11 @@ namespace Syraro.Alarms
                 if (zoneAlarmItem == null) return;
 
                 var dvr = connection.IntegralSystem.DvrSystem;
-                if (dvr == null || !dvr.UserRights.HasRight(dvr, UserRightList.ClientClearAlarms)) return;
+                if (dvr == null || !dvr.UserRights.HasRight(dvr, UserRightList.AlarmClearer)) return;
 
                 SqlConnection dbConn = this.ConnectToSystem(connection.IntegralSystem);
                 if (dbConn == null) throw new Exception("Attempted to connect to system " + connection.IntegralSystem.IpAddress + " but failed HARD");
-                if (dbConn.State != ConnectionState.Open) return;
+                if (dbConn.State != System.Data.ConnectionState.Open) return;
 
                 var clearText = "EventDescription = LTRIM(RTRIM(((SELECT ISNULL(EventDescription, '') FROM EventArchive2 \r\n                                    WHERE EventId = @EventId) + ' ' + @Note)))";
 
@@ -738,7 +738,7 @@ namespace Syraro.Alarms
 
                 if (dbConn == null) { throw new Exception("Attempted to connect to system " + system.IpAddress + " but failed HARD"); }
 
-                if (dbConn.State != ConnectionState.Open) { return cameras; }
+                if (dbConn.State != System.Data.ConnectionState.Open) { return cameras; }
 
                 SqlCommand command = new SqlCommand(@"
                     SELECT  ca.CameraId
@@ -798,7 +798,7 @@ namespace Syraro.Alarms
 
                 SqlCommand command = GetErrorMessagesCommand(dvr, dbConn);
 
-                if (dbConn.State != ConnectionState.Open) { return; }
+                if (dbConn.State != System.Data.ConnectionState.Open) { return; }
 
                 // Load DS error alarms and messages from System
                 using (DataTable dbSysMessages = DatabaseHelper.GetDataTable(command))
@@ -947,9 +947,9 @@ namespace Syraro.Alarms
             command.Parameters.Add(new SqlParameter("NumToGet", "50"));
             command.CommandType = CommandType.StoredProcedure;
 
-            bool critical = dvr.UserRights.HasRight(dvr, UserRightList.ShowCriticalErrors);
-            bool warning = dvr.UserRights.HasRight(dvr, UserRightList.ShowWarningErrors);
-            bool info = dvr.UserRights.HasRight(dvr, UserRightList.ShowInformationalErrors);
+            bool critical = dvr.UserRights.HasRight(dvr, UserRightList.CriticalMessage);
+            bool warning = dvr.UserRights.HasRight(dvr, UserRightList.WarningMessage);
+            bool info = dvr.UserRights.HasRight(dvr, UserRightList.InformationalMessage);
 
             if (!critical && !warning && !info) return command;
 
@@ -971,13 +971,13 @@ namespace Syraro.Alarms
                 if (dsAlarmItem == null || connection == null) return;
 
                 var dvr = connection.IntegralSystem.DvrSystem;
-                if (dvr == null || !dvr.UserRights.HasRight(dvr, UserRightList.ClientClearAlarms)) return;
+                if (dvr == null || !dvr.UserRights.HasRight(dvr, UserRightList.AlarmClearer)) return;
 
                 var errorId = connection.Guids[dsAlarmItem.EventID];
 
                 SqlConnection dbConn = this.ConnectToSystem(connection.IntegralSystem);
                 if (dbConn == null) { throw new Exception("Attempted to connect to system " + connection.IntegralSystem.IpAddress + " but failed HARD"); }
-                if (dbConn.State != ConnectionState.Open) { return; }
+                if (dbConn.State != System.Data.ConnectionState.Open) { return; }
 
                 // Low and high ids are equal, so exactly one message is acknowledged. The note is
                 // written only after that call succeeds.
@@ -1033,7 +1033,7 @@ namespace Syraro.Alarms
                 {
                     SqlConnection childDBConn = this._connMap[system.IpAddress].SqlConnection;
 
-                    if (childDBConn.State != ConnectionState.Open) { childDBConn.Open(); }
+                    if (childDBConn.State != System.Data.ConnectionState.Open) { childDBConn.Open(); }
 
                     return childDBConn;
                 }

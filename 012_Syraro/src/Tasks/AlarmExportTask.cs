@@ -241,9 +241,9 @@ namespace Syraro.Tasks
             {
                 // An existing file is never overwritten; the first free numbered name is used
                 // instead.
-                bool exists = File.Exists(fullPath);
+                bool exists = System.IO.File.Exists(fullPath);
                 if (!exists)
-                    File.WriteAllText(fullPath, htmlContents);
+                    System.IO.File.WriteAllText(fullPath, htmlContents);
                 else
                 {
                     // File exists, need to generate incremental name
@@ -259,10 +259,10 @@ namespace Syraro.Tasks
                     for (uint increment = 2; increment < UInt32.MaxValue; increment++)
                     {
                         string newFilePath = string.Format("{0}{1}{2}", fullPath, increment, fileExtension);
-                        exists = File.Exists(newFilePath);
+                        exists = System.IO.File.Exists(newFilePath);
                         if (!exists)
                         {
-                            File.WriteAllText(newFilePath, htmlContents);
+                            System.IO.File.WriteAllText(newFilePath, htmlContents);
                             break;
                         }
                     }

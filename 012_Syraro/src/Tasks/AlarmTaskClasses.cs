@@ -1,19 +1,11 @@
-using ObraNia.Tasks;
 using ObraNia;
 using ObraNia.Context;
 using Integral.Common.Persistence;
-using ObraNia.ViewContext;
 using Syraro.Properties;
-using ObraNia.Constant;
  using System.Windows;
  using System.Windows.Forms;
-using ObraNia.Transactions;
-using ObraNia.Runtime;
-using ObraNia.ViewContext.Cameras;
 using Integral.Common.Utility;
-using ObraNia.Selection;
 using ObraNia.Sources;
-using Integral.Common.Messages;
 
 namespace Syraro.Tasks
 {

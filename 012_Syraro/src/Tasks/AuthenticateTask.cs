@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Threading;
 
 using ObraNia.Context;
-using ObraNia.Navigation;
 using ObraNia.Sources;
 using ObraNia.Sources.UI;
 using ObraNia.UI.Windows;

@@ -103,8 +103,8 @@ namespace Syraro.Tasks {
 			var cm = application.ConnectionManager;
 
 			// Connect non-dlog systems
-			IEnumerable<IIntegralSystem> disconnected = toConnect.Where(system => system.ConnectionState != ConnectionState.Errored);
-			IEnumerable<IIntegralSystem> errored = toConnect.Where(system => system.ConnectionState == ConnectionState.Errored);
+			IEnumerable<IIntegralSystem> disconnected = toConnect.Where(system => system.ConnectionState != ConnectionState.Unreachable);
+			IEnumerable<IIntegralSystem> errored = toConnect.Where(system => system.ConnectionState == ConnectionState.Unreachable);
 
 			foreach (var system in disconnected) {
 				// Force a password prompt it hasn't been filled in.

@@ -53,7 +53,7 @@ namespace Syraro.Tasks
             _systems = ApplicationTaskHelpers.GetOutputSelectedItems<IIntegralSystem>(App.IntegralApplication).ToArray(); ;
             bool ret = ApplicationTaskHelpers.GetOutputSelectedItems<SystemListOutputContent>(application, specificContext).Any();                            
             var disconnectedSystems = from system in (_systems)
-                                      where (system.ConnectionState == ConnectionState.Unknown) ||
+                                      where (system.ConnectionState == ConnectionState.Uninitialized) ||
                                             (system.ConnectionState == ConnectionState.Disconnected) ||
                                             (system.ConnectionState == ConnectionState.Authenticating) ||
                                             (system.ConnectionState == ConnectionState.Connecting)

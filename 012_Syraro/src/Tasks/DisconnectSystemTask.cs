@@ -10,10 +10,6 @@ using Integral.Common.Utility;
 
 using Syraro.Properties;
 
-using IOutputManager = ObraNia.Context.IOutputManager;
-using IOutputContent = ObraNia.Context.IOutputContent;
-using IApplicationTask = ObraNia.Context.IApplicationTask;
-using ApplicationTaskBase = ObraNia.Context.ApplicationTaskBase;
 using System.Windows.Input;
 
 namespace Syraro.Tasks

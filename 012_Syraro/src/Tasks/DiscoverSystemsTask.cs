@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Integral;
-using Integral.Common.Enums;
 using Integral.Common.Persistence;
 using ObraNia.Context;
 

@@ -1,6 +1,5 @@
 using Integral;
 using ObraNia.UI.Windows;
-using Integral.LocationRouting;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,9 +7,6 @@ using System.Windows;
 using System.Windows.Markup;
 using Integral.Common;
 using Integral.Common.Net;
-using Integral.Common.Enums;
-using Integral.LocationRouting.Client;
-using Integral.Common.Secure;
 using ObraNia.Context;
 using Integral.Common.Utility;
 using Integral.Common.Persistence;

@@ -4,14 +4,11 @@ using System.Net.NetworkInformation;
 using System.Windows;
 using System.Windows.Controls;
 using ObraNia.Context;
-using ObraNia.DataProviders.SQLServer;
 using ObraNia.Sources;
 using ObraNia.Sources.Context;
 using ObraNia.Sources.UI;
 using ObraNia.UI.Windows;
-using ObraNia.Utility;
 using Integral.Common.Persistence;
-using Integral.Common.Persistence.SQLServer;
 using Syraro.Properties;
 using Microsoft.Win32;
 
@@ -84,7 +81,7 @@ namespace Syraro.Tasks
                         // Returns on the first GrandEye DVR stream; the zone editing right on that
                         // recorder alone decides the result, and later streams are not examined.
                         if (dvrSystem != null && dvrSystem.SystemType == SystemType.GrandEye) 
-                            return dvrSystem.UserRights.HasRight(dvrSystem, UserRightList.Adding_Editing_or_Deleting_Zones);
+                            return dvrSystem.UserRights.HasRight(dvrSystem, UserRightList.ZoneAdmin);
                     }
                 }
             }
@@ -123,7 +120,7 @@ namespace Syraro.Tasks
                         var recorder = stream.Source as IRecorder;
                         var dvrSystem = recorder != null ? recorder.DVRSystem : null;
                         if (dvrSystem != null && dvrSystem.SystemType == SystemType.GrandEye
-                            && dvrSystem.UserRights.HasRight(dvrSystem, UserRightList.Adding_Editing_or_Deleting_Zones)
+                            && dvrSystem.UserRights.HasRight(dvrSystem, UserRightList.ZoneAdmin)
                             )
                         {
                             // The wizard edits the panel that owns the selected item, not the item

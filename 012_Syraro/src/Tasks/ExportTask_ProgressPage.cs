@@ -1,4 +1,3 @@
-using Email;
 using FileBurner;
 using Integral.Common.Persistence;
 using Integral.Common.Utility;
@@ -170,7 +169,7 @@ namespace Syraro.Tasks
             if (String.IsNullOrEmpty(filename))
                 filename = ((IExport)mSearch).ExportFileName;
 
-            var p = new EmailParams();
+            var p = new Email.EmailParams();
             p.UseDefaultMailClient = ExportVideoViaEmailPage.IsUsingSystemMailClient;
             p.SmtpServer = LocalCache.Instance.ExportInfo.SmtpServer;
             p.SmtpPort = LocalCache.Instance.ExportInfo.SmtpPort;
@@ -184,12 +183,12 @@ namespace Syraro.Tasks
             // Sending runs on a pool thread, so a slow mail server does not block the dialog.
             ThreadPool.QueueUserWorkItem((obj) => { SendEmailAsync(p); });
         }
-        private void SendEmailAsync(EmailParams p)
+        private void SendEmailAsync(Email.EmailParams p)
         {
             // A null parameter set sends nothing.
             if (p == null) return;
 
-            Email.Email.SendEmail(p);
+            Email.SendEmail(p);
         }
 
         private void WriteFileToDisk()
@@ -265,7 +264,7 @@ namespace Syraro.Tasks
                         SendEmail(filename);
                     }
 
-                    File.Delete(((IExport)mSearch).ExportFileName);
+                    System.IO.File.Delete(((IExport)mSearch).ExportFileName);
                     ExecuteCommand(DialogCommands.Finish);
                     return;
                 }
@@ -290,7 +289,7 @@ namespace Syraro.Tasks
                         SendEmail(filename);
                     }
 
-                    File.Delete(((IExport)mSearch).ExportFileName);
+                    System.IO.File.Delete(((IExport)mSearch).ExportFileName);
                     ExecuteCommand(DialogCommands.Finish);
                     return;
                 }
@@ -373,9 +372,9 @@ namespace Syraro.Tasks
             try
             {
                 // Removes an earlier file of the same name before exporting to it.
-                if (File.Exists(((IExport)Search).ExportFileName))
+                if (System.IO.File.Exists(((IExport)Search).ExportFileName))
                 {
-                    File.Delete(((IExport)Search).ExportFileName);
+                    System.IO.File.Delete(((IExport)Search).ExportFileName);
                 }
 
                 ((IExport)Search).ExportFileVideoFormat = ExportVideoFormatSelectPage.ExportVideoType;
@@ -429,7 +428,7 @@ namespace Syraro.Tasks
         private void ConvertXPAToEXE(string xpafilename, string exefilename)
         {
             string filename = ObraNia.Sources.ClientCapabilities.IMediaPath;
-            if (File.Exists(filename))
+            if (System.IO.File.Exists(filename))
             {
                 string inputFile = xpafilename;
                 string comamdLineOptions = " /a \"" + inputFile + "\"";
@@ -443,7 +442,7 @@ namespace Syraro.Tasks
                 // Blocks the calling thread, polling every 500 ms until the converter exits.
                 while (!proc.WaitForExit(500))
                 {
-                    if (File.Exists(inputFile))
+                    if (System.IO.File.Exists(inputFile))
                     {
                         // The final size is estimated as converter size plus input size. With 20
                         // MB plus 80 MB and 50 MB written so far, this shows 50.
@@ -452,25 +451,25 @@ namespace Syraro.Tasks
                 }
                 approximateExeSize = new FileInfo(inputFile).Length;
                 String newname = Path.ChangeExtension(xpafilename, "exe");
-                if (File.Exists(newname))
+                if (System.IO.File.Exists(newname))
                 {
                     try
                     {
-                        if (File.Exists(exefilename))
+                        if (System.IO.File.Exists(exefilename))
                         {
-                            File.Delete(exefilename);
+                            System.IO.File.Delete(exefilename);
                         }
-                        File.Move(newname, exefilename);
+                        System.IO.File.Move(newname, exefilename);
                     }
                     catch (Exception)
                     {
                     }
                 }
-                if (File.Exists(xpafilename))
+                if (System.IO.File.Exists(xpafilename))
                 {
                     try
                     {
-                        File.Delete(xpafilename);
+                        System.IO.File.Delete(xpafilename);
                     }
                     catch (Exception)
                     {

@@ -256,15 +256,15 @@ namespace Syraro.Tasks
                     Filter = "AVI Files (*.avi)|*.avi";
                     break;
 
-                case ExportVideoFormat.MPEG_4:
+                case ExportVideoFormat.MPEG4:
                     Filter = "MPEG 4 Files (*.m4v)|*.m4v";
                     break;
 
-                case ExportVideoFormat.MPEG_2:
+                case ExportVideoFormat.MPEG2:
                     Filter = "MPEG 2 Files (*.mp2)|*.mp2";
                     break;
 
-                case ExportVideoFormat.MPEG_1:
+                case ExportVideoFormat.MPEG1:
                     Filter = "MPEG 1 Files (*.mpeg)|*.mpeg";
                     break;
 
@@ -361,7 +361,7 @@ namespace Syraro.Tasks
 
                     }
                     break;
-                case ExportVideoFormat.MPEG_1:
+                case ExportVideoFormat.MPEG1:
                     if (FileExt == string.Empty)
                     {
                         ExportFilePath += ".mpeg";
@@ -375,7 +375,7 @@ namespace Syraro.Tasks
 
                     }
                     break;
-                case ExportVideoFormat.MPEG_2:
+                case ExportVideoFormat.MPEG2:
                     if (FileExt == string.Empty)
                     {
                         ExportFilePath += ".mp2";
@@ -391,7 +391,7 @@ namespace Syraro.Tasks
                     break;
                 case ExportVideoFormat.WINDOWS_MEDIA_VIDEO:
                     break;
-                case ExportVideoFormat.MPEG_4:
+                case ExportVideoFormat.MPEG4:
                     if (FileExt == string.Empty)
                     {
                         ExportFilePath += ".m4v";

@@ -1,13 +1,11 @@
 using ObraNia.UI.Windows;
 using Integral.Common.Persistence;
-using Integral.Common.Persistence.LocalCacheModel;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
 // References
-using Syraro.Tasks.Export;
 using Syraro.Properties;
 
 namespace Syraro.Tasks

@@ -165,7 +165,7 @@ namespace Syraro.Tasks
 
                     // Answering anything other than Yes returns the same page so the user can pick
                     // another name; the export state is left as it was.
-                    if (File.Exists(page2.ExportFileName))
+                    if (System.IO.File.Exists(page2.ExportFileName))
                     {
                         TaskDialog cdlg = new TaskDialog();
                         string tdresult;
@@ -614,7 +614,7 @@ namespace Syraro.Tasks
         {
             RenderPanelItem[] items = ApplicationTaskHelpers.GetSelectedRenderPanelItems(mApplication, mOutputContextManager);
             IRenderPanel[] rps = ApplicationTaskHelpers.GetNonEmptySelectedRenderPanels(mApplication, mOutputContextManager);
-            LayoutFormat layoutFormat = LayoutFormat.ONE_BY_ONE;
+            LayoutFormat layoutFormat = LayoutFormat._1x1;
 
             // A single item is always exported best-fit, whatever the user chose on the image
             // page.

@@ -10,8 +10,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 
 // References
-using Integral.Rview.FloatingTitle;
-using Integral.Rview.ToolbarButtons;
 using FormScreen = System.Windows.Forms.Screen;
 using Syraro.Properties;
 

@@ -5,7 +5,6 @@ using System.Windows.Forms.Integration;
 
 // References
 using GEsetting = ObraNia.Sources.UI.Controls.GrandeyeSettingEditor.GEsettings;
-using Integral.Common.Persistence.LocalCacheModel;
 using Syraro.Properties;
 
 namespace Syraro.Tasks

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using ObraNia.Context;
-using ObraNia.Itech;
 using ObraNia.Sources;
 using ObraNia.Sources.UI;
 using ObraNia.UI.Windows;

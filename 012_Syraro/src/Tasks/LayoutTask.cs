@@ -48,7 +48,7 @@ namespace Syraro.Tasks
 
             this.Name                       = Syraro.Properties.Resources.Layout_Name;
             this.Description                = Syraro.Properties.Resources.Layout_Description;
-            this.Image                      = GenerateImage(LayoutFormat.Format1x1);
+            this.Image                      = GenerateImage(LayoutFormat._1x1);
             this.Category                   = Syraro.Properties.Resources.Category_Tab;
         }
 
@@ -131,73 +131,73 @@ namespace Syraro.Tasks
             {
                 if (LocalCache.Instance.Configurations.BWAllow4Cameras)
                 {
-                    item = GenerateMenuItem(LayoutFormat.Format1x1);
-                    item.Tag = new object[] { LayoutFormat.Format1x1, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._1x1);
+                    item.Tag = new object[] { LayoutFormat._1x1, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.Format2x2);
-                    item.Tag = new object[] { LayoutFormat.Format2x2, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._2x2);
+                    item.Tag = new object[] { LayoutFormat._2x2, panel, menu };
                     menu.Items.Add(item);
                 }
                 else if (LocalCache.Instance.Configurations.BWAllow9Cameras)
                 {
-                    item = GenerateMenuItem(LayoutFormat.Format1x1);
-                    item.Tag = new object[] { LayoutFormat.Format1x1, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._1x1);
+                    item.Tag = new object[] { LayoutFormat._1x1, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.Format2x2);
-                    item.Tag = new object[] { LayoutFormat.Format2x2, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._2x2);
+                    item.Tag = new object[] { LayoutFormat._2x2, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.Format3x3);
-                    item.Tag = new object[] { LayoutFormat.Format3x3, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._3x3);
+                    item.Tag = new object[] { LayoutFormat._3x3, panel, menu };
                     menu.Items.Add(item);
                 }
             }
             else
             {
                 // Normal Layouts.
-                item = GenerateMenuItem(LayoutFormat.Format1x1);
-                item.Tag = new object[] { LayoutFormat.Format1x1, panel, menu };
+                item = GenerateMenuItem(LayoutFormat._1x1);
+                item.Tag = new object[] { LayoutFormat._1x1, panel, menu };
                 menu.Items.Add(item);
 
-                item = GenerateMenuItem(LayoutFormat.Format2x2);
-                item.Tag = new object[] { LayoutFormat.Format2x2, panel, menu };
+                item = GenerateMenuItem(LayoutFormat._2x2);
+                item.Tag = new object[] { LayoutFormat._2x2, panel, menu };
                 menu.Items.Add(item);
 
-                item = GenerateMenuItem(LayoutFormat.Format3x3);
-                item.Tag = new object[] { LayoutFormat.Format3x3, panel, menu };
+                item = GenerateMenuItem(LayoutFormat._3x3);
+                item.Tag = new object[] { LayoutFormat._3x3, panel, menu };
                 menu.Items.Add(item);
 
-                item = GenerateMenuItem(LayoutFormat.Format4x4);
-                item.Tag = new object[] { LayoutFormat.Format4x4, panel, menu };
+                item = GenerateMenuItem(LayoutFormat._4x4);
+                item.Tag = new object[] { LayoutFormat._4x4, panel, menu };
                 menu.Items.Add(item);
 
                 // Don't show 5x5 and 6x6 in analog
                 if (!(App.IntegralApplication.OutputManager.SelectedOutput is AnalogOutputContent) && !(App.IntegralApplication.OutputManager.SelectedOutput is SystemListOutputContent))
                 {
-                    item = GenerateMenuItem(LayoutFormat.Format5x5);
-                    item.Tag = new object[] { LayoutFormat.Format5x5, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._5x5);
+                    item.Tag = new object[] { LayoutFormat._5x5, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.Format6x6);
-                    item.Tag = new object[] { LayoutFormat.Format6x6, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._6x6);
+                    item.Tag = new object[] { LayoutFormat._6x6, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.FormatQuad);
-                    item.Tag = new object[] { LayoutFormat.FormatQuad, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._2x2QuadUL);
+                    item.Tag = new object[] { LayoutFormat._2x2QuadUL, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.FormatZoom);
-                    item.Tag = new object[] { LayoutFormat.FormatZoom, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._3x3Big4);
+                    item.Tag = new object[] { LayoutFormat._3x3Big4, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.FormatZoom16);
-                    item.Tag = new object[] { LayoutFormat.FormatZoom16, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._4x4Big4);
+                    item.Tag = new object[] { LayoutFormat._4x4Big4, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.FormatFishEye);
-                    item.Tag = new object[] { LayoutFormat.FormatFishEye, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._4x4Fisheye);
+                    item.Tag = new object[] { LayoutFormat._4x4Fisheye, panel, menu };
                     menu.Items.Add(item);
 
                     separator = new Separator();
@@ -209,54 +209,54 @@ namespace Syraro.Tasks
                     menu.Items.Add(separator);
 
                     // Wide layouts are unvailable to analogs.
-                    item = GenerateMenuItem(LayoutFormat.FormatWide3x3);
-                    item.Tag = new object[] { LayoutFormat.FormatWide3x3, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._3x2Wide);
+                    item.Tag = new object[] { LayoutFormat._3x2Wide, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.FormatWide4x4);
-                    item.Tag = new object[] { LayoutFormat.FormatWide4x4, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._4x3Wide);
+                    item.Tag = new object[] { LayoutFormat._4x3Wide, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.FormatWide5x5);
-                    item.Tag = new object[] { LayoutFormat.FormatWide5x5, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._5x4Wide);
+                    item.Tag = new object[] { LayoutFormat._5x4Wide, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.FormatWide6x6);
-                    item.Tag = new object[] { LayoutFormat.FormatWide6x6, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._6x5Wide);
+                    item.Tag = new object[] { LayoutFormat._6x5Wide, panel, menu };
                     menu.Items.Add(item);
 
                     // Repeater Layouts
-                    item = GenerateMenuItem(LayoutFormat.FormatRepeater_1x1);
-                    item.Tag = new object[] { LayoutFormat.FormatRepeater_1x1, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._1x2Plus1Data);
+                    item.Tag = new object[] { LayoutFormat._1x2Plus1Data, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.FormatRepeater_2x2);
-                    item.Tag = new object[] { LayoutFormat.FormatRepeater_2x2, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._2x2Plus1Data);
+                    item.Tag = new object[] { LayoutFormat._2x2Plus1Data, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.FormatRepeater_2x3);
-                    item.Tag = new object[] { LayoutFormat.FormatRepeater_2x3, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._2x3Plus1Data);
+                    item.Tag = new object[] { LayoutFormat._2x3Plus1Data, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.FormatRepeater_3x4);
-                    item.Tag = new object[] { LayoutFormat.FormatRepeater_3x4, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._3x4Plus1Data);
+                    item.Tag = new object[] { LayoutFormat._3x4Plus1Data, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.FormatRepeater_4x5);
-                    item.Tag = new object[] { LayoutFormat.FormatRepeater_4x5, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._3x4Plus2Data);
+                    item.Tag = new object[] { LayoutFormat._3x4Plus2Data, panel, menu };
                     menu.Items.Add(item);
 
                     // Wide Repeater Layouts
-                    item = GenerateMenuItem(LayoutFormat.FormatRepeatWide_3x3);
-                    item.Tag = new object[] { LayoutFormat.FormatRepeatWide_3x3, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._2x1Plus1Data);
+                    item.Tag = new object[] { LayoutFormat._2x1Plus1Data, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.FormatRepeatWide_4x4);
-                    item.Tag = new object[] { LayoutFormat.FormatRepeatWide_4x4, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._3x2Plus1Data);
+                    item.Tag = new object[] { LayoutFormat._3x2Plus1Data, panel, menu };
                     menu.Items.Add(item);
 
-                    item = GenerateMenuItem(LayoutFormat.FormatRepeatWide_6x6);
-                    item.Tag = new object[] { LayoutFormat.FormatRepeatWide_6x6, panel, menu };
+                    item = GenerateMenuItem(LayoutFormat._4x3Plus1Data);
+                    item.Tag = new object[] { LayoutFormat._4x3Plus1Data, panel, menu };
                     menu.Items.Add(item);
                 }
             }
@@ -369,7 +369,7 @@ namespace Syraro.Tasks
                                     // Switching to 1x1 moves the first selected tile that has a
                                     // stream into slot 0, so the single visible tile shows video.
                                     // Selected tiles without streams are skipped.
-                                    if (chosenLayout == LayoutFormat.Format1x1 && items.Count >= 1)
+                                    if (chosenLayout == LayoutFormat._1x1 && items.Count >= 1)
                                     {
                                         // Make sure that the item selected isn't empty. Pre-redesign was checking the renderer for null.
                                         foreach (RenderPanelItem renderPanelItem in items)
@@ -428,13 +428,13 @@ namespace Syraro.Tasks
         {
             switch (format)
             {
-                case LayoutFormat.Format1x1:
+                case LayoutFormat._1x1:
                     return 0;
-                case LayoutFormat.Format2x2:
+                case LayoutFormat._2x2:
                     return 1;
-                case LayoutFormat.Format3x3:
+                case LayoutFormat._3x3:
                     return 2;
-                case LayoutFormat.Format4x4:
+                case LayoutFormat._4x4:
                     return 3;
                 default:    // Default 2x2
                     return 1;
@@ -472,91 +472,91 @@ namespace Syraro.Tasks
 
             switch (format)
             {
-                case LayoutFormat.Format1x1:
+                case LayoutFormat._1x1:
                     fileName = "_1x1.png";
                     break;
 
-                case LayoutFormat.Format2x2:
+                case LayoutFormat._2x2:
                     fileName = "_2x2.png";
                     break;
 
-                case LayoutFormat.Format3x3:
+                case LayoutFormat._3x3:
                     fileName = "_3x3.png";
                     break;
 
-                case LayoutFormat.Format4x4:
+                case LayoutFormat._4x4:
                     fileName = "_4x4.png";
                     break;
 
-                case LayoutFormat.Format5x5:
+                case LayoutFormat._5x5:
                     fileName = "_5x5.png";
                     break;
 
-                case LayoutFormat.Format6x6:
+                case LayoutFormat._6x6:
                     fileName = "_6x6.png";
                     break;
 
-                case LayoutFormat.FormatQuad:
+                case LayoutFormat._2x2QuadUL:
                     fileName = "_2x2q.png";
                     break;
 
-                case LayoutFormat.FormatZoom:
+                case LayoutFormat._3x3Big4:
                     fileName = "_3x3z.png";
                     break;
 
-                case LayoutFormat.FormatZoom16:
+                case LayoutFormat._4x4Big4:
                     fileName = "_4x4z.png";
                     break;
 
-                case LayoutFormat.FormatFishEye:
+                case LayoutFormat._4x4Fisheye:
                     fileName = "fisheye.png";
                     break;
 
-                case LayoutFormat.FormatWide3x3:
+                case LayoutFormat._3x2Wide:
                     fileName = "_3x2Wide.png";
                     break;
 
-                case LayoutFormat.FormatWide4x4:
+                case LayoutFormat._4x3Wide:
                     fileName = "_4x3Wide.png";
                     break;
 
-                case LayoutFormat.FormatWide5x5:
+                case LayoutFormat._5x4Wide:
                     fileName = "_5x4Wide.png";
                     break;
 
-                case LayoutFormat.FormatWide6x6:
+                case LayoutFormat._6x5Wide:
                     fileName = "_6x5Wide.png";
                     break;
 
-                case LayoutFormat.FormatRepeater_1x1:
+                case LayoutFormat._1x2Plus1Data:
                     fileName = "_1x2Plus1Data.png";
                     break;
 
-                case LayoutFormat.FormatRepeater_2x2:
+                case LayoutFormat._2x2Plus1Data:
                     fileName = "_2x2Plus1Data.png";
                     break;
 
-                case LayoutFormat.FormatRepeater_2x3:
+                case LayoutFormat._2x3Plus1Data:
                     fileName = "_2x3Plus1Data.png";
                     break;
 
-                case LayoutFormat.FormatRepeater_3x4:
+                case LayoutFormat._3x4Plus1Data:
                     fileName = "_3x4Plus1Data.png";
                     break;
 
-                case LayoutFormat.FormatRepeater_4x5:
+                case LayoutFormat._3x4Plus2Data:
                     fileName = "_3x4Plus2Data.png";
                     break;
 
-                case LayoutFormat.FormatRepeatWide_3x3:
+                case LayoutFormat._2x1Plus1Data:
                     fileName = "_2x1Plus1Data.png";
                     break;
 
-                case LayoutFormat.FormatRepeatWide_4x4:
+                case LayoutFormat._3x2Plus1Data:
                     fileName = "_3x2Plus1Data.png";
                     break;
 
-                case LayoutFormat.FormatRepeatWide_6x6:
+                case LayoutFormat._4x3Plus1Data:
                     fileName = "_4x3Plus1Data.png";
                     break;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Syraro.Navigation;
 using Integral.Common.Persistence;
 using ObraNia.Context;
 using ObraNia.Sources;

@@ -3,7 +3,6 @@ using ObraNia.Context;
 using ObraNia.UI.Windows;
 using Integral.Common.Persistence;
 using Integral.Common.Password;
-using Syraro.Output;
 
 namespace Syraro.Tasks
 {

@@ -4,8 +4,6 @@ using DSGraphSupport;
 
 using ObraNia.Sources;
 using ObraNia.Sources.UI;
-using ObraNia.Sources.Output;
-using ObraNia.Sources.Camera;
 using ObraNia.Context;
 using ObraNia.UI.Windows;
 

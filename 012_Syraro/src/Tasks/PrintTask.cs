@@ -91,7 +91,7 @@ namespace Syraro.Tasks
                 if(ds != null)
                 {
                     var rights = ds.UserRights;
-                    if (!rights.HasRight(ds, UserRightList.PrintPages))
+                    if (!rights.HasRight(ds, UserRightList.PrintUser))
                     {
                         return false;
                     }

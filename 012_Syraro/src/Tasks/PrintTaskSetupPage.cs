@@ -8,7 +8,6 @@ using ObraNia.Sources.UI;
 using ObraNia.UI.Windows;
 using DSGraphSupport;
 using jpegapi = global::JpegExportAPI;
-using DXNet;
 using Grid = System.Windows.Controls.Grid;
 using Syraro.Properties;
 using System.Drawing;
@@ -59,7 +58,7 @@ namespace Syraro.Tasks
 			}
 		}
 
-		private LayoutFormat mCurrentLayout = LayoutFormat.LayoutUnknown;
+		private LayoutFormat mCurrentLayout = LayoutFormat.NotDefined;
 		public LayoutFormat ImageLayoutFormat
 		{
 			get
@@ -265,13 +264,13 @@ namespace Syraro.Tasks
 			// The ranges overlap at 4, but the 2x2 branch is checked first, so 4 images give 2x2.
 			// Counts above 9 all map to 4x4.
 			if(aImageCount >= 0 && aImageCount <= 1)
-				return LayoutFormat.LayoutSingle;
+				return LayoutFormat._1x1;
 			else if(aImageCount >= 2 && aImageCount <= 4)
-				return LayoutFormat.Layout2x2;
+				return LayoutFormat._2x2;
 			else if(aImageCount >= 4 && aImageCount <= 9)
-				return LayoutFormat.Layout3x3;
+				return LayoutFormat._3x3;
 			else
-				return LayoutFormat.Layout4x4;
+				return LayoutFormat._4x4;
 		}
 
 		#region Export Image
@@ -284,13 +283,13 @@ namespace Syraro.Tasks
 														 "TIFF Files (*.tiff)|*.tiff", // tiff
 														 "PNG Files (*.png)|*.png" // png
 													 };
-		private static ImageFormat[] EXPORT_FILTER_FORMATS = new ImageFormat[]
+		private static System.Drawing.Imaging.ImageFormat[] EXPORT_FILTER_FORMATS = new System.Drawing.Imaging.ImageFormat[]
 															 {
-																 ImageFormat.Bmp,
-																 ImageFormat.Jpeg,
-																 ImageFormat.Gif,
-																 ImageFormat.Tiff,
-																 ImageFormat.Png
+																 System.Drawing.Imaging.ImageFormat.Bmp,
+																 System.Drawing.Imaging.ImageFormat.Jpeg,
+																 System.Drawing.Imaging.ImageFormat.Gif,
+																 System.Drawing.Imaging.ImageFormat.Tiff,
+																 System.Drawing.Imaging.ImageFormat.Png
 															 };
 		private static string ExportFilter(string[] aFilterList)
 		{
@@ -436,31 +435,31 @@ namespace Syraro.Tasks
 			{
 				switch (aCompositeImageBuilder.Layout)
 				{
-					case LayoutFormat.LayoutSingle:
+					case LayoutFormat._1x1:
 						break;
-					case LayoutFormat.Layout2x2:
-					case LayoutFormat.Layout20:
+					case LayoutFormat._2x2:
+					case LayoutFormat._2x2QuadUL:
 						_size.Width *= 2;
 						_size.Height *= 2;
 						break;
-					case LayoutFormat.Layout3x3:
-					case LayoutFormat.Layout30:
+					case LayoutFormat._3x3:
+					case LayoutFormat._3x3Big4:
 						_size.Width *= 3;
 						_size.Height *= 3;
 						break;
-					case LayoutFormat.Layout4x4:
-					case LayoutFormat.Layout40:
-					case LayoutFormat.Layout41:
-					case LayoutFormat.Layout42:
-					case LayoutFormat.Layout43:
+					case LayoutFormat._4x4:
+					case LayoutFormat._4x4Fisheye:
+					case LayoutFormat._4x4Big4:
+					case LayoutFormat._4x4Big8:
+					case LayoutFormat._4x4Big9:
 						_size.Width *= 4;
 						_size.Height *= 4;
 						break;
-					case LayoutFormat.Layout5x5:
+					case LayoutFormat._5x5:
 						_size.Width *= 5;
 						_size.Height *= 5;
 						break;
-					case LayoutFormat.Layout6x6:
+					case LayoutFormat._6x6:
 						_size.Width *= 6;
 						_size.Height *= 6;
 						break;
@@ -515,7 +514,7 @@ namespace Syraro.Tasks
 					{
 						// FilterIndex is 1-based, while the two arrays line up entry for entry.
 						// The filter list and the format list must keep the same order and length.
-						ImageFormat format = EXPORT_FILTER_FORMATS[dlg.FilterIndex - 1];
+						System.Drawing.Imaging.ImageFormat format = EXPORT_FILTER_FORMATS[dlg.FilterIndex - 1];
 						bitmap.Save(dlg.FileName, format);
 					}
 				}

@@ -75,7 +75,7 @@ namespace Syraro.Tasks
                 foreach (ICamera camera in item.Streams.Cameras)
                 {
                     IRecorder recorder = camera.Source as IRecorder;
-                    if (recorder == null || recorder.DVRSystem == null || recorder.DVRSystem.SystemType != SystemType.DigitalSentry)
+                    if (recorder == null || recorder.DVRSystem == null || recorder.DVRSystem.SystemType != SystemType.DigitalSENTRY)
                     {
                         allDigitalSentry = false;
                         break;

@@ -20,12 +20,10 @@ using ObraNia.Sources.Core.TypedCollections;
 
 using ObraNia.Sources.Core;
 
-using Integral.Common.Persistence.Mediasite;
 
 
 using Syraro.Alarms.Searcher;
 
-using Syraro.SecureDialogs;
 
 
 
@@ -307,7 +305,7 @@ namespace Syraro.Tasks
 
             if (dvr != null)
             {
-                if (dvr.UserRights.HasRight(dvr, UserRightList.ReviewPlayback))
+                if (dvr.UserRights.HasRight(dvr, UserRightList.RecordedVideoViewer))
 
                 {
 

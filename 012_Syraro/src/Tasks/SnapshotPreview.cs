@@ -196,7 +196,7 @@ namespace Syraro.Tasks
                 // If the name is taken, it tries Snapshot_1.PNG, Snapshot_2.PNG and so on until a
                 // free name is found.
                 int fileCounter = 1;
-                while (File.Exists(path))
+                while (System.IO.File.Exists(path))
                 {
                     path = "{0}\\{1}_{2}.{3}";
                     path = string.Format(path, tbSavePath.Text, tbFileName.Text, fileCounter, cbFileType.Text);

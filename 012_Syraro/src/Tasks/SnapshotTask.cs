@@ -4,10 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Runtime.InteropServices;
 
-using Integral.Updater;
 using Integral.ErrorHandler;
-using Integral.VideoEngine;
-using Integral.DVR;
 using Integral.Common.Persistence;
 using FileBurner;
 using JpegExportAPI;

@@ -1,6 +1,5 @@
 using ObraNia.Context;
 using Integral.Common.Persistence;
-using Integral.TLCClient.Theatre.Items;
 using Syraro.Properties;
 using Syraro.Tasks.SystemSnapshot;
 
@@ -24,7 +23,7 @@ namespace Syraro.Tasks
         /// Enabled only when a secondary context manager exists and at least one of its selected
         /// nodes holds an IntegralSystem.
         /// </summary>
-        protected override bool CanExecute(ObraNia.Sources.UI.IntegralApplication application, ObraNia.Context.IContextManager specificContext)
+        protected override bool CanExecute(IntegralApplication application, ObraNia.Context.IContextManager specificContext)
         {
             bool can = false;
             IContextManager manager = ApplicationTaskHelpers.GetContextManager("CONTEXT_SECONDARY", null, specificContext);
@@ -50,7 +49,7 @@ namespace Syraro.Tasks
             return can;
         }
 
-        protected override void OnExecute(ObraNia.Sources.UI.IntegralApplication application)
+        protected override void OnExecute(IntegralApplication application)
         {
             if (application == null) return;
 

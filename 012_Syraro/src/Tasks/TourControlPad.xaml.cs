@@ -4,8 +4,6 @@ using System.Windows.Input;
 using DSGraphSupport;
 
 using ObraNia.Sources.UI;
-using ObraNia.Sources.Output;
-using ObraNia.Sources.Camera;
 using ObraNia.Sources;
 using ObraNia.Context;
 using ObraNia.UI.Windows;

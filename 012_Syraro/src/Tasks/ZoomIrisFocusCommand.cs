@@ -1,6 +1,3 @@
-using Integral.Common.Sources.PTZ;
-using Dranetia.Common.Sources.PTZ.ProtocolUtils;
-using Dranetia.Common.Sources.PTZ.ProtocolUtils.Parsers;
 
 namespace Syraro.Tasks
 {

@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using ObraNia.Sources.UI;
-using ObraNia.Sources.Output;
-using ObraNia.Sources.Camera;
 using ObraNia.Sources;
 using ObraNia.Context;
 using ObraNia.UI.Windows;

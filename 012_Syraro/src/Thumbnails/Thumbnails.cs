@@ -499,7 +499,7 @@ namespace Syraro.Thumbnails
             var crSearch = new SEARCHRESULT();
 
             var bGotIFrame = false;
-            var mSubtype = MediaSubType.UnknownSubType;
+            var mSubtype = IPCameraTest.Decoder.MediaSubType.UnknownSubType;
             var uiH264FrameOffset = 0;
             var uiH264FrameSize = 0;
 
@@ -601,9 +601,9 @@ namespace Syraro.Thumbnails
         }
 
         private void GetFrameInfo(FRAMEINFO frameInfo, byte[] buffer,
-                                  out MediaSubType subType, out int offset, out int length, out bool isIFrame)
+                                  out IPCameraTest.Decoder.MediaSubType subType, out int offset, out int length, out bool isIFrame)
         {
-            subType = MediaSubType.UnknownSubType;
+            subType = IPCameraTest.Decoder.MediaSubType.UnknownSubType;
             offset = 0;
             length = 0;
             isIFrame = false;
@@ -613,7 +613,7 @@ namespace Syraro.Thumbnails
                 case (uint)FrameType.FRAMETYPE_M_JPEG:
                     offset = 0;
                     length = (int)frameInfo.dwFrameSize;
-                    subType = MediaSubType.MediaSubType_MJPG;
+                    subType = IPCameraTest.Decoder.MediaSubType.MediaSubType_MJPG;
                     isIFrame = true;
                     break;
 
@@ -622,19 +622,19 @@ namespace Syraro.Thumbnails
                     // For MPEG-4 and H.264, the buffer starts with a 16-byte header: the payload
                     // length is at byte 8, and two zero words at bytes 12 and 14 mark an I-frame.
                     length = BitConverter.ToInt32(buffer, 8);
-                    subType = MediaSubType.MediaSubType_3IVX_MPEG4;
+                    subType = IPCameraTest.Decoder.MediaSubType.MediaSubType_3IVX_MPEG4;
                     isIFrame = (BitConverter.ToUInt16(buffer, 12) == 0) && (BitConverter.ToUInt16(buffer, 14) == 0);
                     break;
 
                 // H.263 leaves isIFrame false, so GetImage keeps advancing frames.
                 case (uint)FrameType.FRAMETYPE_M_H263:
-                    subType = MediaSubType.MediaSubType_INTEGRAL_DECODER_H263;
+                    subType = IPCameraTest.Decoder.MediaSubType.MediaSubType_INTEGRAL_DECODER_H263;
                     break;
 
                 case (uint)FrameType.FRAMETYPE_M_H264:
                     offset = 16;
                     length = BitConverter.ToInt32(buffer, 8);
-                    subType = MediaSubType.MediaSubType_INTEGRAL_DECODER_H264;
+                    subType = IPCameraTest.Decoder.MediaSubType.MediaSubType_INTEGRAL_DECODER_H264;
                     isIFrame = (BitConverter.ToUInt16(buffer, 12) == 0) && (BitConverter.ToUInt16(buffer, 14) == 0);
                     break;
             }

@@ -1,13 +1,7 @@
 using System.ComponentModel;
 using ObraNia.Context;
 using ObraNia.Sources;
-using ObraNia.Utilities;
-using Integral.Common.Interfaces.Cameras;
-using Integral.Common.IPCameras.IPFrameGrabber;
 using Integral.Common.Persistence;
-using Integral.Common.Server.FDDS;
-using Integral.Common.Server.Search.FDDS;
-using Integral.Common.Utility.LocalCache;
 
 namespace Syraro.Timers
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Media;
 using System.Runtime.Serialization;
 using ObraNia.Sources;
-using Integral.SharedObjects;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -122,7 +121,7 @@ namespace Syraro.Tasks.ModifySearch
         private static bool UpdateViewTime = true;
 
         public static readonly DependencyProperty TimeBiasProperty = DependencyProperty.Register("TimeBias", typeof(TimeBias), typeof(HistoryGraph),
-            new FrameworkPropertyMetadata(new ObraNia.Sources.TimeBias(),
+            new FrameworkPropertyMetadata(new TimeBias(),
                 FrameworkPropertyMetadataOptions.AffectsRender, OnTimeBiasChange));
 
         public static readonly DependencyProperty MaximumGraphTimeSpanProperty = DependencyProperty.Register("MaximumGraphTimeSpan", typeof(TimeSpan), typeof(HistoryGraph),

@@ -934,7 +934,7 @@ namespace Syraro.Tasks.Setup
         {
             try
             {
-                if (!File.Exists(LocalCache.SharedFilePath))
+                if (!System.IO.File.Exists(LocalCache.SharedFilePath))
                 {
                     MessageBox.Show(this, Resources.GlobalSettings_NoFile, Resources.GenericError_Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;

@@ -485,7 +485,7 @@ namespace Syraro.Tasks.SystemSnapshot
                 // links break.
                 name = Path.ChangeExtension( name, @".png" );
                 string destPath = Path.Combine( imagesDir, name );
-                File.Move( srcPath, destPath );
+                System.IO.File.Move( srcPath, destPath );
             }
 
             // This removes the per-camera temp files. The stitched files were moved at 406, so
@@ -555,7 +555,7 @@ namespace Syraro.Tasks.SystemSnapshot
         }
         private void RemoveImagePaths()
         {
-            _imagePaths.ForEach( path => { if ( File.Exists( path ) ) File.Delete( path ); } );
+            _imagePaths.ForEach( path => { if ( System.IO.File.Exists( path ) ) System.IO.File.Delete( path ); } );
             _imagePaths.Clear();
         }
         private void UpdateProgress(int progress)
@@ -767,11 +767,11 @@ namespace Syraro.Tasks.SystemSnapshot
         {
             bool ret = true;
             string path = Path.Combine( rootDir, @"index.html" );
-            if ( File.Exists( path ) )
+            if ( System.IO.File.Exists( path ) )
             {
                 bool confirmOverwrite = ApplicationTaskHelpers.ConfirmOverwrite( App.IntegralApplication, "index.html", string.Empty );
                 if ( confirmOverwrite )
-                    File.Delete( path );
+                    System.IO.File.Delete( path );
                 else
                     ret = false;
             }
@@ -779,7 +779,7 @@ namespace Syraro.Tasks.SystemSnapshot
             if ( ret )
             {
                 string html = HtmlBuilder( stitchedImagePaths );
-                File.WriteAllText( path, html );
+                System.IO.File.WriteAllText( path, html );
             }
 
             return ret;

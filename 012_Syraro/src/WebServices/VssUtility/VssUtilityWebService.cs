@@ -8,7 +8,6 @@ using System.IdentityModel.Selectors;
 using Syraro.VssUtility;
 using System.Net;
 using System.Net.Sockets;
-using Dranetia.VssUtil;
 using System.Text;
 
 namespace Syraro.WebServices.VssUtility

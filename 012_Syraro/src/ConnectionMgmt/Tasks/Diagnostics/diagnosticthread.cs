@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 
-using dsVSS;
 
 using Integral.Common;
-using Integral.Common.Log;
 using Integral.Common.Persistence;
 
-using Syraro.Web;
-using Syraro.ConfigXML;
 using Syraro.WebServices.VssUtility;
 
 namespace Syraro.ConnectionMgmt.Tasks.Diagnostics

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 
-using dsVSS;
 
 using Integral.Common.Persistence;
 using ObraNia.Sources;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Integral.Common.Persistence;
 using System.Windows;
 using JpegExportAPI;
-using Syraro.Tasks.Cameras;
 
 
 namespace Syraro.Tasks.Setup.Settings {
