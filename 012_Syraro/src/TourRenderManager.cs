@@ -77,8 +77,17 @@ namespace Syraro
             }
         }
 
+        /// <summary>
+        /// Raised when the manager is disposed, before it lets go of its panel.
+        /// </summary>
+        public event EventHandler Disposing;
+
         protected override void OnDispose(bool disposing)
         {
+            EventHandler handler = Disposing;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
+
             if (_panel != null)
             {
                 ((IRenderPanel)_panel).RenderGroupChanged -= RenderPanel_RenderGroupChanged;

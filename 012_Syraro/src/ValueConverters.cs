@@ -1,8 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using ObraNia.Sources;
-using ObraNia.Sources.UI;
 
 namespace Syraro.Converters
 {
@@ -42,30 +40,6 @@ namespace Syraro.Converters
             int result;
             if (int.TryParse(value as string, NumberStyles.Integer, culture, out result))
                 return result;
-            return Binding.DoNothing;
-        }
-    }
-}
-
-namespace Syraro
-{
-    /// <summary>
-    /// Gives a data transaction's start time (or, with the parameter "EndTime", its end time),
-    /// stored in GMT, in the time format the user selected, as a DateTime.
-    /// </summary>
-    public class DataTransactionGMTToDisplayTimeConverter : IValueConverter
-    {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            DataTransaction transaction = value as DataTransaction;
-            if (transaction == null)
-                return Binding.DoNothing;
-            DateTime gmt = string.Equals(parameter as string, "EndTime") ? transaction.EndTime : transaction.StartTime;
-            return ApplicationTimeFormat.ConvertTime(transaction.Channel, gmt, ClientTimeFormat.UTC, ApplicationTimeFormat.SelectedTimeFormat);
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
             return Binding.DoNothing;
         }
     }

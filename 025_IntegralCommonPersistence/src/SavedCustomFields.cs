@@ -9,14 +9,17 @@ namespace Integral.Common.Persistence
     [DataContract(Name = "SavedCustomFields", Namespace = "http://schemas.vendor.example/2007/07/Persistence", IsReference = false)]
     public sealed class SavedCustomFields
     {
-        public SavedCustomFields(Guid guidTag, string strValue)
+        public SavedCustomFields(string guidTag, string strValue)
         {
             GuidTag = guidTag;
             StrValue = strValue;
         }
 
+        /// <summary>
+        /// The field's Guid as text (Guid.ToString()): the key of the systems' AddedFieldValues.
+        /// </summary>
         [DataMember(Name = "GuidTag", Order = 0, IsRequired = false)]
-        public Guid GuidTag { get; set; }
+        public string GuidTag { get; set; }
 
         [DataMember(Name = "StrValue", Order = 1, IsRequired = false)]
         public string StrValue { get; set; }

@@ -50,7 +50,7 @@ namespace Client.Tests.Persistence
             cache.DragonflySettings.OverlayFontName = "Arial";
             cache.AlarmPopup.ShowMotionAlarms = false;
             cache.AlarmPopup.ColumnOrder.Add("Camera");
-            cache.Configurations.AddedFields.Add(new SavedCustomFields(new Guid("0f8fad5b-d9cb-469f-a165-70867728950e"), "Branch"));
+            cache.Configurations.AddedFields.Add(new SavedCustomFields("0f8fad5b-d9cb-469f-a165-70867728950e", "Branch"));
             cache.ExportInfo.SmtpPort = 587;
             cache.RecallListCount = 80;
             cache.Save();
