@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Windows.Media;
 using ObraNia.Context;
 
@@ -12,6 +14,10 @@ namespace Syraro
     /// </summary>
     public abstract class ApplicationTaskBase : IApplicationTask
     {
+        protected const string CONTEXT_PRIMARY = IntegralApplication.CTX_KEY_PrimaryNavigation;
+        protected const string CONTEXT_SECONDARY = IntegralApplication.CTX_KEY_SecondaryNavigation;
+        protected const string CONTEXT_OUTPUT = IntegralApplication.CTX_KEY_Output;
+
         protected ApplicationTaskBase()
         {
             ShowOnRightClick = true;
@@ -84,6 +90,78 @@ namespace Syraro
         }
 
         protected abstract void OnExecute(IntegralApplication application);
+
+        // The task helpers, for the tasks' own use (see ApplicationTaskHelpers).
+        protected static IContextManager GetContextManager(string name, IntegralApplication application, IContextManager specificContext = null)
+        {
+            return ApplicationTaskHelpers.GetContextManager(name, application, specificContext);
+        }
+
+        protected static IOutputManager GetOutputManager(IntegralApplication application, IContextManager specificContext = null)
+        {
+            return ApplicationTaskHelpers.GetOutputManager(application, specificContext);
+        }
+
+        protected static IEnumerable<T> GetSelectedItems<T>(string contextName, IntegralApplication application, IContextManager specificContext)
+        {
+            return ApplicationTaskHelpers.GetSelectedItems<T>(contextName, application, specificContext);
+        }
+
+        protected static IEnumerable<T> GetSelectedItems<T>(IContextManager contextManager)
+        {
+            return ApplicationTaskHelpers.GetSelectedItems<T>(contextManager);
+        }
+
+        protected static bool ConfirmDelete(IntegralApplication application, string whatToDelete)
+        {
+            return ApplicationTaskHelpers.ConfirmDelete(application, whatToDelete);
+        }
+
+        protected static ObraNia.Sources.ISearch GetSelectedSearch(IntegralApplication application, IContextManager specificContext)
+        {
+            return ApplicationTaskHelpers.GetSelectedSearch(application, specificContext);
+        }
+
+        protected static ObraNia.Sources.UI.IRenderPanel[] GetNonEmptySelectedRenderPanels(IntegralApplication application, IContextManager specificContext = null)
+        {
+            return ApplicationTaskHelpers.GetNonEmptySelectedRenderPanels(application, specificContext);
+        }
+
+        protected static ObraNia.Sources.UI.RenderPanelItem[] GetSelectedRenderPanelItems(IntegralApplication application, IContextManager specificContext, bool includeRenderedVideoOnly = false)
+        {
+            return ApplicationTaskHelpers.GetSelectedRenderPanelItems(application, specificContext, includeRenderedVideoOnly);
+        }
+
+        /// <summary>
+        /// True when the given output is the selected one.
+        /// </summary>
+        protected static bool IsActiveOutput(IOutputContent output)
+        {
+            IntegralApplication app = App.IntegralApplication;
+            return output != null && app != null && app.OutputManager != null && ReferenceEquals(app.OutputManager.SelectedOutput, output);
+        }
+
+        /// <summary>
+        /// True while a running wizard of the given type is the dashboard of the selected output.
+        /// </summary>
+        protected bool IsActiveWizard(Type wizardType)
+        {
+            IntegralApplication app = App.IntegralApplication;
+            IOutputManager outputs = app != null ? app.OutputManager : null;
+            ObraNia.UI.Windows.Wizard wizard = outputs != null ? outputs.SelectedDashboard : null;
+            return wizard != null && wizard.IsRunning && wizardType.IsInstanceOfType(wizard);
+        }
+
+        /// <summary>
+        /// Asks the task bar to check again which tasks can run, after a task changed what they
+        /// depend on.
+        /// </summary>
+        protected void RefreshNow()
+        {
+            IntegralApplication app = App.IntegralApplication;
+            if (app != null)
+                app.RefreshTasks();
+        }
 
         /// <summary>
         /// A task that takes no parameter runs as Execute(application) does.

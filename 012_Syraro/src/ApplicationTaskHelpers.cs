@@ -27,7 +27,7 @@ namespace Syraro
     /// This class provides some helper methods related to processing tasks, such as fetching
     /// context nodes by their key name and queries for Recorders or Server objects.
     /// </summary>
-    public class ApplicationTaskHelpers
+    public static class ApplicationTaskHelpers
     {
         public const string APP_PW = "<app-password>";
 
@@ -53,7 +53,7 @@ namespace Syraro
             return items2.ToArray();
         }
 
-        public static IRenderPanel[] GetNonEmptySelectedRenderPanels(IntegralApplication application, IContextManager specificContext)
+        public static IRenderPanel[] GetNonEmptySelectedRenderPanels(IntegralApplication application, IContextManager specificContext = null)
         {
             var items = new List<IRenderPanel>();
             // Only selected panels under output content are considered. Panels in the dashboard
@@ -126,7 +126,7 @@ namespace Syraro
             return null;
         }
 
-        public static ISearch GetCurrentSearch(IntegralApplication application, IContextManager specificContext)
+        public static ISearch GetCurrentSearch(IntegralApplication application, IContextManager specificContext = null)
         {
             // Active Render Group Search
             foreach (var field in GetNonEmptyRenderPanels(application, specificContext))
@@ -186,7 +186,7 @@ namespace Syraro
             }
         }
 
-        public static IOutputManager GetOutputManager(IntegralApplication application, IContextManager specificContext)
+        public static IOutputManager GetOutputManager(this IntegralApplication application, IContextManager specificContext = null)
         {
             var outputManager = ApplicationTaskHelpers.GetContextManager("CONTEXT_OUTPUT", application, specificContext);
             if (outputManager != null)
@@ -250,7 +250,7 @@ namespace Syraro
             return null;
         }
 
-        public static IContextManager GetContextManager(string name, IntegralApplication application, IContextManager specificContext)
+        public static IContextManager GetContextManager(string name, IntegralApplication application, IContextManager specificContext = null)
         {
             if ((application == null) && (specificContext == null))
                 return null;
@@ -308,7 +308,7 @@ namespace Syraro
             return null;
         }
 
-        public static T[] GetItems<T>(IntegralApplication application, IContextManager specificContext)
+        public static T[] GetItems<T>(IntegralApplication application, IContextManager specificContext = null)
         {
             return GetItems<T>(GetContextManagers(application, specificContext));
         }
@@ -340,7 +340,7 @@ namespace Syraro
             return items.ToArray();
         }
 
-        public static T[] GetOutputItems<T>(IntegralApplication application, IContextManager specificContext)
+        public static T[] GetOutputItems<T>(IntegralApplication application, IContextManager specificContext = null)
         {
             var items = new List<T>();
             var output = GetContextManager("CONTEXT_OUTPUT", application, specificContext);
@@ -473,7 +473,7 @@ namespace Syraro
             return GetSelectedItems<T>(GetContextManagers(application, specificContext));
         }
 
-        public static IEnumerable<T> GetSelectedItems<T>(string desiredContextName, IntegralApplication application, IContextManager specificContext)
+        public static IEnumerable<T> GetSelectedItems<T>(string desiredContextName, IntegralApplication application, IContextManager specificContext = null)
         {
             return GetSelectedItems<T>(GetContextManager(desiredContextName, application, specificContext));
         }
@@ -522,7 +522,7 @@ namespace Syraro
             }
         }
 
-        public static IEnumerable<T> GetOutputSelectedItems<T>(IntegralApplication application, IContextManager specificContext)
+        public static IEnumerable<T> GetOutputSelectedItems<T>(this IntegralApplication application, IContextManager specificContext = null)
         {
             var items = new List<T>();
             var output = ApplicationTaskHelpers.GetContextManager("CONTEXT_OUTPUT", application, specificContext);
@@ -726,7 +726,7 @@ namespace Syraro
         /// <param name="whatToDelete">The name of what is to be deleted</param>
         /// <param name="description">Further information shown in the dialog</param>
         /// <returns>True if the user chooses to delete, false otherwise</returns>
-        public static bool ConfirmDelete(IntegralApplication application, string whatToDelete, string description)
+        public static bool ConfirmDelete(this IntegralApplication application, string whatToDelete, string description = null)
         {
             var dialog = new TaskDialog();
             dialog.MainInstruction = String.Format(Properties.Resources.ConfirmDelete_MainInstruction, whatToDelete);

@@ -1,3 +1,4 @@
+using System.Windows.Controls;
 using ObraNia.UI.Windows;
 
 namespace Syraro
@@ -8,12 +9,30 @@ namespace Syraro
     /// </summary>
     public abstract class ApplicationWizard : Wizard
     {
+        protected const string CONTEXT_PRIMARY = IntegralApplication.CTX_KEY_PrimaryNavigation;
+        protected const string CONTEXT_SECONDARY = IntegralApplication.CTX_KEY_SecondaryNavigation;
+        protected const string CONTEXT_OUTPUT = IntegralApplication.CTX_KEY_Output;
+
         /// <summary>
         /// The running application (null before the App exists).
         /// </summary>
         protected IntegralApplication Application
         {
             get { return App.IntegralApplication; }
+        }
+
+        /// <summary>
+        /// Where the wizard's pages were last shown (the dashboard area of its output).
+        /// </summary>
+        internal ContentControl Host { get; set; }
+
+        /// <summary>
+        /// Runs the wizard again where it was last shown.
+        /// </summary>
+        public void Run()
+        {
+            if (Host != null)
+                Run(Host);
         }
 
         protected sealed override void OnWizardStartRun()
@@ -29,6 +48,11 @@ namespace Syraro
         protected sealed override void OnWizardCancelled()
         {
             OnWizardCancelled(Application);
+        }
+
+        protected static ObraNia.Sources.UI.IRenderPanel[] GetNonEmptySelectedRenderPanels(IntegralApplication application, ObraNia.Context.IContextManager specificContext = null)
+        {
+            return ApplicationTaskHelpers.GetNonEmptySelectedRenderPanels(application, specificContext);
         }
 
         protected virtual void OnWizardStartRun(IntegralApplication application)

@@ -206,7 +206,7 @@ namespace Syraro
                 // Keep the previous total before it is read again, because the rate is the
                 // difference between the two readings.
                 _totalLastSecondData = _totalThisSecondData;
-                IntegralApplication.BandwidthControl.GetDataReceived(ref _totalThisSecondData);
+                IntegralApplication.BandwidthControl.GetDataReceived(out _totalThisSecondData);
 
                 _failedToLoadCom = 0;
 

@@ -77,6 +77,9 @@ namespace Syraro
                 _dashboard = value;
                 if (value != null)
                 {
+                    ApplicationWizard appWizard = value as ApplicationWizard;
+                    if (appWizard != null)
+                        appWizard.Host = _dashboardHost;
                     _dashboardHost.Visibility = Visibility.Visible;
                     if (value.IsRunning)
                         _dashboardHost.Content = value.CurrentPage;

@@ -208,7 +208,7 @@ namespace Syraro
             {
                 TimeSpan diff = DateTime.Now.Subtract(_overrideAllStartTime);
                 int baselineBandwidth = 0;
-                IntegralApplication.BandwidthControl.GetBandwidth(ref baselineBandwidth);
+                IntegralApplication.BandwidthControl.GetBandwidth(out baselineBandwidth);
                 
                 // The zero bandwidth is reapplied only while the current value is nonzero, so the
                 // setting is not rewritten on every tick.

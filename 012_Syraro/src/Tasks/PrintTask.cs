@@ -25,7 +25,7 @@ namespace Syraro.Tasks
         protected override bool CanExecute(IntegralApplication application, IContextManager specificContext)
         {
             // If no output context, can't execute.
-            var outputMgr = ApplicationTaskHelpers.GetContextManager(ApplicationContext.CONTEXT_OUTPUT, application, specificContext);
+            var outputMgr = ApplicationTaskHelpers.GetContextManager(Constants.CONTEXT_OUTPUT, application, specificContext);
             if (outputMgr == null)
                 return false;
 
