@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Integral.Common.Persistence;
 using ObraNia.Context;
-using ObraNia.Sources.UI;
 
 namespace Syraro
 {
