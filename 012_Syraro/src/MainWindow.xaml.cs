@@ -4,7 +4,6 @@ using Integral.Common.Persistence;
 using Integral.Common.Utility;
 using Integral.ErrorHandler;
 using Syraro.ConnectionMgmt.Tasks.Diagnostics;
-using Syraro.ObjectExtender;
 using Syraro.Tasks;
 using Syraro.Tasks.Setup;
 using System;
@@ -31,10 +30,7 @@ using Application = System.Windows.Forms.Application;
 using Screen = System.Windows.Forms.Screen;
 using Rectangle = System.Drawing.Rectangle;
 using DispatcherCallback = System.Windows.Threading.DispatcherOperationCallback;
-using ObraNia.Sources.Entities;
 using ObraNia.Sources;
-using ObraNia.Sources.Events;
-using ObraNia.Sources.ServerEvents;
 using System.Web;
 using ObraNia.Sources.UI;
 using Dranetia.UniversalKeyboard;
@@ -210,7 +206,7 @@ namespace Syraro
                 // Keep the previous total before it is read again, because the rate is the
                 // difference between the two readings.
                 _totalLastSecondData = _totalThisSecondData;
-                IntegralApplication.BandwidthControl.GetDataReceived(ref _totalThisSecondData);
+                IntegralApplication.BandwidthControl.GetDataReceived(out _totalThisSecondData);
 
                 _failedToLoadCom = 0;
 

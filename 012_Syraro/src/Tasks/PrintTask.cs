@@ -25,7 +25,7 @@ namespace Syraro.Tasks
         protected override bool CanExecute(IntegralApplication application, IContextManager specificContext)
         {
             // If no output context, can't execute.
-            var outputMgr = ApplicationTaskHelpers.GetContextManager(ApplicationContext.CONTEXT_OUTPUT, application, specificContext);
+            var outputMgr = ApplicationTaskHelpers.GetContextManager(Constants.CONTEXT_OUTPUT, application, specificContext);
             if (outputMgr == null)
                 return false;
 
@@ -91,7 +91,7 @@ namespace Syraro.Tasks
                 if(ds != null)
                 {
                     var rights = ds.UserRights;
-                    if (!rights.HasRight(ds, UserRightList.PrintPages))
+                    if (!rights.HasRight(ds, UserRightList.PrintUser))
                     {
                         return false;
                     }
