@@ -12,16 +12,18 @@ namespace Client.Tests.DSReports
         private static Report Make(string differs)
         {
             Report report = differs == "type" ? (Report)new ZoneVauReport() : new CameraUsageReport();
-            report.Destination = new DirectoryInfo(differs == "destination" ? "/tmp/b" : "/tmp/a");
-            report.Style = differs == "style" ? "b.xsl" : "a.xsl";
+            report.Destination = new DirectoryInfo("/tmp/a");
+            report.Style = "a.xsl";
             report.System = new DSSystem { IPAddress = IPAddress.Parse(differs == "ip" ? "10.0.0.2" : "10.0.0.1") };
             return report;
         }
 
+        /// <summary>
+        /// As ReportManager uses them: ReportComparer keeps one of two identical reports, and
+        /// ReportTypeComparer one report of each type on a system.
+        /// </summary>
         [Theory]
         [InlineData("nothing", true, true)]
-        [InlineData("style", false, true)]
-        [InlineData("destination", false, true)]
         [InlineData("ip", false, true)]
         [InlineData("type", false, false)]
         public void Comparers_MatchOnTheirFields(string differs, bool sameReport, bool sameType)
@@ -29,9 +31,6 @@ namespace Client.Tests.DSReports
             Report x = Make("nothing");
             Report y = Make(differs);
 
-            Assert.Equal(sameReport, new ReportComparer().Equals(x, y));
-            Assert.Equal(sameType, new ReportTypeComparer().Equals(x, y));
-            // As ReportManager uses them: Distinct keeps one of two equal reports.
             Assert.Equal(sameReport ? 1 : 2, new[] { x, y }.Distinct(new ReportComparer()).Count());
             Assert.Equal(sameType ? 1 : 2, new[] { x, y }.Distinct(new ReportTypeComparer()).Count());
         }

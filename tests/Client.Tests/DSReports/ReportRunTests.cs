@@ -1,7 +1,8 @@
 using System;
-using System.Data.SqlClient;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml;
 using Dranetia.DSReports;
 using Dranetia.DSReports.Reports;
@@ -18,9 +19,52 @@ namespace Client.Tests.DSReports
         private const string Times = "<starttime>2026-01-01T08:00:00</starttime><endtime>2026-01-08T17:30:00</endtime>";
 
         /// <summary>
-        /// The report's own XML goes into an intermediate file laid out as ReportManager writes it;
-        /// Run then turns that file into HTML with the style named in the settings.
+        /// Imports one report and writes its own XML into the intermediate file laid out as
+        /// ReportManager writes it (the combined file, or the numbered one of separate files).
         /// </summary>
+        private static Report ImportAndWriteXml(ConfigFile config, string report, int reportNumber)
+        {
+            config.Write(reportNumber != 0, report);
+            Report imported = XmlUtility.Instance.Import(config.Path).Reports.Single();
+            imported.ReportNumber = reportNumber;
+
+            using (var writer = XmlWriter.Create(IntermediateXml(reportNumber)))
+            {
+                writer.WriteStartElement("Systems");
+                writer.WriteElementString("ReportCreatedAt", "now");
+                writer.WriteStartElement("System");
+                writer.WriteElementString("IPAddress", imported.System.IPAddress.ToString());
+                writer.WriteElementString("Name", imported.System.Name);
+                writer.WriteStartElement("Reports");
+                imported.WriteXml(writer);
+                writer.WriteEndElement();
+                writer.WriteEndElement();
+                writer.WriteEndElement();
+            }
+            return imported;
+        }
+
+        private static string IntermediateXml(int reportNumber)
+        {
+            return XmlUtility.Instance.XmlPath + (reportNumber == 0 ? "" : reportNumber.ToString());
+        }
+
+        /// <summary>The styles are read from Styles\ under the working directory.</summary>
+        private static void RunInOutputFolder(Report report)
+        {
+            string currentDirectory = Environment.CurrentDirectory;
+            try
+            {
+                Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+                report.Run();
+            }
+            finally
+            {
+                Environment.CurrentDirectory = currentDirectory;
+                File.Delete(IntermediateXml(report.ReportNumber));
+            }
+        }
+
         [Theory]
         [InlineData(0, "CameraUsageReport_")]
         [InlineData(2, "Local_CameraUsageReport_")]
@@ -28,38 +72,11 @@ namespace Client.Tests.DSReports
         {
             using (var config = new ConfigFile())
             {
-                config.Write(reportNumber != 0,
-                    ConfigFile.Report("camerausagereport", "127.0.0.1", "secret", Times, "html", config.Destination, "CameraUsageReport.xsl"));
-                Report report = XmlUtility.Instance.Import(config.Path).Reports.Single();
-                report.ReportNumber = reportNumber;
+                Report report = ImportAndWriteXml(config,
+                    ConfigFile.Report("camerausagereport", "127.0.0.1", "secret", Times, "html", config.Destination, "CameraUsageReport.xsl"),
+                    reportNumber);
 
-                string xmlPath = XmlUtility.Instance.XmlPath + (reportNumber == 0 ? "" : reportNumber.ToString());
-                using (var writer = XmlWriter.Create(xmlPath))
-                {
-                    writer.WriteStartElement("Systems");
-                    writer.WriteElementString("ReportCreatedAt", "now");
-                    writer.WriteStartElement("System");
-                    writer.WriteElementString("IPAddress", report.System.IPAddress.ToString());
-                    writer.WriteElementString("Name", report.System.Name);
-                    writer.WriteStartElement("Reports");
-                    report.WriteXml(writer);
-                    writer.WriteEndElement();
-                    writer.WriteEndElement();
-                    writer.WriteEndElement();
-                }
-
-                string currentDirectory = Environment.CurrentDirectory;
-                try
-                {
-                    // The styles are read from Styles\ under the working directory.
-                    Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-                    report.Run();
-                }
-                finally
-                {
-                    Environment.CurrentDirectory = currentDirectory;
-                    File.Delete(xmlPath);
-                }
+                RunInOutputFolder(report);
 
                 string html = Assert.Single(Directory.GetFiles(config.Destination));
                 Assert.StartsWith(outputPrefix, Path.GetFileName(html));
@@ -71,17 +88,63 @@ namespace Client.Tests.DSReports
             }
         }
 
+        /// <summary>
+        /// The PDF step runs the converter at Resources.HtmlToPdfPath on the HTML written to the temp
+        /// folder, then deletes that HTML. The .resx holds no converter: the README's command links
+        /// Debian's wkhtmltopdf there. The output name is built with a backslash, which Linux keeps
+        /// in the file name, so the PDF is looked for below the test folder.
+        /// </summary>
         [Fact]
-        public void RunReports_WithNoDatabaseStopsAtTheConnectionFailure()
+        public void Run_ConvertsTheHtmlIntoPdfWithTheConverterAtHtmlToPdfPath()
+        {
+            Assert.True(File.Exists(Resources.Instance.HtmlToPdfPath), "no converter at " + Resources.Instance.HtmlToPdfPath + " (see the README)");
+            using (var config = new ConfigFile())
+            {
+                Report report = ImportAndWriteXml(config,
+                    ConfigFile.Report("zonevaureport", "127.0.0.1", "secret", null, "pdf", config.Destination, "ZoneVauReport.xsl"),
+                    0);
+
+                RunInOutputFolder(report);
+
+                FileInfo pdf = Assert.Single(new DirectoryInfo(config.Folder).GetFiles("*.pdf", SearchOption.AllDirectories));
+                Assert.Matches(@"ZoneVauReport_\d+\.pdf$", pdf.Name);
+                Assert.True(pdf.Length > 1000);
+                Assert.False(File.Exists(Path.Combine(Resources.Instance.DestDir, "ZoneVauReport.html")));
+            }
+        }
+
+        /// <summary>
+        /// The program as a user starts it: the report fails at the database connection (no SQL
+        /// Server here), the details go to a temp file and the traced message names it.
+        /// </summary>
+        [Fact]
+        public void Program_WritesAFailingReportsErrorToATempFileAndNamesIt()
         {
             using (var config = new ConfigFile())
             {
                 config.Write(false,
                     ConfigFile.Report("zonevaureport", "127.0.0.1", "secret", null, "html", config.Destination, "ZoneVauReport.xsl"));
-                ReportManager manager = XmlUtility.Instance.Import(config.Path);
+                // The test host runs a shadow copy of the assemblies: start the built program.
+                string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DSReports.exe");
+                var psi = new ProcessStartInfo("mono", "\"" + program + "\" -xmlfile \"" + config.Path + "\"")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                };
+                psi.EnvironmentVariables["MONO_TRACE_LISTENER"] = "Console.Out";
 
-                Assert.Throws<SqlException>(() => manager.RunReports());
-                Assert.Empty(Directory.GetFiles(config.Destination));
+                using (Process process = Process.Start(psi))
+                {
+                    string output = process.StandardOutput.ReadToEnd();
+                    Assert.True(process.WaitForExit(60000));
+
+                    Match message = Regex.Match(output, @"An error has occurred while creating the report\. See (\S+) for details\.");
+                    Assert.True(message.Success, output);
+                    string details = File.ReadAllText(message.Groups[1].Value);
+                    File.Delete(message.Groups[1].Value);
+                    Assert.Contains("DBHelper", details);
+                    Assert.Empty(Directory.GetFiles(config.Destination));
+                }
             }
         }
     }
