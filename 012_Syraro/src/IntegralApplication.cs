@@ -1043,7 +1043,7 @@ namespace Syraro
                           break;
 
                       case 188:
-                          ChangeLayout(panel, LayoutFormat.Six);
+                          ChangeLayout(panel, LayoutFormat._3x3Big4);
                           break;
 
                       case 196:

@@ -3,6 +3,7 @@ namespace ObraNia.Sources
     using System;
     using System.Linq;
     using System.Collections.Generic;
+    using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Drawing;
 
@@ -113,6 +114,14 @@ namespace ObraNia.Sources
             return
                 rec.Cameras
                     .FirstOrDefault(cam => cam.Number == streamNumber);
+        }
+
+        /// <summary>
+        /// Throws <paramref name="ex"/> again with the stack trace it was first thrown with.
+        /// </summary>
+        public static void Rethrow(this Exception ex)
+        {
+            ExceptionDispatchInfo.Capture(ex).Throw();
         }
 
         public static IEnumerable<T> ThatIsNotNull<T>(this IEnumerable<T> enumerable) where T : class

@@ -166,6 +166,19 @@ namespace ObraNia.Sources
         DranetiaEndura = 64,
         Local = 128,
         Search = 256,
+        DSeries = 512,
+        Rview = 1024,
+        Similator = 2048,
+        DX2000 = 4096,
+        Remote = 8192,
+        Supervisor = 16384,
+        DataVault = 32768,
+        ProtocolAccessServer = 65536,
+        Blackjack = 131072,
+        QuattroBlackjack = 262144,
+        GrandEye = 524288,
+        DvsNetwork = 1048576,
+        Client = 2097152,
     }
 
     /// <summary>

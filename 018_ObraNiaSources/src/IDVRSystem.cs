@@ -7,7 +7,7 @@ namespace ObraNia.Sources
     /// A recorder connection. It owns its recorders and data source, and disposing it releases
     /// them. blkGranularitySecs defaults to 0.
     /// </summary>
-    public interface IDVRSystem : INetworkEndpoint, IDisposable
+    public interface IDVRSystem : INetworkEndpoint, IRemoteSystem, IDisposable
     {
         string LastError { get; set; }
         string Name { get; set; }

@@ -35,6 +35,11 @@ namespace ObraNia.Sources
         [EnumMember]
         _6x6 = 6,
         /// <summary>
+        /// Two tiles side by side.
+        /// </summary>
+        [EnumMember]
+        Double = 7,
+        /// <summary>
         /// Values are grouped by family: 1-6 square grids, 10s wide, 20s-40s big-tile, 100s and
         /// 120s with data panes.
         /// </summary>
@@ -91,6 +96,15 @@ namespace ObraNia.Sources
         _3x2Plus1Data = 121,
         [CLSCompliant(false)]
         [EnumMember]
-        _4x3Plus1Data = 122
+        _4x3Plus1Data = 122,
+        /// <summary>
+        /// The group shows the smallest square grid that holds its items (see RenderGroup.Layout).
+        /// </summary>
+        [EnumMember]
+        Auto = 123,
+        [EnumMember]
+        GridofGrids = 124,
+        [EnumMember]
+        SingleWithPTZ = 125
     }
 }

@@ -142,6 +142,14 @@ namespace ObraNia.Sources
         };
 
         /// <summary>
+        /// Layout of Double: two tiles side by side, Ctl0 on the left
+        /// </summary>
+        private static readonly RectangleF[] LayoutDefinition_Double = {
+            new RectangleF(000.000f, 000.000f, 050.000f, 100.000f),
+            new RectangleF(050.000f, 000.000f, 050.000f, 100.000f)
+        };
+
+        /// <summary>
         /// Layout of 3x2 (wide), starting with Ctl0 in the upper-left, then U-D-L-R
         /// </summary>
         private static readonly RectangleF[] LayoutDefinition_3x2Wide = {
@@ -460,6 +468,7 @@ namespace ObraNia.Sources
                 case LayoutFormat._4x4: return LayoutDefinition_4x4;
                 case LayoutFormat._5x5: return LayoutDefinition_5x5;
                 case LayoutFormat._6x6: return LayoutDefinition_6x6;
+                case LayoutFormat.Double: return LayoutDefinition_Double;
                 case LayoutFormat._3x2Wide: return LayoutDefinition_3x2Wide;
                 case LayoutFormat._4x3Wide: return LayoutDefinition_4x3Wide;
                 case LayoutFormat._5x4Wide: return LayoutDefinition_5x4Wide;

@@ -32,7 +32,7 @@ namespace ObraNia.Sources
 	/// connection is not serialized and is rebuilt lazily after deserialization.
 	/// </summary>
 	[Serializable]
-	internal class RViewSource : NetworkSource, IRecorder
+	internal class RViewSource : NetworkSource, IRecorder, IRemoteSource
 	{
 		IDVRSystem _system;
 		[NonSerialized]

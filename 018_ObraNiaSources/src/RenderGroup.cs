@@ -99,8 +99,11 @@ namespace ObraNia.Sources {
             set { _name = value; }
         }
 
+        /// <summary>
+        /// For <see cref="LayoutFormat.Auto"/>, the square grid that holds every slot in use.
+        /// </summary>
         public LayoutFormat Layout {
-            get { return _layout; }
+            get { return _layout == LayoutFormat.Auto ? SquareGridFor(_itemsDictionary.Count == 0 ? 1 : _itemsDictionary.Keys.Max() + 1) : _layout; }
             set { _layout = value; }
         }
 
@@ -307,6 +310,25 @@ namespace ObraNia.Sources {
         /// Returns null, not an empty group, when the input has no streams. Anything past 36
         /// streams is ignored.
         /// </summary>
+        /// <summary>
+        /// The smallest square grid that fits: 1 gives 1x1, 2 to 4 give 2x2, 5 to 9 give 3x3, and so
+        /// on; e.g. 10 streams give 4x4; more than 25 give 6x6.
+        /// </summary>
+        private static LayoutFormat SquareGridFor(int count) {
+            if (count <= 1) {
+                return LayoutFormat._1x1;
+            } else if (count <= 4) {
+                return LayoutFormat._2x2;
+            } else if (count <= 9) {
+                return LayoutFormat._3x3;
+            } else if (count <= 16) {
+                return LayoutFormat._4x4;
+            } else if (count <= 25) {
+                return LayoutFormat._5x5;
+            }
+            return LayoutFormat._6x6;
+        }
+
         public static RenderGroup FromStreams(IEnumerable<IStream> streams) {
             if (streams == null) {
                 throw new ArgumentNullException("streams");
@@ -324,21 +346,7 @@ namespace ObraNia.Sources {
             }
 
             if (lStreams.Count > 0) {
-                // Picks the smallest square grid that fits: 1 gives 1x1, 2 to 4 give 2x2, 5 to 9
-                // give 3x3, and so on; e.g. 10 streams give 4x4.
-                if (lStreams.Count <= 1) {
-                    renderGroup = new RenderGroup(LayoutFormat._1x1);
-                } else if (lStreams.Count <= 4) {
-                    renderGroup = new RenderGroup(LayoutFormat._2x2);
-                } else if (lStreams.Count <= 9) {
-                    renderGroup = new RenderGroup(LayoutFormat._3x3);
-                } else if (lStreams.Count <= 16) {
-                    renderGroup = new RenderGroup(LayoutFormat._4x4);
-                } else if (lStreams.Count <= 25) {
-                    renderGroup = new RenderGroup(LayoutFormat._5x5);
-                } else {
-                    renderGroup = new RenderGroup(LayoutFormat._6x6);
-                }
+                renderGroup = new RenderGroup(SquareGridFor(lStreams.Count));
 
                 int i = 0;
 

@@ -128,8 +128,8 @@ namespace Syraro.Tasks
             {
                 switch (systemType)
                 {
-                    case SystemType.DS:
-                        this._systemTypes.Add(SystemType.DS.ToString(), systemType);
+                    case SystemType.DigitalSENTRY:
+                        this._systemTypes.Add(SystemType.DigitalSENTRY.ToString(), systemType);
                         break;
                     case SystemType.DVX:
                         this._systemTypes.Add(DX8_SYS_DESCRIPTION, systemType);
@@ -147,8 +147,8 @@ namespace Syraro.Tasks
             this.cmbxSysType.ItemsSource = _systemTypes;
             // Selecting DS here raises SelectionChanged, which also sets the active type; the next
             // line sets it directly as well.
-            this.cmbxSysType.SelectedValue = SystemType.DS;
-            this._activeSystemType = SystemType.DS;
+            this.cmbxSysType.SelectedValue = SystemType.DigitalSENTRY;
+            this._activeSystemType = SystemType.DigitalSENTRY;
         }
 
         private void runScanningThreadDS()
@@ -293,7 +293,7 @@ namespace Syraro.Tasks
             // scanning text showing.
             switch (_activeSystemType)
             {
-                case SystemType.DS:
+                case SystemType.DigitalSENTRY:
                     var scanner = new Thread(runScanningThreadDS) { IsBackground = true };
                     scanner.Start();
                     break;
@@ -396,8 +396,8 @@ namespace Syraro.Tasks
             // Types without a branch leave the previous active type in place.
             switch ((SystemType)cmbxSysType.SelectedValue)
             {
-                case SystemType.DS:
-                    _activeSystemType = SystemType.DS;
+                case SystemType.DigitalSENTRY:
+                    _activeSystemType = SystemType.DigitalSENTRY;
                     break;
                 case SystemType.Rview:
                     break;
@@ -443,7 +443,7 @@ namespace Syraro.Tasks
                     // changed after the scan; the combo box is disabled only while scanning.
                     switch (_activeSystemType)
                     {
-                        case SystemType.DS:
+                        case SystemType.DigitalSENTRY:
                             portNumber = 18772;
                             break;
                         case SystemType.Rview:

@@ -115,7 +115,7 @@ namespace Syraro.Tasks
 			{
 				// Windows authentication or a non-digital system makes the whole selection
 				// ineligible.
-				if (system.SystemType != SystemType.Digital || system.UseWindowsAuth)
+				if (system.SystemType != SystemType.DigitalSENTRY || system.UseWindowsAuth)
 					result = false;
 				else if (username == string.Empty) username = system.Username;
 

@@ -86,12 +86,22 @@ namespace ObraNia.Sources.UI
             RenderPanel panel = item.Owner as RenderPanel;
             if (panel == null)
                 return;
+            // A camera of a remote recorder is shown only while its system allows one more.
+            IRemoteSource remote = stream is ICamera ? stream.Source as IRemoteSource : null;
+            if (remote != null && !remote.AllowRemoteStream(stream))
+            {
+                panel.RefuseRemoteStream(new RemoteStreamArgs(remote.MaxCameraStreams));
+                item.Text = string.IsNullOrEmpty(item.Text) ? stream.Name : item.Text + "\n" + stream.Name;
+                return;
+            }
             try
             {
                 item.StreamRenderInfos.Add(panel.Player.Render(stream, parameter));
             }
             catch (RenderException e)
             {
+                if (remote != null)
+                    remote.DecrementRemoteStream();
                 Trace.WriteLine(string.Format("{0} cannot be rendered: {1}", stream.Name, e));
                 string reason = e.InnerException != null ? e.InnerException.Message : e.Message;
                 item.Text = string.IsNullOrEmpty(item.Text)

@@ -44,6 +44,7 @@ namespace ObraNia.Sources.UI
         private bool _droppedHere;
         private Point _dragStart;
         private RenderPanelItem _dragItem;
+        private RemoteStreamArgs _remoteStreamRefused;
 
         public RenderPanel()
         {
@@ -213,13 +214,23 @@ namespace ObraNia.Sources.UI
                 handler(this, new ProgressChangedEventArgs(percent, null));
         }
 
+        /// <summary>
+        /// The render completes with <paramref name="args"/>: a remote camera stream was refused.
+        /// </summary>
+        internal void RefuseRemoteStream(RemoteStreamArgs args)
+        {
+            _remoteStreamRefused = args;
+        }
+
         private void OnRenderComplete()
         {
             if (_backgroundRenders.Count > 0)
                 return;
+            EventArgs args = (EventArgs)_remoteStreamRefused ?? EventArgs.Empty;
+            _remoteStreamRefused = null;
             EventHandler handler = RenderComplete;
             if (handler != null)
-                handler(this, EventArgs.Empty);
+                handler(this, args);
         }
 
         private void Extension_RenderProgress(object sender, RenderProgressEventArgs e)
@@ -357,6 +368,9 @@ namespace ObraNia.Sources.UI
             }
             foreach (RenderPanelItem item in items)
             {
+                // Each remote camera shown gives its place back to its system.
+                foreach (IStreamRenderInfo info in item.StreamRenderInfos.Where(i => i.Stream is ICamera && i.Source is IRemoteSource))
+                    ((IRemoteSource)info.Source).DecrementRemoteStream();
                 item.StreamRenderInfos.UnrenderRange(null);
                 item.StreamRenderInfos.Clear();
                 IDisposable destination = item.RenderDestination as IDisposable;

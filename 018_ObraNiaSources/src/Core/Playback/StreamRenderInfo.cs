@@ -266,6 +266,16 @@ namespace ObraNia.Sources
             return Find(info => object.Equals(info.Stream, stream));
         }
 
+        /// <summary>
+        /// The video overlay of the first info drawn to <paramref name="destination"/>, or null when
+        /// none of them draws video there.
+        /// </summary>
+        public IVideoOverlay FindVideoOverlayByRenderDestination(object destination)
+        {
+            IStreamRenderInfo info = Find(i => object.Equals(i.RenderDestination, destination) && i.VideoOverlay != null);
+            return info != null ? info.VideoOverlay : null;
+        }
+
         public StreamRenderInfoCollection FindAllByStream(IStream stream)
         {
             return FindAll<StreamRenderInfoCollection, IStreamRenderInfo>(info => object.Equals(info.Stream, stream));

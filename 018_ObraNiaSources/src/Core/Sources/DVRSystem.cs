@@ -29,6 +29,8 @@ namespace ObraNia.Sources
         [NonSerialized]
         private List<RenderGroup> _groups;
         private bool _disposed;
+        [NonSerialized]
+        private int _activeCameraStreams;
 
         protected DVRSystem(string name, string address, int port, string username, string password, SystemType systemType)
         {
@@ -396,6 +398,33 @@ namespace ObraNia.Sources
                 _disposed = true;
             }
         }
+
+        #region IRemoteSystem
+
+        public bool RemoteModeEnabled { get; set; }
+
+        public bool RestrictCameraStreams { get; set; }
+
+        public int MaxCameraStreams { get; set; }
+
+        public int ActiveCameraStreams
+        {
+            get { return _activeCameraStreams; }
+        }
+
+        public void IncrementStreamCount()
+        {
+            lock (_syncLock)
+                _activeCameraStreams++;
+        }
+
+        public void DecrementStreamCount()
+        {
+            lock (_syncLock)
+                _activeCameraStreams--;
+        }
+
+        #endregion
 
         [field: NonSerialized]
         public event EventHandler ConnectionStatusChanged;
