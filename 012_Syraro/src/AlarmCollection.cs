@@ -470,7 +470,7 @@ namespace Syraro
 		{
 			if (!LocalCache.Instance.AlarmPopup.IsEnabled) return;
 
-			if (LocalCache.Instance.AlarmPopup.DisplayOption == AlarmPopupDisplayOption.None) return;
+			if (LocalCache.Instance.AlarmPopup.DisplayOption == AlarmPopupDisplayOption.ManualDisplay) return;
 			
 			if (PauseForceDisplay) return;
 
@@ -502,7 +502,7 @@ namespace Syraro
 						// Float mode. A docked page is selected through SetOutput.
 						if (controlHost != null && controlHost.DockingHost is global::System.Windows.Window)
 						{
-							if (LocalCache.Instance.AlarmPopup.DisplayOption == AlarmPopupDisplayOption.Float)
+							if (LocalCache.Instance.AlarmPopup.DisplayOption == AlarmPopupDisplayOption.AlwaysUndocked)
 							{
 								global::System.Windows.Window window = controlHost.DockingHost as global::System.Windows.Window;
 								if (window.WindowState == System.Windows.WindowState.Minimized)
@@ -525,7 +525,7 @@ namespace Syraro
 				{
 					switch (LocalCache.Instance.AlarmPopup.DisplayOption)
 					{
-						case AlarmPopupDisplayOption.Float:
+						case AlarmPopupDisplayOption.AlwaysUndocked:
 							App.IntegralApplication.AlarmPage.Height = 700;
 
 							App.IntegralApplication.OutputManager.SetOutput(App.IntegralApplication.AlarmPage, SetOutputType.Float);
@@ -548,7 +548,7 @@ namespace Syraro
 							}
 							break;
 
-						case AlarmPopupDisplayOption.First:
+						case AlarmPopupDisplayOption.AlwaysDocked:
 							App.IntegralApplication.OutputManager.SetOutput(App.IntegralApplication.AlarmPage, SetOutputType.First);
 							RestoreAlarmTab();
 							break;
@@ -575,8 +575,8 @@ namespace Syraro
 			if (controlHost == null || !(controlHost.DockingHost is global::System.Windows.Window))
 				return;
 
-			if (LocalCache.Instance.AlarmPopup.DisplayOption != AlarmPopupDisplayOption.Float &&
-				LocalCache.Instance.AlarmPopup.DisplayOption != AlarmPopupDisplayOption.First)
+			if (LocalCache.Instance.AlarmPopup.DisplayOption != AlarmPopupDisplayOption.AlwaysUndocked &&
+				LocalCache.Instance.AlarmPopup.DisplayOption != AlarmPopupDisplayOption.AlwaysDocked)
 				return;
 
 			global::System.Windows.Window window = controlHost.DockingHost as global::System.Windows.Window;

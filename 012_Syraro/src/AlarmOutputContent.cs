@@ -628,7 +628,7 @@ namespace Syraro
                     // Subscribed before stopping, so a connection failure while stopping is
                     // reported and the entry removed.
                     eai.ExportingCam.ConnInfoAvailTcp += CamExport_ConnInfoAvailTcp;
-                    Utils.EnterLogEntry(system.Username, system.Password, system.IpAddress, eai.AlarmNumber, Utils.LogType.User_Cleared_Alarm);
+                    Utils.EnterLogEntry(system.Username, system.Password, system.IpAddress, eai.AlarmNumber, Utils.LogType.STOP_ALARM_FROM_CLIENT);
                     eai.ExportingCam.StopJpegExportLive();
                 }
 
@@ -961,7 +961,7 @@ namespace Syraro
             
             var iei = new JpegExportAPI.Tcp.ExtractionInfo(sdsrv, sdcam, mode_sdfree, mode_newx, mode_newy, sssodefuser, sssodefpass, sdhost, hddx, ftptr, alarmlist, preAlarmStartDT, preAlarmEndDT, integralSystem.IpAddress, integralSystem.DvrPort.ToString(), LocalCache.Instance.AlarmPopup.FTPUsername, LocalCache.Instance.AlarmPopup.FTPPassword);
             var valid_file_export = new CameraExport(iei);
-            Utils.EnterLogEntry(integralSystem.Username, integralSystem.Password, integralSystem.IpAddress, camNum, Utils.LogType.User_Valid_Alarm);
+            Utils.EnterLogEntry(integralSystem.Username, integralSystem.Password, integralSystem.IpAddress, camNum, Utils.LogType.REAL_ALARM_FROM_CLIENT);
 
             List<string> allAssociatedCams = Utils.GetAssociatedCamerasForTriggerAlarm(integralSystem.Username, integralSystem.Password, integralSystem.IpAddress, camNum);
 
@@ -1036,7 +1036,7 @@ namespace Syraro
 
                 int c = Convert.ToInt32(cam.TcpExInfo.CameraNumber);
 
-                Utils.EnterLogEntry(cam.TcpExInfo.Username, cam.TcpExInfo.Password, cam.TcpExInfo.IpAddress, c, Utils.LogType.InitTxFailed);
+                Utils.EnterLogEntry(cam.TcpExInfo.Username, cam.TcpExInfo.Password, cam.TcpExInfo.IpAddress, c, Utils.LogType.UNABLE_COMMUNICATE_WITH_SERVICE);
             }
         }
 
@@ -1119,7 +1119,7 @@ namespace Syraro
                     continue;
                 }
 
-                Utils.EnterLogEntry(integralSystem.Username, integralSystem.Password, integralSystem.IpAddress, iCamNum, Utils.LogType.UserNote);
+                Utils.EnterLogEntry(integralSystem.Username, integralSystem.Password, integralSystem.IpAddress, iCamNum, Utils.LogType.TEXT_MESSAGE_FROM_CLIENT);
                 eAx.ExportingCam.ConnInfoAvailTcp += CamExport_ConnInfoAvailTcp;
                 eAx.ExportingCam.AddTextMessage(savedNote);
 
@@ -1478,7 +1478,7 @@ namespace Syraro
                 
             if (integralSystem != null)
             {                    
-                Utils.EnterLogEntry(integralSystem.Username, integralSystem.Password, integralSystem.IpAddress, camNum, Utils.LogType.User_False_Alarm);
+                Utils.EnterLogEntry(integralSystem.Username, integralSystem.Password, integralSystem.IpAddress, camNum, Utils.LogType.FALSE_ALARM_FROM_CLIENT);
                 Dictionary<string, List<string>> allAlarmsDict = LocalCache.Instance.Systems[LocalCache.Instance.Systems.IndexOf(integralSystem)].AlarmEventIDs;
                 string allAlarmsString = Utils.SerializeAlarmIds(allAlarmsDict);
                 string branchnum = Convert.ToString(LocalCache.Instance.Systems[LocalCache.Instance.Systems.IndexOf(integralSystem)].BranchNumber);

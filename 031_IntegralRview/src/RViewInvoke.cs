@@ -393,7 +393,11 @@ namespace Integral.Rview
         /// </summary>
         public enum RVFrameTypes : uint
         {
-            RVFRAMETYPE_NONE = 0
+            RVFRAMETYPE_NONE = 0,
+            FRAMETYPE_M_JPEG = 2,
+            FRAMETYPE_M_MPEG_4 = 4,             // Not in the tree: next free values (6 is asked for by
+            FRAMETYPE_M_H263 = 5,               // the health monitor), to check against rview.dll
+            FRAMETYPE_M_H264 = 7
         }
 
         /// <summary>

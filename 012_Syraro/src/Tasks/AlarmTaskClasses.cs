@@ -74,7 +74,7 @@ namespace Syraro.Tasks
 
 
             if (LocalCache.Instance.AlarmPopup.AllowPause)
-                canExecute = LocalCache.Instance.AlarmPopup.IsEnabled && LocalCache.Instance.AlarmPopup.DisplayOption!=AlarmPopupDisplayOption.Fixed  &&  !App.IntegralApplication.AlarmList.PauseForceDisplay;
+                canExecute = LocalCache.Instance.AlarmPopup.IsEnabled && LocalCache.Instance.AlarmPopup.DisplayOption!=AlarmPopupDisplayOption.ManualDisplay  &&  !App.IntegralApplication.AlarmList.PauseForceDisplay;
 
             return canExecute;
         }

@@ -407,7 +407,7 @@ namespace Syraro.Thumbnails
 
         private RetValue Connect()
         {
-            var retVal = RetValue.RV_ERROR;
+            var retVal = RetValue.RET_ERROR;
 
             if (!IsValid)
                 return retVal;
@@ -429,7 +429,7 @@ namespace Syraro.Thumbnails
 
         private RetValue Disconnect()
         {
-            var retVal = RetValue.RV_OK;
+            var retVal = RetValue.RET_SUCCESS;
 
             if (_connection != 0)
             {
@@ -445,7 +445,7 @@ namespace Syraro.Thumbnails
 
         private RetValue UpdateSearch(ref SEARCHRESULT accumResult)
         {
-            var retVal = RetValue.RV_ERROR;
+            var retVal = RetValue.RET_ERROR;
 
             if (!IsValid)
                 return retVal;
@@ -459,14 +459,14 @@ namespace Syraro.Thumbnails
 
             // Any earlier search on the connection is closed before a new one is created.
             RViewInvoke.RV_CloseSearch(_connection);
-            numResults = (int)RViewInvoke.RV_CreateSearch(_connection, SearchType.RV_SEARCH_MOTION, ref st, ref et, _cameraFilter);
+            numResults = (int)RViewInvoke.RV_CreateSearch(_connection, RViewInvoke.SearchType.SEARCHTYPE_MOTIONVIDEO, ref st, ref et, _cameraFilter);
 
             var crSearch = new SEARCHRESULT();
             for (uint i = 0; i < numResults; ++i)
             {
                 retVal = RViewInvoke.RV_GetSearchResults(_connection, i, ref crSearch);
 
-                if (retVal == RetValue.RV_OK)
+                if (retVal == RetValue.RET_SUCCESS)
                 {
                     if (crSearch.dwFrameCount > 0)
                     {
@@ -517,14 +517,14 @@ namespace Syraro.Thumbnails
                 RetValue retVal = RViewInvoke.RV_GetFrameDynSize(_connection, (uint)crSearch.dwEntryIndex, (uint)entryIndex, 0, ref fi, fiBuf, null, ref bufSize);
                 // If the buffer is too small, the call reports the size it needs, the buffer is
                 // enlarged, and the same frame is read again.
-                if (retVal == RetValue.RV_ERROR && bufSize > bufCapacity)
+                if (retVal == RetValue.RET_ERROR && bufSize > bufCapacity)
                 {
                     bufCapacity = bufSize;
                     fiBuf = new byte[bufCapacity];
                 }
                 else
                 {
-                    if (retVal == RetValue.RV_ERROR)
+                    if (retVal == RetValue.RET_ERROR)
                         return null;
 
                     GetFrameInfo(fi, fiBuf, out mSubtype, out uiH264FrameOffset, out uiH264FrameSize, out bGotIFrame);
@@ -540,7 +540,7 @@ namespace Syraro.Thumbnails
 
             var frameStart = new SYSTEMTIME[crSearch.dwFrameCount];
             var size = (uint)(Marshal.SizeOf(typeof(SYSTEMTIME)) * frameStart.Length);
-            var didGetDate = RViewInvoke.RV_GetSearchResultDetails(_connection, (uint)crSearch.dwEntryIndex, ref frameStart[0], size) >= RetValue.RV_OK;
+            var didGetDate = RViewInvoke.RV_GetSearchResultDetails(_connection, (uint)crSearch.dwEntryIndex, ref frameStart[0], size) >= RetValue.RET_SUCCESS;
 
             var image = _codec.DecodeFrame(fiBuf, uiH264FrameOffset, uiH264FrameSize, mSubtype, new Size(fi.wWidth, fi.wHeight), ImageFormat.RGB24);
             if (image == null)
@@ -610,14 +610,14 @@ namespace Syraro.Thumbnails
 
             switch (frameInfo.dwFrameType)
             {
-                case (uint)FrameType.FRAMETYPE_M_JPEG:
+                case (uint)RVFrameTypes.FRAMETYPE_M_JPEG:
                     offset = 0;
                     length = (int)frameInfo.dwFrameSize;
                     subType = IPCameraTest.Decoder.MediaSubType.MediaSubType_MJPG;
                     isIFrame = true;
                     break;
 
-                case (uint)FrameType.FRAMETYPE_M_MPEG_4:
+                case (uint)RVFrameTypes.FRAMETYPE_M_MPEG_4:
                     offset = 16;
                     // For MPEG-4 and H.264, the buffer starts with a 16-byte header: the payload
                     // length is at byte 8, and two zero words at bytes 12 and 14 mark an I-frame.
@@ -627,11 +627,11 @@ namespace Syraro.Thumbnails
                     break;
 
                 // H.263 leaves isIFrame false, so GetImage keeps advancing frames.
-                case (uint)FrameType.FRAMETYPE_M_H263:
+                case (uint)RVFrameTypes.FRAMETYPE_M_H263:
                     subType = IPCameraTest.Decoder.MediaSubType.MediaSubType_INTEGRAL_DECODER_H263;
                     break;
 
-                case (uint)FrameType.FRAMETYPE_M_H264:
+                case (uint)RVFrameTypes.FRAMETYPE_M_H264:
                     offset = 16;
                     length = BitConverter.ToInt32(buffer, 8);
                     subType = IPCameraTest.Decoder.MediaSubType.MediaSubType_INTEGRAL_DECODER_H264;
