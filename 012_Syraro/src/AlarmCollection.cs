@@ -741,7 +741,7 @@ namespace Syraro
 			else
 			{
 				rp.AddParameter("DATA_MOTIONCAMERAFILTER", channel.Source.Cameras);
-				rp.AddParameter("DATA_FILTER", RecorderEventType.All); // recorder event type is what is used for per recorder parameters (JTR-1264)
+				rp.AddParameter("DATA_FILTER", RecorderEventType.EnableAll); // recorder event type is what is used for per recorder parameters (JTR-1264)
 			}
 			IStreamRenderInfo info = channel.Render(rp);
 			if (info != null)

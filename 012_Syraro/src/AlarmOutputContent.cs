@@ -564,7 +564,7 @@ namespace Syraro
                 return;
             var rSys = alarmItem.System;
             // An alarm with no System skips the rights check.
-            if (rSys != null && !rSys.UserRights.HasRight(rSys, UserRightList.Alarms_Handle))
+            if (rSys != null && !rSys.UserRights.HasRight(rSys, UserRightList.AlarmClearer))
                 return;
     
             if (LocalCache.Instance.AlarmPopup.JPEGExportEnabled)

@@ -704,7 +704,7 @@ namespace Syraro
                         foreach (IStreamRenderInfo renderInfo in renderPanelItem.StreamRenderInfos)
                         {
                             // Bit test: the source's type flags include Stream.
-                            if ((renderInfo.Source.Type & SourceType.Stream) == SourceType.Stream)
+                            if ((renderInfo.Source.Type & SourceType.Live) == SourceType.Live)
                                 renderInfo.IsPaused = false;
                         }
                     }

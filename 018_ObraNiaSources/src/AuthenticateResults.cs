@@ -8,6 +8,7 @@ namespace ObraNia.Sources
         CompletedSuccessfully = 1,
         Canceled = 2,
         Failed = 3,
-        UnableToAuthenticate = 4
+        UnableToAuthenticate = 4,
+        NoTsBetaLicense = 5
     }
 }

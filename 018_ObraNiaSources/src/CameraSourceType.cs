@@ -10,6 +10,7 @@ namespace ObraNia.Sources
         DX8x00  = 2,    // Corresponds to DetecterLib::DetecterType_DX8x00
         Endura  = 3,    // Corresponds to DetecterLib::DetecterType_Endura
         DigitalSentry = 4,  // Corresponds to DetecterLib::DetecterType_DigitalSentry
-        File    = 5
+        File    = 5,
+        DeltaX  = 6     // Not in the tree: next free value, to check against DetecterLib
     }
 }

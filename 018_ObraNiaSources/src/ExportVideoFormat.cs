@@ -15,6 +15,16 @@ namespace ObraNia.Sources
         MJPEG = 7,
         Video1 = 8,
         MPEG4 = 9,
-        H264 = 10
+        H264 = 10,
+        /// <summary>
+        /// The client's own choice: an XPA export made into a self-playing program; never handed
+        /// to the export engine.
+        /// </summary>
+        Exe = 11,
+        // Not in the tree: next free values, to check against the export engine (DSGraphSupport).
+        AVI = 12,
+        PLAYBACK_XPA = 13,
+        JPEG = 14,
+        WINDOWS_MEDIA_VIDEO = 15
     }
 }

@@ -53,6 +53,11 @@ namespace ObraNia.Sources
         Analytics = 0x80,
 
         /// <summary>
+        /// An alarm's stop. Not in the tree: the next free bit, to check against the recorder.
+        /// </summary>
+        Stop = 0x100,
+
+        /// <summary>
         /// Unknown use
         /// </summary>
         Unknown = 0x0400,
@@ -215,7 +220,14 @@ namespace ObraNia.Sources
         DisableErrorMonitor = 26,
         DisableEventMonitor = 27,
         DatabaseAdmin = 28,
-        PTZAdmin = 29
+        PTZAdmin = 29,
+        // Rights of the other servers 012 names; matched by these names (see DSSystem.GetUserRightString).
+        ViewAlerts = 30,
+        SURVEYOR_DASHBOARD = 31,
+        RetrieveBlackjackEvents = 32,
+        SubscribeBlackjackConfig = 33,
+        SubscribeRoles = 34,
+        PublicSettings = 35
     }
 
     /// <summary>

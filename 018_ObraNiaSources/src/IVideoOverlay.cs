@@ -7,11 +7,12 @@ namespace ObraNia.Sources
 {
     /// <summary>
     /// Each item is one bit so items can be combined in EnabledItems; hidden items are marked not
-    /// browsable.
+    /// browsable. The overlay engine takes the low 32 bits; the items above them are not the
+    /// engine's (found nowhere in the tree) and never reach it.
     /// </summary>
     [Serializable()]
     [Flags()]
-    public enum VideoOverlayItems
+    public enum VideoOverlayItems : long
     {
         /// <summary>
         /// Hidden from property grids because it shows nothing.
@@ -67,6 +68,44 @@ namespace ObraNia.Sources
         MotionBlocks = 0x04000000,      // Draw motion blocks
         RemoveMillisecond = 0x08000000, // Time stamp without milliseconds
         RenderMethod = 0x10000000,      // Display current render method
+
+        /// <summary>
+        /// The date and time in the recorder's zone, in the client's zone, in both.
+        /// </summary>
+        [Browsable(false)]
+        DateTime = FrameDateLocal | FrameTimeLocal,
+        [Browsable(false)]
+        ClientDateTime = FrameDateServer | FrameTimeServer,
+        [Browsable(false)]
+        BothDateTime = DateTime | ClientDateTime,
+
+        // Not in the tree: next free values above the engine's bits.
+        [Browsable(false)]
+        Analogs = 0x100000000,
+        [Browsable(false)]
+        ClientAnalogs = 0x200000000,
+        [Browsable(false)]
+        BothAnalogs = Analogs | ClientAnalogs,
+        [Browsable(false)]
+        EventGlow = 0x400000000,
+        [Browsable(false)]
+        ImageQuality = 0x800000000,
+        [Browsable(false)]
+        Pan = 0x1000000000,
+        [Browsable(false)]
+        Tilt = 0x2000000000,
+        [Browsable(false)]
+        MilitaryTime = 0x4000000000,
+        [Browsable(false)]
+        MilitaryDate = 0x8000000000,
+        [Browsable(false)]
+        StandardTime = 0x10000000000,
+        [Browsable(false)]
+        StandardDate = 0x20000000000,
+        [Browsable(false)]
+        InternationalTime = 0x40000000000,
+        [Browsable(false)]
+        InternationalDate = 0x80000000000,
 
         /// <summary>
         /// unchecked is needed because 0xFFFFFFFF does not fit in int; it becomes -1 with every bit

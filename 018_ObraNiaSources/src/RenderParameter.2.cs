@@ -29,7 +29,8 @@ namespace ObraNia.Sources
         Unknown = 0,
         Audio = 1,
         Data = 2,
-        Video = 4
+        Video = 4,
+        Local = 8
     }
 
     /// <summary>

@@ -69,7 +69,8 @@ namespace ObraNia.Sources
                 foreach (VideoOverlayItems i in Enum.GetValues(typeof(VideoOverlayItems)))
                 {
                     // Validate the individual item for usage
-                    if (i == VideoOverlayItems.None || i == VideoOverlayItems.All || i == VideoOverlayItems.CounterAll)
+                    if (i == VideoOverlayItems.None || i == VideoOverlayItems.All || i == VideoOverlayItems.CounterAll
+                        || i == VideoOverlayItems.DateTime || i == VideoOverlayItems.ClientDateTime || i == VideoOverlayItems.BothDateTime || i == VideoOverlayItems.BothAnalogs)
                         continue;
 
                     // Skip target items that do not contain the requested item.

@@ -205,6 +205,10 @@ namespace ObraNia.Sources
                     // IsDefault will return false for them unless the descriptor is null.
                     case VideoOverlayItems.None:
                     case VideoOverlayItems.CounterAll:
+                    case VideoOverlayItems.DateTime:
+                    case VideoOverlayItems.ClientDateTime:
+                    case VideoOverlayItems.BothDateTime:
+                    case VideoOverlayItems.BothAnalogs:
                     case VideoOverlayItems.All:
                         break;
                     default:

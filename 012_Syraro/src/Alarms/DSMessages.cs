@@ -210,8 +210,8 @@ namespace Syraro.Alarms
 
                         // The results are ORed across systems. Once a system reports zones of a
                         // type, that query is not run for the remaining systems.
-                        if (!motion) motion = CheckZones(system, RecorderEventType.MotionStartEvent);
-                        if (!analytics) analytics = CheckZones(system, RecorderEventType.VideoAnalyticsStartEvent);
+                        if (!motion) motion = CheckZones(system, RecorderEventType.Motion);
+                        if (!analytics) analytics = CheckZones(system, RecorderEventType.Analytics);
                     }
 
 
@@ -292,7 +292,7 @@ namespace Syraro.Alarms
             }
 
             // Client rights don't allow access to Alarms Page, no point to get alarms...
-            if (!dvrSys.UserRights.HasRight(dvrSys, UserRightList.ClientShowAlarmsPage))
+            if (!dvrSys.UserRights.HasRight(dvrSys, UserRightList.AlarmActivity))
             {
                 return false;
             }
@@ -476,7 +476,7 @@ namespace Syraro.Alarms
 
                 switch (eventType)
                 {
-                    case RecorderEventType.VideoAnalyticsStartEvent:
+                    case RecorderEventType.Analytics:
                         if (!IntegralApplication.CheckDBVersion(system.DvrSystem, "7.3.0.0")) { return false; }
                         command = new SqlCommand(@"
                                 SELECT TOP 1 1
@@ -484,7 +484,7 @@ namespace Syraro.Alarms
                                 ZoneAssignment b ON a.ZoneId = b.ZoneId
                                 WHERE b.Active = 1", dbConn);
                         break;
-                    case RecorderEventType.MotionStartEvent:
+                    case RecorderEventType.Motion:
                         command = new SqlCommand(@"
                         SELECT TOP 1 1
                         FROM ZoneVideoMotionConfig a INNER JOIN

@@ -44,7 +44,7 @@ namespace Syraro.Tasks
                 if (node.ContextObject is ISource)
                 {
                     var sourceObject = node.ContextObject as ISource;
-                    if (sourceObject.Type == SourceType.Camera && sourceObject.Cameras.Count > 0)
+                    if (sourceObject.Type == SourceType.Live && sourceObject.Cameras.Count > 0)
                     {
                         return true;
                     }
@@ -53,7 +53,7 @@ namespace Syraro.Tasks
                 {
                     foreach (var stream in (node.ContextObject as IEnumerable<IStream>))
                     {
-                        if ((stream.Source.Type & SourceType.Camera) == SourceType.Camera)
+                        if ((stream.Source.Type & SourceType.Live) == SourceType.Live)
                         {
                             return true;
                         }
@@ -73,7 +73,7 @@ namespace Syraro.Tasks
 
                     // Camera streams are otherwise accepted, except on a double click into the
                     // search tab, which the check above alone decides.
-                    if ((streamObject.Source.Type & SourceType.Camera) == SourceType.Camera && !(application.OutputManager.SelectedOutput.Text == "Search" && this.WasDoubleClick))
+                    if ((streamObject.Source.Type & SourceType.Live) == SourceType.Live && !(application.OutputManager.SelectedOutput.Text == "Search" && this.WasDoubleClick))
                     {
                         return true;
                     }

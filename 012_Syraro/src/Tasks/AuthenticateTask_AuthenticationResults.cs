@@ -49,7 +49,7 @@ namespace Syraro.Tasks
 		public void OnAuthenticateComplete(object sender, AuthenticateCompleteEventArgs e)
 		{
 			// The result is clean only when no stream is corrupt and none is unsupported.
-			if (e.CorruptStreams.Count == 0 && e.NotSupportedStreams.Count == 0)
+			if (e.CorruptStreams.Count == 0 && e.NoAuthenticationStreams.Count == 0)
 			{
 				this.MainInstruction = Syraro.Properties.Resources.Authenticate_Results_MainInstruction_Clean;
 			}
@@ -69,7 +69,7 @@ namespace Syraro.Tasks
 				this.lvwResults.Items.Add(lvi);
 			}
 
-			foreach (IStream sample in e.NotSupportedStreams)
+			foreach (IStream sample in e.NoAuthenticationStreams)
 			{
 				System.Windows.Forms.ListViewItem lvi = new System.Windows.Forms.ListViewItem(sample.Name);
 				lvi.Group = this.lvwResults.Groups[1];
@@ -81,7 +81,7 @@ namespace Syraro.Tasks
 			// as corrupt or unsupported is listed as authentic.
 			foreach (IStream sample in seekableSearch.Streams)
 			{
-				if (!e.CorruptStreams.Contains(sample) && !e.NotSupportedStreams.Contains(sample))
+				if (!e.CorruptStreams.Contains(sample) && !e.NoAuthenticationStreams.Contains(sample))
 				{
 					System.Windows.Forms.ListViewItem lvi = new System.Windows.Forms.ListViewItem(sample.Name);
 					lvi.Group = this.lvwResults.Groups[0];

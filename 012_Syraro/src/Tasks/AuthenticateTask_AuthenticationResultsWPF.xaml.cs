@@ -39,11 +39,11 @@ namespace Syraro.Tasks
             // posted to the dispatcher, which returns before the text changes.
             if (this.CheckAccess())
             {
-                if (e.AuthenticationResults == AuthenticateResults.Success)
+                if (e.AuthenticationResults == AuthenticateResults.CompletedSuccessfully)
                 {
                     // The clean message appears only when both stream lists are empty.
                     if (e.CorruptStreams.Count == 0 &&
-                        e.NotSupportedStreams.Count == 0)
+                        e.NoAuthenticationStreams.Count == 0)
                     {
                         this.MainInstruction = Properties.Resources.Authenticate_Results_MainInstruction_Clean;
                     }
@@ -60,7 +60,7 @@ namespace Syraro.Tasks
                             this.Information += s.Name + ": corrupted\n";
                         }
 
-                        foreach (IStream s in e.NotSupportedStreams)
+                        foreach (IStream s in e.NoAuthenticationStreams)
                         {
                             this.Information += s.Name + ": not supported\n";
                         }

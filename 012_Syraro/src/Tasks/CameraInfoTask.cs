@@ -38,7 +38,7 @@ namespace Syraro.Tasks
                         var device = node.ContextObject as IStream;
                         var dvrSystem = ((IRecorder)device.Source).DVRSystem;
                         if (dvrSystem != null)
-                            return dvrSystem.UserRights.HasRight(dvrSystem, UserRightList.ViewOptions);
+                            return dvrSystem.UserRights.HasRight(dvrSystem, UserRightList.ConfigViewer);
                     }
                 }
             }

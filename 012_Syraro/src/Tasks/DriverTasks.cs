@@ -74,7 +74,7 @@ namespace Syraro.Tasks
                 // Can only execute when the selected item is a DVR stream.
                 foreach (var stream in selectedItems[0].Streams)
                 {
-                    if (stream.Type == StreamType.DVR)
+                    if (stream.Type == StreamType.Video)
                     {
                         var recorder = stream.Source as IRecorder;
                         var dvrSystem = recorder != null ? recorder.DVRSystem : null;
@@ -115,7 +115,7 @@ namespace Syraro.Tasks
                 // Can only execute when the selected item is a DVR stream.
                 foreach (var stream in selectedItems[0].Streams)
                 {
-                    if (stream.Type == StreamType.DVR)
+                    if (stream.Type == StreamType.Video)
                     {
                         var recorder = stream.Source as IRecorder;
                         var dvrSystem = recorder != null ? recorder.DVRSystem : null;

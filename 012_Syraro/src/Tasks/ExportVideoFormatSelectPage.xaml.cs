@@ -82,16 +82,16 @@ namespace Syraro.Tasks
                     if (ConvertToExe && addedExeOption && entry.Key == "EXE")
                     {
                         radioButtonFileType.IsChecked = true;
-                        ExportVideoType = ExportVideoFormat.Native;
+                        ExportVideoType = ExportVideoFormat.XPA;
                     }
                 }
-                else if (ExportVideoType == ExportVideoFormat.Native)
+                else if (ExportVideoType == ExportVideoFormat.XPA)
                 {
                     // A stored Native with ConvertToExe set selects EXE; without the flag it
                     // selects the plain Native button.
                     if(ConvertToExe && map.ContainsKey("EXE") && entry.Key == "EXE")
                         radioButtonFileType.IsChecked = true;
-                    else if(!ConvertToExe && entry.Value == ExportVideoFormat.Native)
+                    else if(!ConvertToExe && entry.Value == ExportVideoFormat.XPA)
                         radioButtonFileType.IsChecked = true;
                 }
                 else if (ExportVideoType == entry.Value)
@@ -237,7 +237,7 @@ namespace Syraro.Tasks
 
                 if (type == ExportVideoFormat.Exe)
                 {
-                    ExportVideoType = ExportVideoFormat.Native;
+                    ExportVideoType = ExportVideoFormat.XPA;
                     ConvertToExe = true;
                 }
                 else
@@ -258,7 +258,7 @@ namespace Syraro.Tasks
                 EnableRadioButtons(false);
                 // Checking it fires radioButtonFileType_Checked, which saves Native and clears
                 // ConvertToExe.
-                _radioMap[ExportVideoFormat.Native].IsChecked = true;
+                _radioMap[ExportVideoFormat.XPA].IsChecked = true;
             }
             else
                 EnableRadioButtons(true);

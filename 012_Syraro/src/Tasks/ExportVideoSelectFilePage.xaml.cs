@@ -237,7 +237,7 @@ namespace Syraro.Tasks
             string Filter = string.Empty;
             switch (format)
             { 
-                case ExportVideoFormat.PLAYBACK:
+                case ExportVideoFormat.XPA:
                     if (ExportVideoFormatSelectPage.ConvertToExe)
                     {
                         Filter = "EXE Files (*.exe)|*.exe";
@@ -303,7 +303,7 @@ namespace Syraro.Tasks
                     break;
                 // Unlike the other cases, this one tests the extension of ExportFilePath and
                 // always calls ChangeExtension when one exists, even if it is already ".exe".
-                case ExportVideoFormat.PLAYBACK_EXE:
+                case ExportVideoFormat.Exe:
 
                     if (ExportVideoFormatSelectPage.ConvertToExe)
                     {
@@ -422,7 +422,7 @@ namespace Syraro.Tasks
                     break;
                 // The exe flag decides between ".exe" and ".xpa", matching the PLAYBACK filter in
                 // FilterString.
-                case ExportVideoFormat.PLAYBACK:
+                case ExportVideoFormat.XPA:
                     if (ExportVideoFormatSelectPage.ConvertToExe)
                     {
                         if (FileExt == string.Empty)

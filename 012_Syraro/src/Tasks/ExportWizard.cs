@@ -507,7 +507,7 @@ namespace Syraro.Tasks
             // Any format other than ALL_VIDEO exports only one stream. When none were chosen it
             // falls back to the first stream of the first selected item, or else of the search.
             // Extra choices are cut down to the first one.
-            if (!(ExportVideoFormatSelectPage.ExportVideoType == ExportVideoFormat.ALL_VIDEO))
+            if (!(ExportVideoFormatSelectPage.ExportVideoType == ExportVideoFormat.XPA))
             {
                 if (mSelectedStreams == null)
                 {

@@ -390,7 +390,7 @@ namespace Syraro.Tasks
 
 		private void SelectAll_Click(object sender, RoutedEventArgs e)
 		{
-			this.FilterSamplesFilterUpdate_Handler(SampleTypes.AllDurationSampleTypes);
+			this.FilterSamplesFilterUpdate_Handler(SampleTypes.All);
 		}
 		#endregion
 
@@ -400,7 +400,7 @@ namespace Syraro.Tasks
 			// again, and the source keeps its previous IncludedSamples.
 			if (filter == 0) // Nothing Selected
 			{
-				PlaybackFilter = SampleTypes.AllDurationSampleTypes;
+				PlaybackFilter = SampleTypes.All;
 			}
 			else
 			{
@@ -422,7 +422,7 @@ namespace Syraro.Tasks
 			{
 				// Unselect
 				mSeekableSource.SmartSearchCancel();
-				PlaybackFilter = SampleTypes.AllDurationSampleTypes;
+				PlaybackFilter = SampleTypes.All;
 				mSeekableSource.IncludedSamples = PlaybackFilter;
 			}
 			else
@@ -431,7 +431,7 @@ namespace Syraro.Tasks
 				{
 					// Select
 					PlaybackFilter = SampleTypes.None;
-					mSeekableSource.IncludedSamples = SampleTypes.AllDurationSampleTypes;
+					mSeekableSource.IncludedSamples = SampleTypes.All;
 					SmartSearchInfo smart_search_info = mSeekableSource.SmartSearchInfo;
 					// Without saved search settings nothing is rerun; the boxes are still cleared.
 					if (smart_search_info != null)

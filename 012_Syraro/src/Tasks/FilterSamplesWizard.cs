@@ -110,7 +110,7 @@ namespace Syraro.Tasks
 								ISeekableCamera seekableStream = infoStream.Stream as ISeekableCamera;
 								// Counts add per stream, so two cameras with 3 and 5 alarm
 								// recordings show 8.
-								mFilterSamplesWizardSampleCount_All += seekableStream.SampleCountBySampleType(SampleTypes.AllDurationSampleTypes);
+								mFilterSamplesWizardSampleCount_All += seekableStream.SampleCountBySampleType(SampleTypes.All);
 								mFilterSamplesWizardSampleCount_Alarm += seekableStream.SampleCountBySampleType(SampleTypes.Alarm);
 								mFilterSamplesWizardSampleCount_Motion += seekableStream.SampleCountBySampleType(SampleTypes.Motion);
 								mFilterSamplesWizardSampleCount_MotionEvent += seekableStream.SampleCountBySampleType(SampleTypes.MotionEvent);

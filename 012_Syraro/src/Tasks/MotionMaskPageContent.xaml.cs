@@ -87,7 +87,7 @@ namespace Syraro.Tasks
                     return null;
 
                 return (from item in CurrentItem.StreamRenderInfos
-                        where item.Stream.Type == StreamType.VideoCapture
+                        where item.Stream.Type == StreamType.Video
                         select item).FirstOrDefault();
             }
         }

@@ -340,9 +340,9 @@ namespace Syraro.Tasks
 					IVideoOverlay videoOveray = streamRenderInfos[0].VideoOverlay;
 					// Only analog streams with a video overlay take part; all other items are
 					// skipped and add nothing to the ratio count.
-					if (videoOveray != null && streamRenderInfos[0].Stream.Type == StreamType.ANALOG)
+					if (videoOveray != null && streamRenderInfos[0].Stream.Type == StreamType.Video)
 					{
-						videoOveray.GetCurrentImage(aOverlay, ref bitImage, ref dRatio);
+						videoOveray.GetCurrentImage(aOverlay, out bitImage, out dRatio);
 
                         // Use GrandEye interface to get images
                         #region Get Images via GrandEye interface

@@ -326,9 +326,9 @@ namespace Syraro.Tasks
             if (dvr != null)
             {
 
-				if (dvr.UserRights.HasRight(dvr, UserRightList.ViewAlarms) ||
-				    dvr.UserRights.HasRight(dvr, UserRightList.ControlAlarms) ||
-				    dvr.UserRights.HasRight(dvr, UserRightList.ControlEvents))
+				if (dvr.UserRights.HasRight(dvr, UserRightList.AlarmActivity) ||
+				    dvr.UserRights.HasRight(dvr, UserRightList.AlarmClearer) ||
+				    dvr.UserRights.HasRight(dvr, UserRightList.EventViewer))
                 {
                     hasPermission = true;
                 }

@@ -101,7 +101,7 @@ namespace Syraro.Tasks {
 				IStreamRenderInfo sri = null;
 				foreach (RenderPanelItem rpi in RenderPanelItemList) {
 					foreach (StreamRenderInfo info in rpi.StreamRenderInfos) {
-						if (info.Source.Type == SourceType.SeekableVideoSource && info.Stream.Type == StreamType.Primary && info.Source == Search) {
+						if (info.Source.Type == SourceType.Search && info.Stream.Type == StreamType.Video && info.Source == Search) {
 							sri = info;
 						}
 					}

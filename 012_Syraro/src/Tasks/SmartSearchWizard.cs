@@ -105,7 +105,7 @@ namespace Syraro.Tasks {
 				IStreamRenderInfo sri = null;
 				foreach (RenderPanelItem rpi in renderPanelItemList) {
 					foreach (StreamRenderInfo info in rpi.StreamRenderInfos) {
-						if (info.Source.Type == SourceType.SeekableVideoSource && info.Source == searchDevice) {
+						if (info.Source.Type == SourceType.Search && info.Source == searchDevice) {
 							sri = info;
 						}
 					}
@@ -174,7 +174,7 @@ namespace Syraro.Tasks {
 
 				if (videoOverlay != null) {
 					// OR-ing the flag keeps the other overlay items that are already enabled.
-					videoOverlay.EnabledItems |= VideoOverlayItems.ViewSmartSearchResults;
+					videoOverlay.EnabledItems |= VideoOverlayItems.MotionMask;
 				}
 			}
 		}

@@ -235,7 +235,7 @@ namespace Syraro.Tasks.SystemSnapshot
                                                 }
                                                 else
                                                 {
-                                                    sri.VideoOverlay.GetCurrentImage( true, ref frame, ref aspectRatio );
+                                                    sri.VideoOverlay.GetCurrentImage( true, out frame, out aspectRatio );
                                                 }
 
                                                 // ResizeImage disposes the frame it is given and
@@ -286,7 +286,7 @@ namespace Syraro.Tasks.SystemSnapshot
                     
                                     sri.VideoOverlay.EnabledItems = VideoOverlayItems.EventGlow | 
                                                                     VideoOverlayItems.DateTime |
-                                                                    VideoOverlayItems.Motion |
+                                                                    VideoOverlayItems.MotionBlocks |
                                                                     VideoOverlayItems.ImageQuality |
                                                                     VideoOverlayItems.Pan |
                                                                     VideoOverlayItems.Tilt;

@@ -132,6 +132,15 @@ namespace ObraNia.Sources
         }
 
         /// <summary>
+        /// Copies <paramref name="count"/> items from <paramref name="index"/> on to the start of
+        /// <paramref name="array"/>.
+        /// </summary>
+        public void CopyTo(int index, T[] array, int count)
+        {
+            List.CopyTo(index, array, 0, count);
+        }
+
+        /// <summary>
         /// Returns a copy of this collection, of the same type, that refuses any change.
         /// </summary>
         public BaseCollection<T> ToReadonly()

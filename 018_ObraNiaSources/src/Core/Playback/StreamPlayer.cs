@@ -239,6 +239,59 @@ namespace ObraNia.Sources
 
         #endregion
 
+        #region Grandeye and Dragonfly (dewarping) cameras, through the graph player that draws them
+
+        private DShowPlayer CorePlayer
+        {
+            get
+            {
+                lock (_lock)
+                    return _graphPlayer as DShowPlayer;
+            }
+        }
+
+        public bool CorePlayerSupportsGE()
+        {
+            DShowPlayer player = CorePlayer;
+            return player != null && player.IsGrandeyeStream();
+        }
+
+        public bool CorePlayerSupportsDragonfly()
+        {
+            DShowPlayer player = CorePlayer;
+            return player != null && player.IsDragonflyStream();
+        }
+
+        /// <summary>
+        /// The graph player drawing a Grandeye stream, or null.
+        /// </summary>
+        public object GetCorePlayerGE()
+        {
+            return CorePlayerSupportsGE() ? CorePlayer : null;
+        }
+
+        /// <summary>
+        /// The graph player drawing a Dragonfly stream, or null.
+        /// </summary>
+        public object GetCorePlayerDragonfly()
+        {
+            return CorePlayerSupportsDragonfly() ? CorePlayer : null;
+        }
+
+        public DSGraphSupport.IIntegralGrandeyeSettings GetGrandeyeSettingsInterface()
+        {
+            DShowPlayer player = CorePlayer;
+            return player != null ? player.GetGrandeyeSettingsInterface() : null;
+        }
+
+        public DSGraphSupport.IIntegralDragonflySettings GetDragonflySettingsInterface()
+        {
+            DShowPlayer player = CorePlayer;
+            return player != null ? player.GetDragonflySettingsInterface() : null;
+        }
+
+        #endregion
+
         public void Dispose()
         {
             if (_disposed)

@@ -97,6 +97,21 @@ namespace ObraNia.Sources
         }
 
         /// <summary>
+        /// A new search, not yet performed, of the same input streams, time range and options: it
+        /// can be edited and run while this one keeps its results.
+        /// </summary>
+        public Search Clone()
+        {
+            Search clone = new Search();
+            clone._inputStreams.AddRange(_inputStreams);
+            clone._timeStart = _timeStart;
+            clone._timeEnd = _timeEnd;
+            clone._searchType = _searchType;
+            clone.ApplySourceTimeOffset = ApplySourceTimeOffset;
+            return clone;
+        }
+
+        /// <summary>
         /// Searches every input stream through its source's provider and waits for the results.
         /// </summary>
         public void PerformSearch()

@@ -68,6 +68,19 @@ namespace ObraNia.Sources
             return true;
         }
 
+        /// <summary>
+        /// Gets a named value, null when the entry has none.
+        /// </summary>
+        public string this[string key]
+        {
+            get
+            {
+                string value = null;
+                TryGetValue(key, ref value);
+                return value;
+            }
+        }
+
         public int CompareTo(DataTransactionItem other)
         {
             if (other == null)

@@ -165,7 +165,7 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
                                           where diagItem.DiagnosticInfo.IPAddress == system.IpAddress
                                           select system;
                 foreach (IIntegralSystem system in commonConnectStatus)
-                    system.ConnectionState = ConnectionState.Connecting;
+                    system.ConnectionState = ObraNia.Sources.ConnectionState.Connecting;
             }
         }
         #endregion
