@@ -14,7 +14,9 @@ namespace Client.Tests.Sources
         public static IEnumerable<object[]> AllLayouts()
         {
             return Enum.GetValues(typeof(LayoutFormat)).Cast<LayoutFormat>()
-                .Where(l => l != LayoutFormat.NotDefined)
+                // Auto is made a square grid by its group; GridofGrids and SingleWithPTZ, which 012
+                // only compares with, have no tiles of their own.
+                .Where(l => l != LayoutFormat.NotDefined && l != LayoutFormat.Auto && l != LayoutFormat.GridofGrids && l != LayoutFormat.SingleWithPTZ)
                 .Select(l => new object[] { l });
         }
 
@@ -78,6 +80,23 @@ namespace Client.Tests.Sources
             Rectangle[] odd = LayoutHelper.GetLayoutFormatBounds(LayoutFormat._2x2, new Rectangle(0, 0, 1001, 1001));
             Assert.Equal(500, odd[0].Width);
             Assert.Equal(500, odd[1].X);
+        }
+
+        // An Auto group (012's search set-up panel) shows the smallest square grid that holds every
+        // slot in use, and keeps Auto to grow as slots are filled.
+        [Fact]
+        public void AnAutoGroupShowsTheSmallestSquareGridThatHoldsItsSlots()
+        {
+            var group = new RenderGroup(LayoutFormat.Auto);
+            Assert.Equal(LayoutFormat._1x1, group.Layout);
+
+            for (int i = 0; i < 5; i++)
+                group.Items[i] = new RenderGroupItem();
+            Assert.Equal(LayoutFormat._3x3, group.Layout);
+
+            group.Items[9] = new RenderGroupItem();
+            Assert.Equal(LayoutFormat._4x4, group.Layout);
+            Assert.Equal(16, LayoutHelper.GetLayoutFormatPercentages(group.Layout).Length);
         }
 
         [Fact]

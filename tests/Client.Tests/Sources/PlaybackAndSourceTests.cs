@@ -250,6 +250,38 @@ namespace Client.Tests.Sources
             }
         }
 
+        // 012's ModifySearch edits a clone while the search it came from keeps playing its results.
+        [Fact]
+        public void AClonedSearchIsANewSearchOfTheSameStreamsAndRange()
+        {
+            var source = new TestSearchableSource();
+            using (var search = new Search())
+            {
+                search.InputStreams.Add(new TestCamera(source, "A", 1, T0, T0));
+                search.TimeStart = T0;
+                search.TimeEnd = T0.AddHours(1);
+                search.ApplySourceTimeOffset = true;
+                search.PerformSearch();
+
+                using (Search clone = search.Clone())
+                {
+                    Assert.Equal(search.InputStreams, clone.InputStreams);
+                    Assert.Equal(T0, clone.TimeStart);
+                    Assert.Equal(T0.AddHours(1), clone.TimeEnd);
+                    Assert.True(clone.ApplySourceTimeOffset);
+                    Assert.Empty(clone.OutputStreams);
+
+                    clone.InputStreams.Clear();
+                    clone.TimeEnd = T0.AddHours(2);
+                    clone.PerformSearch();
+
+                    Assert.Single(search.InputStreams);
+                    Assert.Equal(T0.AddHours(1), search.TimeEnd);
+                    Assert.Single(search.OutputStreams);
+                }
+            }
+        }
+
         [Fact]
         public void ASearchFailsWhenAProviderReportsAnError()
         {

@@ -94,6 +94,34 @@ namespace Client.Tests.Sources
             Assert.False(new RowMotionService(new ConnectedDSSystem(), camera, CameraRow("")).Save(new RViewMotionConfiguration(new Mask())));
         }
 
+        // The bandwidth settings 012's ConnectionManager hands to a system: in remote mode with
+        // restricted streams, a remote recorder lets only as many cameras open as the system allows.
+        [Fact]
+        public void ARemoteRecorderOpensNoMoreCamerasThanItsSystemAllows()
+        {
+            var system = new DVXSystem("10.1.2.3", 18790, "user", "password");
+            var recorder = (IRemoteSource)system.Recorders[0];
+            var camera = new TestCamera(null, "Cam", 1, DateTime.MinValue, DateTime.MinValue);
+            Assert.True(recorder.IsRemoteSource);
+
+            IRemoteSystem remote = system;
+            remote.RemoteModeEnabled = true;
+            remote.RestrictCameraStreams = true;
+            remote.MaxCameraStreams = 2;
+
+            Assert.True(recorder.AllowRemoteStream(camera));
+            Assert.True(recorder.AllowRemoteStream(camera));
+            Assert.False(recorder.AllowRemoteStream(camera));
+            Assert.Equal(2, remote.ActiveCameraStreams);
+
+            recorder.DecrementRemoteStream();
+            Assert.True(recorder.AllowRemoteStream(camera));
+
+            remote.RemoteModeEnabled = false;
+            Assert.True(recorder.AllowRemoteStream(camera));
+            Assert.Equal(2, remote.ActiveCameraStreams);
+        }
+
         [Fact]
         public void ADvxSystemHasOneRecorderAtItsOwnAddressAndPort()
         {
