@@ -107,5 +107,54 @@ namespace Client.Tests.Persistence
             Assert.Equal(new[] { "Bravo" }, SystemNames(doc));
             Assert.Equal("GMT", doc.DocumentElement["TimeFormat"].InnerText);
         }
+
+        // The settings sync (012's SyncTab and LocalCacheUpdater): one client's settings exported
+        // to a .cp file, imported by another into the sync file that its next load applies.
+        private string ExportFromAnotherClient()
+        {
+            File.Copy(Cache("other", ClientTimeFormat.GMT, "Alpha"), LocalCache.FileName, true);
+            string cp = Path.Combine(_dir, "CPSettings.cp");
+            CPSettingsFile.OpenFromLocalCache().ExportToCPFile(cp);
+            return cp;
+        }
+
+        private static void Import(string cp, string localCache, bool merge)
+        {
+            File.Copy(localCache, LocalCache.FileName, true);
+            CPSettingsFile imported = CPSettingsFile.OpenCP(cp);
+            imported.MergeXmlFile(LocalCache.FileName, merge);
+            imported.ExportToXmlFile(LocalCache.FileSyncPath);
+            LocalCache.Load();
+        }
+
+        [Fact]
+        public void AMergedSettingsImportKeepsTheLocalSystemsAndTakesTheImportedSettings()
+        {
+            string cp = ExportFromAnotherClient();
+
+            Import(cp, Cache("local", ClientTimeFormat.Local, "Charlie"), true);
+
+            Assert.Equal(new[] { "Alpha", "Charlie" }, LocalCache.Instance.Systems.Select(s => s.Name).OrderBy(n => n).ToArray());
+            Assert.Equal(ClientTimeFormat.GMT, LocalCache.Instance.TimeFormat);
+        }
+
+        [Fact]
+        public void AReplacingSettingsImportTakesTheImportedSystemsOnly()
+        {
+            string cp = ExportFromAnotherClient();
+
+            Import(cp, Cache("local", ClientTimeFormat.Local, "Charlie", "Delta"), false);
+
+            Assert.Equal(new[] { "Alpha" }, LocalCache.Instance.Systems.Select(s => s.Name).ToArray());
+        }
+
+        [Fact]
+        public void ASettingsFileWithoutSettingsIsRefused()
+        {
+            string cp = Path.Combine(_dir, "empty.cp");
+            File.WriteAllText(cp, string.Empty);
+
+            Assert.Throws<InvalidDataException>(() => CPSettingsFile.OpenCP(cp));
+        }
     }
 }
