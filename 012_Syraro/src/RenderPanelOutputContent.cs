@@ -690,7 +690,7 @@ namespace Syraro
         }
 
         /// <summary>
-        /// Showing resumes only stream-type sources. It restarts the tour only if this object
+        /// Showing resumes only live sources. It restarts the tour only if this object
         /// paused it, so a tour stopped elsewhere stays stopped.
         /// </summary>
         protected virtual void UpdateVisibility(bool isVisible)
@@ -703,7 +703,7 @@ namespace Syraro
                     {
                         foreach (IStreamRenderInfo renderInfo in renderPanelItem.StreamRenderInfos)
                         {
-                            // Bit test: the source's type flags include Stream.
+                            // Bit test: the source's type flags include Live.
                             if ((renderInfo.Source.Type & SourceType.Live) == SourceType.Live)
                                 renderInfo.IsPaused = false;
                         }

@@ -196,7 +196,7 @@ namespace Syraro.Tasks
                             int font_size = 0;
                             int fontSelect = 0;
                             string font_name = null;
-                            // The order of ref arguments follows this interface's parameter list
+                            // The order of out arguments follows this interface's parameter list
                             // and is not the same order used in OnExecute below; keep each call
                             // matched to its own local names.
                             dfSettings.GetDragonflyCurrentSettings(num, out vType, out lim, out rendTog, out rendOp, out neZoom, out neThresh, out weThresh, out show_name, out show_date, out show_time, out show_ms, out font_size, out fontSelect, out font_name);
@@ -321,7 +321,7 @@ namespace Syraro.Tasks
                     int font_size = 0;
                     int fontSelect = 0;
                     string font_name = null;
-                    // The fourth and seventh ref arguments here go to zoomTog and rendOp; the
+                    // The fourth and seventh out arguments here go to zoomTog and rendOp; the
                     // comparison and Set call below depend on this mapping.
                     dfSettings.GetDragonflyCurrentSettings(num, out vType, out lim, out rendTog, out zoomTog, out neZoom, out weThresh, out rendOp, out show_name, out show_date, out show_time, out show_ms, out font_size, out fontSelect, out font_name);
                     // A reported value of 2 is shown as 0, and then also differs from the original

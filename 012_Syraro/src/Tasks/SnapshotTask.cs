@@ -210,7 +210,7 @@ namespace Syraro.Tasks
                                     }
                                     else
                                     {
-                                        // The overlay call fills image and time through ref
+                                        // The overlay call fills image and time through out
                                         // arguments.
                                         renderInfo.VideoOverlay.GetCurrentImage(true, out image, out time);
                                     }
