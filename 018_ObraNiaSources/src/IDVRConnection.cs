@@ -53,6 +53,11 @@ namespace ObraNia.Sources
         Analytics = 0x80,
 
         /// <summary>
+        /// An alarm's stop. Not in the tree: the next free bit, to check against the recorder.
+        /// </summary>
+        Stop = 0x100,
+
+        /// <summary>
         /// Unknown use
         /// </summary>
         Unknown = 0x0400,
@@ -166,6 +171,19 @@ namespace ObraNia.Sources
         DranetiaEndura = 64,
         Local = 128,
         Search = 256,
+        DSeries = 512,
+        Rview = 1024,
+        Similator = 2048,
+        DX2000 = 4096,
+        Remote = 8192,
+        Supervisor = 16384,
+        DataVault = 32768,
+        ProtocolAccessServer = 65536,
+        Blackjack = 131072,
+        QuattroBlackjack = 262144,
+        GrandEye = 524288,
+        DvsNetwork = 1048576,
+        Client = 2097152,
     }
 
     /// <summary>
@@ -202,7 +220,14 @@ namespace ObraNia.Sources
         DisableErrorMonitor = 26,
         DisableEventMonitor = 27,
         DatabaseAdmin = 28,
-        PTZAdmin = 29
+        PTZAdmin = 29,
+        // Rights of the other servers 012 names; matched by these names (see DSSystem.GetUserRightString).
+        ViewAlerts = 30,
+        SURVEYOR_DASHBOARD = 31,
+        RetrieveBlackjackEvents = 32,
+        SubscribeBlackjackConfig = 33,
+        SubscribeRoles = 34,
+        PublicSettings = 35
     }
 
     /// <summary>

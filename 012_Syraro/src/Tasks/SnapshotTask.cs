@@ -210,9 +210,9 @@ namespace Syraro.Tasks
                                     }
                                     else
                                     {
-                                        // The overlay call fills image and time through ref
+                                        // The overlay call fills image and time through out
                                         // arguments.
-                                        renderInfo.VideoOverlay.GetCurrentImage(true, ref image, ref time);
+                                        renderInfo.VideoOverlay.GetCurrentImage(true, out image, out time);
                                     }
                                 }
                                 catch (Exception)
