@@ -29,7 +29,7 @@ namespace Syraro.Tasks
 			IContextManager inputCtx = ApplicationTaskHelpers.GetContextManager("CONTEXT_OUTPUT", application, specificContext);
 			if (inputCtx == null) return false;
 
-			RenderPanelItem[] panelItems = ApplicationTaskHelpers.GetSelectedItems<RenderPanelItem>(inputCtx);
+			RenderPanelItem[] panelItems = ApplicationTaskHelpers.GetSelectedItems<RenderPanelItem>(inputCtx).ToArray();
 
 			foreach (RenderPanelItem panelItem in panelItems)
 			{
@@ -65,7 +65,7 @@ namespace Syraro.Tasks
 
 			using (SearchResumer searchResumer = new SearchResumer(search))
 			{
-				RenderPanelItem[] items = ApplicationTaskHelpers.GetSelectedItems<RenderPanelItem>(inputCtx);
+				RenderPanelItem[] items = ApplicationTaskHelpers.GetSelectedItems<RenderPanelItem>(inputCtx).ToArray();
 
 				foreach (RenderPanelItem panelItem in items)
 				{

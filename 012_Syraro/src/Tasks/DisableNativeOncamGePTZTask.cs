@@ -64,7 +64,7 @@ namespace Syraro.Tasks
             IIntegralGrandeyeSettings settingsInterface = GrandeyeTaskHelper.GetGrandeyeSettingsInterface(mgr, ref settingsIndex);
             if (settingsInterface != null)
             {
-             settingsInterface.GetGrandeyeCurrentPtzAbsolute(settingsIndex, ref orgpan, ref orgtilt, ref orgzoom);
+             settingsInterface.GetGrandeyeCurrentPtzAbsolute(settingsIndex, out orgpan, out orgtilt, out orgzoom);
              settingsInterface.SetGrandeyeNativePTZmode(settingsIndex, 0);
              settingsInterface.SetGrandeyeCurrentPtzAbsolute(settingsIndex, orgpan, orgtilt, orgzoom);
             // Clearing the Tag lets tasks gated on a null Tag, such as

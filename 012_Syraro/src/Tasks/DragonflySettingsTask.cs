@@ -199,7 +199,7 @@ namespace Syraro.Tasks
                             // The order of ref arguments follows this interface's parameter list
                             // and is not the same order used in OnExecute below; keep each call
                             // matched to its own local names.
-                            dfSettings.GetDragonflyCurrentSettings(num, ref vType, ref lim, ref rendTog, ref rendOp, ref neZoom, ref neThresh, ref weThresh, ref show_name, ref show_date, ref show_time, ref show_ms, ref font_size, ref fontSelect, ref font_name);
+                            dfSettings.GetDragonflyCurrentSettings(num, out vType, out lim, out rendTog, out rendOp, out neZoom, out neThresh, out weThresh, out show_name, out show_date, out show_time, out show_ms, out font_size, out fontSelect, out font_name);
                             // View type and one threshold are copied from the player, not the
                             // cache, so they are never changed by this sync.
                             int tvType = vType;
@@ -323,7 +323,7 @@ namespace Syraro.Tasks
                     string font_name = null;
                     // The fourth and seventh ref arguments here go to zoomTog and rendOp; the
                     // comparison and Set call below depend on this mapping.
-                    dfSettings.GetDragonflyCurrentSettings(num, ref vType, ref lim, ref rendTog, ref zoomTog, ref neZoom, ref weThresh, ref rendOp, ref show_name, ref show_date, ref show_time, ref show_ms, ref font_size, ref fontSelect, ref font_name);
+                    dfSettings.GetDragonflyCurrentSettings(num, out vType, out lim, out rendTog, out zoomTog, out neZoom, out weThresh, out rendOp, out show_name, out show_date, out show_time, out show_ms, out font_size, out fontSelect, out font_name);
                     // A reported value of 2 is shown as 0, and then also differs from the original
                     // during the comparison below.
                     if (rendOp == 2)

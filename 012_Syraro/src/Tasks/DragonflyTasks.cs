@@ -66,7 +66,7 @@ namespace Syraro.Tasks
             IIntegralDragonflySettings settingsInterface = DragonflyTaskHelper.GetDragonflySettingsInterface(mgr, ref settingsIndex);
             if (settingsInterface != null)
             {
-             settingsInterface.GetDragonflyCurrentPtzAbsolute(settingsIndex, ref orgpan, ref orgtilt, ref orgzoom);
+             settingsInterface.GetDragonflyCurrentPtzAbsolute(settingsIndex, out orgpan, out orgtilt, out orgzoom);
              settingsInterface.SetDragonflyNativePTZmode(settingsIndex, 0);
              settingsInterface.SetDragonflyCurrentPtzAbsolute(settingsIndex, orgpan, orgtilt, orgzoom);
             // Clearing the Tag removes the marker that EnableNativeDragonflyPTZTask sets, so that

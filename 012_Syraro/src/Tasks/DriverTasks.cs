@@ -36,7 +36,7 @@ namespace Syraro.Tasks
                 return false;
 
             // If no output context, can't execute.
-            var outputMgr = ApplicationTaskHelpers.GetContextManager(ApplicationContext.CONTEXT_OUTPUT, application, specificContext);
+            var outputMgr = ApplicationTaskHelpers.GetContextManager(CONTEXT_OUTPUT, application, specificContext);
             if (outputMgr == null)
                 return false;
 
@@ -94,7 +94,7 @@ namespace Syraro.Tasks
         /// </summary>
         protected override void OnExecute(IntegralApplication application)
         {
-            var outputMgr = ApplicationTaskHelpers.GetContextManager(ApplicationContext.CONTEXT_OUTPUT, application, null);
+            var outputMgr = ApplicationTaskHelpers.GetContextManager(CONTEXT_OUTPUT, application, null);
             if (outputMgr == null)
                 return;
 

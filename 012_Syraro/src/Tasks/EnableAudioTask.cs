@@ -1,3 +1,4 @@
+using System.Linq;
 using System.ComponentModel;
 
 using ObraNia.Context;
@@ -27,7 +28,7 @@ namespace Syraro.Tasks
 			IContextManager inputCtx = ApplicationTaskHelpers.GetContextManager("CONTEXT_OUTPUT", application, specificContext);
 			if (inputCtx == null) return false;
 
-			RenderPanelItem[] panelItems = ApplicationTaskHelpers.GetSelectedItems<RenderPanelItem>(inputCtx);
+			RenderPanelItem[] panelItems = ApplicationTaskHelpers.GetSelectedItems<RenderPanelItem>(inputCtx).ToArray();
 
 			foreach (RenderPanelItem panelItem in panelItems)
 			{
@@ -47,7 +48,7 @@ namespace Syraro.Tasks
 			if (inputCtx == null)
 				return;
 
-			RenderPanelItem[] panelItems = ApplicationTaskHelpers.GetSelectedItems<RenderPanelItem>(inputCtx);
+			RenderPanelItem[] panelItems = ApplicationTaskHelpers.GetSelectedItems<RenderPanelItem>(inputCtx).ToArray();
 
 			foreach (RenderPanelItem panelItem in panelItems)
 			{

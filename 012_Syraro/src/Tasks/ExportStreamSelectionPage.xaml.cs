@@ -38,7 +38,7 @@ namespace Syraro.Tasks
 
             // The three limits start at 0 and are filled by reference for the chosen format; a
             // type whose limit stays at 0 gets no check boxes at all.
-            ClientCapabilities.GetMaxExportStreams(format, ref mMaxVideoStreams, ref mMaxAudioStreams, ref mMaxDataStreams);
+            ClientCapabilities.GetMaxExportStreams(format, out mMaxVideoStreams, out mMaxAudioStreams, out mMaxDataStreams);
             Information = string.Format(Properties.Resources.Export_SelectStreamsWithLimits, mMaxVideoStreams, mMaxAudioStreams, mMaxDataStreams);
 
             SelectedSearch = aSelectedSearch;

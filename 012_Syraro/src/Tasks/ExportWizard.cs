@@ -311,6 +311,16 @@ namespace Syraro.Tasks
             return null;
         }
 
+        /// <summary>
+        /// Reports an export that could not start: the error is shown and written to the log.
+        /// </summary>
+        private void OnWizardException(Exception ex)
+        {
+            ApplicationTaskHelpers.ShowErrorMessage(Properties.Resources.Export_Name, ex.Message);
+            if (EventLogger.DefaultLogger != null)
+                EventLogger.DefaultLogger.WriteEntry(ex);
+        }
+
         private void SetFilename(bool useTempName)
         {
 

@@ -107,7 +107,7 @@ namespace Syraro.Tasks
                     int PTZ_unWrappedCurr = 0;
                     // Current values are read first so that only settings the user actually
                     // changed are written back.
-                    grandeyeSettingsInterface.GetGrandeyeCurrentSettings(StreamNo, ref orientationCurr, ref viewTypeCurr, ref PTZ_downCurr, ref PTZ_unWrappedCurr);
+                    grandeyeSettingsInterface.GetGrandeyeCurrentSettings(StreamNo, out orientationCurr, out viewTypeCurr, out PTZ_downCurr, out PTZ_unWrappedCurr);
                     dlg.Orientation = orientationCurr;
                     dlg.ViewType = viewTypeCurr;
 

@@ -39,7 +39,7 @@ namespace Syraro.Tasks
         protected override bool CanExecute(IntegralApplication application, IContextManager specificContext)
         {
             // If no output context, can't execute.
-            var outputMgr = ApplicationTaskHelpers.GetContextManager(ApplicationContext.CONTEXT_OUTPUT, application, specificContext);
+            var outputMgr = ApplicationTaskHelpers.GetContextManager(CONTEXT_OUTPUT, application, specificContext);
             if (outputMgr == null)
                 return false;
 
@@ -77,7 +77,7 @@ namespace Syraro.Tasks
             IContextManager contextManager = null;
             if (application != null)
             {
-                if (!application.ContextManagers.TryGetValue(ApplicationContext.CONTEXT_OUTPUT, out contextManager))
+                if (!application.ContextManagers.TryGetValue(CONTEXT_OUTPUT, out contextManager))
                     return;
 
                 _application = application;

@@ -342,7 +342,7 @@ namespace Syraro.Tasks
 					// skipped and add nothing to the ratio count.
 					if (videoOveray != null && streamRenderInfos[0].Stream.Type == StreamType.ANALOG)
 					{
-						videoOveray.GetCurrentImage(aOverlay, ref bitImage, ref dRatio);
+						videoOveray.GetCurrentImage(aOverlay, out bitImage, out dRatio);
 
                         // Use GrandEye interface to get images
                         #region Get Images via GrandEye interface

@@ -606,7 +606,7 @@ namespace Syraro.Tasks
 
         static ICamera GetSelectedCamera()
         {
-            var selectedRenderPanels = ApplicationTaskHelpers.GetSelectedRenderPanelItems(App.IntegralApplication);
+            var selectedRenderPanels = ApplicationTaskHelpers.GetSelectedRenderPanelItems(App.IntegralApplication, null);
             // Only the first camera of the first selected render panel is used for thumbnails.
             // With no selection, or no cameras, nothing is shown.
             if (null == selectedRenderPanels || selectedRenderPanels.Length <= 0 || selectedRenderPanels[0].Streams.Cameras.Count <= 0)

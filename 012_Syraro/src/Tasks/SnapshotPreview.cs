@@ -361,7 +361,7 @@ namespace Syraro.Tasks
                 }
                 else
                 {
-                    if (sri.VideoOverlay != null) sri.VideoOverlay.GetCurrentImage(true, ref tempBitmap, ref tempDouble1);
+                    if (sri.VideoOverlay != null) sri.VideoOverlay.GetCurrentImage(true, out tempBitmap, out tempDouble1);
                 }
 
                 // The preview changes only if a frame was grabbed. The old image is disposed

@@ -212,7 +212,7 @@ namespace Syraro.Tasks
                                     {
                                         // The overlay call fills image and time through ref
                                         // arguments.
-                                        renderInfo.VideoOverlay.GetCurrentImage(true, ref image, ref time);
+                                        renderInfo.VideoOverlay.GetCurrentImage(true, out image, out time);
                                     }
                                 }
                                 catch (Exception)

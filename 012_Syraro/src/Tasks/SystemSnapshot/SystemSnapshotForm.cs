@@ -235,7 +235,7 @@ namespace Syraro.Tasks.SystemSnapshot
                                                 }
                                                 else
                                                 {
-                                                    sri.VideoOverlay.GetCurrentImage( true, ref frame, ref aspectRatio );
+                                                    sri.VideoOverlay.GetCurrentImage( true, out frame, out aspectRatio );
                                                 }
 
                                                 // ResizeImage disposes the frame it is given and
