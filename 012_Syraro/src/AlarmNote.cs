@@ -32,10 +32,10 @@ namespace Syraro
             _required = false;
         }
 
-        public AlarmNote(bool required)
+        public AlarmNote(bool isMassAcknowledged)
             : this()
         {
-            _required = required;
+            _required = isMassAcknowledged;
         }
 
         private void btnSaveNote_Click(object sender, EventArgs e)

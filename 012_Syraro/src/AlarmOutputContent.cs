@@ -413,7 +413,7 @@ namespace Syraro
                 {
                     // The search can be disposed before its completion fires, for example when
                     // another alarm is selected. That case is ignored.
-                    exc.Suppress();
+                    ErrorDebug.Suppress(exc);
                     return;
                 }
             }
@@ -1672,7 +1672,7 @@ namespace Syraro
                     {
                         IStreamRenderInfo info = renderInfo;
                         // Only streams with the video flag are unpaused.
-                        if ((info.Source.Type & StreamType.Video) == StreamType.Video)
+                        if ((info.Stream.Type & StreamType.Video) == StreamType.Video)
                         {
                             info.IsPaused = false;
                         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Specialized;
 using Integral.Common.Persistence;
 using ObraNia.Sources;
-using ObraNia.Sources.UI.Messaging;
 using Syraro.Alarms.Beeper;
 
 namespace Syraro.Alarms.Beeper

@@ -137,7 +137,7 @@ namespace Syraro.Alarms
 
 					RenderPanelOutputContent content = new RenderPanelOutputContent(renderPanel);
 					content.Text = Syraro.Properties.Resources.OutputTabTitle_Search;
-					content.Type = Navigation.PrimaryNavigationContextProvider.KEY_Search; 
+					content.Type = PrimaryNavigationContextProvider.KEY_Search; 
 					content.RenderGroup = newRenderGroup;
 
 					_application.OutputManager.SetOutput(content);

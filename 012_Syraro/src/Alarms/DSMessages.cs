@@ -12,7 +12,6 @@ namespace Syraro.Alarms
     using System.Windows.Controls;
 
     using ObraNia.Sources;
-    using ObraNia.Sources.UI.Messaging;
     using Integral.Common.Net;
     using Integral.Common.Persistence;
 
