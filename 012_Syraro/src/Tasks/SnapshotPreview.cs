@@ -95,7 +95,7 @@ namespace Syraro.Tasks
                 // The layout rectangle has the same width used for measuring, so the text wraps
                 // onto the same number of lines.
                 gr.DrawString(note, sysFont, Brushes.Black, new Rectangle(0, image.Height, image.Width, targetNoteImageHeight));
-                tmpImage.Save(pathToSave, ImageFormat.Png);
+                tmpImage.Save(pathToSave, System.Drawing.Imaging.ImageFormat.Png);
             }
         }
 

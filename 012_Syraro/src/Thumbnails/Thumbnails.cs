@@ -8,7 +8,6 @@ using static Integral.Rview.RViewInvoke;
 using Integral.Time;
 using ObraNia;
 using ObraNia.Sources;
-using IPCameraTest.Decoder;
 using Syraro.Properties;
 
 namespace Syraro.Thumbnails
@@ -90,7 +89,7 @@ namespace Syraro.Thumbnails
         private byte[] _cameraFilter = new byte[MAX_CAMS + 1];
         private int _connection = 0;
         private ICamera _camera = null;
-        private IPCameraTest.Decoder.IntegralCodec _codec = new IPCameraTest.Decoder.IntegralCodec();
+        private IntegralCodec _codec = new IntegralCodec();
 
         private DateTime _tempStartTime = DateTime.MinValue;
         private DateTime _tempEndTime = DateTime.MinValue;
@@ -407,7 +406,7 @@ namespace Syraro.Thumbnails
 
         private RetValue Connect()
         {
-            var retVal = RetValue.RV_ERROR;
+            var retVal = RetValue.RET_ERROR;
 
             if (!IsValid)
                 return retVal;
@@ -429,7 +428,7 @@ namespace Syraro.Thumbnails
 
         private RetValue Disconnect()
         {
-            var retVal = RetValue.RV_OK;
+            var retVal = RetValue.RET_SUCCESS;
 
             if (_connection != 0)
             {
@@ -445,7 +444,7 @@ namespace Syraro.Thumbnails
 
         private RetValue UpdateSearch(ref SEARCHRESULT accumResult)
         {
-            var retVal = RetValue.RV_ERROR;
+            var retVal = RetValue.RET_ERROR;
 
             if (!IsValid)
                 return retVal;
@@ -459,14 +458,14 @@ namespace Syraro.Thumbnails
 
             // Any earlier search on the connection is closed before a new one is created.
             RViewInvoke.RV_CloseSearch(_connection);
-            numResults = (int)RViewInvoke.RV_CreateSearch(_connection, SearchType.RV_SEARCH_MOTION, ref st, ref et, _cameraFilter);
+            numResults = (int)RViewInvoke.RV_CreateSearch(_connection, RViewInvoke.SearchType.SEARCHTYPE_MOTIONVIDEO, ref st, ref et, _cameraFilter);
 
             var crSearch = new SEARCHRESULT();
             for (uint i = 0; i < numResults; ++i)
             {
                 retVal = RViewInvoke.RV_GetSearchResults(_connection, i, ref crSearch);
 
-                if (retVal == RetValue.RV_OK)
+                if (retVal == RetValue.RET_SUCCESS)
                 {
                     if (crSearch.dwFrameCount > 0)
                     {
@@ -499,7 +498,7 @@ namespace Syraro.Thumbnails
             var crSearch = new SEARCHRESULT();
 
             var bGotIFrame = false;
-            var mSubtype = IPCameraTest.Decoder.MediaSubType.UnknownSubType;
+            var mSubtype = MediaSubType.UnknownSubType;
             var uiH264FrameOffset = 0;
             var uiH264FrameSize = 0;
 
@@ -517,14 +516,14 @@ namespace Syraro.Thumbnails
                 RetValue retVal = RViewInvoke.RV_GetFrameDynSize(_connection, (uint)crSearch.dwEntryIndex, (uint)entryIndex, 0, ref fi, fiBuf, null, ref bufSize);
                 // If the buffer is too small, the call reports the size it needs, the buffer is
                 // enlarged, and the same frame is read again.
-                if (retVal == RetValue.RV_ERROR && bufSize > bufCapacity)
+                if (retVal == RetValue.RET_ERROR && bufSize > bufCapacity)
                 {
                     bufCapacity = bufSize;
                     fiBuf = new byte[bufCapacity];
                 }
                 else
                 {
-                    if (retVal == RetValue.RV_ERROR)
+                    if (retVal == RetValue.RET_ERROR)
                         return null;
 
                     GetFrameInfo(fi, fiBuf, out mSubtype, out uiH264FrameOffset, out uiH264FrameSize, out bGotIFrame);
@@ -540,7 +539,7 @@ namespace Syraro.Thumbnails
 
             var frameStart = new SYSTEMTIME[crSearch.dwFrameCount];
             var size = (uint)(Marshal.SizeOf(typeof(SYSTEMTIME)) * frameStart.Length);
-            var didGetDate = RViewInvoke.RV_GetSearchResultDetails(_connection, (uint)crSearch.dwEntryIndex, ref frameStart[0], size) >= RetValue.RV_OK;
+            var didGetDate = RViewInvoke.RV_GetSearchResultDetails(_connection, (uint)crSearch.dwEntryIndex, ref frameStart[0], size) >= RetValue.RET_SUCCESS;
 
             var image = _codec.DecodeFrame(fiBuf, uiH264FrameOffset, uiH264FrameSize, mSubtype, new Size(fi.wWidth, fi.wHeight), ImageFormat.RGB24);
             if (image == null)
@@ -601,9 +600,9 @@ namespace Syraro.Thumbnails
         }
 
         private void GetFrameInfo(FRAMEINFO frameInfo, byte[] buffer,
-                                  out IPCameraTest.Decoder.MediaSubType subType, out int offset, out int length, out bool isIFrame)
+                                  out MediaSubType subType, out int offset, out int length, out bool isIFrame)
         {
-            subType = IPCameraTest.Decoder.MediaSubType.UnknownSubType;
+            subType = MediaSubType.UnknownSubType;
             offset = 0;
             length = 0;
             isIFrame = false;
@@ -613,7 +612,7 @@ namespace Syraro.Thumbnails
                 case (uint)FrameType.FRAMETYPE_M_JPEG:
                     offset = 0;
                     length = (int)frameInfo.dwFrameSize;
-                    subType = IPCameraTest.Decoder.MediaSubType.MediaSubType_MJPG;
+                    subType = MediaSubType.MediaSubType_MJPG;
                     isIFrame = true;
                     break;
 
@@ -622,19 +621,19 @@ namespace Syraro.Thumbnails
                     // For MPEG-4 and H.264, the buffer starts with a 16-byte header: the payload
                     // length is at byte 8, and two zero words at bytes 12 and 14 mark an I-frame.
                     length = BitConverter.ToInt32(buffer, 8);
-                    subType = IPCameraTest.Decoder.MediaSubType.MediaSubType_3IVX_MPEG4;
+                    subType = MediaSubType.MediaSubType_3IVX_MPEG4;
                     isIFrame = (BitConverter.ToUInt16(buffer, 12) == 0) && (BitConverter.ToUInt16(buffer, 14) == 0);
                     break;
 
                 // H.263 leaves isIFrame false, so GetImage keeps advancing frames.
                 case (uint)FrameType.FRAMETYPE_M_H263:
-                    subType = IPCameraTest.Decoder.MediaSubType.MediaSubType_INTEGRAL_DECODER_H263;
+                    subType = MediaSubType.MediaSubType_INTEGRAL_DECODER_H263;
                     break;
 
                 case (uint)FrameType.FRAMETYPE_M_H264:
                     offset = 16;
                     length = BitConverter.ToInt32(buffer, 8);
-                    subType = IPCameraTest.Decoder.MediaSubType.MediaSubType_INTEGRAL_DECODER_H264;
+                    subType = MediaSubType.MediaSubType_INTEGRAL_DECODER_H264;
                     isIFrame = (BitConverter.ToUInt16(buffer, 12) == 0) && (BitConverter.ToUInt16(buffer, 14) == 0);
                     break;
             }

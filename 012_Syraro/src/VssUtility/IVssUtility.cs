@@ -69,4 +69,46 @@ namespace Syraro.VssUtility
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Unknown = 20,
     }
+    
+    
+    [System.Runtime.Serialization.DataContractAttribute(Name="Credentials", Namespace="http://schemas.datacontract.org/2004/07/Dranetia.VssUtil")]
+    public partial class Credentials
+    {
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string Username { get; set; }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string EncryptedPassword { get; set; }
+    }
+    
+    
+    /// <summary>
+    /// The handles of the processes ExecuteBatch started on the server; no caller reads them.
+    /// </summary>
+    [System.Runtime.Serialization.DataContractAttribute(Name="ProcessInfo", Namespace="http://schemas.datacontract.org/2004/07/Dranetia.VssUtil")]
+    public partial class ProcessInfo
+    {
+    }
+    
+    
+    [System.Runtime.Serialization.DataContractAttribute(Name="ServiceInfo", Namespace="http://schemas.datacontract.org/2004/07/Dranetia.VssUtil")]
+    public partial class ServiceInfo
+    {
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public ServiceStatus Status { get; set; }
+    }
+    
+    
+    [System.Runtime.Serialization.DataContractAttribute(Name="Computer", Namespace="http://schemas.datacontract.org/2004/07/Dranetia.VssUtil")]
+    public partial class Computer
+    {
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string Hostname { get; set; }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string IP { get; set; }
+    }
 }

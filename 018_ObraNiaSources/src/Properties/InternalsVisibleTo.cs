@@ -2,3 +2,4 @@ using System.Runtime.CompilerServices;
 
 // The shared test project reaches the internal playback clock and base classes.
 [assembly: InternalsVisibleTo("Client.Tests")]
+[assembly: InternalsVisibleTo("Syraro")]

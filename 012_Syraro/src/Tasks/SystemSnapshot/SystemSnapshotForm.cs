@@ -161,7 +161,7 @@ namespace Syraro.Tasks.SystemSnapshot
                                                 // Path.GetTempFileName produced.
                                                 tempPath = Path.GetTempFileName();
                                                 _imagePaths.Add( tempPath );
-                                                tempImage.Save( tempPath, ImageFormat.Png );
+                                                tempImage.Save( tempPath, System.Drawing.Imaging.ImageFormat.Png );
                                                 tempImage.Dispose();
                                             }
                                             catch ( Exception ex )
@@ -252,7 +252,7 @@ namespace Syraro.Tasks.SystemSnapshot
                                                 // 296 puts captures in creation order.
                                                 tempPath = tempPath.Replace( Path.GetFileNameWithoutExtension( tempPath ), string.Format( "{0:000}", int.Parse( Thread.CurrentThread.Name ) ) );
                                                 _imagePaths.Add( tempPath );
-                                                frame.Save( tempPath, ImageFormat.Png );
+                                                frame.Save( tempPath, System.Drawing.Imaging.ImageFormat.Png );
                                                 frame.Dispose();
                                                 handled = true;
                                             }
@@ -733,7 +733,7 @@ namespace Syraro.Tasks.SystemSnapshot
                 // The stitched file keeps a .tmp name. SaveSystemSnapshot renames it to .png when
                 // moving it.
                 string tempFilePath = Path.GetTempFileName();
-                ret.Save( tempFilePath, ImageFormat.Png );
+                ret.Save( tempFilePath, System.Drawing.Imaging.ImageFormat.Png );
 
                 return tempFilePath;
             }

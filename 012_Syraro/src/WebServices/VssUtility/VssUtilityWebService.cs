@@ -261,7 +261,7 @@ namespace Syraro.WebServices.VssUtility
             bool isSuccess = false;
 
             Credentials credentials = new Credentials();
-            credentials.EncryptedPassword = Crypto.Encrypt(password, Crypto.PASSWORD);
+            credentials.EncryptedPassword = Dranetia.DSReports.Crypto.Encrypt(password, Dranetia.DSReports.Crypto.PASSWORD);
             credentials.Username = username;
 
             try

@@ -130,10 +130,10 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
                                   where serviceInfo.Status != VssUtility.ServiceStatus.Running
                                   select serviceInfo;
 
-            // Any of these counts as a failure: the server is not Online, a service is not
+            // Any of these counts as a failure: the server is not OK, a service is not
             // Running, or no services were reported at all. An empty service map is never treated
             // as success.
-            if (diagItem.DiagnosticInfo.SvrStatus != DiagnosticInfo.ServerStatus.Online ||
+            if (diagItem.DiagnosticInfo.SvrStatus != DiagnosticInfo.ServerStatus.OK ||
                 stoppedServices.Count() > 0 ||
                 diagItem.DiagnosticInfo.DiagServiceInfo.Count == 0)
             {
@@ -165,7 +165,7 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
                                           where diagItem.DiagnosticInfo.IPAddress == system.IpAddress
                                           select system;
                 foreach (IIntegralSystem system in commonConnectStatus)
-                    system.ConnectionState = ConnectionState.Connecting;
+                    system.ConnectionState = ObraNia.Sources.ConnectionState.Connecting;
             }
         }
         #endregion
