@@ -609,14 +609,14 @@ namespace Syraro.Thumbnails
 
             switch (frameInfo.dwFrameType)
             {
-                case (uint)FrameType.FRAMETYPE_M_JPEG:
+                case (uint)RVFrameTypes.FRAMETYPE_M_JPEG:
                     offset = 0;
                     length = (int)frameInfo.dwFrameSize;
                     subType = MediaSubType.MediaSubType_MJPG;
                     isIFrame = true;
                     break;
 
-                case (uint)FrameType.FRAMETYPE_M_MPEG_4:
+                case (uint)RVFrameTypes.FRAMETYPE_M_MPEG_4:
                     offset = 16;
                     // For MPEG-4 and H.264, the buffer starts with a 16-byte header: the payload
                     // length is at byte 8, and two zero words at bytes 12 and 14 mark an I-frame.
@@ -626,11 +626,11 @@ namespace Syraro.Thumbnails
                     break;
 
                 // H.263 leaves isIFrame false, so GetImage keeps advancing frames.
-                case (uint)FrameType.FRAMETYPE_M_H263:
+                case (uint)RVFrameTypes.FRAMETYPE_M_H263:
                     subType = MediaSubType.MediaSubType_INTEGRAL_DECODER_H263;
                     break;
 
-                case (uint)FrameType.FRAMETYPE_M_H264:
+                case (uint)RVFrameTypes.FRAMETYPE_M_H264:
                     offset = 16;
                     length = BitConverter.ToInt32(buffer, 8);
                     subType = MediaSubType.MediaSubType_INTEGRAL_DECODER_H264;
