@@ -286,7 +286,7 @@ namespace Syraro.Tasks.SystemSnapshot
                     
                                     sri.VideoOverlay.EnabledItems = VideoOverlayItems.EventGlow | 
                                                                     VideoOverlayItems.DateTime |
-                                                                    VideoOverlayItems.Motion |
+                                                                    VideoOverlayItems.MotionBlocks |
                                                                     VideoOverlayItems.ImageQuality |
                                                                     VideoOverlayItems.Pan |
                                                                     VideoOverlayItems.Tilt;
