@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -55,7 +56,7 @@ namespace Syraro.Alarms.Searcher
                 _system.Items.Add(system);
             _system.DisplayMemberPath = "Name";
             _system.SelectionChanged += (s, e) => LoadKinds();
-            _search.Click += (s, e) => Search(0);
+            _search.Click += (s, e) => Search(null);
             _previous.Click += (s, e) => Search(_filter.ResultsOffset - _filter.MaxResults);
             _next.Click += (s, e) => Search(_filter.ResultsOffset + _filter.MaxResults);
             _compiler.MoreResultsAvailable += (s, e) => _moreResults = true;
@@ -115,23 +116,32 @@ namespace Syraro.Alarms.Searcher
             IIntegralSystem system = _system.SelectedItem as IIntegralSystem;
             if (system == null)
                 return;
+            // A database that can't be reached lists no zones.
+            DataSet zones;
             using (clsMyConnection connection = new clsMyConnection(system.UseWindowsAuth) { UserName = system.Username, Password = system.Password, ServerIP = system.IpAddress })
             {
-                DataSet zones = connection.GetDataSetFromSQL("SELECT ZoneId, ZoneName FROM ZoneAssignment ORDER BY ZoneName");
-                if (zones == null || zones.Tables.Count == 0)
+                try
+                {
+                    zones = connection.GetDataSetFromSQL("SELECT ZoneId, ZoneName FROM ZoneAssignment ORDER BY ZoneName");
+                }
+                catch (SqlException)
+                {
                     return;
-                foreach (DataRow row in zones.Tables[0].Rows)
-                    _kind.Items.Add(new KindChoice { Text = "Zone: " + Convert.ToString(row["ZoneName"]).Trim(), Kind = AlarmFilter.Kind.Zone, ZoneId = Convert.ToInt32(row["ZoneId"]) });
+                }
             }
+            if (zones == null || zones.Tables.Count == 0)
+                return;
+            foreach (DataRow row in zones.Tables[0].Rows)
+                _kind.Items.Add(new KindChoice { Text = "Zone: " + Convert.ToString(row["ZoneName"]).Trim(), Kind = AlarmFilter.Kind.Zone, ZoneId = Convert.ToInt32(row["ZoneId"]) });
         }
 
         /// <summary>
-        /// Asks for the page of matches starting at offset: the time range and kind come from the
-        /// controls for a new search (offset 0), the last search's filter is paged otherwise.
+        /// Asks for the page of matches starting at offset: a new search (no offset) takes the
+        /// time range and kind from the controls, a page of the last search keeps its filter.
         /// </summary>
-        private void Search(int offset)
+        private void Search(int? offset)
         {
-            if (offset == 0 || _filter == null)
+            if (offset == null)
             {
                 KindChoice kind = _kind.SelectedItem as KindChoice;
                 _searchedSystem = _system.SelectedItem as IIntegralSystem;
@@ -155,7 +165,7 @@ namespace Syraro.Alarms.Searcher
             {
                 _filter = _filter.Copy();
             }
-            _filter.ResultsOffset = offset;
+            _filter.ResultsOffset = offset ?? 0;
             _moreResults = false;
             _search.IsEnabled = _previous.IsEnabled = _next.IsEnabled = false;
             _status.Text = string.Empty;
