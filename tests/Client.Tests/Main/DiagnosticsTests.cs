@@ -80,6 +80,9 @@ namespace Client.Tests.Main
             // the proxy is where it stops.
             QueryStatus answeringStatus = results.Find(s => s.System == answering);
             Assert.StartsWith(Syraro.Properties.Resources.Diagnostic_ProxyFailed, answeringStatus.Info);
+            // A check that stops with an error leaves the status Unknown, which does not mark the
+            // system unreachable.
+            Assert.False(answering.IsUnreachable);
         }
     }
 }
