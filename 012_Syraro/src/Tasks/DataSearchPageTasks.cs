@@ -11,8 +11,11 @@ namespace Syraro.Tasks
     /// </summary>
     abstract class DataSearchPageTaskBase : ApplicationTaskBase
     {
-        protected DataSearchPageTaskBase(string name, string description, string image)
+        private readonly bool _towardsEnd;
+
+        protected DataSearchPageTaskBase(bool towardsEnd, string name, string description, string image)
         {
+            _towardsEnd = towardsEnd;
             Name = name;
             Category = Resources.Category_Data;
             Description = description;
@@ -33,9 +36,13 @@ namespace Syraro.Tasks
         }
 
         /// <summary>
-        /// Whether the page this task goes to exists.
+        /// Whether the page this task goes to exists: one after the current one towards the end,
+        /// one before it towards the start.
         /// </summary>
-        protected abstract bool CanMove(IDataSearchResult result);
+        private bool CanMove(IDataSearchResult result)
+        {
+            return _towardsEnd ? result.PageNumber < result.PageCount - 1 : result.PageNumber > 0;
+        }
 
         protected abstract void Move(IDataSearchResult result);
 
@@ -48,13 +55,8 @@ namespace Syraro.Tasks
     class DataSearchPageFirstTask : DataSearchPageTaskBase
     {
         public DataSearchPageFirstTask()
-            : base(Resources.DataSearchPageFirst_Name, Resources.DataSearchPageFirst_Description, "DataSearchPageFirst_Image.png")
+            : base(false, Resources.DataSearchPageFirst_Name, Resources.DataSearchPageFirst_Description, "DataSearchPageFirst_Image.png")
         {
-        }
-
-        protected override bool CanMove(IDataSearchResult result)
-        {
-            return result.PageNumber > 0;
         }
 
         protected override void Move(IDataSearchResult result)
@@ -66,13 +68,8 @@ namespace Syraro.Tasks
     class DataSearchPagePreviousTask : DataSearchPageTaskBase
     {
         public DataSearchPagePreviousTask()
-            : base(Resources.DataSearchPagePrevious_Name, Resources.DataSearchPagePrevious_Description, "DataSearchPagePrevious_Image.png")
+            : base(false, Resources.DataSearchPagePrevious_Name, Resources.DataSearchPagePrevious_Description, "DataSearchPagePrevious_Image.png")
         {
-        }
-
-        protected override bool CanMove(IDataSearchResult result)
-        {
-            return result.PageNumber > 0;
         }
 
         protected override void Move(IDataSearchResult result)
@@ -84,13 +81,8 @@ namespace Syraro.Tasks
     class DataSearchPageNextTask : DataSearchPageTaskBase
     {
         public DataSearchPageNextTask()
-            : base(Resources.DataSearchPageNext_Name, Resources.DataSearchPageNext_Description, "DataSearchPageNext_Image.png")
+            : base(true, Resources.DataSearchPageNext_Name, Resources.DataSearchPageNext_Description, "DataSearchPageNext_Image.png")
         {
-        }
-
-        protected override bool CanMove(IDataSearchResult result)
-        {
-            return result.PageNumber < result.PageCount - 1;
         }
 
         protected override void Move(IDataSearchResult result)
@@ -102,13 +94,8 @@ namespace Syraro.Tasks
     class DataSearchPageLastTask : DataSearchPageTaskBase
     {
         public DataSearchPageLastTask()
-            : base(Resources.DataSearchPageLast_Name, Resources.DataSearchPageLast_Description, "DataSearchPageLast_Image.png")
+            : base(true, Resources.DataSearchPageLast_Name, Resources.DataSearchPageLast_Description, "DataSearchPageLast_Image.png")
         {
-        }
-
-        protected override bool CanMove(IDataSearchResult result)
-        {
-            return result.PageNumber < result.PageCount - 1;
         }
 
         protected override void Move(IDataSearchResult result)
