@@ -159,8 +159,7 @@ namespace Syraro.Tasks
             _favorite = AddCheck(Properties.Resources.SystemList_Favorite, _system.Favorite, (s, on) => s.Favorite = on);
             _alarmPopup = AddCheck(Properties.Resources.SystemList_AlarmPopup, _system.AlarmPopup, (s, on) => s.AlarmPopup = on);
 
-            // An address other than the name (an edited system's) is the user's own.
-            _hostEdited = !string.IsNullOrEmpty(_system.IpAddress) && !string.Equals(_system.IpAddress, _system.Name);
+            _hostEdited = false;
             _loading = false;
         }
 

@@ -1,8 +1,6 @@
 using ObraNia.Context;
 using ObraNia.Sources;
 using ObraNia.Sources.UI;
-using ObraNia.Sources.Context;
-using Integral.Common.Persistence;
 using Syraro.Properties;
 
 namespace Syraro.Tasks
@@ -72,9 +70,6 @@ namespace Syraro.Tasks
         /// </summary>
         private static RenderGroup GenerateLiveGroup(object contextObject)
         {
-            if (contextObject is Tour || contextObject is AnalogOutputItem || contextObject is string)
-                return null;
-
             RenderGroup group = RenderGroupHelper.GenerateRenderGroup(contextObject);
             if (group == null || group.Items.Count == 0)
                 return null;
