@@ -1,0 +1,51 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using Syraro;
+using Xunit;
+
+namespace Client.Tests.Main
+{
+    // The note asked for when an alarm is cleared (AlarmNote): Save takes the trimmed note once one
+    // is typed that is not the generic description; Cancel leaves no note.
+    public class AlarmNoteTests
+    {
+        private static T Part<T>(AlarmNote window, string field)
+        {
+            return (T)typeof(AlarmNote).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
+        }
+
+        [Fact]
+        public void SaveTakesATypedNoteTrimmedAndCancelLeavesNone()
+        {
+            using (AlarmNote window = new AlarmNote(isMassAcknowledged: true))
+            {
+                TextBox note = Part<TextBox>(window, "txtAlarmNote");
+                Button save = Part<Button>(window, "btnSaveNote");
+                window.Show();
+
+                Assert.False(save.Enabled);
+                note.Text = "   ";
+                Assert.False(save.Enabled);
+                note.Text = " Generic Alarm Description... ";
+                Assert.False(save.Enabled);
+                note.Text = "  Door forced, guard sent ";
+                Assert.True(save.Enabled);
+
+                save.PerformClick();
+                Assert.Equal("Door forced, guard sent", window.SavedAlarmNote);
+                Assert.False(window.Visible);
+            }
+
+            using (AlarmNote window = new AlarmNote())
+            {
+                window.Show();
+                Part<TextBox>(window, "txtAlarmNote").Text = "Door forced";
+                Part<Button>(window, "btnCancelNote").PerformClick();
+
+                Assert.Equal(string.Empty, window.SavedAlarmNote);
+                Assert.False(window.Visible);
+            }
+        }
+    }
+}
