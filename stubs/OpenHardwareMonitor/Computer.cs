@@ -38,6 +38,10 @@ namespace OpenHardwareMonitor.Hardware
                 string nameFile = Path.Combine(dir, "name");
                 if (!File.Exists(nameFile)) continue;
                 HardwareType type = HwmonHardware.Classify(File.ReadAllText(nameFile).Trim());
+                // A chip of no known kind is a board sensor only if it reads a temperature (a
+                // battery, say, reads only its voltage).
+                if (type == HardwareType.Mainboard && Directory.GetFiles(dir, "temp*_input").Length == 0)
+                    continue;
                 if (IsEnabled(type))
                     Add(new HwmonHardware(dir, type));
             }

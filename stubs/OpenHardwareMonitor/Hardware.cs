@@ -42,7 +42,8 @@ namespace OpenHardwareMonitor.Hardware
 
         /// <summary>
         /// Sorts an hwmon device by the driver name in its "name" file; a name not known as a CPU,
-        /// GPU or drive is taken for a board sensor chip (super I/O, ACPI thermal zone).
+        /// GPU or drive is taken for a board sensor chip (super I/O, ACPI thermal zone) when it
+        /// has a temperature input (Computer.Open leaves out the others).
         /// </summary>
         public static HardwareType Classify(string name)
         {

@@ -13,7 +13,8 @@ namespace Client.Tests.SystemInfo
     {
         /// <summary>
         /// The monitor in a child process that sees its own /sys/class/hwmon (a private mount
-        /// namespace, so the test runs as root): a CPU chip and a board chip with known readings.
+        /// namespace, so the test runs as root): a CPU chip and a board chip with known readings,
+        /// and a battery that reads only a voltage, made last so that it is listed first.
         /// </summary>
         [Fact]
         public void MotherboardMonitor_ReadsTheCpuAndBoardTemperatures()
@@ -27,12 +28,14 @@ namespace Client.Tests.SystemInfo
                     "class M { static void Main() { var m = Integral.Common.SystemMonitor.SystemMonitorManager.MotherboardMonitor;"
                     + " System.Console.Write(m.CPUTemp + \" \" + m.MotherboardTemp); } }");
                 Run(dir, "mcs", "-out:monitor.exe -lib:\"" + bin + "\" -r:Integral.Common.SystemMonitor.dll -r:Integral.Common.SystemInfo.dll monitor.cs");
-                string hwmon = "mount -t tmpfs none /sys/class && cd /sys/class && mkdir -p hwmon/hwmon0 hwmon/hwmon1"
+                string hwmon = "mount -t tmpfs none /sys/class && cd /sys/class && mkdir -p hwmon/hwmon0 hwmon/hwmon1 hwmon/hwmon2"
                     + " && echo coretemp > hwmon/hwmon0/name && echo 45000 > hwmon/hwmon0/temp1_input && echo 50800 > hwmon/hwmon0/temp2_input"
                     + " && echo nct6775 > hwmon/hwmon1/name && echo 35000 > hwmon/hwmon1/temp1_input"
+                    + " && echo BAT0 > hwmon/hwmon2/name && echo 12600 > hwmon/hwmon2/in0_input"
                     + " && MONO_PATH='" + bin + "' exec mono '" + Path.Combine(dir, "monitor.exe") + "'";
 
-                // The CPU's two readings average 47.9, cut to 47; the board chip reads 35.
+                // The CPU's two readings average 47.9, cut to 47; the board chip reads 35 (the
+                // battery is no board sensor).
                 Assert.Equal("47 35", Run(dir, "unshare", "-m sh -c \"" + hwmon + "\""));
             }
             finally
