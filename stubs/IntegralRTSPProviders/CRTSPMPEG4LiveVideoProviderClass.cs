@@ -1,8 +1,7 @@
 // Stands in for CRTSPMPEG4LiveVideoProviderClass, the coclass of the product's native RTP receiver
 // (IntegralRTSPProviders). A plain stand-in: a receiver of video from a device is not rebuilt. It
-// keeps the stream it is given, opens no socket and receives nothing, so GetSample never has a
-// sample: it answers that the video is pending while started and that the source is unavailable
-// otherwise.
+// keeps the stream it is given, opens no socket and receives nothing: the device can't be reached,
+// so GetSample reports the source as unavailable, started or not.
 using System;
 using DSGraphSupport;
 using IntegralBaseSampleProvider;
@@ -12,7 +11,6 @@ namespace IntegralRTSPProviders
     public class CRTSPMPEG4LiveVideoProviderClass : CRTSPMPEG4LiveVideoProvider
     {
         string _url;
-        bool _started;
 
         public virtual void SetRTSPPortNumbers(uint rtpPort, uint port2, uint port3, uint port4)
         {
@@ -32,12 +30,12 @@ namespace IntegralRTSPProviders
 
         public virtual void Start()
         {
-            _started = true;
+            // Nothing is received, so no receiving is started.
         }
 
         public virtual void Stop()
         {
-            _started = false;
+            // Nothing is received, so there is no receiving to stop.
         }
 
         public virtual DSGSReturnCodes GetSample(int sampleNumber, int ptrSampleBuffer, int sampleBufferSize, out int pBytesWrittenToSampleBuffer, out int pExtraDataOffset, out int pMediaTypeChanged, ref long pSampleTime)
@@ -45,7 +43,7 @@ namespace IntegralRTSPProviders
             pBytesWrittenToSampleBuffer = 0;
             pExtraDataOffset = -1;
             pMediaTypeChanged = 0;
-            return _started ? DSGSReturnCodes.DSGSProviderPendingVideo : DSGSReturnCodes.DSGSProviderSourceUnavailable;
+            return DSGSReturnCodes.DSGSProviderSourceUnavailable;
         }
 
         public virtual void GetSampleInfo(out int width, out int height, out int value3, out int value4)
