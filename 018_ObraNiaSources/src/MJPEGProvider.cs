@@ -1079,7 +1079,7 @@ namespace ObraNia.Sources
         private bool IsSearchProvider(SampleProviderCapabilities capabilities)
         {
             // True only when the stream-search capability bit is set.
-            return ((capabilities & SampleProviderCapabilities.Capability_Search) == SampleProviderCapabilities.Capability_Search);
+            return ((capabilities & SampleProviderCapabilities.PROVIDER_CAPS_STREAMSEARCH) == SampleProviderCapabilities.PROVIDER_CAPS_STREAMSEARCH);
         }
         
         private int GetFirstIFrame(IIntegralSampleProvider2 provider, ref long time)

@@ -471,7 +471,7 @@ namespace ObraNia.Sources
                 
                 if (provider != null)
                 {
-                    SampleProviderCapabilities caps = SampleProviderCapabilities.None;
+                    SampleProviderCapabilities caps = SampleProviderCapabilities.SPC_NONE;
                     provider.GetSampleProviderCapabilities(out caps);
 
                     if ((caps & SampleProviderCapabilities.SPC_TIME_PROVIDER) != SampleProviderCapabilities.SPC_TIME_PROVIDER)

@@ -39,7 +39,13 @@ namespace IntegralBaseSampleProvider
     public enum SampleProviderCapabilities
     {
         None = 0,
+        /// <summary>None, as the live and clip providers and WpfStreamPlayer name it.</summary>
+        SPC_NONE = None,
+        DSGS_SPC_NONE = None,
+        DSGS_CAPS_NONE = None,
         Capability_Search = 1,
+        /// <summary>Capability_Search, as MJPEGProvider names it.</summary>
+        PROVIDER_CAPS_STREAMSEARCH = Capability_Search,
         SPC_TRICKPLAYSTANDARD = 2,
         SPC_LIVE = 4,
         /// <summary>The provider gives its samples in time order, accurate to the graph's clock.</summary>

@@ -350,7 +350,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
 
         public void GetSampleProviderCapabilities(out IntegralBaseSampleProvider.SampleProviderCapabilities pCapabilities)
         {
-            pCapabilities = IntegralBaseSampleProvider.SampleProviderCapabilities.None;
+            pCapabilities = IntegralBaseSampleProvider.SampleProviderCapabilities.DSGS_CAPS_NONE;
         }
 
         /// <exception cref="System.NotImplementedException"></exception>

@@ -352,7 +352,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
 
         void IIntegralSampleProvider2.GetSampleProviderCapabilities(out SampleProviderCapabilities pCapabilities)
         {
-            pCapabilities = SampleProviderCapabilities.None;
+            pCapabilities = SampleProviderCapabilities.DSGS_SPC_NONE;
         }
 
         string IIntegralSampleProvider2.GetStreamName()
