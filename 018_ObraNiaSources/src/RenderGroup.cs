@@ -310,25 +310,6 @@ namespace ObraNia.Sources {
         /// Returns null, not an empty group, when the input has no streams. Anything past 36
         /// streams is ignored.
         /// </summary>
-        /// <summary>
-        /// The smallest square grid that fits: 1 gives 1x1, 2 to 4 give 2x2, 5 to 9 give 3x3, and so
-        /// on; e.g. 10 streams give 4x4; more than 25 give 6x6.
-        /// </summary>
-        private static LayoutFormat SquareGridFor(int count) {
-            if (count <= 1) {
-                return LayoutFormat._1x1;
-            } else if (count <= 4) {
-                return LayoutFormat._2x2;
-            } else if (count <= 9) {
-                return LayoutFormat._3x3;
-            } else if (count <= 16) {
-                return LayoutFormat._4x4;
-            } else if (count <= 25) {
-                return LayoutFormat._5x5;
-            }
-            return LayoutFormat._6x6;
-        }
-
         public static RenderGroup FromStreams(IEnumerable<IStream> streams) {
             if (streams == null) {
                 throw new ArgumentNullException("streams");
@@ -382,6 +363,25 @@ namespace ObraNia.Sources {
             }
 
             return renderGroup;
+        }
+
+        /// <summary>
+        /// The smallest square grid that fits: 1 gives 1x1, 2 to 4 give 2x2, 5 to 9 give 3x3, and so
+        /// on; e.g. 10 streams give 4x4; more than 25 give 6x6.
+        /// </summary>
+        private static LayoutFormat SquareGridFor(int count) {
+            if (count <= 1) {
+                return LayoutFormat._1x1;
+            } else if (count <= 4) {
+                return LayoutFormat._2x2;
+            } else if (count <= 9) {
+                return LayoutFormat._3x3;
+            } else if (count <= 16) {
+                return LayoutFormat._4x4;
+            } else if (count <= 25) {
+                return LayoutFormat._5x5;
+            }
+            return LayoutFormat._6x6;
         }
 
         public static RenderGroup FromStream(IStream stream) {
