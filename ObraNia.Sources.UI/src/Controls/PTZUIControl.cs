@@ -102,7 +102,7 @@ namespace ObraNia.Sources.UI
         /// <summary>
         /// Moves the camera (None stops it); a repeat of the current move is not sent again.
         /// </summary>
-        private protected void Move(PtzDirection direction, int panSpeed, int tiltSpeed)
+        internal void Move(PtzDirection direction, int panSpeed, int tiltSpeed)
         {
             IPTZControl ptz = Ptz;
             if (ptz == null || (direction == _moving && panSpeed == _panSpeed && tiltSpeed == _tiltSpeed))
@@ -127,7 +127,7 @@ namespace ObraNia.Sources.UI
         /// <summary>
         /// Zooms in (1), out (-1) or stops zooming (0).
         /// </summary>
-        private protected void Zoom(int direction)
+        internal void Zoom(int direction)
         {
             IPTZControl ptz = Ptz;
             _zoomStop.Stop();
