@@ -63,11 +63,11 @@ namespace Integral.Common.Persistence
 
         /// <summary>
         /// Writes the settings as a cache file (e.g. <see cref="LocalCache.FileSyncPath"/>, which
-        /// the next load applies).
+        /// the next load applies); a ".cp" file holds that XML as it is.
         /// </summary>
         public void ExportToXmlFile(string path)
         {
-            File.WriteAllText(path, _xml);
+            ExportToCPFile(path);
         }
     }
 }
