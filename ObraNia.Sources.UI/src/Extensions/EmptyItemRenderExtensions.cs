@@ -40,7 +40,7 @@ namespace ObraNia.Sources.UI
         public override void RenderRange(RenderPanelItem[] items)
         {
             foreach (RenderPanelItem item in items)
-                item.Text = "Drag a camera here";
+                item.Text = Properties.Resources.DragCameraHere;
             OnRenderProgress(100);
         }
     }

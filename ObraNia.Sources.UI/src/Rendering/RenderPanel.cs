@@ -316,7 +316,7 @@ namespace ObraNia.Sources.UI
             item.Streams = streams;
             if (possibility == null || possibility.RenderProvider == null)
             {
-                item.Text = streams.Count > 0 ? "This panel cannot show " + string.Join(", ", streams.Select(s => s.Name)) : string.Empty;
+                item.Text = streams.Count > 0 ? string.Format(Properties.Resources.CannotShowStreams, string.Join(", ", streams.Select(s => s.Name))) : string.Empty;
                 return false;
             }
             item.RenderExtension = possibility.RenderProvider;

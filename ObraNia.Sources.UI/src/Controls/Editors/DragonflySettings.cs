@@ -15,20 +15,20 @@ namespace ObraNia.Sources.UI.Controls.DragonflySettingEditor
         public DragonflySettings()
         {
             SettingsTable table = new SettingsTable();
-            _viewType = table.AddNumber("View type");
-            _ptzLimit = table.AddNumber("PTZ limit");
-            _renderingOptimization = table.AddNumber("Rendering optimization");
-            _toggleOnDoubleClick = table.AddFlag("Toggle view on double click");
-            _toggleOnZoom = table.AddFlag("Toggle view on zoom");
-            _zoomIn = table.AddNumber("Zoom in threshold");
-            _zoomOut = table.AddNumber("Zoom out threshold");
-            _showName = table.AddFlag("Show name");
-            _showDate = table.AddFlag("Show date");
-            _showTime = table.AddFlag("Show time");
-            _showMilliseconds = table.AddFlag("Show milliseconds");
-            _fontSelection = table.AddNumber("Font selection");
-            _fontName = table.AddFontNames("Font");
-            _fontSize = table.AddNumber("Font size");
+            _viewType = table.AddNumber(Properties.Resources.ViewType);
+            _ptzLimit = table.AddNumber(Properties.Resources.PTZLimit);
+            _renderingOptimization = table.AddNumber(Properties.Resources.RenderingOptimization);
+            _toggleOnDoubleClick = table.AddFlag(Properties.Resources.ToggleViewOnDoubleClick);
+            _toggleOnZoom = table.AddFlag(Properties.Resources.ToggleViewOnZoom);
+            _zoomIn = table.AddNumber(Properties.Resources.ZoomInThreshold);
+            _zoomOut = table.AddNumber(Properties.Resources.ZoomOutThreshold);
+            _showName = table.AddFlag(Properties.Resources.ShowName);
+            _showDate = table.AddFlag(Properties.Resources.ShowDate);
+            _showTime = table.AddFlag(Properties.Resources.ShowTime);
+            _showMilliseconds = table.AddFlag(Properties.Resources.ShowMilliseconds);
+            _fontSelection = table.AddNumber(Properties.Resources.FontSelection);
+            _fontName = table.AddFontNames(Properties.Resources.Font);
+            _fontSize = table.AddNumber(Properties.Resources.FontSize);
             Controls.Add(table);
         }
 

@@ -14,8 +14,8 @@ namespace ObraNia.Sources.UI.Controls.GrandeyeSettingEditor
         public GEsettings()
         {
             SettingsTable table = new SettingsTable();
-            _orientation = table.AddNumber("Orientation");
-            _viewType = table.AddNumber("View type");
+            _orientation = table.AddNumber(Properties.Resources.Orientation);
+            _viewType = table.AddNumber(Properties.Resources.ViewType);
             Controls.Add(table);
         }
 

@@ -32,11 +32,11 @@ namespace ObraNia.Sources.UI
                 _items.Items.Add(ObraNia.Sources.VideoOverlay.BrowsableItems[item]);
 
             SettingsTable details = new SettingsTable { Dock = DockStyle.None };
-            _fontName = details.AddFontNames("Font");
-            _fontHeight = details.AddNumber("Font size");
-            _textColor = details.AddButton("Text colour", "...");
-            _background = details.AddFlag("Background");
-            _backgroundColor = details.AddButton("Background colour", "...");
+            _fontName = details.AddFontNames(Properties.Resources.Font);
+            _fontHeight = details.AddNumber(Properties.Resources.FontSize);
+            _textColor = details.AddButton(Properties.Resources.TextColour, "...");
+            _background = details.AddFlag(Properties.Resources.Background);
+            _backgroundColor = details.AddButton(Properties.Resources.BackgroundColour, "...");
 
             _layout.Controls.Add(_items);
             _layout.Controls.Add(details);

@@ -15,7 +15,7 @@ namespace ObraNia.Sources.UI
 
         private readonly Slider _brightness = NewSlider();
         private readonly Slider _contrast = NewSlider();
-        private readonly CheckBox _inverse = new CheckBox { Content = "Inverse", Margin = new Thickness(0, 8, 0, 0) };
+        private readonly CheckBox _inverse = new CheckBox { Content = Properties.Resources.Inverse, Margin = new Thickness(0, 8, 0, 0) };
         private IVideoOverlay _videoOverlay;
         private bool _loading;
 
@@ -28,9 +28,9 @@ namespace ObraNia.Sources.UI
         public ImageAdjustmentPanel()
         {
             StackPanel panel = new StackPanel { Margin = new Thickness(8) };
-            panel.Children.Add(new TextBlock { Text = "Brightness" });
+            panel.Children.Add(new TextBlock { Text = Properties.Resources.Brightness });
             panel.Children.Add(_brightness);
-            panel.Children.Add(new TextBlock { Text = "Contrast" });
+            panel.Children.Add(new TextBlock { Text = Properties.Resources.Contrast });
             panel.Children.Add(_contrast);
             panel.Children.Add(_inverse);
             Content = panel;

@@ -13,8 +13,8 @@ namespace ObraNia.Sources.UI
 
         public delegate void ButtonEventDelegate();
 
-        private readonly CheckBox _overlay = new CheckBox { Content = "Print the video overlay", Margin = new Thickness(0, 0, 0, 4) };
-        private readonly CheckBox _bestFit = new CheckBox { Content = "Best fit", Margin = new Thickness(0, 0, 0, 8) };
+        private readonly CheckBox _overlay = new CheckBox { Content = Properties.Resources.PrintVideoOverlay, Margin = new Thickness(0, 0, 0, 4) };
+        private readonly CheckBox _bestFit = new CheckBox { Content = Properties.Resources.BestFit, Margin = new Thickness(0, 0, 0, 8) };
 
         public event CheckBoxEventDelegate OverlayCheckedEvent;
 
@@ -26,8 +26,8 @@ namespace ObraNia.Sources.UI
 
         public PrintPageSetupPanel()
         {
-            Button print = new Button { Content = "Print", MinWidth = 80, Margin = new Thickness(0, 0, 8, 0) };
-            Button preview = new Button { Content = "Print preview", MinWidth = 80 };
+            Button print = new Button { Content = Properties.Resources.Print, MinWidth = 80, Margin = new Thickness(0, 0, 8, 0) };
+            Button preview = new Button { Content = Properties.Resources.PrintPreview, MinWidth = 80 };
             StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal };
             buttons.Children.Add(print);
             buttons.Children.Add(preview);

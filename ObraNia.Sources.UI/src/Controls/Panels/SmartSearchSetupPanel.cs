@@ -24,14 +24,14 @@ namespace ObraNia.Sources.UI.Controls
 
         public SmartSearchSetupPanel()
         {
-            Button clear = new Button { Content = "Clear mask", MinWidth = 80, Margin = new Thickness(0, 0, 8, 0) };
-            Button invert = new Button { Content = "Invert mask", MinWidth = 80 };
+            Button clear = new Button { Content = Properties.Resources.ClearMask, MinWidth = 80, Margin = new Thickness(0, 0, 8, 0) };
+            Button invert = new Button { Content = Properties.Resources.InvertMask, MinWidth = 80 };
             StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(0, 0, 0, 8) };
             buttons.Children.Add(clear);
             buttons.Children.Add(invert);
             StackPanel panel = new StackPanel { Margin = new Thickness(8) };
             panel.Children.Add(buttons);
-            panel.Children.Add(new TextBlock { Text = "Sensitivity" });
+            panel.Children.Add(new TextBlock { Text = Properties.Resources.Sensitivity });
             panel.Children.Add(_sensitivity);
             Content = panel;
 
