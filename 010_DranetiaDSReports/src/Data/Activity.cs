@@ -9,8 +9,7 @@ namespace Dranetia.DSReports.Data
     internal class Activity
     {
         /// <summary>
-        /// The @QueryType values of the activity function. Their numbers are found nowhere in the
-        /// tree: 0 for no filter and 1 for a user are assumed.
+        /// The @QueryType values of the activity function: all rows, or only those of one user.
         /// </summary>
         public enum QueryType
         {
