@@ -14,8 +14,15 @@ namespace DSGraphSupport
         [MethodImpl(MethodImplOptions.InternalCall), DispId(1)]
         DSGSReturnCodes SendPTZCommand([In] int lStreamID, [In] int nCommand, [In] int nSpeed);
         /// <summary>
-        /// Tilt, Zoom and Pan are indexed properties keyed by stream ID, which is why getter and
-        /// setter share a DispId.
+        /// Pan, keyed by stream ID like Tilt and Zoom.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(2), SpecialName]
+        int get_Pan([In] int lStreamID);
+        [DispId(2), MethodImpl(MethodImplOptions.InternalCall), SpecialName]
+        void set_Pan([In] int lStreamID, [In] int pVal);
+        /// <summary>
+        /// Tilt and Zoom are indexed properties keyed by stream ID, which is why getter and setter
+        /// share a DispId; DispId 2 is not used.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall), DispId(3), SpecialName]
         int get_Tilt([In] int lStreamID);
@@ -25,10 +32,6 @@ namespace DSGraphSupport
         int get_Zoom([In] int lStreamID);
         [DispId(4), SpecialName, MethodImpl(MethodImplOptions.InternalCall)]
         void set_Zoom([In] int lStreamID, [In] int pVal);
-        [MethodImpl(MethodImplOptions.InternalCall), DispId(2), SpecialName]
-        int get_Pan([In] int lStreamID);
-        [DispId(2), MethodImpl(MethodImplOptions.InternalCall), SpecialName]
-        void set_Pan([In] int lStreamID, [In] int pVal);
     }
 
     /// <summary>

@@ -183,8 +183,18 @@ namespace DSGraphSupport {
     public interface IIntegralMousePTZ {
         
         /// <summary>
+        /// The left button's click count (0 when it is released) at a point, as set_RMBChanged
+        /// gives the right button's.
+        /// </summary>
+        [System.Runtime.InteropServices.DispIdAttribute(1)]
+        [System.Runtime.CompilerServices.SpecialName()]
+        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+        void set_LMBChanged([In()] int lStreamID, [In()] byte newState, [In()] int newX, [In()] int p3);
+        
+        /// <summary>
         /// The SpecialName attribute and the set_ prefix mark these as property setters in the type
-        /// library. Their DispIds must keep matching the native component for late-bound calls.
+        /// library. Their DispIds begin at 2, and the numbering must keep matching the native
+        /// component for late-bound calls.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(2)]
         [System.Runtime.CompilerServices.SpecialName()]
@@ -219,15 +229,6 @@ namespace DSGraphSupport {
         [System.Runtime.CompilerServices.SpecialName()]
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         void set_MousePtzState([In()] int lStreamID, [In()] int p1);
-
-        /// <summary>
-        /// The left button's click count (0 when it is released) at a point, as set_RMBChanged
-        /// gives the right button's.
-        /// </summary>
-        [System.Runtime.InteropServices.DispIdAttribute(1)]
-        [System.Runtime.CompilerServices.SpecialName()]
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        void set_LMBChanged([In()] int lStreamID, [In()] byte newState, [In()] int newX, [In()] int p3);
     }
     
     [System.Runtime.InteropServices.ComImport()]

@@ -132,8 +132,7 @@ namespace DSGraphSupport {
         /// Upper range of list released
         DSGSMaxError = -26,
 
-        /// The provider could not be set up (codes below -26 and the warning 1 are not in the
-        /// component's list: see the README's chosen values)
+        /// The provider could not be set up
         DSGS_E_ERROR_INITIALIZING = -27,
 
         /// The provider's data source failed
