@@ -290,7 +290,7 @@ namespace Integral.Rview
             SEARCHTYPE_MOTIONEVENT = 0x00040000,
             SEARCHTYPE_MOTIONVIDEO = 0x00050000,
             SEARCHTYPE_MOTIONALARMVIDEO = 0x00060000,
-            SEARCHTYPE_NEW = 0x00070000         // Not in the tree: next free value, to check against rview.dll
+            SEARCHTYPE_NEW = 0x00070000         // Video of the cameras flagged in the list (RV_CreateSearchEx)
         } ;
 
 
@@ -305,9 +305,9 @@ namespace Integral.Rview
             RET_LIVEFRAMENOVIDEO = 5,
             RET_LIVEFRAMENOACCESS = 6,
             RET_MAXERROR = 9,
-            RETVAL_LOST_SYNC = 7,               // Not in the tree: next free warning values,
-            RETVAL_FRAME_LOSS = 8,              // to check against rview.dll
             RET_NOVIDEO_FRAME = 2420,
+            RETVAL_LOST_SYNC = 2421,            // The live stream lost sync
+            RETVAL_FRAME_LOSS = 2422,           // A frame came, but frames before it were lost
             /*Error codes */
             RET_ERROR = -1,
             RET_TIMEOUT = -2,
@@ -318,7 +318,7 @@ namespace Integral.Rview
             RET_NOADMINACCESS = -7,
             RET_RECORDIDNOTFOUND = -8,
             RET_RECORDGUIDINUSE = -9,
-            RETVAL_ERR_BADARGUMENTS = -10       // Not in the tree: next free error value, to check against rview.dll
+            RETVAL_ERR_BADARGUMENTS = -10       // An argument names nothing the recorder knows, e.g. a recording's GUID
         };
 
         public enum RVConfigCommand : int
@@ -353,13 +353,12 @@ namespace Integral.Rview
             CFG_SETACTIVEYEDATA = 72,	// Set Active Speaker Data
             CFG_UPDATECAMCONFIG = 73,   // Force server to read updated CAMCFG.INI file (ServerV4 only)
             CFG_INSERTSAMPLEEXTRADATA = 74,
-            RVCONFIG_UPDATEAUDIOCHANNELS = 75,  // Re-enumerate the audio channels. Not in the tree: next free value, to check against rview.dll
+            RVCONFIG_UPDATEAUDIOCHANNELS = 75,  // Re-enumerate the audio channels
         };
 
         /// <summary>
-        /// Client types sent as dwType of RV_SendConnectInfo. No header or caller in the tree gives
-        /// the number of CID_CNT_NEWTECH_APP: 024's health monitor sends 3 for its own client under
-        /// no name, so it takes the next free value, to check against rview.dll's header.
+        /// Client types sent as dwType of RV_SendConnectInfo; CID_CNT_NEWTECH_APP announces this
+        /// client to the recorder.
         /// </summary>
         public enum CID_CNT : uint
         {
@@ -368,8 +367,7 @@ namespace Integral.Rview
 
         /// <summary>
         /// Also sent as dwType of RV_SendConnectInfo: which time the connection's frames, searches
-        /// and clock use. Not in the tree: the next free values after CID_CNT's, to check against
-        /// rview.dll's header.
+        /// and clock use.
         /// </summary>
         public enum RVConnectInformation : uint
         {
@@ -378,8 +376,8 @@ namespace Integral.Rview
         }
 
         /// <summary>
-        /// dwFrameFlags of RV_FRAMEREQUEST; 0 asks for normal frames. Not in the tree: the next
-        /// free flag, to check against rview.dll's header.
+        /// dwFrameFlags of RV_FRAMEREQUEST; 0 asks for normal frames, BYTEOUT for the frame's bytes
+        /// in the caller's buffer.
         /// </summary>
         [Flags]
         public enum RVFrameFlags : uint
@@ -389,21 +387,20 @@ namespace Integral.Rview
 
         /// <summary>
         /// dwFrameType of RV_FRAMEREQUEST, as FRAMEINFO.dwFrameType: jpeg(1), mjpeg(2), bmp(3);
-        /// none is the free value 0.
+        /// none is 0.
         /// </summary>
         public enum RVFrameTypes : uint
         {
             RVFRAMETYPE_NONE = 0,
             FRAMETYPE_M_JPEG = 2,
-            FRAMETYPE_M_MPEG_4 = 4,             // Not in the tree: next free values (6 is asked for by
-            FRAMETYPE_M_H263 = 5,               // the health monitor), to check against rview.dll
-            FRAMETYPE_M_H264 = 7
+            FRAMETYPE_M_MPEG_4 = 4,             // MPEG-4 frame
+            FRAMETYPE_M_H263 = 5,               // H.263 frame
+            FRAMETYPE_M_H264 = 7                // H.264 frame
         }
 
         /// <summary>
         /// dwCommand of RV_OutputCommand: switch one input to an output, or lay several cameras out
-        /// on one output (MULTIOUTCONFIG). Not in the tree: numbered from 1 as the config
-        /// commands are, to check against rview.dll's header.
+        /// on one output (MULTIOUTCONFIG).
         /// </summary>
         public enum RVOutputCommand : uint
         {
