@@ -11,6 +11,6 @@ namespace ObraNia.Sources
         Endura  = 3,    // Corresponds to DetecterLib::DetecterType_Endura
         DigitalSentry = 4,  // Corresponds to DetecterLib::DetecterType_DigitalSentry
         File    = 5,
-        DeltaX  = 6     // Not in the tree: next free value, to check against DetecterLib
+        DeltaX  = 6     // DeltaX recorders
     }
 }

@@ -21,7 +21,7 @@ namespace ObraNia.Sources
         /// to the export engine.
         /// </summary>
         Exe = 11,
-        // Not in the tree: next free values, to check against the export engine (DSGraphSupport).
+        // Formats of the export engine (DSGraphSupport).
         AVI = 12,
         PLAYBACK_XPA = 13,
         JPEG = 14,

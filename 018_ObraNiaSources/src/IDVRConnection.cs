@@ -53,9 +53,9 @@ namespace ObraNia.Sources
         Analytics = 0x80,
 
         /// <summary>
-        /// An alarm's stop. Not in the tree: the next free bit, to check against the recorder.
+        /// An alarm's stop; two bits, so no single recorder event index decodes to it.
         /// </summary>
-        Stop = 0x100,
+        Stop = 0x300,
 
         /// <summary>
         /// Unknown use

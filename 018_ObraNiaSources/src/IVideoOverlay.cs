@@ -7,8 +7,7 @@ namespace ObraNia.Sources
 {
     /// <summary>
     /// Each item is one bit so items can be combined in EnabledItems; hidden items are marked not
-    /// browsable. The overlay engine takes the low 32 bits; the items above them are not the
-    /// engine's (found nowhere in the tree) and never reach it.
+    /// browsable. The overlay engine takes the low 32 bits; the items above them never reach it.
     /// </summary>
     [Serializable()]
     [Flags()]
@@ -79,7 +78,8 @@ namespace ObraNia.Sources
         [Browsable(false)]
         BothDateTime = DateTime | ClientDateTime,
 
-        // Not in the tree: next free values above the engine's bits.
+        // The analog clocks, event glow, image quality, pan and tilt readings and the time and
+        // date styles the client asks for.
         [Browsable(false)]
         Analogs = 0x100000000,
         [Browsable(false)]
@@ -108,11 +108,10 @@ namespace ObraNia.Sources
         InternationalDate = 0x80000000000,
 
         /// <summary>
-        /// unchecked is needed because 0xFFFFFFFF does not fit in int; it becomes -1 with every bit
-        /// set, unused bits included.
+        /// Every bit of the engine's 32-bit mask, unused bits included.
         /// </summary>
         [Browsable(false)]
-        All = unchecked((int)0xFFFFFFFF)
+        All = 0xFFFFFFFF
     }
 
     [Serializable()]

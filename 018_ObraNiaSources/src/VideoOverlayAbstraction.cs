@@ -256,10 +256,10 @@ namespace ObraNia.Sources
 			get
 			{
 				int items = 0;
-				// The engine returns the enabled overlays as one int bit mask, cast straight to
-				// the VideoOverlayItems flags.
+				// The engine returns the enabled overlays as one int bit mask, taken unsigned
+				// into the VideoOverlayItems flags.
 				mIntegralOverlayControl2.GetOverlayEnabledFlags(StreamID, out items);
-				return (VideoOverlayItems)items;
+				return (VideoOverlayItems)(uint)items;
 			}
 			set
 			{

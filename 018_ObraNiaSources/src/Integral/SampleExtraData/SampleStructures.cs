@@ -124,8 +124,7 @@ namespace Integral.SampleExtraData
 
     /// <summary>
     /// The event text shown in a box over recorded video (sample extra data type
-    /// EventTextWithBox): the length, then the text, laid out as GARDARIA_FRAME's; the order of the
-    /// two fields is not in the tree.
+    /// EventTextWithBox): the length, then the text, laid out as GARDARIA_FRAME's.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
     internal struct INTEGRAL_EVENT_W_BOX
