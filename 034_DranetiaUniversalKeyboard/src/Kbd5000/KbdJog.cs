@@ -1,5 +1,6 @@
 using System;
 using Dranetia.UniversalKeyboard.Win32;
+using KbdControls = Dranetia.UniversalKeyboard.Kbd5000.Kbd5000.KbdControls;
 
 namespace Dranetia.UniversalKeyboard.Kbd5000
 {

@@ -1,5 +1,6 @@
 using Dranetia.UniversalKeyboard.Win32;
 using System;
+using KbdControls = Dranetia.UniversalKeyboard.Kbd5000.Kbd5000.KbdControls;
 
 namespace Dranetia.UniversalKeyboard.Kbd5000
 {

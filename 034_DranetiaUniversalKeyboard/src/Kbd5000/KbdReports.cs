@@ -1,4 +1,5 @@
 using Dranetia.UniversalKeyboard.Win32;
+using KbdControls = Dranetia.UniversalKeyboard.Kbd5000.Kbd5000.KbdControls;
 
 namespace Dranetia.UniversalKeyboard.Kbd5000
 {
