@@ -11,11 +11,9 @@ namespace Dranetia.UniversalKeyboard
         public const int Stop = 216;
 
         /// <summary>
-        /// The codes of the 3D mouse's zoom twist are not found in the code present. These
-        /// negative placeholders are used by the mouse and SpaceMouseMgr on both sides, so the
-        /// twist still zooms; no user acts on them as keys.
+        /// The 3D mouse's zoom twist: KbdJoystick's zoom away (out) and zoom toward (in) keys.
         /// </summary>
-        public const int Spacemouse_Zoom_Out = -101;
-        public const int Spacemouse_Zoom_In = -102;
+        public const int Spacemouse_Zoom_Out = 217;
+        public const int Spacemouse_Zoom_In = 218;
     }
 }

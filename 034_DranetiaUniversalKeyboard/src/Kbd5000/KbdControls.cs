@@ -13,11 +13,9 @@ namespace Dranetia.UniversalKeyboard.Kbd5000
             /// <summary>
             /// Key bits of the 3-byte key field, read as one little-endian Int32 (the fourth byte
             /// is not used, so a report never gives a negative value). A whole value means one key
-            /// held; None means all keys up.
-            /// Key1..Key9 are bits 0..8 (KbdKeypad: "bit i gives digit i + 1").
-            /// The bits of the other keys are not found in the code present: they hold negative
-            /// placeholders that no report produces, so those keys raise nothing until the real
-            /// bits are filled in.
+            /// held; None means all keys up. Each module reports its own key field: the keypad's
+            /// Key1..Key9 are bits 0..8 (KbdKeypad: "bit i gives digit i + 1") and its other keys
+            /// the bits after them; the joystick's and the jog's keys are numbered from bit 0.
             /// </summary>
             public enum KbdButtons
             {
@@ -32,32 +30,32 @@ namespace Dranetia.UniversalKeyboard.Kbd5000
                 Key8 = 0x080,
                 Key9 = 0x100,
 
-                // keypad: value not found
-                Key0 = -1,
-                Cam = -2,
-                Mon = -3,
-                L1x1 = -4,
-                L2x2 = -5,
-                L3x3 = -6,
-                L4x4 = -7,
+                // keypad
+                Key0 = 0x0200,
+                Cam = 0x0400,
+                Mon = 0x0800,
+                L1x1 = 0x1000,
+                L2x2 = 0x2000,
+                L3x3 = 0x4000,
+                L4x4 = 0x8000,
 
-                // joystick: value not found
-                Focus = -8,
-                Iris = -9,
-                Help = -10,
-                JSel = -11,
-                Aux = -12,
+                // joystick
+                Focus = 0x001,
+                Iris = 0x002,
+                Help = 0x004,
+                JSel = 0x008,
+                Aux = 0x010,
 
-                // jog: value not found
-                Dyn1 = -13,
-                Dyn2 = -14,
-                Dyn3 = -15,
-                Dyn4 = -16,
-                PlayPause = -17,
-                Record = -18,
-                Live = -19,
-                LMenu = -20,
-                RMenu = -21,
+                // jog
+                Dyn1 = 0x001,
+                Dyn2 = 0x002,
+                Dyn3 = 0x004,
+                Dyn4 = 0x008,
+                PlayPause = 0x010,
+                Record = 0x020,
+                Live = 0x040,
+                LMenu = 0x080,
+                RMenu = 0x100,
             }
 
             /// <summary>
@@ -71,13 +69,18 @@ namespace Dranetia.UniversalKeyboard.Kbd5000
             }
 
             /// <summary>
-            /// The bytes of the light output reports are not found in the code present, so no
-            /// report is made. Only the Focus and Iris keys lead here, and their key bits are not
-            /// known either.
+            /// The joystick module's light output report: the report ID byte, then one byte whose
+            /// bits light the keys of the same bits (Focus, Iris, Help, Aux). Each preset lights
+            /// Help and Aux; the off preset puts out Iris and Focus.
             /// </summary>
             public static byte[] CreateOutputReport(Preset preset)
             {
-                throw new NotSupportedException("The KBD5000 output report for " + preset + " is not known.");
+                KbdButtons lights = KbdButtons.Help | KbdButtons.Aux;
+                if (preset == Preset.JoyFocusHelpAuxLightsOn)
+                    lights |= KbdButtons.Focus;
+                else if (preset == Preset.JoyIrisHelpAuxlightsOn)
+                    lights |= KbdButtons.Iris;
+                return new byte[] { 0, (byte)lights };
             }
 
             /// <summary>

@@ -1,10 +1,8 @@
 namespace Dranetia.UniversalKeyboard.Mouse3D
 {
     /// <summary>
-    /// Key codes the 3D mouse raises for its commands.
-    /// PanTiltStop, ZoomIn and ZoomOut are the codes SpaceMouseMgr acts on (UniversalKey). The
-    /// codes of the other commands are not found in the code present: they hold negative
-    /// placeholders that no key user acts on.
+    /// Key codes the 3D mouse raises for its commands: the codes the keyboards send for the same
+    /// command. The zoom, iris and focus stops, which no keyboard key sends, have codes of their own.
     /// </summary>
     internal enum SpeedomeKeycode
     {
@@ -12,22 +10,21 @@ namespace Dranetia.UniversalKeyboard.Mouse3D
         ZoomIn = UniversalKey.Spacemouse_Zoom_In,
         ZoomOut = UniversalKey.Spacemouse_Zoom_Out,
 
-        // value not found
-        ZoomStop = -1,
-        OpenIris = -2,
-        CloseIris = -3,
-        IrisStop = -4,
-        IncreaseFocus = -5,
-        IncreaseFocusStop = -6,
-        DecreaseFocus = -7,
-        FocusStop = -8,
-        GoPreset = -9,
-        Screen = -10,
-        NodeSelect = -11,
-        CameraSelect = -12,
-        PreviousCamera = -13,
-        NextCamera = -14,
-        GoLive = -15,
-        QuickSearch = -16,
+        ZoomStop = 219,
+        OpenIris = 182,
+        CloseIris = 183,
+        IrisStop = 220,
+        IncreaseFocus = 181,        // focus far
+        IncreaseFocusStop = 221,
+        DecreaseFocus = 180,        // focus near
+        FocusStop = 222,
+        GoPreset = 196,             // calls the preset given as the value
+        Screen = 191,               // JSEL: value 1 toggles PTZ mode, 2 double-clicks the selected cell
+        NodeSelect = 198,           // monitor key: the camera picked in the tree goes into the selected cell
+        CameraSelect = 199,         // camera key: moves to the camera tree
+        PreviousCamera = 192,
+        NextCamera = 20,
+        GoLive = 207,
+        QuickSearch = 208,
     }
 }

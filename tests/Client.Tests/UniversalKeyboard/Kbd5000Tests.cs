@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Dranetia.UniversalKeyboard.EventParams;
 using Dranetia.UniversalKeyboard.Kbd5000;
+using KbdControls = Dranetia.UniversalKeyboard.Kbd5000.Kbd5000.KbdControls;
 using Xunit;
 
 namespace Client.Tests.UniversalKeyboard
@@ -101,6 +102,44 @@ namespace Client.Tests.UniversalKeyboard
             jogModule.ReportReceived(Report());
 
             Assert.Equal(expected.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries), _events);
+        }
+
+        [Fact]
+        public void KeypadDigits_GoWithTheCameraKey_AndItsReleaseFollows()
+        {
+            var keypad = new KbdKeypad();
+            _kbd.Attach(527, keypad);
+
+            foreach (int keys in new[] { 0x008, 0, 0x002, 0, 0x400, 0 })
+                keypad.ReportReceived(Report(keys: keys));
+
+            Assert.Equal(new[] { "KeyDown 199/42", "KeyUp 199/-1" }, _events);
+        }
+
+        [Theory]
+        // joystick: Help, then Focus, which only sends the lights
+        [InlineData(528, 0x004, "KeyDown 33/-1|KeyUp 33/-1")]
+        [InlineData(528, 0x001, "")]
+        // jog: Live
+        [InlineData(529, 0x040, "KeyDown 207/-1|KeyUp 207/-1")]
+        public void JoystickAndJogKeys_RaiseTheirCodes(int productId, int keys, string expected)
+        {
+            KbdBase module = productId == 528 ? (KbdBase)new KbdJoystick() : new KbdJog();
+            _kbd.Attach(productId, module);
+
+            module.ReportReceived(Report(keys: keys));
+            module.ReportReceived(Report());
+
+            Assert.Equal(expected.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries), _events);
+        }
+
+        [Fact]
+        public void LightReports_CarryTheBitsOfTheLitKeys()
+        {
+            // report ID, then Focus 0x01, Iris 0x02, Help 0x04, Aux 0x10
+            Assert.Equal(new byte[] { 0, 0x15 }, KbdControls.CreateOutputReport(KbdControls.Preset.JoyFocusHelpAuxLightsOn));
+            Assert.Equal(new byte[] { 0, 0x16 }, KbdControls.CreateOutputReport(KbdControls.Preset.JoyIrisHelpAuxlightsOn));
+            Assert.Equal(new byte[] { 0, 0x14 }, KbdControls.CreateOutputReport(KbdControls.Preset.JoyIrisFocusLightsOff));
         }
 
         [Fact]
