@@ -26,7 +26,7 @@ namespace Syraro.Tasks
         #region Fields
 
         /// <summary>
-        /// Shown as the combo box key for SystemType.DVX in place of the enum name.
+        /// Shown as the combo box key for SystemType.Dranetia8x00 in place of the enum name.
         /// </summary>
         private const string DX8_SYS_DESCRIPTION = "DX8000/8100";
         private System.Timers.Timer _timeOut;
@@ -131,7 +131,7 @@ namespace Syraro.Tasks
                     case SystemType.DigitalSENTRY:
                         this._systemTypes.Add(SystemType.DigitalSENTRY.ToString(), systemType);
                         break;
-                    case SystemType.DVX:
+                    case SystemType.Dranetia8x00:
                         this._systemTypes.Add(DX8_SYS_DESCRIPTION, systemType);
                         break;
                     case SystemType.Rview:
@@ -297,7 +297,7 @@ namespace Syraro.Tasks
                     var scanner = new Thread(runScanningThreadDS) { IsBackground = true };
                     scanner.Start();
                     break;
-                case SystemType.DVX:
+                case SystemType.Dranetia8x00:
                     runScanningThreadDX(DXSearchFoundSystems, DXSearchCompleted);
                     break;
             }
@@ -405,8 +405,8 @@ namespace Syraro.Tasks
                     break;
                 case SystemType.Similator:
                     break;
-                case SystemType.DVX:
-                    _activeSystemType = SystemType.DVX;
+                case SystemType.Dranetia8x00:
+                    _activeSystemType = SystemType.Dranetia8x00;
                     break;
                 case SystemType.DX2000:
                     break;
@@ -455,7 +455,7 @@ namespace Syraro.Tasks
                         case SystemType.Similator:
                             portNumber = 9001;
                             break;
-                        case SystemType.DVX:
+                        case SystemType.Dranetia8x00:
                             portNumber = 9002;
                             break;
                         case SystemType.Remote:
