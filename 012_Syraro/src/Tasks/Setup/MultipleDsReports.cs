@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -57,6 +58,11 @@ namespace Syraro.Tasks.Setup
 
         private const string REPORT_FILE = "DSReportsSettings.xml";
 
+        /// <summary>
+        /// The From/To pickers show the culture's short date and short time.
+        /// </summary>
+        private static readonly string DateTimeFormat = CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern + " " + CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern;
+
         private static MultipleDsReports _instance;
 
         /// <summary>
@@ -80,8 +86,8 @@ namespace Syraro.Tasks.Setup
         private readonly CheckBox _separateFiles = new CheckBox { Location = new Point(224, 200), Size = new Size(200, 21), Text = "Separate files" };
         private readonly TextBox _destination = new TextBox { Location = new Point(80, 230), Size = new Size(260, 21) };
         private readonly Button _browse = new Button { Location = new Point(349, 228), Size = new Size(75, 23), Text = "..." };
-        private readonly DateTimePicker _start = new DateTimePicker { Location = new Point(80, 260), Size = new Size(160, 21), Format = DateTimePickerFormat.Custom, CustomFormat = "g" };
-        private readonly DateTimePicker _end = new DateTimePicker { Location = new Point(264, 260), Size = new Size(160, 21), Format = DateTimePickerFormat.Custom, CustomFormat = "g" };
+        private readonly DateTimePicker _start = new DateTimePicker { Location = new Point(80, 260), Size = new Size(160, 21), Format = DateTimePickerFormat.Custom, CustomFormat = DateTimeFormat };
+        private readonly DateTimePicker _end = new DateTimePicker { Location = new Point(264, 260), Size = new Size(160, 21), Format = DateTimePickerFormat.Custom, CustomFormat = DateTimeFormat };
         private readonly Button _run = new Button { Location = new Point(349, 292), Size = new Size(75, 23), Text = Resources.DSReports_BtnClose };
         private readonly Label _status = new Label { Location = new Point(12, 296), Size = new Size(330, 18), ForeColor = SystemColors.HotTrack };
 
