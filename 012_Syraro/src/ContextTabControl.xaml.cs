@@ -530,7 +530,8 @@ namespace Syraro
 
         /// <summary>
         /// Pushes the tree selection into the manager as a single-item replace. When no tree item
-        /// is selected, the manager's selection is left as it was rather than cleared.
+        /// is selected, the manager's selection is left as it was rather than cleared, unless the
+        /// tab has no tree items: then its root node is pushed.
         /// </summary>
         private void UpdateContextSelection()
         {
@@ -554,6 +555,13 @@ namespace Syraro
                         if (tvItem != null)
                         {
                             node = tvItem.Header as IContextNode;
+                        }
+                        else if (IsLoaded && treeView.Items.Count == 0)
+                        {
+                            // A tab with nothing under its root (the primary navigation's modes)
+                            // stands for its root; the tab selected by itself before the control
+                            // is loaded is no one's choice.
+                            node = tabItem.Header as IContextNode;
                         }
                     }
                 }

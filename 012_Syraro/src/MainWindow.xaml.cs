@@ -106,6 +106,10 @@ namespace Syraro
 
             // Setting the context managers for our treeviews
             _secondaryNavigation.ContextManager = _app.ContextManagers["CONTEXT_SECONDARY"];
+            _primaryNavigation.ContextManager = _app.ContextManagers["CONTEXT_PRIMARY"];
+
+            // Keep the primary navigation and the tree in step with the selected output
+            _outputManager.SelectedOutputChanged += OutputManager_SelectedOutputChanged;
 
             // Register our outputs
             _outputManager.RegisterRequiredType(PrimaryNavigationContextProvider.KEY_Live, this);
