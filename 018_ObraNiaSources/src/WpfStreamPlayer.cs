@@ -526,6 +526,7 @@ namespace ObraNia.Sources
 
                     // Construct syncmanager
                     _syncMgr = new SyncManager();
+                    _syncMgr.PlaybackComplete += OnSyncManagerPlaybackComplete;
 
                     // Reinstall streams
                     foreach (IStreamRenderInfo sri in sris)
@@ -845,6 +846,18 @@ namespace ObraNia.Sources
             return TransportReturnCodes.NoError;
         }
         #endregion
+
+        /// <summary>
+        /// Raised when the sync manager's clock reaches the end of the streams.
+        /// </summary>
+        internal event EventHandler PlaybackComplete;
+
+        void OnSyncManagerPlaybackComplete(object sender, EventArgs e)
+        {
+            EventHandler handler = PlaybackComplete;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
+        }
 
         // Member variables
         Dictionary<string, IStreamRenderInfo> _streamsInGraph;

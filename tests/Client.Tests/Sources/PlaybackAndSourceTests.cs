@@ -81,8 +81,9 @@ namespace Client.Tests.Sources
     {
         static readonly DateTime T0 = new DateTime(2022, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
-        // A stream whose provider plays itself is rendered by that provider; the render is listed
-        // in StreamRenderInfoCollection.Instance until it is unrendered, and the provider is then
+        // A stream whose provider plays itself is rendered by that provider, which is then started
+        // and, before it is unrendered, stopped; the render is listed in
+        // StreamRenderInfoCollection.Instance until it is unrendered, and the provider is then
         // disposed.
         [Fact]
         public void RenderingListsTheRenderUntilItIsUnrendered()
@@ -96,10 +97,12 @@ namespace Client.Tests.Sources
                 Assert.Same(info, Assert.Single(provider.Rendered));
                 Assert.Equal("panel", info.RenderDestination);
                 Assert.Same(info, StreamRenderInfoCollection.Instance.FindByStream(camera));
+                Assert.Equal(new[] { "Render", "Start" }, provider.Calls);
 
                 info.Unrender();
 
                 Assert.Same(info, Assert.Single(provider.Unrendered));
+                Assert.Equal(new[] { "Render", "Start", "Stop", "Unrender" }, provider.Calls);
                 Assert.True(provider.Disposed);
                 Assert.Null(StreamRenderInfoCollection.Instance.FindByStream(camera));
             }

@@ -47,12 +47,13 @@ namespace Client.Tests.Sources
     {
         public readonly List<IStreamRenderInfo> Rendered = new List<IStreamRenderInfo>();
         public readonly List<IStreamRenderInfo> Unrendered = new List<IStreamRenderInfo>();
+        public readonly List<string> Calls = new List<string>();
         public bool Disposed;
 
-        public void Render(IStreamRenderInfo info) { Rendered.Add(info); }
-        public void Unrender(IStreamRenderInfo info) { Unrendered.Add(info); }
-        public void Start() { }
-        public void Stop() { }
+        public void Render(IStreamRenderInfo info) { Rendered.Add(info); Calls.Add("Render"); }
+        public void Unrender(IStreamRenderInfo info) { Unrendered.Add(info); Calls.Add("Unrender"); }
+        public void Start() { Calls.Add("Start"); }
+        public void Stop() { Calls.Add("Stop"); }
         public DateTime AbsolutePosition { get { return new DateTime(2020, 1, 1); } }
         public void Dispose() { Disposed = true; }
     }

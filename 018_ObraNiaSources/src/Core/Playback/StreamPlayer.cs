@@ -33,7 +33,11 @@ namespace ObraNia.Sources
         private IInternalStreamPlayer CreateGraphPlayer(object destination)
         {
             if (destination is System.Windows.Controls.MediaElement)
-                return new WpfStreamPlayer();
+            {
+                WpfStreamPlayer wpf = new WpfStreamPlayer();
+                wpf.PlaybackComplete += OnGraphPlaybackComplete;
+                return wpf;
+            }
 
             DShowPlayer player = new DShowPlayer();
             player.DShowPlaybackComplete += OnGraphPlaybackComplete;
@@ -149,9 +153,28 @@ namespace ObraNia.Sources
                 throw new RenderException(info, e);
             }
 
+            bool first;
             lock (_lock)
+            {
+                first = !_players.ContainsValue(player);
                 _players.Add(info, player);
+            }
             StreamRenderInfoCollection.Instance.Add(info);
+
+            // A player is started once it has something rendered (IInternalStreamPlayer): a graph
+            // shared by several renders with its first one.
+            if (first)
+            {
+                try
+                {
+                    player.Start();
+                }
+                catch (Exception e)
+                {
+                    Unrender(info);
+                    throw new RenderException(info, e);
+                }
+            }
 
             s.RenderAssociatedStreams(info);
             s.RaiseRenderComplete(EventArgs.Empty);
@@ -182,11 +205,13 @@ namespace ObraNia.Sources
                 throw new ArgumentNullException("info");
 
             IInternalStreamPlayer player;
+            bool last;
             lock (_lock)
             {
                 if (!_players.TryGetValue(info, out player))
                     return;
                 _players.Remove(info);
+                last = !_players.ContainsValue(player);
             }
 
             StreamRenderInfoCollection.Instance.Remove(info);
@@ -194,6 +219,9 @@ namespace ObraNia.Sources
             Stream stream = info.Stream as Stream;
             try
             {
+                // Stopped before its last render is unrendered (IInternalStreamPlayer).
+                if (last)
+                    player.Stop();
                 player.Unrender(info);
             }
             finally
