@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using DSGraphSupport;
 using ObraNia.Sources;
@@ -303,6 +304,44 @@ namespace Client.Tests.Sources
 
                 Assert.Equal(scrunch, sync.CurrentPosition >= TimeSpan.FromSeconds(1800));
                 Assert.Equal(scrunch ? DSGSReturnCodes.DSGSNoError : DSGSReturnCodes.DSGSProviderPendingVideo, Next(info, out time));
+            }
+        }
+
+        // A provider with no numbered samples (a DX search or Endura one) is asked the way it
+        // answers: after a seek for the key frame closest to the position, then for the sample next
+        // to the last one handed on in the direction of play, which is held until the clock
+        // reaches it.
+        [Fact]
+        public void AProviderAnsweringByDirectionIsAskedForTheSampleNextToTheLastOne()
+        {
+            var lower = new DirectionProvider(Seconds(0, 1, 2, 3));
+            var info = Info(TimeSpan.Zero, TimeSpan.FromSeconds(3), lower);
+            using (var sync = new SyncManager())
+            {
+                sync.Add(info);
+                DateTime time;
+
+                sync.CurrentPosition = TimeSpan.FromSeconds(1.2);
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, Next(info, out time));
+                Assert.Equal(Start.AddSeconds(1), time);
+                Assert.Equal(DSGSReturnCodes.DSGSProviderPendingVideo, Next(info, out time));
+                Assert.Equal(DSGSReturnCodes.DSGSProviderPendingVideo, Next(info, out time));
+
+                sync.IsClockEnabled = false;
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, Next(info, out time));
+                Assert.Equal(Start.AddSeconds(2), time);
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, Next(info, out time));
+                Assert.Equal(Start.AddSeconds(3), time);
+
+                sync.IsClockEnabled = true;
+                sync.PlayReverse();
+                sync.Pause();
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, Next(info, out time));
+                Assert.Equal(Start.AddSeconds(2), time);
+
+                Assert.Equal(new[] { 0, 1, 1, -1 }, lower.Asked.Select(a => a.Key).ToArray());
+                Assert.Equal(new[] { Start.AddSeconds(1.2), Start.AddSeconds(1), Start.AddSeconds(2), Start.AddSeconds(3) },
+                    lower.Asked.Select(a => DateTime.FromFileTimeUtc(a.Value)).ToArray());
             }
         }
     }

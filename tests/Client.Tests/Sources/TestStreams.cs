@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DSGraphSupport;
 using IntegralBaseSampleProvider;
 using ObraNia.Sources;
@@ -97,6 +98,60 @@ namespace Client.Tests.Sources
 
         public void GetSampleProviderCapabilities(out SampleProviderCapabilities pCapabilities) { pCapabilities = SampleProviderCapabilities.Capability_Search; }
         public string GetStreamName() { return "timed"; }
+        public StreamTypes GetStreamType() { return StreamTypes.StreamTypeVideo; }
+    }
+
+    // A recorded provider that answers as the DX search providers do: no sample details, the sample
+    // number read as a direction (SyncSampleType) and the time as the one asked for, set to the time
+    // of the frame given; the frame given last is not given again. Other numbers are refused, as
+    // Endura refuses them. It records what it was asked.
+    internal sealed class DirectionProvider : IIntegralSampleProvider2
+    {
+        readonly long[] _times;
+        int _current = -1;
+        public readonly List<KeyValuePair<int, long>> Asked = new List<KeyValuePair<int, long>>();
+
+        public DirectionProvider(params DateTime[] times)
+        {
+            _times = Array.ConvertAll(times, t => t.ToFileTimeUtc());
+        }
+
+        public DSGSReturnCodes GetSample(int sampleNumber, int ptrSampleBuffer, int sampleBufferSize, out int pBytesWrittenToSampleBuffer, out int pExtraDataOffset, out int pMediaTypeChanged, ref long pSampleTime)
+        {
+            long asked = pSampleTime;
+            Asked.Add(new KeyValuePair<int, long>(sampleNumber, asked));
+            pBytesWrittenToSampleBuffer = pExtraDataOffset = pMediaTypeChanged = 0;
+            if (sampleNumber < -2 || sampleNumber > 2)
+                return DSGSReturnCodes.E_INVALIDARG;
+
+            int i = sampleNumber > 0 ? Array.FindIndex(_times, t => t > asked)
+                : sampleNumber < 0 ? Array.FindLastIndex(_times, t => t < asked)
+                : Array.IndexOf(_times, _times.OrderBy(t => Math.Abs(t - asked)).First());
+            if (i < 0)
+                i = sampleNumber > 0 ? _times.Length - 1 : 0;
+            if (i == _current)
+                return DSGSReturnCodes.DSGSProviderPendingVideo;
+            _current = i;
+            pSampleTime = _times[i];
+            return DSGSReturnCodes.DSGSNoError;
+        }
+
+        public int GetSampleCount() { return 0; }
+
+        public DSGSReturnCodes GetSampleDetails(out Array saSampleTimes, out Array saSampleRecordFlags)
+        {
+            saSampleTimes = saSampleRecordFlags = null;
+            return DSGSReturnCodes.DSGSNoError;
+        }
+
+        public DSGSReturnCodes GetSampleMediaInfo(int sampleNumber, out Array saAmMediaType, out Array saMediaFormatBlock, out Array saSampleExtraData)
+        {
+            saAmMediaType = saMediaFormatBlock = saSampleExtraData = null;
+            return DSGSReturnCodes.DSGSNoError;
+        }
+
+        public void GetSampleProviderCapabilities(out SampleProviderCapabilities pCapabilities) { pCapabilities = SampleProviderCapabilities.SPC_LIVE; }
+        public string GetStreamName() { return "direction"; }
         public StreamTypes GetStreamType() { return StreamTypes.StreamTypeVideo; }
     }
 }

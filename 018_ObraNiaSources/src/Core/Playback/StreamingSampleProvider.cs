@@ -1,6 +1,7 @@
 namespace ObraNia.Sources
 {
     using System;
+    using System.Runtime.InteropServices;
     using DSGraphSupport;
     using IntegralBaseSampleProvider;
 
@@ -29,6 +30,14 @@ namespace ObraNia.Sources
         private long[] _times = new long[0];
         private int _last = -1;
         private int _seek = -1;
+
+        // A provider asked by request: the time of the last sample handed on (null: none since the
+        // last seek), and the bytes and details of the sample read but not yet due (null: none).
+        private long? _handedOn;
+        private byte[] _held;
+        private long _heldTime;
+        private int _heldExtraDataOffset, _heldMediaTypeChanged;
+        private bool _heldForward;
 
         public StreamingSampleProvider(object lowerProvider, SyncManager manager)
         {
@@ -64,6 +73,8 @@ namespace ObraNia.Sources
             // Not yet placed after a seek: it may have a sample at the new position.
             if (_seek != SyncControl.Manager.SeekCount)
                 return forward ? long.MinValue : long.MaxValue;
+            if (_held != null)
+                return _heldTime;
 
             long[] times = _times;
             int next = _last + (forward ? 1 : -1);
@@ -72,9 +83,11 @@ namespace ObraNia.Sources
 
         /// <summary>
         /// Hands on the lower provider's next sample in the direction of play, whatever number the
-        /// graph asks for: the first after a seek is the last one the position has reached. Until the
-        /// clock reaches it the video is pending; with SkipFramePlayback, samples the clock has
-        /// already passed are skipped; past the last sample the stream has ended.
+        /// graph asks for. A provider that numbers its samples is asked by number: the first after a
+        /// seek is the last one the position has reached; until the clock reaches it the video is
+        /// pending; with SkipFramePlayback, samples the clock has already passed are skipped; past
+        /// the last sample the stream has ended. Any other is asked by request (see
+        /// GetRequestedSample).
         /// </summary>
         public DSGSReturnCodes GetSample(int sampleNumber, int ptrSampleBuffer, int sampleBufferSize, out int pBytesWrittenToSampleBuffer, out int pExtraDataOffset, out int pMediaTypeChanged, ref long pSampleTime)
         {
@@ -84,8 +97,14 @@ namespace ObraNia.Sources
             int step = forward ? 1 : -1;
 
             int seek = manager.SeekCount;
-            if (seek != _seek || _last + step < 0 || _last + step >= _times.Length)
+            if (seek != _seek || (_times.Length > 0 && (_last + step < 0 || _last + step >= _times.Length)))
                 ReadSampleTimes();
+            if (_times.Length == 0)
+            {
+                bool seeked = seek != _seek;
+                _seek = seek;
+                return GetRequestedSample(seeked, forward, ptrSampleBuffer, sampleBufferSize, out pBytesWrittenToSampleBuffer, out pExtraDataOffset, out pMediaTypeChanged, ref pSampleTime);
+            }
             if (seek != _seek)
             {
                 _seek = seek;
@@ -117,11 +136,72 @@ namespace ObraNia.Sources
             return result;
         }
 
+        /// <summary>
+        /// Asks a provider that gives no numbered samples (the DX search providers, Endura) the way
+        /// it answers: the number is a SyncSampleType and the time the one asked for, which the
+        /// provider sets to the time of the sample it gives. After a seek it gives the key frame
+        /// closest to the position, handed on at once; then the next sample past the last one handed
+        /// on in the direction of play, held until the clock reaches it.
+        /// </summary>
+        private DSGSReturnCodes GetRequestedSample(bool seeked, bool forward, int ptrSampleBuffer, int sampleBufferSize, out int written, out int extraDataOffset, out int mediaTypeChanged, ref long pSampleTime)
+        {
+            written = extraDataOffset = mediaTypeChanged = 0;
+            if (seeked || (_held != null && _heldForward != forward))
+                _held = null;
+            if (seeked)
+                _handedOn = null;
+
+            if (_held == null)
+            {
+                SyncSampleType request = !_handedOn.HasValue ? SyncSampleType.Closest_I : forward ? SyncSampleType.Next : SyncSampleType.Previous;
+                long time = _handedOn ?? SyncControl.Manager.PositionFileTime;
+                DSGSReturnCodes result = Lower.GetSample((int)request, ptrSampleBuffer, sampleBufferSize, out written, out extraDataOffset, out mediaTypeChanged, ref time);
+                if (result != DSGSReturnCodes.DSGSNoError || !_handedOn.HasValue || IsSampleDue(time))
+                {
+                    if (result == DSGSReturnCodes.DSGSNoError)
+                        _handedOn = pSampleTime = time;
+                    return result;
+                }
+                _held = new byte[written];
+                if (written > 0)
+                    Marshal.Copy(new IntPtr(ptrSampleBuffer), _held, 0, written);
+                _heldTime = time;
+                _heldExtraDataOffset = extraDataOffset;
+                _heldMediaTypeChanged = mediaTypeChanged;
+                _heldForward = forward;
+                written = extraDataOffset = mediaTypeChanged = 0;
+            }
+
+            if (!IsSampleDue(_heldTime))
+            {
+                SyncControl.Manager.Scrunch();
+                return DSGSReturnCodes.DSGSProviderPendingVideo;
+            }
+            if (_held.Length > sampleBufferSize)
+            {
+                Marshal.WriteInt32(new IntPtr(ptrSampleBuffer), _held.Length);
+                return DSGSReturnCodes.DSGSBufferTooSmall;
+            }
+            if (_held.Length > 0)
+                Marshal.Copy(_held, 0, new IntPtr(ptrSampleBuffer), _held.Length);
+            written = _held.Length;
+            extraDataOffset = _heldExtraDataOffset;
+            mediaTypeChanged = _heldMediaTypeChanged;
+            _handedOn = pSampleTime = _heldTime;
+            _held = null;
+            return DSGSReturnCodes.DSGSNoError;
+        }
+
+        /// <summary>
+        /// Reads the times of a provider that numbers its samples (it gives as many as it counts);
+        /// any other has none.
+        /// </summary>
         private void ReadSampleTimes()
         {
             Array times, flags;
-            if (Lower.GetSampleDetails(out times, out flags) == DSGSReturnCodes.DSGSNoError && times is long[])
-                _times = (long[])times;
+            bool numbered = Lower.GetSampleDetails(out times, out flags) == DSGSReturnCodes.DSGSNoError
+                && times is long[] && times.Length > 0 && times.Length == Lower.GetSampleCount();
+            _times = numbered ? (long[])times : new long[0];
         }
 
         /// <summary>

@@ -166,6 +166,14 @@ namespace ObraNia.Sources
             get { return ConvertAdjustedTimeToAbsoluteTime(CurrentPosition); }
         }
 
+        /// <summary>
+        /// Gets the position as a UTC file time, as the providers stamp their samples.
+        /// </summary>
+        internal long PositionFileTime
+        {
+            get { lock (_lock) return ToFileTime(CurrentPositionCore()); }
+        }
+
         public double Rate
         {
             get { lock (_lock) return _rate; }
