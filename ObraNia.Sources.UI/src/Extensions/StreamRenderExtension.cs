@@ -7,9 +7,10 @@ namespace ObraNia.Sources.UI
     /// <summary>
     /// Base of the panel's render extensions: offers to replace an item's content with the streams
     /// it accepts, creates its destination control, and renders each of the item's streams into it
-    /// through the panel's StreamPlayer (audio only while the item's audio is enabled). A stream
-    /// that cannot be rendered is named in the item's text. The panel unrenders the items' render
-    /// infos itself; unrendering here clears what RenderRange set on the item.
+    /// through the player of the stream's source, as the sources expect (audio only while the
+    /// item's audio is enabled). A stream that cannot be rendered is named in the item's text. The
+    /// panel unrenders the items' render infos itself; unrendering here clears what RenderRange set
+    /// on the item.
     /// </summary>
     public abstract class StreamRenderExtension : IRenderExtension
     {
@@ -96,9 +97,11 @@ namespace ObraNia.Sources.UI
             }
             try
             {
-                item.StreamRenderInfos.Add(panel.Player.Render(stream, parameter));
+                IStreamRenderInfo info = stream.Render(parameter);
+                if (info != null)
+                    item.StreamRenderInfos.Add(info);
             }
-            catch (RenderException e)
+            catch (Exception e)
             {
                 if (remote != null)
                     remote.DecrementRemoteStream();

@@ -14,10 +14,10 @@ namespace ObraNia.Sources.UI
     /// <summary>
     /// Shows a RenderGroup: one RenderPanelItem per slot of the group's layout, placed on the
     /// LayoutHelper tiles. Each slot's streams go to the registered render extension chosen for
-    /// them, which draws them in its destination through the panel's StreamPlayer. Streams,
-    /// groups, systems and items can be dropped on a slot (the drag-drop extensions have the first
-    /// word); items can be dragged between slots. Playback controls show below the slots when the
-    /// group can be played.
+    /// them, which draws them in its destination through the player of each stream's source.
+    /// Streams, groups, systems and items can be dropped on a slot (the drag-drop extensions have
+    /// the first word); items can be dragged between slots. Playback controls show below the slots
+    /// when the group can be played.
     /// </summary>
     public class RenderPanel : UserControl, IRenderPanel, IDragDropAdvisor
     {
@@ -37,7 +37,6 @@ namespace ObraNia.Sources.UI
         private readonly HashSet<IRenderExtension> _backgroundRenders = new HashSet<IRenderExtension>();
         private RenderGroup _renderGroup = new RenderGroup(LayoutFormat._1x1);
         private ISeekableSource _playing;
-        private StreamPlayer _player;
         private bool _ignoreAspectRatio;
         private bool _loopContinuously;
         private bool _autoShowTransport;
@@ -175,14 +174,6 @@ namespace ObraNia.Sources.UI
         {
             get { return _loopContinuously; }
             set { _loopContinuously = value; }
-        }
-
-        /// <summary>
-        /// The player the render extensions hand the panel's streams to.
-        /// </summary>
-        internal StreamPlayer Player
-        {
-            get { return _player ?? (_player = new StreamPlayer()); }
         }
 
         #endregion
@@ -526,9 +517,11 @@ namespace ObraNia.Sources.UI
                     continue;
                 try
                 {
-                    item.StreamRenderInfos.Add(Player.Render(channel, new RenderParameter(item.RenderDestination)));
+                    IStreamRenderInfo info = channel.Render(new RenderParameter(item.RenderDestination));
+                    if (info != null)
+                        item.StreamRenderInfos.Add(info);
                 }
-                catch (RenderException e)
+                catch (Exception e)
                 {
                     Trace.WriteLine("RenderPanel: audio of " + channel.Name + " cannot play: " + e.Message);
                 }
@@ -737,9 +730,6 @@ namespace ObraNia.Sources.UI
             _playing = null;
             foreach (IRenderExtension extension in _renderExtensions)
                 extension.RenderProgress -= Extension_RenderProgress;
-            if (_player != null)
-                _player.Dispose();
-            _player = null;
         }
 
         /// <summary>
