@@ -44,6 +44,7 @@ namespace ObraNia.Sources.UI
         private Point _dragStart;
         private RenderPanelItem _dragItem;
         private RemoteStreamArgs _remoteStreamRefused;
+        private int _progressDone, _progressSpan, _progressTotal = 1;
 
         public RenderPanel()
         {
@@ -224,9 +225,13 @@ namespace ObraNia.Sources.UI
                 handler(this, args);
         }
 
+        /// <summary>
+        /// An extension's percentage is of the items it renders: the panel reports it as the part of
+        /// its whole render those items are.
+        /// </summary>
         private void Extension_RenderProgress(object sender, RenderProgressEventArgs e)
         {
-            OnRenderProgressChanged(e.ProgressPercentage);
+            OnRenderProgressChanged((_progressDone + Math.Min(e.ProgressPercentage, 100) * _progressSpan / 100) * 100 / _progressTotal);
             if (e.ProgressPercentage >= 100 && _backgroundRenders.Remove(sender as IRenderExtension))
                 OnRenderComplete();
         }
@@ -324,8 +329,11 @@ namespace ObraNia.Sources.UI
             List<IGrouping<IRenderExtension, RenderPanelItem>> byExtension = items.Where(i => i.RenderExtension != null)
                 .GroupBy(i => i.RenderExtension).ToList();
             int done = 0;
+            _progressTotal = Math.Max(items.Count, 1);
             foreach (IGrouping<IRenderExtension, RenderPanelItem> group in byExtension)
             {
+                _progressDone = done;
+                _progressSpan = group.Count();
                 if (group.Key.SupportsBackgroundRendering)
                     _backgroundRenders.Add(group.Key);
                 try
@@ -342,6 +350,8 @@ namespace ObraNia.Sources.UI
                 done += group.Count();
                 OnRenderProgressChanged(done * 100 / items.Count);
             }
+            _progressDone = _progressTotal;
+            _progressSpan = 0;
         }
 
         private void Unrender(IEnumerable<RenderPanelItem> items)
