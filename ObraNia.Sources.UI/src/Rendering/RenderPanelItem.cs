@@ -8,13 +8,15 @@ namespace ObraNia.Sources.UI
 {
     /// <summary>
     /// One slot of a render panel: the streams it holds, the destination its render extension
-    /// draws them in (a Windows Forms control is hosted), their render infos, and a text shown
-    /// when there is no destination.
+    /// draws them in (a Windows Forms control is hosted), their render infos, and a text (why a
+    /// stream is not shown, or what the slot is for). WPF draws nothing over a hosted control, so a
+    /// hosted destination is hidden while the slot has text.
     /// </summary>
     public class RenderPanelItem : ListBoxItem
     {
         public static readonly DependencyProperty TextProperty = DependencyProperty.Register(
-            "Text", typeof(string), typeof(RenderPanelItem), new PropertyMetadata(string.Empty));
+            "Text", typeof(string), typeof(RenderPanelItem),
+            new PropertyMetadata(string.Empty, (item, e) => ((RenderPanelItem)item).ShowText()));
 
         private readonly ContentControl _destination = new ContentControl();
         private readonly StreamRenderInfoCollection _streamRenderInfos = new StreamRenderInfoCollection();
@@ -92,7 +94,14 @@ namespace ObraNia.Sources.UI
                     _destination.Content = new WindowsFormsHost { Child = control };
                 else
                     _destination.Content = value as UIElement;
+                ShowText();
             }
+        }
+
+        private void ShowText()
+        {
+            bool hidden = _destination.Content is WindowsFormsHost && !string.IsNullOrEmpty(Text);
+            _destination.Visibility = hidden ? Visibility.Hidden : Visibility.Visible;
         }
 
         /// <summary>
