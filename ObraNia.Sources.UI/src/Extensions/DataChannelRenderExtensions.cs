@@ -121,6 +121,18 @@ namespace ObraNia.Sources.UI
             return streams.Count > 0 && streams.DataChannels.Count == streams.Count;
         }
 
+        /// <summary>
+        /// Counting adds the channels' results as rows: to the count the slot shows (the panel keeps
+        /// its channels), else in a new count. A slot shown without asking lists a channel instead.
+        /// </summary>
+        public override RenderPossibility[] GetRenderPossibilities(RenderPanelItem existingItem, StreamCollection newStreams, string destinationType)
+        {
+            RenderPossibility[] possibilities = base.GetRenderPossibilities(existingItem, newStreams, destinationType);
+            if (possibilities != null)
+                possibilities[0].RenderAction = RenderAction.AddDataResult;
+            return possibilities;
+        }
+
         protected override RenderParameter CreateParameter(RenderPanelItem item, IStream stream)
         {
             RenderParameter parameter = base.CreateParameter(item, stream);

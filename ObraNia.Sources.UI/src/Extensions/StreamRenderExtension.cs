@@ -6,7 +6,8 @@ namespace ObraNia.Sources.UI
 {
     /// <summary>
     /// Base of the panel's render extensions: offers to replace an item's content with the streams
-    /// it accepts, creates its destination control, and renders each of the item's streams into it
+    /// it accepts (or to add them to it, see GetRenderPossibilities), creates its destination
+    /// control, and renders each of the item's streams into it
     /// through the player of the stream's source, as the sources expect (audio only while the
     /// item's audio is enabled). A stream that cannot be rendered is named in the item's text. The
     /// panel unrenders the items' render infos itself; unrendering here clears what RenderRange set
@@ -21,15 +22,23 @@ namespace ObraNia.Sources.UI
 
         protected abstract bool Accepts(StreamCollection streams);
 
+        /// <summary>
+        /// Replace on an empty slot, ReplaceView on one that shows streams; AddView when this
+        /// extension shows the slot and takes the new streams only beside what it holds (audio or
+        /// data added to a camera).
+        /// </summary>
         public virtual RenderPossibility[] GetRenderPossibilities(RenderPanelItem existingItem, StreamCollection newStreams, string destinationType)
         {
-            if (!Accepts(newStreams))
+            StreamCollection shown = existingItem != null ? existingItem.Streams : new StreamCollection();
+            bool add = shown.Count > 0 && existingItem.RenderExtension == this && !Accepts(newStreams)
+                && Accepts(new StreamCollection(shown.Union(newStreams)));
+            if (!add && !Accepts(newStreams))
                 return null;
             return new[]
             {
                 new RenderPossibility
                 {
-                    RenderAction = RenderAction.Replace,
+                    RenderAction = add ? RenderAction.AddView : shown.Count > 0 ? RenderAction.ReplaceView : RenderAction.Replace,
                     DestinationType = Destination != null ? Destination.FullName : null,
                     RenderProvider = this
                 }

@@ -405,6 +405,9 @@ namespace ObraNia.Sources.UI
             if (possibility == null)
                 return false;
 
+            StreamCollection shown = item.Streams;
+            IRenderExtension shownBy = item.RenderExtension;
+            string shownIn = item.RenderDestinationType;
             Unrender(new[] { item });
             RenderGroup group = EditGroup();
             if (possibility.RenderAction == RenderAction.Clear)
@@ -415,6 +418,9 @@ namespace ObraNia.Sources.UI
             }
             else
             {
+                // Adding, by the extension that shows the slot, keeps what the slot shows.
+                if (RenderSlots.Adds(possibility.RenderAction) && possibility.RenderProvider == shownBy && possibility.DestinationType == shownIn)
+                    streams = new StreamCollection(shown.Union(streams));
                 group.Items[item.DestinationIndex] = new RenderGroupItem(streams, possibility.DestinationType);
             }
             item.ClearValue(RenderPanelItem.TextProperty);

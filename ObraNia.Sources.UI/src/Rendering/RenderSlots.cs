@@ -60,9 +60,10 @@ namespace ObraNia.Sources.UI
 
         /// <summary>
         /// The way to show a slot: the one whose destination the group entry asks for; else the only
-        /// one that is not Forward, or the first when 'ask' is null (the user is not asked when a
-        /// group is shown), else the one 'ask' returns (null: none). Forward ones are taken only
-        /// when nothing else is offered.
+        /// one that is not Forward; when 'ask' is null (the user is not asked when a group is
+        /// shown) the first that shows the streams rather than adding them (a data channel is
+        /// listed, not counted), or the first; else the one 'ask' returns (null: none). Forward
+        /// ones are taken only when nothing else is offered.
         /// </summary>
         public static RenderPossibility Choose(IEnumerable<RenderPossibility> possibilities, string destinationType, Func<IEnumerable<RenderPossibility>, RenderPossibility> ask)
         {
@@ -80,9 +81,19 @@ namespace ObraNia.Sources.UI
             List<RenderPossibility> offered = all.Where(p => p.RenderAction != RenderAction.Forward).ToList();
             if (offered.Count == 0)
                 return all[0];
-            if (offered.Count == 1 || ask == null)
+            if (offered.Count == 1)
                 return offered[0];
+            if (ask == null)
+                return offered.FirstOrDefault(p => !Adds(p.RenderAction)) ?? offered[0];
             return ask(all);
+        }
+
+        /// <summary>
+        /// Whether the action adds the streams to what the slot shows (AddView, AddDataResult).
+        /// </summary>
+        public static bool Adds(RenderAction action)
+        {
+            return action == RenderAction.AddView || action == RenderAction.AddDataResult;
         }
     }
 }

@@ -92,5 +92,17 @@ namespace Client.Tests.SourcesUI
             Assert.Null(RenderSlots.Choose(new[] { list, count }, null, all => null));
             Assert.Null(RenderSlots.Choose(new RenderPossibility[] { null }, null, null));
         }
+
+        // A group is shown without asking: a data channel offered to be counted (registered first)
+        // and to be listed is listed; adding is taken only when nothing else is offered.
+        [Fact]
+        public void Choose_WithoutAskingShowsTheStreamsRatherThanAddingThem()
+        {
+            RenderPossibility count = Possibility(RenderAction.AddDataResult, "Count"), list = Possibility(RenderAction.Replace, "List");
+            RenderPossibility addView = Possibility(RenderAction.AddView, "Video");
+
+            Assert.Same(list, RenderSlots.Choose(new[] { count, list }, null, null));
+            Assert.Same(count, RenderSlots.Choose(new[] { count, addView }, null, null));
+        }
     }
 }
