@@ -14,10 +14,10 @@ namespace ObraNia.Sources.UI
     /// <summary>
     /// Shows a RenderGroup: one RenderPanelItem per slot of the group's layout, placed on the
     /// LayoutHelper tiles. Each slot's streams go to the registered render extension chosen for
-    /// them, which draws them in its destination through the panel's StreamPlayer. Streams,
-    /// groups, systems and items can be dropped on a slot (the drag-drop extensions have the first
-    /// word); items can be dragged between slots. Playback controls show below the slots when the
-    /// group can be played.
+    /// them, which draws them in its destination through the player of each stream's source.
+    /// Streams, groups, systems and items can be dropped on a slot (the drag-drop extensions have
+    /// the first word); items can be dragged between slots. Playback controls show below the slots
+    /// when the group can be played.
     /// </summary>
     public class RenderPanel : UserControl, IRenderPanel, IDragDropAdvisor
     {
@@ -37,7 +37,6 @@ namespace ObraNia.Sources.UI
         private readonly HashSet<IRenderExtension> _backgroundRenders = new HashSet<IRenderExtension>();
         private RenderGroup _renderGroup = new RenderGroup(LayoutFormat._1x1);
         private ISeekableSource _playing;
-        private StreamPlayer _player;
         private bool _ignoreAspectRatio;
         private bool _loopContinuously;
         private bool _autoShowTransport;
@@ -45,6 +44,7 @@ namespace ObraNia.Sources.UI
         private Point _dragStart;
         private RenderPanelItem _dragItem;
         private RemoteStreamArgs _remoteStreamRefused;
+        private int _progressDone, _progressSpan, _progressTotal = 1;
 
         public RenderPanel()
         {
@@ -177,14 +177,6 @@ namespace ObraNia.Sources.UI
             set { _loopContinuously = value; }
         }
 
-        /// <summary>
-        /// The player the render extensions hand the panel's streams to.
-        /// </summary>
-        internal StreamPlayer Player
-        {
-            get { return _player ?? (_player = new StreamPlayer()); }
-        }
-
         #endregion
 
         #region Events
@@ -233,9 +225,13 @@ namespace ObraNia.Sources.UI
                 handler(this, args);
         }
 
+        /// <summary>
+        /// An extension's percentage is of the items it renders: the panel reports it as the part of
+        /// its whole render those items are.
+        /// </summary>
         private void Extension_RenderProgress(object sender, RenderProgressEventArgs e)
         {
-            OnRenderProgressChanged(e.ProgressPercentage);
+            OnRenderProgressChanged((_progressDone + Math.Min(e.ProgressPercentage, 100) * _progressSpan / 100) * 100 / _progressTotal);
             if (e.ProgressPercentage >= 100 && _backgroundRenders.Remove(sender as IRenderExtension))
                 OnRenderComplete();
         }
@@ -333,8 +329,11 @@ namespace ObraNia.Sources.UI
             List<IGrouping<IRenderExtension, RenderPanelItem>> byExtension = items.Where(i => i.RenderExtension != null)
                 .GroupBy(i => i.RenderExtension).ToList();
             int done = 0;
+            _progressTotal = Math.Max(items.Count, 1);
             foreach (IGrouping<IRenderExtension, RenderPanelItem> group in byExtension)
             {
+                _progressDone = done;
+                _progressSpan = group.Count();
                 if (group.Key.SupportsBackgroundRendering)
                     _backgroundRenders.Add(group.Key);
                 try
@@ -351,6 +350,8 @@ namespace ObraNia.Sources.UI
                 done += group.Count();
                 OnRenderProgressChanged(done * 100 / items.Count);
             }
+            _progressDone = _progressTotal;
+            _progressSpan = 0;
         }
 
         private void Unrender(IEnumerable<RenderPanelItem> items)
@@ -404,6 +405,9 @@ namespace ObraNia.Sources.UI
             if (possibility == null)
                 return false;
 
+            StreamCollection shown = item.Streams;
+            IRenderExtension shownBy = item.RenderExtension;
+            string shownIn = item.RenderDestinationType;
             Unrender(new[] { item });
             RenderGroup group = EditGroup();
             if (possibility.RenderAction == RenderAction.Clear)
@@ -414,6 +418,9 @@ namespace ObraNia.Sources.UI
             }
             else
             {
+                // Adding, by the extension that shows the slot, keeps what the slot shows.
+                if (RenderSlots.Adds(possibility.RenderAction) && possibility.RenderProvider == shownBy && possibility.DestinationType == shownIn)
+                    streams = new StreamCollection(shown.Union(streams));
                 group.Items[item.DestinationIndex] = new RenderGroupItem(streams, possibility.DestinationType);
             }
             item.ClearValue(RenderPanelItem.TextProperty);
@@ -526,9 +533,11 @@ namespace ObraNia.Sources.UI
                     continue;
                 try
                 {
-                    item.StreamRenderInfos.Add(Player.Render(channel, new RenderParameter(item.RenderDestination)));
+                    IStreamRenderInfo info = channel.Render(new RenderParameter(item.RenderDestination));
+                    if (info != null)
+                        item.StreamRenderInfos.Add(info);
                 }
-                catch (RenderException e)
+                catch (Exception e)
                 {
                     Trace.WriteLine("RenderPanel: audio of " + channel.Name + " cannot play: " + e.Message);
                 }
@@ -737,9 +746,6 @@ namespace ObraNia.Sources.UI
             _playing = null;
             foreach (IRenderExtension extension in _renderExtensions)
                 extension.RenderProgress -= Extension_RenderProgress;
-            if (_player != null)
-                _player.Dispose();
-            _player = null;
         }
 
         /// <summary>
