@@ -356,6 +356,14 @@ namespace Integral.Common.Persistence
 
         #endregion
 
+        /// <summary>
+        /// The system's name, which a list of systems shows for it (the alarm pause window's list).
+        /// </summary>
+        public override string ToString()
+        {
+            return _name ?? string.Empty;
+        }
+
         private void OnPropertyChanged(string propertyName)
         {
             PropertyChangedEventHandler handler = PropertyChanged;
