@@ -129,11 +129,13 @@ namespace ObraNia.UI.Windows
             if (cancel != null)
                 form.CancelButton = cancel;
 
+            // The body's own size, read before docking fills it to the form.
+            Size body = Size;
             Dock = DockStyle.Fill;
             form.Controls.Add(this);
             form.Controls.Add(buttonRow);
             form.Controls.Add(header);
-            form.ClientSize = new Size(Math.Max(Width, 300), Height + header.Height + buttonRow.Height);
+            form.ClientSize = new Size(Math.Max(body.Width, 300), body.Height + header.Height + buttonRow.Height);
 
             form.KeyDown += (s, e) =>
             {

@@ -95,6 +95,27 @@ namespace Client.Tests.UI
             }
         }
 
+        [Fact]
+        public void CustomWinTaskDialog_IsAsLargeAsItsBody()
+        {
+            using (var dialog = new CustomWinTaskDialog { Size = new System.Drawing.Size(360, 60) })
+            {
+                dialog.AddCommandButton(CommandButton.OK);
+                System.Drawing.Size shown = System.Drawing.Size.Empty;
+                int width = 0;
+
+                WhileShown(() => dialog.ShowDialog(null), form =>
+                {
+                    shown = dialog.Size;
+                    width = form.ClientSize.Width;
+                    form.Close();
+                });
+
+                Assert.Equal(new System.Drawing.Size(360, 60), shown);
+                Assert.Equal(360, width);
+            }
+        }
+
         [Theory]
         [InlineData(true, DialogResult.Cancel)]
         [InlineData(false, DialogResult.OK)]
