@@ -1074,6 +1074,10 @@ namespace Syraro.Tasks.Setup
             // tableLayoutPanel9
             // 
             resources.ApplyResources(this.tableLayoutPanel9, "tableLayoutPanel9");
+            this.tableLayoutPanel9.Controls.Add(this.label21, 0, 0);
+            this.tableLayoutPanel9.Controls.Add(this.radioButtonSimpleEmail, 0, 1);
+            this.tableLayoutPanel9.Controls.Add(this.radioButtonAdvancedEmail, 0, 2);
+            this.tableLayoutPanel9.Controls.Add(this.label32, 0, 3);
             this.tableLayoutPanel9.Name = "tableLayoutPanel9";
             // 
             // panelExportAdvanced
@@ -1085,11 +1089,31 @@ namespace Syraro.Tasks.Setup
             // tableLayoutPanel8
             // 
             resources.ApplyResources(this.tableLayoutPanel8, "tableLayoutPanel8");
+            this.tableLayoutPanel8.Controls.Add(this.label22, 0, 0);
+            this.tableLayoutPanel8.SetColumnSpan(this.label22, 2);
+            this.tableLayoutPanel8.Controls.Add(this.label23, 0, 1);
+            this.tableLayoutPanel8.Controls.Add(this.textBoxSmtpServer, 1, 1);
+            this.tableLayoutPanel8.Controls.Add(this.label24, 0, 2);
+            this.tableLayoutPanel8.Controls.Add(this.textBoxSmtpPort, 1, 2);
+            this.tableLayoutPanel8.Controls.Add(this.label25, 0, 3);
+            this.tableLayoutPanel8.Controls.Add(this.textBoxSmtpUsername, 1, 3);
+            this.tableLayoutPanel8.Controls.Add(this.label26, 0, 4);
+            this.tableLayoutPanel8.Controls.Add(this.textBoxSmtpPassword, 1, 4);
             this.tableLayoutPanel8.Name = "tableLayoutPanel8";
             // 
             // tableLayoutPanel10
             // 
             resources.ApplyResources(this.tableLayoutPanel10, "tableLayoutPanel10");
+            this.tableLayoutPanel10.Controls.Add(this.label27, 0, 0);
+            this.tableLayoutPanel10.SetColumnSpan(this.label27, 2);
+            this.tableLayoutPanel10.Controls.Add(this.label28, 0, 1);
+            this.tableLayoutPanel10.Controls.Add(this.textBoxEmailTo, 1, 1);
+            this.tableLayoutPanel10.Controls.Add(this.labelEmailFrom, 0, 2);
+            this.tableLayoutPanel10.Controls.Add(this.textBoxEmailFrom, 1, 2);
+            this.tableLayoutPanel10.Controls.Add(this.label30, 0, 3);
+            this.tableLayoutPanel10.Controls.Add(this.textBoxEmailSubject, 1, 3);
+            this.tableLayoutPanel10.Controls.Add(this.label31, 0, 4);
+            this.tableLayoutPanel10.Controls.Add(this.textBoxEmailBody, 1, 4);
             this.tableLayoutPanel10.Name = "tableLayoutPanel10";
             // 
             // tableLayoutPanel7
