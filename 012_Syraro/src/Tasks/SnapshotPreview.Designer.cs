@@ -106,7 +106,7 @@ namespace Syraro.Tasks
             // 
             resources.ApplyResources(this.tableLayoutPanel1, "tableLayoutPanel1");
             this.tableLayoutPanel1.Controls.Add(this.checkBoxAddNote, 0, 2);
-            this.tableLayoutPanel1.Controls.Add(this.chkKeepOpen, 1, 2);
+            this.tableLayoutPanel1.Controls.Add(this.chkKeepOpen, 2, 2);
             this.tableLayoutPanel1.Controls.Add(this.label1, 0, 1);
             this.tableLayoutPanel1.Controls.Add(this.label2, 0, 0);
             this.tableLayoutPanel1.Controls.Add(this.cbFileType, 1, 0);
