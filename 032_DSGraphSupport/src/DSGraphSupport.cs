@@ -22,7 +22,7 @@ namespace DSGraphSupport
         void set_Pan([In] int lStreamID, [In] int pVal);
         /// <summary>
         /// Tilt and Zoom are indexed properties keyed by stream ID, which is why getter and setter
-        /// share a DispId; DispId 2 is not used.
+        /// share a DispId.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall), DispId(3), SpecialName]
         int get_Tilt([In] int lStreamID);

@@ -193,7 +193,7 @@ namespace DSGraphSupport {
         
         /// <summary>
         /// The SpecialName attribute and the set_ prefix mark these as property setters in the type
-        /// library. Their DispIds begin at 2, and the numbering must keep matching the native
+        /// library. Their DispIds begin at 1, and the numbering must keep matching the native
         /// component for late-bound calls.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(2)]

@@ -6249,7 +6249,7 @@ namespace Syraro.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to This operation may take a few moments. Select SELECT when you are ready to begin..
+        ///   Looks up a localized string similar to The system snapshot has finished..
         /// </summary>
         public static string SystemSnapshot_Success {
             get {
@@ -6548,7 +6548,7 @@ namespace Syraro.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Do you want to download a new version now?.
+        ///   Looks up a localized string similar to Status: {0}.
         /// </summary>
         public static string Update_Status {
             get {
