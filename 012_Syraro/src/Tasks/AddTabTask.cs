@@ -35,20 +35,16 @@ namespace Syraro.Tasks
             if (primary != null && primary.SelectedItems.Count > 0 && !string.IsNullOrEmpty(primary.SelectedItems[0].Name))
                 mode = primary.SelectedItems[0].Name;
 
-            if (mode == PrimaryNavigationContextProvider.KEY_Setup)
-            {
-                // The setup menu is one tab; its task selects it when it is open already.
-                SelectASetupTask setup = application.GetTask<SelectASetupTask>();
-                if (setup != null)
-                    setup.Execute(application);
-                return;
-            }
-
             IOutputContent content;
             if (mode == PrimaryNavigationContextProvider.KEY_Search)
             {
                 content = new WizardOutputContent(new SelectASearchWizard());
                 content.Text = Resources.OutputTabTitle_Search;
+            }
+            else if (mode == PrimaryNavigationContextProvider.KEY_Setup)
+            {
+                content = new WizardOutputContent(new SelectASetupWizard());
+                content.Text = PrimaryNavigationContextProvider.KEY_Setup;
             }
             else
             {
