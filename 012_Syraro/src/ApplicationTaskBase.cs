@@ -142,13 +142,17 @@ namespace Syraro
         }
 
         /// <summary>
-        /// True while a running wizard of the given type is the dashboard of the selected output.
+        /// True while a running wizard of the given type is the dashboard of the selected output,
+        /// or is the selected output itself (a wizard's tab, as the setup menu is).
         /// </summary>
         protected bool IsActiveWizard(Type wizardType)
         {
             IntegralApplication app = App.IntegralApplication;
             IOutputManager outputs = app != null ? app.OutputManager : null;
             ObraNia.UI.Windows.Wizard wizard = outputs != null ? outputs.SelectedDashboard : null;
+            WizardOutputContent output = outputs != null ? outputs.SelectedOutput as WizardOutputContent : null;
+            if (output != null && !wizardType.IsInstanceOfType(wizard))
+                wizard = output.Wizard;
             return wizard != null && wizard.IsRunning && wizardType.IsInstanceOfType(wizard);
         }
 
