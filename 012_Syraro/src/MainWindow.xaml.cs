@@ -576,7 +576,7 @@ namespace Syraro
                         name = PrimaryNavigationContextProvider.KEY_Setup;
                     else if (outputType == PrimaryNavigationContextProvider.KEY_Live)
                         name = PrimaryNavigationContextProvider.KEY_Live;
-                    else if (outputType == PrimaryNavigationContextProvider.KEY_Search || outputType == PrimaryNavigationContextProvider.KEY_Search)
+                    else if (outputType == PrimaryNavigationContextProvider.KEY_Search || outputType == PrimaryNavigationContextProvider.KEY_TDSearch)
                         name = PrimaryNavigationContextProvider.KEY_Search;
 
                     IContextNode contextNode = manager.Items.FirstOrDefault(n => String.Compare(name, n.Name) == 0);
