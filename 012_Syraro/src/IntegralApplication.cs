@@ -211,7 +211,7 @@ namespace Syraro
         /// <summary>
         /// support help
         /// </summary>
-        private void LaunchHelp()
+        internal void LaunchHelp()
         {
             Process result;
             try

@@ -627,9 +627,12 @@ namespace Syraro
                     {
                         IApplicationTask addTabTask = _app.GetTask<AddTabTask>();
                         IContextNode node = manager.SelectedItems[0];
+                        // Help has no output: it opens the help file, as the keyboard's help key does.
                         // If no output with the node's name exists, a search node falls back to
                         // the TD search output; otherwise a new tab is added.
-                        if (!_app.OutputManager.SelectOutput(node.Name))
+                        if (node.Name == PrimaryNavigationContextProvider.KEY_Help)
+                            _app.LaunchHelp();
+                        else if (!_app.OutputManager.SelectOutput(node.Name))
                         {
                             // Check for the TD Search output
                             bool found = false;
