@@ -576,7 +576,7 @@ namespace Syraro
                         name = PrimaryNavigationContextProvider.KEY_Setup;
                     else if (outputType == PrimaryNavigationContextProvider.KEY_Live)
                         name = PrimaryNavigationContextProvider.KEY_Live;
-                    else if (outputType == PrimaryNavigationContextProvider.KEY_Search || outputType == PrimaryNavigationContextProvider.KEY_Search)
+                    else if (outputType == PrimaryNavigationContextProvider.KEY_Search || outputType == PrimaryNavigationContextProvider.KEY_TDSearch)
                         name = PrimaryNavigationContextProvider.KEY_Search;
 
                     IContextNode contextNode = manager.Items.FirstOrDefault(n => String.Compare(name, n.Name) == 0);
@@ -627,9 +627,12 @@ namespace Syraro
                     {
                         IApplicationTask addTabTask = _app.GetTask<AddTabTask>();
                         IContextNode node = manager.SelectedItems[0];
+                        // Help has no output: it opens the help file, as the keyboard's help key does.
                         // If no output with the node's name exists, a search node falls back to
                         // the TD search output; otherwise a new tab is added.
-                        if (!_app.OutputManager.SelectOutput(node.Name))
+                        if (node.Name == PrimaryNavigationContextProvider.KEY_Help)
+                            _app.LaunchHelp();
+                        else if (!_app.OutputManager.SelectOutput(node.Name))
                         {
                             // Check for the TD Search output
                             bool found = false;
