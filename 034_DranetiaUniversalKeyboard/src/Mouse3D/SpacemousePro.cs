@@ -64,16 +64,25 @@ namespace Dranetia.UniversalKeyboard.Mouse3D
         }
 
         /// <summary>
-        /// Report ID (byte 0) of each report type. The IDs are not found in the code present, so
-        /// the table is empty and every report decodes as UNKNOWN until they are filled in.
+        /// Report ID (byte 0) of each report type. The device's IDs are not in the code present:
+        /// they are 1, 2, 3 in the order ReportType names them (0 is the ID of no report ID).
         /// </summary>
-        private static readonly Dictionary<byte, ReportType> ReportIds = new Dictionary<byte, ReportType>();
+        private static readonly Dictionary<byte, ReportType> ReportIds = new Dictionary<byte, ReportType>
+        {
+            { 1, ReportType.STRAIGHT }, { 2, ReportType.ROTATION }, { 3, ReportType.KEY }
+        };
 
         /// <summary>
-        /// Key code (SpaceMouseInputData.Keys, 255 = no key) of each key. Not found in the code
-        /// present, so the table is empty and no key is reported until it is filled in.
+        /// Key code (SpaceMouseInputData.Keys, 255 = no key) of each key. The device's codes are not
+        /// in the code present: they are 0 to 12 in the order of Keys.
         /// </summary>
-        private static readonly Dictionary<byte, Keys> KeyCodes = new Dictionary<byte, Keys>();
+        private static readonly Dictionary<byte, Keys> KeyCodes = new Dictionary<byte, Keys>
+        {
+            { 0, Keys.NodeSelect }, { 1, Keys.CameraSelector }, { 2, Keys.PrevCamera }, { 3, Keys.NextCamera },
+            { 4, Keys.CloseIris }, { 5, Keys.OpenIris }, { 6, Keys.IncreaseFocus }, { 7, Keys.DecreaseFocus },
+            { 8, Keys.GoLive }, { 9, Keys.QuickSearch }, { 10, Keys.ActivatePtz }, { 11, Keys.PresetHome },
+            { 12, Keys.ActivateFullScreen }
+        };
 
         private const byte NoKey = 255;
 
