@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using Dranetia.UniversalKeyboard.EventParams;
+using Dranetia.UniversalKeyboard.Mouse3D;
+using Xunit;
+
+namespace Client.Tests.UniversalKeyboard
+{
+    public class SpacemouseTests
+    {
+        /// <summary>
+        /// One report: report ID, three 16-bit axes (low byte first), 4 key bytes (255 = none), jog, shuttle.
+        /// </summary>
+        private static byte[] Report(byte id, short x = 0, short y = 0, short z = 0, byte key = 255)
+        {
+            var r = new byte[] { id, 0, 0, 0, 0, 0, 0, key, 255, 255, 255, 0, 0 };
+            BitConverter.GetBytes(x).CopyTo(r, 1);
+            BitConverter.GetBytes(y).CopyTo(r, 3);
+            BitConverter.GetBytes(z).CopyTo(r, 5);
+            return r;
+        }
+
+        [Fact]
+        public void TranslationThenRotation_MoveAndZoom_AndAKeyRaisesItsCode()
+        {
+            var events = new List<string>();
+            // SpaceMouseMgr.IsPTZEnable(true) turns the twist-to-zoom on
+            var mouse = new SpacemouseInputDevice { SendKeyEvents = true };
+            mouse.JoystickMove += (s, e) => { var j = (JoysticEventArgs)e; events.Add("Move " + j.Pan + "/" + j.Tilt); };
+            mouse.KeyPush += (s, e) => { var k = (KeyEventArgs)e; events.Add("Push " + k.UKey + "/" + k.Value); };
+            mouse.KeyRelease += (s, e) => { var k = (KeyEventArgs)e; events.Add("Release " + k.UKey + "/" + k.Value); };
+
+            // translation (ID 1) is held until the rotation (ID 2) after it: x 30000 / 2 + 20000, twist up
+            mouse.ReportReceived(Report(1, x: 30000));
+            mouse.ReportReceived(Report(2, x: 20000, z: 5000));
+            // key report (ID 3), key code 8: GoLive
+            mouse.ReportReceived(Report(3, key: 8));
+
+            Assert.Equal(new[] { "Move 100/0", "Push " + (int)SpeedomeKeycode.ZoomIn + "/-1", "Push " + (int)SpeedomeKeycode.GoLive + "/-1" }, events);
+        }
+    }
+}
