@@ -8,7 +8,7 @@ namespace ObraNia.Sources
 	/// The data contract name, namespace and item name define the serialized form; changing them
 	/// breaks reading of existing saved data.
 	/// </summary>
-	[CollectionDataContract(Name = "NamedPtzPresets", Namespace = "http://schemas.dallania.com/2007/07/Persistence", ItemName="Preset")]
+	[CollectionDataContract(Name = "NamedPtzPresets", Namespace = "http://schemas.vendor.example/2007/07/Persistence", ItemName="Preset")]
 	public class NamedPtzPresetList : List<NamedPtzPreset>, IExtensibleDataObject
 	{
 		#region Constructors

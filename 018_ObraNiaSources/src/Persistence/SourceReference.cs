@@ -17,7 +17,7 @@ namespace ObraNia.Sources.Persistence
     /// resolve sequences in a client configuration.
     /// </para>
     /// </remarks>
-    [DataContract(Namespace = "http://schemas.dallania.com/2007/07/Persistence", Name = "Source")]
+    [DataContract(Namespace = "http://schemas.vendor.example/2007/07/Persistence", Name = "Source")]
     internal sealed class SourceReference : IExtensibleDataObject
     {
         /// <summary>

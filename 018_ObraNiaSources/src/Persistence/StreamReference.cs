@@ -16,7 +16,7 @@ namespace ObraNia.Sources.Persistence
     /// resolve streams in a client configuration.
     /// </para>
     /// </remarks>
-    [DataContract(Namespace = "http://schemas.dallania.com/2007/07/Persistence", Name = "Stream")]
+    [DataContract(Namespace = "http://schemas.vendor.example/2007/07/Persistence", Name = "Stream")]
     internal sealed class StreamReference : IExtensibleDataObject
     {
         /// <summary>

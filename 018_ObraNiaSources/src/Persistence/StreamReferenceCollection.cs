@@ -17,7 +17,7 @@ namespace ObraNia.Sources.Persistence
     /// for binding a collection of streams.
     /// </para>
     /// </remarks>
-    [CollectionDataContract(Namespace = "http://schemas.dallania.com/2007/07/Persistence", Name = "Streams",
+    [CollectionDataContract(Namespace = "http://schemas.vendor.example/2007/07/Persistence", Name = "Streams",
         ItemName = "Stream")]
     internal class StreamReferenceCollection : List<StreamReference>
     {

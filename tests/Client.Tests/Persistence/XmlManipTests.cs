@@ -3,9 +3,12 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
+using Client.Tests.SourcesContext;
 using Integral.Common.Persistence;
+using ObraNia.Sources;
 using ObraNia.Sources.UI;
 using Xunit;
+using File = System.IO.File;
 
 namespace Client.Tests.Persistence
 {
@@ -146,6 +149,36 @@ namespace Client.Tests.Persistence
             Import(cp, Cache("local", ClientTimeFormat.Local, "Charlie", "Delta"), false);
 
             Assert.Equal(new[] { "Alpha" }, LocalCache.Instance.Systems.Select(s => s.Name).ToArray());
+        }
+
+        // A cache with an OSD entry for each camera given and two presets, as the program saves it.
+        private string Cache(string name, ICamera door, params ICamera[] osdCameras)
+        {
+            string path = Cache(name, ClientTimeFormat.Local);
+            foreach (ICamera camera in osdCameras)
+                LocalCache.Instance.OSDSettings.Add(camera, new VideoOSDSettings());
+            LocalCache.Instance.NamedPtzPresets.Add(new NamedPtzPreset("Gate", door, 4));
+            LocalCache.Instance.NamedPtzPresets.Add(new NamedPtzPreset("Alley", door, 2));
+            LocalCache.Instance.Save(path);
+            return path;
+        }
+
+        [Fact]
+        public void AMergedSettingsImportKeepsEveryOsdEntryAndEachPresetOnce()
+        {
+            using (TestDvrSystem system = new TestDvrSystem("10.0.0.9", ConnectionState.Connected))
+            using (TestRecorder recorder = new TestRecorder(system, "Rec", "10.0.0.9", ConnectionState.Connected))
+            {
+                ICamera door = new TestCamera(recorder, "Door", 1), yard = new TestCamera(recorder, "Yard", 2);
+                File.Copy(Cache("other", door, door, yard), LocalCache.FileName, true);
+                string cp = Path.Combine(_dir, "CPSettings.cp");
+                CPSettingsFile.OpenFromLocalCache().ExportToCPFile(cp);
+
+                Import(cp, Cache("local", door, door), true);
+
+                Assert.Equal(2, LocalCache.Instance.OSDSettings.Cast<object>().Count());
+                Assert.Equal(new[] { "Gate", "Alley" }, LocalCache.Instance.NamedPtzPresets.Select(p => p.Name));
+            }
         }
 
         [Fact]

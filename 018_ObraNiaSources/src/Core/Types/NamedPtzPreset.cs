@@ -6,12 +6,12 @@ namespace ObraNia.Sources
     /// <summary>
     /// A name given to a PTZ preset of a camera.
     /// </summary>
-    [DataContract(Name = "NamedPtzPreset", Namespace = "http://schemas.dallania.com/2007/07/Persistence")]
+    [DataContract(Name = "NamedPtzPreset", Namespace = "http://schemas.vendor.example/2007/07/Persistence")]
     public class NamedPtzPreset : IExtensibleDataObject
     {
         [DataMember(Name = "Name", IsRequired = true, Order = 0)]
         private string _name;
-        [DataMember(Name = "Camera", IsRequired = true, Order = 1)]
+        [DataMember(Name = "Stream", IsRequired = true, Order = 1)]
         private StreamReference _cameraReference;
         [DataMember(Name = "Preset", IsRequired = true, Order = 2)]
         private int _preset;
