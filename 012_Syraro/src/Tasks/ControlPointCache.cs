@@ -139,8 +139,8 @@ namespace Syraro.Tasks
             this.NamespaceManager = new XmlNamespaceManager(controlPointXMLdoc.NameTable);
             // In XPath 1.0 an unprefixed name matches only elements in no namespace, so every
             // query uses the "default" prefix instead.
-            this.NamespaceManager.AddNamespace(string.Empty, "http://schemas.integraltech.com/2007/07/Persistence");
-            this.NamespaceManager.AddNamespace("default", "http://schemas.integraltech.com/2007/07/Persistence");
+            this.NamespaceManager.AddNamespace(string.Empty, "http://schemas.vendor.example/2007/07/Persistence");
+            this.NamespaceManager.AddNamespace("default", "http://schemas.vendor.example/2007/07/Persistence");
             // The "a" prefix matches the anyType entries under Systems.
             this.NamespaceManager.AddNamespace("a", "http://schemas.microsoft.com/2003/10/Serialization/Arrays");
             this.NamespaceManager.AddNamespace("i", "http://www.w3.org/2001/XMLSchema-instance");
@@ -394,7 +394,7 @@ namespace Syraro.Tasks
         {
             // Element order is kept, and AddSystem places Systems after TimeFormat. The root
             // declares "i" but not "a", which AddSystem declares on Systems.
-            string xml = @"<ControlPointSettings xmlns=""http://schemas.integraltech.com/2007/07/Persistence"" xmlns:i=""http://www.w3.org/2001/XMLSchema-instance"">
+            string xml = @"<ControlPointSettings xmlns=""http://schemas.vendor.example/2007/07/Persistence"" xmlns:i=""http://www.w3.org/2001/XMLSchema-instance"">
                     <Version>1.1.0.0</Version><TimeFormat>ClientLocalTime</TimeFormat>
                     <Systems /><Groups /><Tours /><OSDSettings /></ControlPointSettings>";
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using Integral.Common.Persistence;
 using Syraro.Tasks;
 using Syraro.Tasks.Setup.Settings;
 using Xunit;
@@ -12,6 +13,7 @@ namespace Client.Tests.Main
     // The system list as it is kept outside the client's own cache: the service user's list of
     // systems seen (ControlPointCache, which ConnectionManager and the password change update)
     // and the administrator's backup file that the settings import systems from (IniFileParser).
+    [Collection("LocalCache")]
     public class SystemListTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "SystemList-" + Guid.NewGuid().ToString("N"));
@@ -40,7 +42,7 @@ namespace Client.Tests.Main
             XmlDocument doc = new XmlDocument();
             doc.Load(path);
             XmlNamespaceManager ns = new XmlNamespaceManager(doc.NameTable);
-            ns.AddNamespace("d", "http://schemas.integraltech.com/2007/07/Persistence");
+            ns.AddNamespace("d", "http://schemas.vendor.example/2007/07/Persistence");
             ns.AddNamespace("a", "http://schemas.microsoft.com/2003/10/Serialization/Arrays");
             return doc.SelectNodes("/d:ControlPointSettings/d:Systems/a:anyType", ns).Cast<XmlNode>()
                 .Select(n => new[] { n["Name"].InnerText, n["IpAddress"].InnerText, n["Username"].InnerText })
@@ -72,6 +74,23 @@ namespace Client.Tests.Main
             cache.RemoveSystemByAddress("DVR-7.EXAMPLE");
             cache.RemoveSystemByName("A&B <'\">");
             cache.RemoveSystemByName("Nowhere");
+            cache.Save(path);
+
+            Assert.Empty(Systems(path));
+        }
+
+        [Fact]
+        public void TheListRemovesASystemThatTheClientsCacheSaved()
+        {
+            string path = Path.Combine(_dir, "ControlPointCache.xml");
+            LocalCache.CustomApplicationData = Path.Combine(_dir, "AppData");
+            LocalCache.Load();
+            LocalCache.Instance.Systems.Add(new IntegralSystem("Lobby", "10.0.0.5") { Username = "admin" });
+            LocalCache.Instance.Save(path);
+            Assert.Equal("Lobby", Systems(path).Single()[0]);
+
+            Cache cache = new Cache(path);
+            cache.RemoveSystemByName("lobby");
             cache.Save(path);
 
             Assert.Empty(Systems(path));
