@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Forms.Integration;
+using System.Windows.Input;
 
 namespace ObraNia.Sources.UI
 {
@@ -10,7 +11,8 @@ namespace ObraNia.Sources.UI
     /// One slot of a render panel: the streams it holds, the destination its render extension
     /// draws them in (a Windows Forms control is hosted), their render infos, and a text (why a
     /// stream is not shown, or what the slot is for). WPF draws nothing over a hosted control, so a
-    /// hosted destination is hidden while the slot has text.
+    /// hosted destination is hidden while the slot has text. A press selects the slot; the right
+    /// press goes on to the task menu of the window that shows the panel.
     /// </summary>
     public class RenderPanelItem : ListBoxItem
     {
@@ -42,6 +44,9 @@ namespace ObraNia.Sources.UI
             content.Children.Add(_destination);
             content.Children.Add(caption);
             Content = content;
+            // ListBoxItem marks the right press handled once it has selected the slot: it is let
+            // through, as 012's lists do, to the output manager's task menu.
+            AddHandler(MouseRightButtonDownEvent, new MouseButtonEventHandler((sender, e) => e.Handled = false), true);
         }
 
         public IRenderPanel Owner { get; private set; }
@@ -91,11 +96,25 @@ namespace ObraNia.Sources.UI
                 _renderDestination = value;
                 System.Windows.Forms.Control control = value as System.Windows.Forms.Control;
                 if (control != null)
+                {
+                    control.MouseDown += Destination_MouseDown;
                     _destination.Content = new WindowsFormsHost { Child = control };
+                }
                 else
                     _destination.Content = value as UIElement;
                 ShowText();
             }
+        }
+
+        /// <summary>
+        /// WPF sees no mouse over a hosted control: its left or right press is raised on the slot
+        /// as WPF's own press is, which selects the slot and (right) opens the task menu.
+        /// </summary>
+        private void Destination_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            if (e.Button == System.Windows.Forms.MouseButtons.Left || e.Button == System.Windows.Forms.MouseButtons.Right)
+                RaiseEvent(new MouseButtonEventArgs(Mouse.PrimaryDevice, Environment.TickCount,
+                    e.Button == System.Windows.Forms.MouseButtons.Left ? MouseButton.Left : MouseButton.Right) { RoutedEvent = Mouse.MouseDownEvent });
         }
 
         private void ShowText()
