@@ -344,5 +344,28 @@ namespace Client.Tests.Sources
                     lower.Asked.Select(a => DateTime.FromFileTimeUtc(a.Value)).ToArray());
             }
         }
+
+        // A provider that plays as its transport is told (a DX search or Endura one) is told, under
+        // its wrapper, where the clock stands when it joins it (so it gives its frame there), and
+        // the clock's play, pause and seeks.
+        [Fact]
+        public void TheClocksTransportReachesTheProviderUnderTheWrapper()
+        {
+            var lower = new DirectionProvider(Seconds(0, 1, 2));
+            var info = Info(TimeSpan.Zero, TimeSpan.FromSeconds(2), lower);
+            using (var sync = new SyncManager())
+            {
+                sync.Add(info);
+                DateTime time;
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, Next(info, out time));
+                Assert.Equal(Start, time);
+
+                sync.Play(2.0);
+                sync.Pause();
+                sync.CurrentPosition = TimeSpan.FromSeconds(1);
+
+                Assert.Equal(new[] { "SetPosition " + Start.ToFileTimeUtc() + " 1", "Play 2", "Pause", "SetPosition " + Start.AddSeconds(1).ToFileTimeUtc() + " 1" }, lower.Told);
+            }
+        }
     }
 }

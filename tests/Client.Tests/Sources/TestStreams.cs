@@ -104,12 +104,14 @@ namespace Client.Tests.Sources
     // A recorded provider that answers as the DX search providers do: no sample details, the sample
     // number read as a direction (SyncSampleType) and the time as the one asked for, set to the time
     // of the frame given; the frame given last is not given again. Other numbers are refused, as
-    // Endura refuses them. It records what it was asked.
-    internal sealed class DirectionProvider : IIntegralSampleProvider2
+    // Endura refuses them. Like them it plays as its transport is told, and gives nothing until it
+    // has been told something. It records what it was asked and told.
+    internal sealed class DirectionProvider : IIntegralSampleProvider2, ISimpleTransport
     {
         readonly long[] _times;
         int _current = -1;
         public readonly List<KeyValuePair<int, long>> Asked = new List<KeyValuePair<int, long>>();
+        public readonly List<string> Told = new List<string>();
 
         public DirectionProvider(params DateTime[] times)
         {
@@ -121,6 +123,8 @@ namespace Client.Tests.Sources
             long asked = pSampleTime;
             Asked.Add(new KeyValuePair<int, long>(sampleNumber, asked));
             pBytesWrittenToSampleBuffer = pExtraDataOffset = pMediaTypeChanged = 0;
+            if (Told.Count == 0)
+                return DSGSReturnCodes.DSGSProviderPendingVideo;
             if (sampleNumber < -2 || sampleNumber > 2)
                 return DSGSReturnCodes.E_INVALIDARG;
 
@@ -150,8 +154,12 @@ namespace Client.Tests.Sources
             return DSGSReturnCodes.DSGSNoError;
         }
 
-        public void GetSampleProviderCapabilities(out SampleProviderCapabilities pCapabilities) { pCapabilities = SampleProviderCapabilities.SPC_LIVE; }
+        public void GetSampleProviderCapabilities(out SampleProviderCapabilities pCapabilities) { pCapabilities = SampleProviderCapabilities.Capability_Search; }
         public string GetStreamName() { return "direction"; }
         public StreamTypes GetStreamType() { return StreamTypes.StreamTypeVideo; }
+
+        public DSGSReturnCodes Pause() { Told.Add("Pause"); return DSGSReturnCodes.DSGSNoError; }
+        public DSGSReturnCodes Play(double dRate) { Told.Add("Play " + dRate); return DSGSReturnCodes.DSGSNoError; }
+        public DSGSReturnCodes SetPosition(long Position, int Final) { Told.Add("SetPosition " + Position + " " + Final); return DSGSReturnCodes.DSGSNoError; }
     }
 }

@@ -8,9 +8,10 @@ namespace ObraNia.Sources
     /// <summary>
     /// Stands in the graph for a stream's sample provider while a <see cref="SyncManager"/> clocks
     /// the playback: the graph runs at its normal rate and asks for samples, and the samples of the
-    /// lower provider are handed on once the clock has reached them.
+    /// lower provider are handed on once the clock has reached them. Its transport is the lower
+    /// provider's, which a search provider plays by.
     /// </summary>
-    internal class StreamingSampleProvider : IIntegralSampleProvider2, IDisposable
+    internal class StreamingSampleProvider : IIntegralSampleProvider2, ISimpleTransport, IDisposable
     {
         /// <summary>
         /// The provider underneath and the clock it follows.
@@ -245,6 +246,30 @@ namespace ObraNia.Sources
         public StreamTypes GetStreamType()
         {
             return Lower.GetStreamType();
+        }
+
+        #endregion
+
+        #region ISimpleTransport (the lower provider's; one with none does not support it)
+
+        private ISimpleTransport LowerTransport
+        {
+            get { return SyncControl.LowerProvider as ISimpleTransport; }
+        }
+
+        public DSGSReturnCodes Pause()
+        {
+            return LowerTransport != null ? LowerTransport.Pause() : DSGSReturnCodes.DSGSFeatureNotSupported;
+        }
+
+        public DSGSReturnCodes Play(double dRate)
+        {
+            return LowerTransport != null ? LowerTransport.Play(dRate) : DSGSReturnCodes.DSGSFeatureNotSupported;
+        }
+
+        public DSGSReturnCodes SetPosition(long Position, int Final)
+        {
+            return LowerTransport != null ? LowerTransport.SetPosition(Position, Final) : DSGSReturnCodes.DSGSFeatureNotSupported;
         }
 
         #endregion

@@ -5,12 +5,14 @@ namespace ObraNia.Sources
     using System.Diagnostics;
     using System.Threading;
     using DSGraphSupport;
+    using IntegralBaseSampleProvider;
 
     /// <summary>
     /// The playback clock for recorded streams that carry no timing of their own. It keeps one
     /// position on the timeline of all its streams (from the earliest start to the latest end)
     /// and moves it with the wall clock at the play rate; each stream's provider is wrapped in a
-    /// <see cref="StreamingSampleProvider"/> that hands on only the samples the clock has reached.
+    /// <see cref="StreamingSampleProvider"/> that hands on only the samples the clock has reached,
+    /// and the clock's play, pause and seeks are passed on to its transport.
     /// </summary>
     internal sealed class SyncManager : IDisposable
     {
@@ -64,6 +66,15 @@ namespace ObraNia.Sources
                 // The absolute time shown stays the same when an earlier stream moves the start.
                 if (oldStart != DateTime.MinValue)
                     SetPositionCore(position + (oldStart - TimeStart));
+
+                // A provider that plays as it is told joins the clock where it stands.
+                ISimpleTransport transport = sri.Provider as ISimpleTransport;
+                if (transport != null)
+                {
+                    transport.SetPosition(ToFileTime(CurrentPositionCore()), 1);
+                    if (_isRunning)
+                        transport.Play(_rate);
+                }
             }
 
             return DSGSReturnCodes.DSGSNoError;
@@ -248,6 +259,7 @@ namespace ObraNia.Sources
                 _rate = rate;
                 _isRunning = true;
                 SetPositionCore(position);
+                Tell(t => t.Play(rate));
             }
             return TransportReturnCodes.NoError;
         }
@@ -259,6 +271,7 @@ namespace ObraNia.Sources
                 TimeSpan position = CurrentPositionCore();
                 _isRunning = false;
                 SetPositionCore(position);
+                Tell(t => t.Pause());
             }
             return TransportReturnCodes.NoError;
         }
@@ -437,6 +450,21 @@ namespace ObraNia.Sources
         {
             _seekCount++;
             SetPositionCore(position);
+            Tell(t => t.SetPosition(ToFileTime(_anchorPosition), 1));
+        }
+
+        /// <summary>
+        /// Passes a transport command on to each stream's provider: a DX search or Endura provider
+        /// reads nothing until it is told to play, pause or move.
+        /// </summary>
+        private void Tell(Func<ISimpleTransport, DSGSReturnCodes> command)
+        {
+            foreach (StreamRenderInfo sri in _streams)
+            {
+                ISimpleTransport transport = sri.Provider as ISimpleTransport;
+                if (transport != null)
+                    command(transport);
+            }
         }
 
         private void SetPositionCore(TimeSpan position)
