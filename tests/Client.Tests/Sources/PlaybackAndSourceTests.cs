@@ -35,11 +35,6 @@ namespace Client.Tests.Sources
         {
             InformationChanges++;
         }
-
-        public override IStreamPlayer GetDefaultStreamPlayer()
-        {
-            return new StreamPlayer();
-        }
     }
 
     // A searchable source whose provider finds a copy of each camera it is given.
@@ -105,6 +100,28 @@ namespace Client.Tests.Sources
                 Assert.Equal(new[] { "Render", "Start", "Stop", "Unrender" }, provider.Calls);
                 Assert.True(provider.Disposed);
                 Assert.Null(StreamRenderInfoCollection.Instance.FindByStream(camera));
+            }
+        }
+
+        // A live camera's render gets a player of its own from its source, which is freed with the
+        // render (its graph would hold the camera's connection); a search's player, whose graph
+        // holds the search's settings, stays for its next render.
+        [Fact]
+        public void ALiveRendersPlayerIsFreedWithItAndASearchsStays()
+        {
+            var source = new TestNetworkSource();
+            var live = new TestCamera(source, "Live", 1, T0, T0) { Provider = new SelfPlayingProvider() };
+            var info = (StreamRenderInfo)live.Render("panel");
+            info.Unrender();
+            Assert.Throws<ObjectDisposedException>(() => info.Player.Render(live, new RenderParameter("panel")));
+            source.Dispose();
+
+            using (var search = new Search())
+            {
+                var recorded = new TestCamera(search, "Recorded", 1, T0, T0) { Provider = new SelfPlayingProvider() };
+                info = (StreamRenderInfo)recorded.Render("panel");
+                info.Unrender();
+                info.Player.Render(recorded, new RenderParameter("panel")).Unrender();
             }
         }
 

@@ -17,6 +17,12 @@ namespace ObraNia.Sources
         private bool _disposed;
 
         /// <summary>
+        /// Gets or sets whether the player was made for its renders alone (a live camera's): it is
+        /// freed, its graph with it, once they are all unrendered.
+        /// </summary>
+        internal bool FreeWhenUnrendered { get; set; }
+
+        /// <summary>
         /// Gets the graph player, made the first time a stream or one of its interfaces needs it:
         /// a WpfStreamPlayer for a stream drawn to a WPF MediaElement, else a DShowPlayer.
         /// </summary>
@@ -205,13 +211,14 @@ namespace ObraNia.Sources
                 throw new ArgumentNullException("info");
 
             IInternalStreamPlayer player;
-            bool last;
+            bool last, free;
             lock (_lock)
             {
                 if (!_players.TryGetValue(info, out player))
                     return;
                 _players.Remove(info);
                 last = !_players.ContainsValue(player);
+                free = FreeWhenUnrendered && _players.Count == 0;
             }
 
             StreamRenderInfoCollection.Instance.Remove(info);
@@ -234,6 +241,8 @@ namespace ObraNia.Sources
                         stream.DestroyProvider(sri.Provider);
                 }
             }
+            if (free)
+                Dispose();
         }
 
         public void Unrender(IEnumerable<IStreamRenderInfo> infos)

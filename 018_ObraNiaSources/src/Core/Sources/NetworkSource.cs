@@ -199,12 +199,12 @@ namespace ObraNia.Sources
 
         /// <summary>
         /// Gives a new player on each call: the live streams of a network source do not share a
-        /// transport, so each plays on its own.
+        /// transport, so each plays on its own, and its player is freed with its render.
         /// </summary>
         public override IStreamPlayer GetDefaultStreamPlayer()
         {
             RaiseExceptionIfNecessary();
-            return new StreamPlayer();
+            return new StreamPlayer { FreeWhenUnrendered = true };
         }
 
         public void Open()
