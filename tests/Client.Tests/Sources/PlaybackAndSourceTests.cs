@@ -125,6 +125,19 @@ namespace Client.Tests.Sources
             }
         }
 
+        // A search's player does not start what it renders: 012 plays its searches itself, so a
+        // paused search rendered anew (a layout change) is not played.
+        [Fact]
+        public void ASearchsRenderIsLeftForTheSearchToPlay()
+        {
+            var provider = new SelfPlayingProvider();
+            using (var search = new Search())
+            {
+                new TestCamera(search, "Cam", 1, T0, T0) { Provider = provider }.Render("panel").Unrender();
+                Assert.Equal(new[] { "Render", "Stop", "Unrender" }, provider.Calls);
+            }
+        }
+
         // A stream the graph player cannot draw (its provider is no sample provider; under Mono,
         // which has neither WPF nor DirectShow, no graph player can be made at all) is not
         // rendered: Render throws a RenderException and the render through the source gives null.

@@ -168,8 +168,9 @@ namespace ObraNia.Sources
             StreamRenderInfoCollection.Instance.Add(info);
 
             // A player is started once it has something rendered (IInternalStreamPlayer): a graph
-            // shared by several renders with its first one.
-            if (first)
+            // shared by several renders with its first one. A seekable source's is left to its
+            // source's transport, which 012 plays itself.
+            if (first && !(stream.Source is ISeekableSource))
             {
                 try
                 {
