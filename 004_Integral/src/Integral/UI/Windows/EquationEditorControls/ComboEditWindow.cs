@@ -25,7 +25,7 @@ namespace Integral.UI.Windows.EquationEditorControls
             public Int32 cbSize;
             public RECT rcItem;
             public RECT rcButton;
-            public IntPtr stateButton;
+            public Int32 stateButton;
             public IntPtr hwndCombo;
             public IntPtr hwndEdit;
             public IntPtr hwndList;
