@@ -23,8 +23,8 @@ namespace Integral.UI.Windows.EquationEditorControls
 		{
 			Control windowsControl=null;
 
-            // Used only by the array test below; it is read before any type check, so a type whose
-            // BaseType is null fails here.
+            // Used only by the array test below; it is read before any type check, and a type whose
+            // BaseType is null is not treated as an array.
             Type baseType = type.BaseType;
 
             // Matched by short type name only, so other numeric types such as Decimal or Byte fall
@@ -63,7 +63,7 @@ namespace Integral.UI.Windows.EquationEditorControls
             }
 
             if( type.Name.CompareTo("ArrayList") == 0
-                ||baseType.Name.CompareTo("Array") == 0
+                ||(baseType != null && baseType.Name.CompareTo("Array") == 0)
                 )
 			{
                 // Every array except String[] gets the digits-only combo; a string list accepts
