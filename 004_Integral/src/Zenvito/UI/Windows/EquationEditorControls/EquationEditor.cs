@@ -199,6 +199,14 @@ namespace Integral.UI.Windows.EquationEditorControls
 			}
 			gs.UpdateLayout();
 		}
+		private void ClearAndDisposeStrips()
+		{
+			Control[] oldStrips = new Control[Controls.Count];
+			Controls.CopyTo(oldStrips, 0);
+			Controls.Clear();
+			foreach (Control oldStrip in oldStrips)
+				oldStrip.Dispose();
+		}
 		#endregion
 		
 		#region Event Handlers
@@ -801,7 +809,7 @@ namespace Integral.UI.Windows.EquationEditorControls
 		{
 			SuspendLayout();
 			m_bDisableEquationEvents = true;
-			Controls.Clear();
+			ClearAndDisposeStrips();
 
 			if (m_Equation == null)
 			{
@@ -982,7 +990,7 @@ namespace Integral.UI.Windows.EquationEditorControls
 				EquationEditor.EquationChangedEventArgs ea = new EquationEditor.EquationChangedEventArgs(EquationEditor.EquationChangedEventArgs.EquationChangeAction.EquationRemoved);
 				FireEquationChanged(ea);
 			}
-			Controls.Clear();
+			ClearAndDisposeStrips();
 			m_Equation = null;
 			m_totComponentCount = 0;
 			if (!bKeepOperators)
