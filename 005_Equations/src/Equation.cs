@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using Integral.Common;
 
 using Equations.Translators;
@@ -39,7 +40,7 @@ namespace Equations
 		/// Runs before both public constructors and gives each new equation a fresh Guid string as
 		/// ID. _fieldMap is filled by its initializer instead. Fields marked NonSerialized are not
 		/// carried by binary serialization and come back null, because deserialization runs neither
-		/// constructors nor initializers.
+		/// constructors nor initializers; OnDeserialized makes the two dictionaries anew.
 		/// </summary>
 		private Equation()
 		{
@@ -49,6 +50,13 @@ namespace Equations
 			this._defaultProperty = null;
 			this._values = new Dictionary<Property, object[]>();			
 			this._rootCondition = null;
+		}
+
+		[OnDeserialized]
+		private void OnDeserialized(StreamingContext context)
+		{
+			this._fieldMap = new Dictionary<string, Field>();
+			this._values = new Dictionary<Property, object[]>();
 		}
 
 		/// <summary>
@@ -78,14 +86,13 @@ namespace Equations
 		#endregion	
 
 		/// <summary>
-		/// Please don't remove this WEIRD code.
-		/// It is here to suppress warning on overriding Equals
-		/// Hack it is, which needs to be removed when this issue is fixed.
+		/// Please don't remove this code.
+		/// It is based on Name only, so equal equations share a hash code.
 		/// </summary>
 		/// <returns></returns>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return null == Name ? 0 : StringComparer.CurrentCulture.GetHashCode(Name);
 		}
 
 		/// <summary>
@@ -137,17 +144,17 @@ namespace Equations
 				if (leaf1.Object == null && leaf2.Object == null)
 					return true;
 
-				if (!leaf1.Object.Equals(leaf2.Object))
+				if (!object.Equals(leaf1.Object, leaf2.Object))
 					return false;
 			}
 			else if (cond1 is PropertyCondition)
 			{
 				PropertyCondition p1 = cond1 as PropertyCondition;
 				PropertyCondition p2 = cond2 as PropertyCondition;
-				if (!p1.Property.Equals(p2.Property))
+				if (!object.Equals(p1.Property, p2.Property))
 					return false;
 
-				if (!p1.Object.Equals(p2.Object))
+				if (!object.Equals(p1.Object, p2.Object))
 					return false;
 			}
 
@@ -554,7 +561,8 @@ namespace Equations
 
 			//serialize rootcondition as well.
 			Condition rootCondition = RootCondition as Condition;
-			rootCondition.WriteXmlNode(xdoc, node);
+			if (null != rootCondition)
+				rootCondition.WriteXmlNode(xdoc, node);
 		}
 
 		public void ReadXmlNode(XmlNode node)

@@ -142,6 +142,22 @@ namespace Client.Tests.Equations
 		}
 
 		[Fact]
+		public void Equation_KeepsValuesAfterBinaryRoundTrip()
+		{
+			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+			Equation back;
+			using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
+			{
+				formatter.Serialize(stream, Build(Compare(LogicalOperator.Equal, Name, "Bob")));
+				stream.Position = 0;
+				back = (Equation)formatter.Deserialize(stream);
+			}
+
+			back.SetValues(Name, new object[] { "Ann" });
+			Assert.Equal(new object[] { "Ann" }, back.GetValues(Name));
+		}
+
+		[Fact]
 		public void ReadableText_NamesPropertiesAndValues()
 		{
 			Equation equation = Build(Compare(LogicalOperator.Equal, Name, "Bob"), Compare(LogicalOperator.LessThan, Amount, null));
