@@ -39,7 +39,7 @@ namespace Equations
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return _id.GetHashCode();
         }
 
         public override string ToString()
