@@ -168,6 +168,8 @@ namespace Equations.Persistence
 
             ArrayList list = new ArrayList();
 
+            try
+            {
             while (reader.Read())
             {
                 // Column 0 is an int that is read and discarded. Columns 1 to 3 are the type ID,
@@ -183,7 +185,11 @@ namespace Equations.Persistence
                 equation.Name = eqName;
                 list.Add(equation);
             }
-            reader.Close();
+            }
+            finally
+            {
+                reader.Close();
+            }
 
             Equation[] array = new Equation[list.Count];
 
