@@ -3,8 +3,7 @@ using System;
 namespace Equations
 {
 	/// <summary>
-	/// Equality uses the name (ignoring case) and the type. Priority affects only ordering and the
-	/// hash.
+	/// Equality uses the name (ignoring case) and the type. Priority affects only ordering.
 	/// </summary>
 	[Serializable]
 	public sealed class Property :
@@ -74,7 +73,7 @@ namespace Equations
 
         public override int GetHashCode()
         {
-            return String.Format("[{0}]{1}({2})", Priority, Name, Type).GetHashCode();
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode(Name) ^ Type.GetHashCode();
         }
 
         public override bool Equals(object obj)
