@@ -62,7 +62,7 @@ namespace Equations.Translators
 				PropertyCondition p = condition.Operands[0] as PropertyCondition;
 				LeafCondition l = condition.Operands[1] as LeafCondition;
 				string type = GetTDTableName(p.Property.Type);
-				string operand1 = l.Object.ToString();
+				string operand1 = l.Object is DateTime ? ((DateTime)l.Object).ToString("s") : Convert.ToString(l.Object, System.Globalization.CultureInfo.InvariantCulture);
 				if(string.Compare(operand1, "null") == 0 ||string.Compare(operand1, "(null)") == 0 || string.Compare(operand1, string.Empty) == 0 )
 				{
 					operand1 = "NULL";
@@ -73,11 +73,11 @@ namespace Equations.Translators
 				}
 				
 				string oper = condition.ToString();
-				if(string.Compare("like", oper, true)==0)
+				if(string.Compare("like", oper, true)==0 && operand1.EndsWith("'"))
 				{
-					operand1= operand1.Replace("%","!%");
+					operand1= operand1.Replace("!","!!").Replace("%","!%");
 					operand1= operand1.Replace("_","!_");
-					operand1= operand1.Substring(0,operand1.Length - 1) + "%'";
+					operand1= operand1.Substring(0,operand1.Length - 1) + "%' ESCAPE '!'";
 				}
 				string operand2 = p.Property.Name;
 				return string.Format(_propConditionFormatString, operand1, oper, type, operand2);

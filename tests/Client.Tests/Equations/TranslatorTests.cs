@@ -121,7 +121,23 @@ namespace Client.Tests.Equations
 		public void TransactionSql_LikeEscapesWildcardsAndMatchesPrefix()
 		{
 			string sql = TDSQLTranslator.Instance.Translate(Build(Compare(LogicalOperator.Like, Name, "a_b%")));
-			Assert.EndsWith("WHERE tv.[Name] LIKE 'a!_b!%%'))", sql);
+			Assert.EndsWith("WHERE tv.[Name] LIKE 'a!_b!%%' ESCAPE '!'))", sql);
+		}
+
+		[Fact]
+		public void TransactionSql_WritesNumbersTheSameInEveryCulture()
+		{
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				string sql = TDSQLTranslator.Instance.Translate(Build(Compare(LogicalOperator.GreaterThan, Amount, 10.5m)));
+				Assert.EndsWith("WHERE tv.[Amount] > 10.5))", sql);
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
