@@ -709,7 +709,7 @@ namespace dsServersFile
                     // CDERR_STRUCTSIZE if they differ.
                     Cf.lStructSize = Strings.Len(Cf);
                     dwBytes = Strings.Len(Lf);
-                    hglbl = GlobalAlloc(-1, dwBytes);
+                    hglbl = GlobalAlloc(GMEM_MOVEABLE | GMEM_ZEROINIT, dwBytes);
                     // If allocation or locking fails, the method returns with APIReturn and
                     // ExtendedError both 0 and raises no error, even when CancelError is set.
                     if (hglbl == 0)
@@ -1094,6 +1094,7 @@ namespace dsServersFile
                     sFileTitle = Strings.Mid(sFileTitle, 1, MaxFileSize - 1);
                     sFileTitle += '\0';
                     Opfile.lpstrFileTitle = sFileTitle;
+                    Opfile.nMaxFileTitle = MaxFileSize;
                     Opfile.lpstrInitialDir = this.sInitDir;
                     Opfile.lpstrTitle = this.sDialogTitle;
                     Opfile.flags = this.lFlags;
