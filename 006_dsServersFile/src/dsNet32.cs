@@ -34,7 +34,7 @@ namespace dsServersFile
         private static extern int WNetGetUser([MarshalAs(UnmanagedType.VBByRefStr)]ref string strName, [MarshalAs(UnmanagedType.VBByRefStr)]ref string strUserName, ref int lngLength);
 
         [DllImport("KERNEL32", EntryPoint = "GetComputerNameExA", CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
-        private static extern int WGetComputerNameEx(long nameType, [MarshalAs(UnmanagedType.VBByRefStr)]ref string strBuffer, ref int lngSize);
+        private static extern int WGetComputerNameEx(int nameType, [MarshalAs(UnmanagedType.VBByRefStr)]ref string strBuffer, ref int lngSize);
 
         [DllImport("KERNEL32", EntryPoint = "SetComputerNameA", CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
         private static extern int WSetComputerName([MarshalAs(UnmanagedType.VBByRefStr)]ref string strComputerName);
@@ -309,10 +309,15 @@ namespace dsServersFile
             int lngRtn;
             string strBuffer = new string((char)0, lngLen);
 
-            //Single call, The BUFF_LENGTH is above the max for a computer name.
+            //If the buffer is too small, the call is repeated with the size the API reports.
             //WGetComputerNameEx receives both NetBIOS and DNS names
-            const long ComputerNameDnsHostname = 1;
+            const int ComputerNameDnsHostname = 1;
             lngRtn = WGetComputerNameEx(ComputerNameDnsHostname, ref strBuffer, ref lngLen);
+            if (lngRtn == 0 && lngLen > strBuffer.Length)
+            {
+                strBuffer = new string((char)0, lngLen);
+                lngRtn = WGetComputerNameEx(ComputerNameDnsHostname, ref strBuffer, ref lngLen);
+            }
 
             // If there was an error returned, return blank string
             if (lngRtn != dhcNoError)
