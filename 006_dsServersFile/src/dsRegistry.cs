@@ -11,13 +11,15 @@ namespace dsServersFile
     {
         #region 'Constants'
         /// <summary>
-        /// Only APPLICATION_ERROR_MASK from this group is used, as the test on API return codes.
+        /// From this group, APPLICATION_ERROR_MASK is used as a test on API return codes and
+        /// STANDARD_RIGHTS_READ in the access mask for opening keys.
         /// </summary>
         private const int READ_CONTROL = 0x20000;
         private const int SYNCHRONIZE = 0x100000;
         private const int STANDARD_RIGHTS_READ = 0x20000;
         private const int APPLICATION_ERROR_MASK = 0x20000000;
         private const int ERROR_SEVERITY_SUCCESS = 0x0;
+        private const int ERROR_MORE_DATA = 234;
 
         /// <summary>
         /// These are the predefined root handles as signed 32-bit ints, for example 0x80000000 for
@@ -82,6 +84,8 @@ namespace dsServersFile
         private static extern int asi_apiRegQueryInfoKey(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpszClass, ref int lpcchClass, int lpdwReserved, ref int lpcSubKeys, ref int lpcchMaxSubkey, ref int lpcchMaxClass, ref int lpcValeus, ref int lpcchMaxValueName, ref int lpcbMaxValueData, ref int lpcbSecurityDescriptor, ref FILETIME lpftLastWriteTime);
         [DllImport("ADVAPI32", CharSet = CharSet.Ansi, ExactSpelling = true, SetLastError = true, EntryPoint = "RegQueryValueExA")]
         private static extern int asi_apiRegQueryValueEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpszValueName, int lpdwReserved, ref int lpdwType, ref object lpbData, ref int lpcbData);
+        [DllImport("ADVAPI32", CharSet = CharSet.Ansi, ExactSpelling = true, SetLastError = true, EntryPoint = "RegQueryValueExA")]
+        private static extern int asi_apiRegQueryValueExString(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpszValueName, int lpdwReserved, ref int lpdwType, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpbData, ref int lpcbData);
 
         [DllImport("advapi32.dll", EntryPoint = "RegSetValueExA", CharSet = CharSet.Ansi, ExactSpelling = true, SetLastError = true)]
         private static extern int TSB_API_RegSetValueExString(int lngHKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int Reserved, int dwType, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValue, int cbData);
@@ -104,9 +108,10 @@ namespace dsServersFile
             object resultStr = default;
             try
             {
-                // GetSetting returns "" when the setting is missing. The string it reads is not
+                // GetSetting returns "" when the setting is missing. The string it reads is
                 // copied into resultStr.
                 string tmpStr = Interaction.GetSetting(argApp, argSection, argKey, "");
+                resultStr = tmpStr;
             }
             catch (Exception exc)
             {
@@ -251,7 +256,7 @@ namespace dsServersFile
             string tmpStr; object argValue = 0;
             // The first call passes no buffer, only to learn the value type and its size in bytes.
             retVal = asi_apiRegQueryValueEx(hKey, ref strValue, 0, ref valuetype, ref argValue, ref valueSize);
-            int tmp = retVal & APPLICATION_ERROR_MASK;
+            int tmp = retVal == ERROR_MORE_DATA ? 0 : retVal;
             if (tmp == 0)
             {
                 switch (valuetype)
@@ -269,8 +274,8 @@ namespace dsServersFile
                             tmpStr = Strings.Space(valueSize);
                             // The ANSI call returns one byte per character, so a buffer of
                             // valueSize spaces fits the data including its NUL.
+                            retVal = asi_apiRegQueryValueExString(hKey, ref strValue, 0, ref valuetype, ref tmpStr, ref valueSize);
                             argValue = tmpStr;
-                            retVal = asi_apiRegQueryValueEx(hKey, ref strValue, 0, ref valuetype, ref argValue, ref valueSize);
                             tmpStr = Conversions.ToString(argValue);
                             // The stored size usually counts the terminator. For "abc" the size is
                             // 4, the text read is "abc\0", and it is cut to "abc".
@@ -364,7 +369,7 @@ namespace dsServersFile
             int key = default;
             string value = default;
             // The key handle filled in by the path walk is closed here after the read.
-            if (!Information.IsError(zPriv_GetKeyAndValueFromPath(Conversions.ToString(strPath), ref key, ref value)))
+            if (zPriv_GetKeyAndValueFromPath(Conversions.ToString(strPath), ref key, ref value) == null)
             {
                 resultStr = GetRegistryValue(key, value);
                 _ = asi_apiRegCloseKey(key);
@@ -445,10 +450,10 @@ namespace dsServersFile
                 // Get the next key name
                 var _hKey = hKey;
                 var strSubKey = Strings.Mid(strPath, pos, checked(next - pos));
-                // The access mask -1 sets every access bit. Each segment is opened relative to the
+                // The access mask asks only for read rights. Each segment is opened relative to the
                 // last key that opened.
-                int ret = asi_apiRegOpenKeyEx(_hKey, ref strSubKey, 0, -1, ref iKey);
-                int tmp = ret & APPLICATION_ERROR_MASK;
+                int ret = asi_apiRegOpenKeyEx(_hKey, ref strSubKey, 0, STANDARD_RIGHTS_READ | KEY_QUERY_VALUE | KEY_ENUMERATE_SUB_KEYS | KEY_NOTIFY, ref iKey);
+                int tmp = ret;
                 if (tmp == 0)
                 {
                     // Close the older registry key
@@ -459,6 +464,9 @@ namespace dsServersFile
                 else
                 {
                     Debugger.Break();
+                    _ = asi_apiRegCloseKey(hKey);
+                    resultStr = "Unable to open registry key";
+                    return resultStr;
                 }
                 pos = checked(next + 1);
                 next = Strings.InStr(pos, strPath, @"\", CompareMethod.Text);
