@@ -568,9 +568,12 @@ namespace dsServersFile
 				recReader.MoveNext();
 			}
 			// MoveLast followed by MoveFirst leaves the cursor on the first row before the
-			// collection is built. With an empty set, both calls meet BOF/EOF.
-			mrecServersFileData.MoveLast();
-			mrecServersFileData.MoveFirst();
+			// collection is built. With an empty set, both calls are skipped.
+			if (!(mrecServersFileData.BOF && mrecServersFileData.EOF))
+			{
+				mrecServersFileData.MoveLast();
+				mrecServersFileData.MoveFirst();
+			}
 
 			BuildCollection();
 			if (!Information.IsNothing(recReader))

@@ -79,6 +79,15 @@ namespace ADODB
             }
         }
 
+        public bool BOF
+        {
+            get
+            {
+                CheckOpen();
+                return !mOnDeleted && (mView.Count == 0 || mPosition < 0) && mNewRow == null;
+            }
+        }
+
         public int RecordCount
         {
             get
@@ -131,10 +140,18 @@ namespace ADODB
             mTable = mTable.Clone();
         }
 
+        /// <summary>
+        /// On an empty recordset (BOF and EOF both true), MoveFirst and MoveLast are an error, as in
+        /// ADO.
+        /// </summary>
         public void MoveFirst()
         {
             CheckOpen();
             CommitPending();
+            if (mView.Count == 0)
+            {
+                throw NoCurrentRecord();
+            }
             mOnDeleted = false;
             mPosition = 0;
         }
@@ -143,6 +160,10 @@ namespace ADODB
         {
             CheckOpen();
             CommitPending();
+            if (mView.Count == 0)
+            {
+                throw NoCurrentRecord();
+            }
             mOnDeleted = false;
             mPosition = mView.Count - 1;
         }

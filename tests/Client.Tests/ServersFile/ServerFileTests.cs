@@ -45,13 +45,18 @@ namespace Client.Tests.ServersFile
 
         private dsServerFile ReadLegacyFile()
         {
+            return ReadLegacyFile(new[] { new object[] { "Zed", "10.0.0.9", true, "zed" }, new object[] { "Alpha", "10.0.0.1", false, "alpha" } });
+        }
+
+        private dsServerFile ReadLegacyFile(object[][] systems)
+        {
             var saved = new ADODB.Recordset();
             saved.Fields.Append("SystemName", ADODB.DataTypeEnum.adVarChar, 128);
             saved.Fields.Append("IPAddress", ADODB.DataTypeEnum.adVarChar, 15);
             saved.Fields.Append("AutoConnect", ADODB.DataTypeEnum.adBoolean);
             saved.Fields.Append("NetworkName", ADODB.DataTypeEnum.adVarChar, 128);
             saved.Open(Type.Missing, Type.Missing);
-            foreach (var system in new[] { new object[] { "Zed", "10.0.0.9", true, "zed" }, new object[] { "Alpha", "10.0.0.1", false, "alpha" } })
+            foreach (var system in systems)
             {
                 saved.AddNew(Type.Missing, Type.Missing);
                 saved.Fields["SystemName"].Value = system[0];
@@ -92,6 +97,14 @@ namespace Client.Tests.ServersFile
             Assert.Equal(20, zed.RefreshInterval);
             Assert.Equal("admin", zed.UserId);
             Assert.Equal("pw", zed.Password);
+        }
+
+        [Fact]
+        public void ReadFile_LegacyDssWithNoSystems_GivesAnEmptyList()
+        {
+            dsServerFile servers = ReadLegacyFile(new object[0][]);
+
+            Assert.Equal(0, servers.Count);
         }
 
         [Fact]
