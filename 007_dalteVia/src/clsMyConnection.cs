@@ -128,6 +128,8 @@ namespace dalteVia
 			// The static mutex is shared by every instance, so connection string writes and
 			// command execution are serialised across connections in the process.
 			SQLMutex.WaitOne();
+			try
+			{
 			var builder = new SqlConnectionStringBuilder();
 			CatalogName = strCatalogName;
 			builder.DataSource = astrServerName;
@@ -141,7 +143,11 @@ namespace dalteVia
 			// then ignores the user ID and password.
 			builder.IntegratedSecurity = mbUseTrustedConnection;
 			mcnConnection.ConnectionString = builder.ConnectionString;
-			SQLMutex.ReleaseMutex();
+			}
+			finally
+			{
+				SQLMutex.ReleaseMutex();
+			}
 		}
 		
 		internal bool OpenConnection()
@@ -501,11 +507,11 @@ namespace dalteVia
 				case ADODB.DataTypeEnum.adDBTime:
 					return SqlDbType.Time;
 				case ADODB.DataTypeEnum.adDBTimeStamp:
-					return SqlDbType.Timestamp;
+					return SqlDbType.DateTime;
 				case ADODB.DataTypeEnum.adDecimal:
 					return SqlDbType.Decimal;
 				case ADODB.DataTypeEnum.adDouble:
-					return SqlDbType.Real;
+					return SqlDbType.Float;
 				case ADODB.DataTypeEnum.adGUID:
 					return SqlDbType.UniqueIdentifier;
 				case ADODB.DataTypeEnum.adInteger:
@@ -608,7 +614,7 @@ namespace dalteVia
 		
 		private static ADODB.DataTypeEnum TranslateType(System.Type columnType)
 		{
-			// Matches on the full type name. Unlisted types, including string, Guid and byte[],
+			// Matches on the full type name. Unlisted types, including string and Guid,
 			// become adVarChar.
 			switch (columnType.UnderlyingSystemType.ToString())
 			{
@@ -641,6 +647,8 @@ namespace dalteVia
 					return ADODB.DataTypeEnum.adUnsignedInt;
 				case "System.UInt64":
 					return ADODB.DataTypeEnum.adUnsignedBigInt;
+				case "System.Byte[]":
+					return ADODB.DataTypeEnum.adLongVarBinary;
 				default:
 					return ADODB.DataTypeEnum.adVarChar;
 			}

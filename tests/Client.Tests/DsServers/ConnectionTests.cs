@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Data.SqlClient;
 using Xunit;
 
@@ -23,6 +24,21 @@ namespace Client.Tests.DsServers
                 Assert.Null(conn.GetDataSet(cmd, true));
                 Assert.Throws<InvalidOperationException>(() => conn.GetDataSet(cmd, false));
             }
+        }
+
+        /// <summary>
+        /// A query result with a binary column becomes a recordset whose field holds the bytes.
+        /// </summary>
+        [Fact]
+        public void ConvertToRecordset_BinaryColumn_KeepsTheBytes()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Thumbnail", typeof(byte[]));
+            table.Rows.Add(new object[] { new byte[] { 1, 2, 255 } });
+
+            ADODB.Recordset records = dalteVia.clsMyConnection.ConvertToRecordset(table);
+
+            Assert.Equal(new byte[] { 1, 2, 255 }, records.Fields["Thumbnail"].Value);
         }
     }
 }
