@@ -269,6 +269,15 @@ namespace dalteVia
                 // filling the recordsets and their flags.
                 Count = ErrorLogSummaryCount();
             }
+            else
+            {
+                if (mbErrorLogSummaryRecBoth)
+                    mrecErrorLogSummaryBoth.MoveFirst();
+                if (mbErrorLogSummaryRecUser)
+                    mrecErrorLogSummaryUser.MoveFirst();
+                if (mbErrorLogSummaryRecComputer)
+                    mrecErrorLogSummaryComputer.MoveFirst();
+            }
 
             //  row for each computer and user
             if (mbErrorLogSummaryRecUser)
