@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Runtime.InteropServices;
 
 using ADODB;
@@ -55,9 +56,8 @@ namespace dalteVia
                 // If the server text cannot be read as a date, the result is an empty string and
                 // the difference is reset to 0; with no valid connection the result stays null and
                 // the old difference is kept.
-                if (Information.IsDate(CurrentTime))
+                if (DateTime.TryParseExact(CurrentTime, "MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out dteServerTime))
                 {
-                    dteServerTime = Conversions.ToDate(CurrentTime);
                     dteNow = DateAndTime.Now;
                     // DateDiff counts hour boundaries crossed, so the difference is always a whole
                     // number of hours times 60. For example, a server 90 minutes ahead gives 60 or
