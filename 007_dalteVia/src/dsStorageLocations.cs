@@ -44,8 +44,9 @@ namespace dalteVia
             if (rowCount > 0)
             {
                 ADODB.Recordset records = mrecStorageLocal;
-                // The loop starts from the current cursor position, so a second call on the same
-                // loaded recordset finds it at EOF and raises only the done event.
+                // The cursor is returned to the first row, so a second call on the same loaded
+                // recordset walks every row again.
+                records.MoveFirst();
                 while (!records.EOF)
                 {
                     string vauName = FieldText(records, "ComputerName", "");

@@ -42,8 +42,7 @@ namespace dalteVia
             if (rowCount > 0)
             {
                 ADODB.Recordset records = mrecTapeDetails;
-                // Rewinds first, so unlike the storage location reader a second call replays the
-                // loaded rows.
+                // Rewinds first, so a second call replays the loaded rows.
                 records.MoveFirst();
                 while (!records.EOF)
                 {
