@@ -103,12 +103,12 @@ namespace dalteVia
 
         private static string FormatCount(string text)
         {
-            // Non-numeric or null-defaulted text gives "0"; numeric text is converted to int with
+            // Non-numeric or null-defaulted text gives "0"; numeric text is converted to long with
             // thousands grouping, so 98765 gives "98,765".
             if (Information.IsNumeric(text))
             {
-                // Throws if the numeric text does not fit an int or has a fraction.
-                int value = Conversions.ToInteger(text);
+                // Throws if the numeric text does not fit a long or has a fraction.
+                long value = Conversions.ToLong(text);
                 return Support.Format(Conversions.ToString(value), "###,###,##0", FirstDayOfWeek.Sunday, FirstWeekOfYear.Jan1);
             }
             return Conversions.ToString(0);
