@@ -156,6 +156,7 @@ namespace dalteVia
                 tmpType.PrintUser = false;
                 tmpType.RecordedVideoViewer = false;
                 tmpType.TapeInfo = false;
+                tmpType.TapeRequest = false;
                 tmpType.UserAdmin = false;
                 tmpType.WarningMessage = false;
                 tmpType.CriticalMessage = false;
@@ -246,11 +247,11 @@ namespace dalteVia
         {
             if (this.mCol != null)
             {
-                // The key is tested as text but removal is late-bound with the original value, so
-                // a numeric key removes by position rather than by system id.
+                // The key is tested as text and removal is late-bound with the same text, so
+                // a numeric key removes by system id.
                 if (this.mCol.Contains(Conversions.ToString(vntIndexKey)))
                 {
-                    object[] paramArray = new object[] { RuntimeHelpers.GetObjectValue(vntIndexKey) };
+                    object[] paramArray = new object[] { Conversions.ToString(vntIndexKey) };
                     bool[] copyBack = new bool[] { true };
                     NewLateBinding.LateCall(this.mCol, null, "Remove", paramArray, null, null, copyBack, true);
                     if (copyBack[0])
@@ -259,13 +260,17 @@ namespace dalteVia
                     }
                 }
             }
-            // The version entry added in Add is left in mcolDBVersion, so calling Add again with
-            // the same id after Remove still throws on that collection.
+            // The version entry added in Add is removed from mcolDBVersion too, so Add can be
+            // called again with the same id after Remove.
+            if (this.mcolDBVersion != null && this.mcolDBVersion.Contains(Conversions.ToString(vntIndexKey)))
+            {
+                this.mcolDBVersion.Remove(Conversions.ToString(vntIndexKey));
+            }
             if (this.mobjMyConnections != null)
             {
                 if (this.mobjMyConnections.Contains(Conversions.ToString(vntIndexKey)))
                 {
-                    object[] paramArray = new object[] { RuntimeHelpers.GetObjectValue(vntIndexKey) };
+                    object[] paramArray = new object[] { Conversions.ToString(vntIndexKey) };
                     bool[] copyBack = new bool[] { true };
                     NewLateBinding.LateCall(this.mobjMyConnections, null, "Remove", paramArray, null, null, copyBack, true);
                     if (copyBack[0])

@@ -18,5 +18,20 @@ namespace Client.Tests.ServersFile
 
             Assert.Equal("Insufficient Rights", result);
         }
+
+        [Fact]
+        public void Remove_ThenAddTheSameSystemAgain_KeepsTheOtherSystem()
+        {
+            var rights = new dalteVia.dsUserRights();
+            rights.Add(2, "admin", "pw", "127.0.0.2");
+            rights.Add(1, "admin", "pw", "127.0.0.1");
+            object systemId = 1;
+
+            rights.Remove(ref systemId);
+            rights.Add(1, "admin", "pw", "127.0.0.1");
+
+            Assert.Equal(2, rights.Count);
+            Assert.Equal("127.0.0.2", rights[2].ServerIP);
+        }
     }
 }
