@@ -29,8 +29,8 @@ namespace dalteVia
 				else
 				{
 					// Every non-digit character is dropped and the digits joined, so 8.0.2 becomes
-					// 802 and 10.1 becomes 101; versions with differing part lengths can compare
-					// wrongly.
+					// 802 and 10.1 becomes 101; the comparison below is made part by part
+					// instead.
 					for (i = 1; i <= Strings.Len(CurrentVersion); i = checked((short) (i + 1)))
 					{
 						if (Operators.CompareString(Strings.Mid(CurrentVersion, i, 1), ".", false) != 0 & Versioned.IsNumeric(Strings.Mid(CurrentVersion, i, 1)))
@@ -67,7 +67,7 @@ namespace dalteVia
 
 					// Returns true when the current version is equal to or newer than the required
 					// one; an empty or non-numeric argument yields false or a zero value.
-					returnValue = CurrentVersionLng >= CheckVersionLng;
+					returnValue = CompareVersionParts(CurrentVersion, CheckVersion) >= 0;
 
 				}
 			}
@@ -80,6 +80,35 @@ namespace dalteVia
 			return returnValue;
 		}
 
+
+		private static int CompareVersionParts(string CurrentVersion, string CheckVersion)
+		{
+			string[] CurrentParts = CurrentVersion.Split('.');
+			string[] CheckParts = CheckVersion.Split('.');
+			for (int k = 0; k < Math.Max(CurrentParts.Length, CheckParts.Length); k++)
+			{
+				long CurrentPart = k < CurrentParts.Length ? VersionPartValue(CurrentParts[k]) : 0;
+				long CheckPart = k < CheckParts.Length ? VersionPartValue(CheckParts[k]) : 0;
+				if (CurrentPart != CheckPart)
+				{
+					return CurrentPart.CompareTo(CheckPart);
+				}
+			}
+			return 0;
+		}
+
+		private static long VersionPartValue(string Part)
+		{
+			string Digits = "";
+			foreach (char c in Part)
+			{
+				if (c >= '0' && c <= '9')
+				{
+					Digits = Digits + c;
+				}
+			}
+			return Digits.Length == 0 ? 0 : Conversions.ToLong(Digits);
+		}
 
 		public static string FixQuotes(string StringToFix)
 		{
