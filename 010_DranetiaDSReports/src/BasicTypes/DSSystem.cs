@@ -66,8 +66,8 @@ namespace Dranetia.DSReports.BasicTypes
                 // empty username can only be used when the option for Windows authentication is enabled
                 var validSystem = IPAddress != System.Net.IPAddress.None;
                 validSystem = validSystem && (UseWinAuth || Username != string.Empty);
-                // A password is required even with Windows authentication.
-                validSystem = validSystem && Password != string.Empty;
+                // A password is required only when Windows authentication is not used.
+                validSystem = validSystem && (UseWinAuth || Password != string.Empty);
                 validSystem = validSystem && Name != string.Empty;
 
                 return validSystem; 

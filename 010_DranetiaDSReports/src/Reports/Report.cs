@@ -244,8 +244,8 @@ namespace Dranetia.DSReports.Reports
         protected abstract bool IsConfigured { get; }
 
         /// <summary>
-        /// Every shared setting must differ from the constructor default; a username is needed only
-        /// without Windows authentication.
+        /// Every shared setting must differ from the constructor default; a username and a password
+        /// are needed only without Windows authentication.
         /// </summary>
         private bool BaseConfigured
         {
@@ -255,7 +255,7 @@ namespace Dranetia.DSReports.Reports
                 {
                     if ((System.UseWinAuth || string.Empty != System.Username))
                     {
-                        if (string.Empty != System.Password)
+                        if (System.UseWinAuth || string.Empty != System.Password)
                         {
                             if (ReportFormat.None != Format)
                             {

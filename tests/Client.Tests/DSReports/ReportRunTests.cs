@@ -89,6 +89,26 @@ namespace Client.Tests.DSReports
         }
 
         /// <summary>
+        /// A Windows-authentication system as 012 stores it, a domain user name and no password,
+        /// still gets its report.
+        /// </summary>
+        [Fact]
+        public void Run_WritesTheReportOfAWindowsAuthenticationSystemWithoutPassword()
+        {
+            using (var config = new ConfigFile())
+            {
+                string settings = ConfigFile.Report("camerausagereport", "127.0.0.1", "", Times, "html", config.Destination, "CameraUsageReport.xsl")
+                    .Replace("<username>admin</username>", @"<username>OFFICE\operator</username>")
+                    .Replace("<usewinauth>false</usewinauth>", "<usewinauth>true</usewinauth>");
+                Report report = ImportAndWriteXml(config, settings, 0);
+
+                RunInOutputFolder(report);
+
+                Assert.StartsWith("CameraUsageReport_", Path.GetFileName(Assert.Single(Directory.GetFiles(config.Destination))));
+            }
+        }
+
+        /// <summary>
         /// The PDF step runs the converter at Resources.HtmlToPdfPath on the HTML written to the temp
         /// folder, then deletes that HTML. The .resx holds no converter: the README's command links
         /// Debian's wkhtmltopdf there. The output name is built with a backslash, which Linux keeps

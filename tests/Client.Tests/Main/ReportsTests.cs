@@ -62,5 +62,29 @@ namespace Client.Tests.Main
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void ASystemWhoseHostNameDoesNotResolveIsLeftOutAndTheOthersStillGetTheirReports()
+        {
+            var systems = new IIntegralSystem[]
+            {
+                new IntegralSystem { Name = "Lobby", IpAddress = "lobby nvr", Username = "admin", Password = "secret" },
+                new IntegralSystem { Name = "North", IpAddress = "192.0.2.10", Username = "admin", Password = "secret" },
+            };
+            var types = MultipleDsReports.ReportTypes.Where(t => t.Tag == "configurationreport").ToList();
+
+            var reportXml = MultipleDsReports.CreateReportXml(systems, types, "pdf", Path.GetTempPath(), DateTime.Today, DateTime.Now, false);
+
+            string path = Path.Combine(Path.GetTempPath(), "SyraroReports_" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                reportXml.SaveXml(path);
+                Assert.Equal(new[] { "North" }, XmlUtility.Instance.Import(path).Reports.Select(r => r.System.Name));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }
