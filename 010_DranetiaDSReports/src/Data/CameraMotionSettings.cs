@@ -123,7 +123,7 @@ namespace Dranetia.DSReports.Data
             {
                 int yrectpos = 0;
                 int xrectpos = 0;
-                foreach (char ch in ImageMask)
+                foreach (char ch in ImageMask ?? string.Empty)
                 {
                     // Only the character '0' marks a masked cell. Every other character, including
                     // spaces inside the string, is drawn blue.
@@ -179,8 +179,8 @@ namespace Dranetia.DSReports.Data
             {
                 brush = new SolidBrush(Color.Gray);
             }
-            // If schedule count is 1, set background color as blue
-            else if (schedule.Count == 1)
+            // If the only entry covers the whole week with recording type 1, set background color as blue
+            else if (schedule.Count == 1 && schedule[0].RecordingType == 1 && schedule[0].StartMinute <= 0 && schedule[0].EndMinute >= 7 * 96 * 15)
             {
                 brush = new SolidBrush(Color.Blue);
             }
