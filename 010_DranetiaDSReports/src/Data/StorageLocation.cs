@@ -54,7 +54,7 @@ namespace Dranetia.DSReports.Data
             writer.WriteElementString("IsActive", this.IsActive.ToString());
             writer.WriteElementString("IsAvailable", this.IsAvailable.ToString());
             writer.WriteElementString("Drive", this.Drive);
-            writer.WriteElementString("UpdatedBy", this.UpdatedBy.ToString());
+            writer.WriteElementString("UpdatedBy", this.UpdatedBy);
             writer.WriteElementString("LastUpdated", this.LastUpdated.ToString());
             writer.WriteEndElement();
         }
