@@ -86,7 +86,7 @@ namespace Dranetia.DSReports.Data
         {
             writer.WriteElementString("VAUName", this.VAUName);
             writer.WriteElementString("UpdatedBy", this.UpdatedBy);
-            writer.WriteElementString("VAUIp", this.VAUIp.ToString());
+            writer.WriteElementString("VAUIp", this.VAUIp != null ? this.VAUIp.ToString() : string.Empty);
             writer.WriteElementString("MacAddress", this.MacAddress);
             writer.WriteElementString("ComputerId", this.ComputerId.ToString());
             writer.WriteElementString("PreAlarmMB", this.PreAlarmMB.ToString());
