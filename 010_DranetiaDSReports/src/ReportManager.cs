@@ -123,14 +123,20 @@ namespace Dranetia.DSReports
 
                 foreach (var report in systemReports)
                 {
-                    // A report that throws while writing is skipped; the XML may then hold a
-                    // partly written element for it.
+                    // A report that throws while writing is skipped; its output is buffered so
+                    // nothing partial reaches the combined file.
                     try
                     {
-                        report.WriteXml(writer);
+                        var buffer = new StringWriter();
+                        using (var reportWriter = XmlWriter.Create(buffer, new XmlWriterSettings { ConformanceLevel = ConformanceLevel.Fragment, OmitXmlDeclaration = true }))
+                        {
+                            report.WriteXml(reportWriter);
+                        }
+                        writer.WriteRaw(buffer.ToString());
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        System.Diagnostics.Trace.TraceError(ex.ToString());
                     }
                 }
                 writer.WriteEndElement();
