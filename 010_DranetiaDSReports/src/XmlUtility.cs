@@ -155,6 +155,10 @@ namespace Dranetia.DSReports
                 // The descendant axis finds the first reports element at any depth, in document
                 // order. If the document has none this is null.
                 XmlNode parent = GetSingleElement(document, Tag.Reports);
+                if (parent == null)
+                {
+                    return null;
+                }
 
                 ReportManager manager = CreateReportManagerFromXml(document);
 

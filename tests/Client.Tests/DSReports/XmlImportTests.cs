@@ -81,5 +81,16 @@ namespace Client.Tests.DSReports
                 Assert.Null(XmlUtility.Instance.Import(Path.Combine(config.Folder, "none.xml")));
             }
         }
+
+        [Fact]
+        public void Import_OfAWellFormedFileWithoutReportsGivesNoManager()
+        {
+            using (var config = new ConfigFile())
+            {
+                File.WriteAllText(config.Path, "<?xml version=\"1.0\"?><settings><separatefiles>false</separatefiles></settings>");
+
+                Assert.Null(XmlUtility.Instance.Import(config.Path));
+            }
+        }
     }
 }
