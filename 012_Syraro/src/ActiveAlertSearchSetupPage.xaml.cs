@@ -661,7 +661,7 @@ namespace Syraro
             {
                 if (null != _worker)
                 {
-                    _worker.CancelAsync();
+                    CancelFieldPopulation();
                     _workerCancelComplete.WaitOne();
                     _workerCancelComplete.Reset();
                 }
@@ -778,7 +778,7 @@ namespace Syraro
                                 }
 
                                 // We can't talk to the UI thread directly, so we need to bounce off the thread which things its the UI thread
-                                cbo.Dispatcher.Invoke(DispatcherPriority.DataBind, bindValues, new object[] { field, cbo, arrBindCollection });
+                                cbo.Dispatcher.BeginInvoke(DispatcherPriority.DataBind, bindValues, new object[] { field, cbo, arrBindCollection });
                             }
                             catch (Exception ex)
                             {
@@ -792,11 +792,13 @@ namespace Syraro
                         if (worker.CancellationPending)
                         {
                             e.Cancel = true;
+                            _workerCancelComplete.Set();
                             return ;
                         }
                     }   // enumerate channel fields
                 }   // if channel not null
             }   // if args
+            _workerCancelComplete.Set();
         }
 
         /// <summary>
