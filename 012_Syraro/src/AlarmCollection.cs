@@ -651,7 +651,7 @@ namespace Syraro
 					{
 						system = (item.Channel.Source as IRecorder).DVRSystem;
 						if (system != null && !system.UserRights.HasRight("Alarm Activity"))
-							return;
+							continue;
 					}
 
 					// BeginInvoke does not wait, so the lock on the list is not held while the UI
