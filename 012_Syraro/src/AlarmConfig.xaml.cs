@@ -132,8 +132,7 @@ namespace Syraro
             if (int.TryParse(PART_MaxAlarms.Text, out maxAlarms))
             {
                 // When the typed count differs from the cached one, the method stores it, saves
-                // and returns here. In that case it does not reach the alarm list refresh at the
-                // end.
+                // and returns here. In that case it refreshes the alarm list before returning.
                 if (maxAlarms != LocalCache.Instance.AlarmPopup.MaxAlarmsInList)
                 {
                     LocalCache.Instance.AlarmPopup.MaxAlarmsInList = maxAlarms;
@@ -141,6 +140,7 @@ namespace Syraro
                     // shows whatever the property setter kept.
                     PART_MaxAlarms.Text = LocalCache.Instance.AlarmPopup.MaxAlarmsInList.ToString();
                     LocalCache.Instance.Save();
+                    App.IntegralApplication.AlarmList.UpdateAllAlarmsSettings();
                     return;
                 }
                 else
