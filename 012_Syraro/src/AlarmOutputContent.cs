@@ -343,6 +343,8 @@ namespace Syraro
                 // reloading streams for alarms about to be removed.
                 StopVideo();
                 DisposeSearch();
+                // The pending search's completion handler was removed, so its flag is reset here.
+                _inSearch = false;
 
                 string savedNote = string.Empty;
                 if (LocalCache.Instance.Configurations.RequireAlarmNote
@@ -595,6 +597,9 @@ namespace Syraro
 
                 IIntegralSystem system = GetSystemFromAlarm(alarmToBeCleared);
 
+                // Without a matching system there is no export to stop, but the alarm is still cleared.
+                if (system != null)
+                {
                 List<string> allAssociatedCams = null;
                 int camNum = (FindCamNum(alarmToBeCleared));
 
@@ -637,6 +642,7 @@ namespace Syraro
                 {
                     if (ActiveExports.ContainsKey(system.IpAddress + "." + sCamNum))
                         ActiveExports.Remove(system.IpAddress + "." + sCamNum);
+                }
                 }
             }
 
@@ -1087,6 +1093,7 @@ namespace Syraro
 
             AlarmListItem markedAlarm = (AlarmListItem)PART_AlarmList.SelectedItem;
             IIntegralSystem integralSystem = GetSystemFromAlarm(markedAlarm);
+            if (integralSystem == null) return;
             int camNum = FindCamNum(markedAlarm);
 
             if (camNum == -1) return;
