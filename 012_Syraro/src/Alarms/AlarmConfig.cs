@@ -132,8 +132,8 @@ namespace Syraro.Alarms
 		private void buttonSaveAssignedAlarms_Click( object sender, System.EventArgs e )
 		{
 			string eventId = textBoxEventId.Text;
-			// With nothing assigned the code is ignored and no entry is created.
-			if ( listBoxAlarmsAssignedToEvent.Items.Count == 0 )
+			// With nothing assigned, or a code not exactly three characters long, no entry is created.
+			if ( listBoxAlarmsAssignedToEvent.Items.Count == 0 || eventId.Length != 3 )
 				return;
 
 			EventIdItem idItem;
