@@ -75,9 +75,8 @@ namespace Syraro.Alarms
 					{
 						status = true;
 						RenderGroup renderGroup = RenderGroupHelper.GenerateRenderGroup(search.InputStreams);
-						RenderGroup searchRenderGroup = RenderGroupHelper.GenerateSearchResultRenderGroup(search, renderGroup);
 						RenderPanel oldRenderPanel = RenderPanelHelper.GenerateBasicSearchPlaybackRenderPanel(renderGroup);
-						RenderOutput(search, searchRenderGroup, oldRenderPanel);
+						RenderOutput(search, renderGroup, oldRenderPanel);
 
 						// Tell the software to play the search content.
 						search.Play();
@@ -86,7 +85,14 @@ namespace Syraro.Alarms
 
 				#endregion
 			}
-			catch (Exception) { }
+			catch (Exception)
+			{
+				status = false;
+				if (_application != null)
+				{
+					_application.MainPage.HideProgress();
+				}
+			}
 			finally
 			{
 				// Any exception leaves the result false. Either way the state is cleared
@@ -133,6 +139,8 @@ namespace Syraro.Alarms
 
 				if (_application != null)
 				{
+					// The panel is built from the input group, so its no-results notice knows which
+					// cells had streams; the result group is then shown in it.
 					RenderPanel renderPanel = RenderPanelHelper.GenerateBasicSearchPlaybackRenderPanel(rg);
 
 					RenderPanelOutputContent content = new RenderPanelOutputContent(renderPanel);
