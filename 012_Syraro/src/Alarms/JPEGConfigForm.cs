@@ -217,6 +217,9 @@ namespace Syraro.Alarms
         {
             AlarmConfig alarmConfig;
 
+            if (lBoxSystems.SelectedIndex < 0)
+                return;
+
             string[] sys = lBoxSystems.SelectedItem.ToString().Split('\t');
 
             if (sys.Length > 0)
