@@ -19,6 +19,7 @@ namespace Syraro.Alarms.Searcher
        /// system changes.
        /// </summary>
        private List<AlarmBase> _alarmCache;
+       private bool _isCacheValid;
        /// <summary>
        /// The current page of matching alarms. It is cleared when a search starts and filled on the
        /// worker thread.
@@ -77,11 +78,12 @@ namespace Syraro.Alarms.Searcher
         /// </summary>
         public void QueryAlarms(IIntegralSystem dsSystem, AlarmFilter filter)
         {
-           // A rejected request still raises AlarmsReceived so listeners are not left waiting. It
-           // also clears _isSearching, even when another search is running.
+           // A rejected request still raises AlarmsReceived so listeners are not left waiting. When
+           // another search is running, that search raises it when it ends.
            if (_isSearching || dsSystem == null || filter == null || !filter.IsValid)
            {
-              FireAlarmsReceived();
+              if (!_isSearching)
+                 FireAlarmsReceived();
               return;
            }
 
@@ -116,7 +118,7 @@ namespace Syraro.Alarms.Searcher
         {
             // Filter equality compares only StartTime and EndTime. A change of kind, zone,
             // severity, text, offset or page size therefore reuses the cache.
-            bool isFilterReset = (!_curAlarmFilter.Equals(_preAlarmFilter)) ||
+            bool isFilterReset = !_isCacheValid || (!_curAlarmFilter.Equals(_preAlarmFilter)) ||
                _curDsSystem != _preDsSystem;
             if (isFilterReset)
                 QueryForAlarmCache();
@@ -284,15 +286,18 @@ namespace Syraro.Alarms.Searcher
             // The cache is emptied even when the connection fails, so a failed load leaves no
             // stale alarms.
             _alarmCache.Clear();
+            _isCacheValid = false;
             SqlCommand command = DBConnect();
 
             if(command != null)
             {
-                QueryZoneAlarms(command);
-                QuerySystemAlarms(command);
+                bool zonesRead = QueryZoneAlarms(command);
+                bool systemsRead = QuerySystemAlarms(command);
                 // Both queries append to the same cache, and the combined list is sorted once so
                 // paging offsets stay stable.
                 _alarmCache.Sort();        
+                // A failed read leaves the cache invalid, so a retry reads the database again.
+                _isCacheValid = zonesRead && systemsRead;
             }
 
             // The connection is always released here, but only if neither query throws.
@@ -301,9 +306,9 @@ namespace Syraro.Alarms.Searcher
 
         /// <summary>
         /// Queries the database for Zone related alarms and adds them to the
-        /// alarm cache
+        /// alarm cache. False when the read failed.
         /// </summary>
-        private void QueryZoneAlarms(SqlCommand sqlCommand)
+        private bool QueryZoneAlarms(SqlCommand sqlCommand)
         {
            #region SQTL zone query
 
@@ -367,13 +372,14 @@ WHERE   ea.StartDisplayTime > @startTime AND ea.EndDisplayTime < @endTime";
                  _alarmCache.Add(alarm);
               }
            }
+           return ds != null;
         }
 
         /// <summary>
         /// Queries the database for system related alarms and adds them 
-        /// to the alarm cache
+        /// to the alarm cache. False when the read failed.
         /// </summary>
-        private void QuerySystemAlarms(SqlCommand sqlCommand)
+        private bool QuerySystemAlarms(SqlCommand sqlCommand)
         {
             #region SQTL system query
 
@@ -438,6 +444,7 @@ WHERE el.LastErrorTime >= @startTime AND ISNULL(el.AcknowledgeTime, el.LastError
                  _alarmCache.Add(alarm);
               }
            }
+           return ds != null;
         }
 
         /// <summary>
