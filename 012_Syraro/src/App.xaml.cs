@@ -61,8 +61,8 @@ namespace Syraro
             try
             {
                 // A true result means an elevated copy of this executable was launched, so this
-                // process exits at once without creating a window. The relaunch passes no
-                // command-line arguments, so switches such as "search" do not reach the elevated
+                // process exits at once without creating a window. The relaunch passes on the
+                // command-line arguments, so switches such as "search" reach the elevated
                 // copy.
                 if (ElevatePermissionsIfNeeded())
                     return;
@@ -537,6 +537,11 @@ namespace Syraro
             startInfo.UseShellExecute = true;
             startInfo.WorkingDirectory = Environment.CurrentDirectory;
             startInfo.FileName = Assembly.GetExecutingAssembly().Location;
+            string[] commandLine = Environment.GetCommandLineArgs();
+            string[] forwarded = new string[Math.Max(commandLine.Length - 1, 0)];
+            for (int i = 1; i < commandLine.Length; i++)
+                forwarded[i - 1] = QuoteArgument(commandLine[i]);
+            startInfo.Arguments = string.Join(" ", forwarded);
             // The "runas" verb with UseShellExecute asks Windows for an elevation prompt. If the
             // user refuses, Process.Start throws and startup continues unelevated in this process.
             startInfo.Verb = "runas";
@@ -549,6 +554,13 @@ namespace Syraro
                 return false;
             }
             return true;
+        }
+
+        private static string QuoteArgument(string arg)
+        {
+            string escaped = System.Text.RegularExpressions.Regex.Replace(arg, @"(\\*)""", @"$1$1\""");
+            escaped = System.Text.RegularExpressions.Regex.Replace(escaped, @"(\\+)$", "$1$1");
+            return "\"" + escaped + "\"";
         }
 
         private static bool IsRunAsAdmin()
