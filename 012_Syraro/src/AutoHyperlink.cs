@@ -71,7 +71,7 @@ namespace Syraro
             {
                 this.IsContentChanging = true;
 
-                this.Content = ModifyContent(oldContent, newContent);
+                this.SetCurrentValue(ContentProperty, ModifyContent(oldContent, newContent));
             }
             finally
             {
