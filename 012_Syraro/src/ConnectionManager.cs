@@ -407,6 +407,7 @@ namespace Syraro
                         {
                             break;
                         }
+                        state = null;
                     }
                     if (state == null)
                     {
@@ -534,10 +535,11 @@ namespace Syraro
 
                             if (DatabaseHelper.CheckIfNeedUpdatePassword(state.System))
                             {
-                                // The dialog is shown asynchronously, so this worker does not wait
-                                // for the user. A failed update or empty password disconnects
-                                // later, from the UI thread.
-                                App.IntegralApplication.MainPage.Dispatcher.BeginInvoke((Action)(() => 
+                                // The worker waits for the dialog and records the outcome, so later
+                                // jobs for this user reuse it. A failed update or empty password
+                                // disconnects from the UI thread.
+                                string newPassword = string.Empty;
+                                App.IntegralApplication.MainPage.Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() => 
                                 {
                                     UpdatePassword updatePassword = new UpdatePassword(state.System, Properties.Resources.Password_Expired);
 
@@ -547,7 +549,12 @@ namespace Syraro
                                     {
                                         DisconnectSystem(state);
                                     }
+                                    else
+                                    {
+                                        newPassword = updatePassword.Password;
+                                    }
                                 }));
+                                changedUsers[state.System.Username] = newPassword;
                             }
                         }
                         else
@@ -1192,8 +1199,11 @@ namespace Syraro
         {
             WorkerThreadState state = null;
             int currentThreadId = Thread.CurrentThread.ManagedThreadId;
-            if (!_active.TryGetValue(currentThreadId, out state)) 
-                return;
+            lock (this)
+            {
+                if (!_active.TryGetValue(currentThreadId, out state)) 
+                    return;
+            }
 
             if (state == null || state.Cancel)
                 return;
