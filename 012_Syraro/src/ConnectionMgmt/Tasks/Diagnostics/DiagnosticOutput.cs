@@ -8,6 +8,7 @@ using Syraro.Properties;
 using Integral.Common.Persistence;
 using System.ComponentModel;
 using System.Windows.Threading;
+using System.Threading;
 
 namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
 {
@@ -23,6 +24,7 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
         private String _desc = String.Empty;
         private String _text = String.Empty;
         private String _type = String.Empty;
+        private int _pendingRepairs = 0;
         #endregion
 
         #region Constructor
@@ -46,9 +48,6 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
         #region Event Handlers
         private void AttemptRepair_Click(object sender, RoutedEventArgs e)
         {
-            // A handler is attached for each repair click and detached again in
-            // Core_RestartCompleted.
-            _core.RestartCompleted += new DiagnosticCore.CompletedHandler(Core_RestartCompleted);
             // sender is the button from RepairTemplate, and its DataContext is the row's
             // DiagnosticItem.
             DiagnosticItem diagItem = (sender as Button).DataContext as DiagnosticItem;
@@ -76,7 +75,13 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
             if (diagItem.DiagnosticInfo.QryStatus.InfoStatus == QueryStatus.Status.VauDown)
                 _core.ConnectAnyway(diagItem);
             else
+            {
+                // A single handler is attached while any restart is pending and detached again in
+                // Core_RestartCompleted once none remain. ConnectAnyway raises no completion.
+                if (Interlocked.Increment(ref _pendingRepairs) == 1)
+                    _core.RestartCompleted += new DiagnosticCore.CompletedHandler(Core_RestartCompleted);
                 _core.RestartService(diagItem, DiagnosticInfo.ServiceName.DSVideoServer);
+            }
         }
 
         private void ButtonClose_Click(object sender, RoutedEventArgs e)
@@ -125,7 +130,8 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
         #region Delegates and Events
         private void Core_RestartCompleted(object sender, DiagnosticItem diagItem)
         {
-            _core.RestartCompleted -= new DiagnosticCore.CompletedHandler(Core_RestartCompleted);
+            if (Interlocked.Decrement(ref _pendingRepairs) == 0)
+                _core.RestartCompleted -= new DiagnosticCore.CompletedHandler(Core_RestartCompleted);
             var stoppedServices = from serviceInfo in diagItem.DiagnosticInfo.DiagServiceInfo.Values
                                   where serviceInfo.Status != VssUtility.ServiceStatus.Running
                                   select serviceInfo;
