@@ -452,7 +452,7 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
                                 if (VssUtilityIsOk(vauService, out vauInfo))
                                 {
                                     var status = vauService.GetServiceInfo(VIDEO_SERVER);
-                                    if (status.Status != VssUtility.ServiceStatus.Running)
+                                    if (status != null && status.Status != VssUtility.ServiceStatus.Running)
                                     {
                                         downedVauCount++;
 
