@@ -31,6 +31,7 @@ namespace Syraro
         private int _lastItemPage = -1;
         private int _lastItemPageSize = -1;
         private RenderGroup _emptyRenderGroup;
+        private ISearch _currentSearch;
 
         public DataResultRenderPanelOutputContent()
         {
@@ -106,7 +107,7 @@ namespace Syraro
 
             _itemIndexOnThisPage = index;
 
-            if (ShouldRunSearch)
+            if (ShouldRunSearch && _selectedTransaction != null)
             {
                 bool showData = false;
                 if (_selectedTransaction != null)
@@ -145,6 +146,7 @@ namespace Syraro
             }
 
             search = transaction.ToSearch(ShowDataWithSearchResult);
+            _currentSearch = search;
             // Widens the window to 5 seconds before and 10 seconds after the transaction, e.g.
             // 12:00:00 to 12:00:30 becomes 11:59:55 to 12:00:40.
             search.TimeStart = search.TimeStart.Subtract(new TimeSpan(0, 0, 5));
@@ -177,7 +179,12 @@ namespace Syraro
                 search.SearchProgressChanged -= Search_Progress;
                 search.SearchCompleted -= Search_Completed;
 
-                if (search.OutputStreams.Count == 0)
+                if (search != _currentSearch)
+                {
+                    // A newer search has replaced this one; nothing will hold it.
+                    search.Dispose();
+                }
+                else if (search.OutputStreams.Count == 0)
                 {
                     // No output streams: show the empty group and dispose the search, since
                     // nothing will hold it.
