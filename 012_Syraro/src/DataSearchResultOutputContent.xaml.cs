@@ -81,6 +81,7 @@ namespace Syraro
         /// </summary>
         public void Dispose()
         {
+            ObraNia.Sources.UI.ApplicationTimeFormat.SelectedTimeFormatChanged -= TimeFormat_Changed;
             // Detach the linked render panel first so it stops treating this panel as its source.
             if (_associatedRenderPanelOutput != null)
                 _associatedRenderPanelOutput.AssociatedDataSearchOutput = null;
