@@ -115,7 +115,7 @@ namespace Syraro
                     notice += string.Format("{0}\n", att);
                 notice += "\n";
             }
-            string mailto = string.Format("mailto:{0}?subject={1}&body={2}{3}", Regex.Replace(p.EmailTo, @"\s", String.Empty), HttpUtility.UrlPathEncode(p.EmailSubject), HttpUtility.UrlPathEncode(notice), HttpUtility.UrlPathEncode(p.EmailBody)); 
+            string mailto = string.Format("mailto:{0}?subject={1}&body={2}{3}", Regex.Replace(p.EmailTo, @"\s", String.Empty), Uri.EscapeDataString(p.EmailSubject), Uri.EscapeDataString(notice), Uri.EscapeDataString(p.EmailBody)); 
 			ProcessStartInfo emailSi = new ProcessStartInfo();
 			emailSi.UseShellExecute = true;
 			emailSi.FileName = mailto;
