@@ -699,9 +699,12 @@ namespace Syraro
             int value = kbdArgs.Value;
             KBDControlDelegate dlgt = new KBDControlDelegate(this.DispatchKeyboardCommand);
 
+            MainPage page = this.MainPage;
+            if (page == null)
+                return;
             // Every key press is queued to the UI thread so that DispatchKeyboardCommand and the
             // tasks it runs touch WPF objects on the right thread.
-            this.MainPage.Dispatcher.BeginInvoke(DispatcherPriority.Normal, dlgt, uKey, value);
+            page.Dispatcher.BeginInvoke(DispatcherPriority.Normal, dlgt, uKey, value);
         }
 
         private void OnKeyboardKeyUp(object obj, EventArgs args)
