@@ -794,9 +794,8 @@ namespace Syraro
             }
           case SetOutputType.Before:
             {
-              // Math.Min(0, index) is 0 for any selected tab and -1 when none is selected, which
-              // makes Insert throw.
-              _outputTabs.Items.Insert(Math.Min(0, index), tab);
+              // The tab takes the selected tab's index, or goes first when none is selected.
+              _outputTabs.Items.Insert(Math.Max(0, index), tab);
               break;
             }
           case SetOutputType.After:
@@ -1566,7 +1565,10 @@ namespace Syraro
         }
 
         OnSelectedOutputChanged();
-        InsertOutput(0, ctl);
+        if (ctl != null)
+        {
+          InsertOutput(0, ctl);
+        }
        }
       else
       {
