@@ -686,6 +686,9 @@ namespace Syraro
             if (tourRenderManager != null)
                 tourRenderManager.Disposing -= new EventHandler(this.TourRenderManager_Disposing);
             this._tourRenderManager = (TourRenderManager)null;
+            if (this._tourManagerNode != null)
+                this._tourManagerNode.ContextObject = (object)null;
+            this._tourManagerNode = (IContextNode)null;
             this.OnContextChanged(EventArgs.Empty);
         }
 
