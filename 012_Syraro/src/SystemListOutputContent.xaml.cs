@@ -83,8 +83,7 @@ namespace Syraro
 
             // Filtering changes the default view without changing _systems, so the shown count is
             // refreshed from the view as well.
-            CollectionViewSource.GetDefaultView(this.DataContext).CollectionChanged += (object sender,
-                System.Collections.Specialized.NotifyCollectionChangedEventArgs e) => UpdateSystemTotals();
+            CollectionViewSource.GetDefaultView(this.DataContext).CollectionChanged += DefaultView_CollectionChanged;
 
             //create a collection for advanced filter context menu
             CollectionViewSource gvColllection = new CollectionViewSource();
@@ -105,6 +104,11 @@ namespace Syraro
             // This shows the number of visible, filtered rows against the total number of
             // configured systems.
             lblSystemCount.Content = string.Format(Properties.Resources.SystemList_Count, lv.Items.Count, LocalCache.Instance.Systems.Count);
+        }
+
+        private void DefaultView_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            UpdateSystemTotals();
         }
 
         // for avoiding the reset of the columns order saving
@@ -584,8 +588,12 @@ namespace Syraro
             if (_systems != null)
             {
                 _systems.CollectionChanged -= SystemList_Changed;
+                CollectionViewSource.GetDefaultView(_systems).CollectionChanged -= DefaultView_CollectionChanged;
                 _systems = null;
             }
+
+            ((INotifyPropertyChanged)LocalCache.Instance.AlarmPopup).PropertyChanged -= AlarmPopup_PropertyChanged;
+            LocalCache.Instance.Configurations.AddedFields.CollectionChanged -= AddedFields_CollectionChanged;
 
             if (lv != null && lv.View != null)
             {
