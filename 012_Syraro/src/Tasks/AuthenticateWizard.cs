@@ -56,7 +56,7 @@ namespace Syraro.Tasks
 						seekableSearch = search as SeekableSource;
 						// The results page gets its target before Authenticate starts, because its
 						// completion handler reads the target's streams.
-						resultsPage.AuthenticationTarget = search;
+						resultsPage.AuthenticationTarget = seekableSearch;
 
 						// Handlers are attached before Authenticate is called, so no early
 						// progress or completion event is missed.
@@ -137,9 +137,12 @@ namespace Syraro.Tasks
 
 			// The handlers are detached and the fields cleared, so the source no longer calls into
 			// these pages and the next run starts fresh.
-			seekableSearch.AuthenticateProgress -= this.progressPage.OnAuthenticateProgress;
-			seekableSearch.AuthenticateComplete -= this.progressPage.OnAuthenticateComplete;
-			seekableSearch.AuthenticateComplete -= this.resultsPage.OnAuthenticateComplete;
+			if (seekableSearch != null)
+			{
+				seekableSearch.AuthenticateProgress -= this.progressPage.OnAuthenticateProgress;
+				seekableSearch.AuthenticateComplete -= this.progressPage.OnAuthenticateComplete;
+				seekableSearch.AuthenticateComplete -= this.resultsPage.OnAuthenticateComplete;
+			}
 
 			this.progressPage = null;
 			this.resultsPage = null;
