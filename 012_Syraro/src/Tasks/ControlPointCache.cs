@@ -54,9 +54,9 @@ namespace Syraro.Tasks
         /// <param name="isDSServiceUser">true for a Windows user of the DSNVS service</param>
         public ControlPointCache(bool isDSServiceUser)
         {
-            // Reads the current user's own path with no DSNVSUser substitution, while Save() still
-            // writes to the getCachePath location.
-            this.LoadXml(ControlPointSettingsPath);
+            // Reads from the same getCachePath location that Save() writes to, so loading and
+            // saving use one file.
+            this.LoadXml(this.getCachePath());
         }
         #endregion
         #region Helper functions
@@ -165,8 +165,12 @@ namespace Syraro.Tasks
         {
             try
             {
-                // XmlDocument.Save does not create missing folders. Every failure is caught and
-                // ignored, so the caller gets no signal and the in-memory document is kept.
+                // XmlDocument.Save does not create missing folders, so the folder is created first.
+                // Every failure is caught and ignored, so the caller gets no signal and the
+                // in-memory document is kept.
+                string folder = Path.GetDirectoryName(path);
+                if (!string.IsNullOrEmpty(folder))
+                    Directory.CreateDirectory(folder);
                 this.ControlPointXml.Save(path);
             }
             catch (System.Exception)
@@ -356,8 +360,11 @@ namespace Syraro.Tasks
                 newPresets = controlPointXMLdoc.ImportNode(newPresets, true);
                 XmlNode parentNode = controlPointXMLdoc.DocumentElement;
                 // ReplaceChild needs oldPresets to be a direct child of the root, which the XPath
-                // above ensures.
-                parentNode.ReplaceChild(newPresets, oldPresets);
+                // above ensures. With no presets yet, the new ones are appended.
+                if (oldPresets == null)
+                    parentNode.AppendChild(newPresets);
+                else
+                    parentNode.ReplaceChild(newPresets, oldPresets);
             }
             catch (XmlException)
             {

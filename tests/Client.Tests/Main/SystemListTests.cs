@@ -80,6 +80,17 @@ namespace Client.Tests.Main
         }
 
         [Fact]
+        public void TheFirstSaveCreatesTheCacheFolder()
+        {
+            string path = Path.Combine(_dir, "Dranetia", "ControlPointCache.xml");
+            Cache cache = new Cache(path);
+            cache.AddSystem("Lobby", "10.0.0.5");
+            cache.Save(path);
+
+            Assert.Equal("Lobby", Systems(path).Single()[0]);
+        }
+
+        [Fact]
         public void TheListRemovesASystemThatTheClientsCacheSaved()
         {
             string path = Path.Combine(_dir, "ControlPointCache.xml");
