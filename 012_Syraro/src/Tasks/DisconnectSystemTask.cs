@@ -173,6 +173,8 @@ namespace Syraro.Tasks
                         continue;
 
                     RenderGroup renderGroup = (output as IRenderPanel).RenderGroup;
+                    if (renderGroup != null)
+                        renderGroup = new RenderGroup(renderGroup);
 
                     foreach (RenderPanelItem item in (output as IRenderPanel).Items)
                     {
@@ -205,9 +207,9 @@ namespace Syraro.Tasks
                                             if (si.Source is ISearch)
                                                 affectedPanels[item.Owner] = si.Source as ISearch;
 
-                                            // The removal is applied to the panel's current render
-                                            // group object. That object is stored and assigned
-                                            // back later, which makes the panel refresh.
+                                            // The removal is applied to a copy of the panel's
+                                            // render group. That copy is stored and assigned
+                                            // later, which makes the panel refresh.
                                             renderGroup.Items.Remove(item.DestinationIndex);
                                             expandedPanelRenderGroups[output] = renderGroup;
                                             // Leaves the recorder loop only; the outer loops keep
