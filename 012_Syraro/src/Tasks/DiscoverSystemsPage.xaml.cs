@@ -37,6 +37,7 @@ namespace Syraro.Tasks
         /// </summary>
         private readonly IDictionary<string, SystemType> _systemTypes = new Dictionary<string, SystemType>();
         private SystemType _activeSystemType;
+        private SystemType _scannedSystemType;
         /// <summary>
         /// Replaced wholesale by a DS scan and appended to by DX callbacks, so callers lock on
         /// whichever instance is current at the time.
@@ -288,6 +289,7 @@ namespace Syraro.Tasks
             // results of the previous one.
             _systemsDetected.Clear();
             _dxSystemCount = 0;
+            _scannedSystemType = _activeSystemType;
 
             // Any other active type starts no scan, leaving the scan button disabled and the
             // scanning text showing.
@@ -439,9 +441,8 @@ namespace Syraro.Tasks
                 {
                     var checkedItem = (Integral.Common.Net.NetworkSystem)item;
 
-                    // The type is the one active at scan time only if the combo box was not
-                    // changed after the scan; the combo box is disabled only while scanning.
-                    switch (_activeSystemType)
+                    // The type is the one that was active when the last scan started.
+                    switch (_scannedSystemType)
                     {
                         case SystemType.DigitalSENTRY:
                             portNumber = 18772;
@@ -472,7 +473,7 @@ namespace Syraro.Tasks
                         Username = this.txtUsername.Text,
                         Password = this.txtPassword.Password,
                         AutoConnect = this.cbxAutoConnect.IsChecked ?? false,
-                        SystemType = _activeSystemType
+                        SystemType = _scannedSystemType
                     };
                     _systemsSelected.Add(integralSystem);
                 }
