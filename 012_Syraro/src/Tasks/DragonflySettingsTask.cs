@@ -304,6 +304,8 @@ namespace Syraro.Tasks
                 }
                 else
                     return;
+                if (dfSettings == null)
+                    return;
 
                 using (DragonflySettingsDialog dialog = new DragonflySettingsDialog())
                 {

@@ -98,6 +98,8 @@ namespace Syraro.Tasks
                 }
                 else
                     return;
+                if (grandeyeSettingsInterface == null)
+                    return;
 
                 using (GrandeyeSettingsDialog dlg = new GrandeyeSettingsDialog())
                 {
