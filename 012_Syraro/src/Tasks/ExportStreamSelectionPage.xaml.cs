@@ -269,8 +269,8 @@ namespace Syraro.Tasks
         #region Events
 
         /// <summary>
-        /// Runs on every check and uncheck. When a limit is reached, every unchecked row is
-        /// disabled; below it, every exportable row is enabled again.
+        /// Runs on every check and uncheck. When a type's limit is reached, every unchecked row of
+        /// that type is disabled; below it, every exportable row of that type is enabled again.
         /// </summary>
         private void OnCheckBoxStreamCheckChanged(object sender, RoutedEventArgs e)
         {                        
@@ -286,11 +286,11 @@ namespace Syraro.Tasks
 
                     if (lStreamType == StreamType.Video)
                     {
-                        // This counts checked rows of all types, not just rows of the sender's
-                        // type, and compares that total with this type's limit.
+                        // This counts checked rows of the sender's type only, and compares that
+                        // total with this type's limit.
                         foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                         {
-                            if (lChildItem.IsChecked == true)
+                            if (lChildItem.IsChecked == true && lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
                             {
                                 ++checkedStreamNumber;
                             }
@@ -301,7 +301,7 @@ namespace Syraro.Tasks
                             // row to free a slot.
                             foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                             {
-                                if (lChildItem.IsChecked == false)
+                                if (lChildItem.IsChecked == false && lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
                                 {
                                     lChildItem.IsEnabled = false;
                                     lChildItem.IsChecked = false;
@@ -312,7 +312,7 @@ namespace Syraro.Tasks
                         {
                             foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                             {
-                                if (lChildItem.Tag != null)
+                                if (lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
                                 {
                                     lChildItem.IsEnabled = true;
                                 }
@@ -323,7 +323,7 @@ namespace Syraro.Tasks
                     {
                         foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                         {
-                            if (lChildItem.IsChecked == true)
+                            if (lChildItem.IsChecked == true && lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
                             {
                                 ++checkedStreamNumber;
                             }
@@ -332,7 +332,7 @@ namespace Syraro.Tasks
                         {
                             foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                             {
-                                if (lChildItem.IsChecked == false)
+                                if (lChildItem.IsChecked == false && lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
                                 {
                                     lChildItem.IsEnabled = false;
                                     lChildItem.IsChecked = false;
@@ -343,7 +343,7 @@ namespace Syraro.Tasks
                         {
                             foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                             {
-                                if (lChildItem.Tag != null)
+                                if (lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
                                 {
                                     lChildItem.IsEnabled = true;
                                 }
@@ -354,7 +354,7 @@ namespace Syraro.Tasks
                     {
                         foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                         {
-                            if (lChildItem.IsChecked == true)
+                            if (lChildItem.IsChecked == true && lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
                             {
                                 ++checkedStreamNumber;
                             }
@@ -363,7 +363,7 @@ namespace Syraro.Tasks
                         {
                             foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                             {
-                                if (lChildItem.IsChecked == false)
+                                if (lChildItem.IsChecked == false && lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
                                 {
                                     lChildItem.IsEnabled = false;
                                     lChildItem.IsChecked = false;
@@ -374,7 +374,7 @@ namespace Syraro.Tasks
                         {
                             foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                             {
-                                if (lChildItem.Tag != null)
+                                if (lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
                                 {
                                     lChildItem.IsEnabled = true;
                                 }
