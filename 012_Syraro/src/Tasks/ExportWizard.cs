@@ -352,7 +352,7 @@ namespace Syraro.Tasks
             else
             {
                 filename = mVideoFileName;
-                xpaFilename = mSelectedSearch.ExportFileName;
+                xpaFilename = mSelectedSearch != null ? mSelectedSearch.ExportFileName : filename;
             }
 
             if (ExportVideoFormatSelectPage.ConvertToExe)
@@ -376,7 +376,8 @@ namespace Syraro.Tasks
             mVideoFileName = filename;
             // The search always writes to the ".xpa" name, while mVideoFileName keeps the name the
             // user sees, such as the ".exe" when converting.
-            mSelectedSearch.ExportFileName = xpaFilename;
+            if (mSelectedSearch != null)
+                mSelectedSearch.ExportFileName = xpaFilename;
         }
 
         protected override void OnWizardCancelled(IntegralApplication application)
