@@ -13,8 +13,8 @@ namespace Syraro.Tasks
 	public partial class FilterSamplesPage : TaskDialog
 	{
 		/// <summary>
-		/// Set through SeekableSource before any checkbox is clicked; the filter and smart-search
-		/// handlers use it without a null check.
+		/// Set through SeekableSource before any checkbox is clicked. It is null when no non-empty
+		/// panel was selected; Select All then changes only the boxes.
 		/// </summary>
 		private ISeekableSource mSeekableSource = null;
 		public static RoutedCommand FilterSamplesFilterUpdate = new RoutedCommand("FilterSamplesFilterUpdate", typeof(FilterSamplesPage));
@@ -408,6 +408,8 @@ namespace Syraro.Tasks
 				// Choosing a recording type ends smart search, both in the dialog and on the
 				// source.
 				this.SmartSearchResultsActive = false;
+				if (mSeekableSource == null)
+					return;
 				if (mSeekableSource.SmartSearchResultsActive)
 				{
 					mSeekableSource.SmartSearchCancel();

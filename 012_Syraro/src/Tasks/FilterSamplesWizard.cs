@@ -58,11 +58,11 @@ namespace Syraro.Tasks
 				mFilterPage.Count_TimeLapse = mFilterSamplesWizardSampleCount_TimeLapse;
 
 				// Check if Smart Search Samples Are Active
-				mFilterPage.SmartSearchResultsReady = mSeekableSource.SmartSearchResultsReady;
+				mFilterPage.SmartSearchResultsReady = mSeekableSource != null && mSeekableSource.SmartSearchResultsReady;
 
-				mFilterPage.SmartSearchResultsActive = mSeekableSource.SmartSearchResultsActive;
+				mFilterPage.SmartSearchResultsActive = mSeekableSource != null && mSeekableSource.SmartSearchResultsActive;
 				// While smart-search results are shown, no recording type is checked.
-				if (mSeekableSource.SmartSearchResultsActive)
+				if (mSeekableSource != null && mSeekableSource.SmartSearchResultsActive)
 				{
 					mFilterPage.PlaybackFilter = SampleTypes.None;
 				}
