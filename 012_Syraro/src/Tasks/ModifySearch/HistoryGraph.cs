@@ -2026,9 +2026,12 @@ namespace Syraro.Tasks.ModifySearch
             if (_dragDownClick != DateTime.MinValue)
             {
                 DateTime time = FindTimeFromPoint(e.GetPosition(this));
-                TimeSpan diff = _dragDownClick.Subtract(time);
-                ViewTime = ViewTime.Add(diff);
-                _dragDownClick = FindTimeFromPoint(e.GetPosition(this));
+                if (time != DateTime.MinValue)
+                {
+                    TimeSpan diff = _dragDownClick.Subtract(time);
+                    ViewTime = ViewTime.Add(diff);
+                    _dragDownClick = FindTimeFromPoint(e.GetPosition(this));
+                }
             }
             else if (IsActivelySelecting && this.SelectionMax!=0)
             {
