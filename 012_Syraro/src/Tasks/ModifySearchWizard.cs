@@ -218,6 +218,10 @@ namespace Syraro.Tasks
 				{
 					var renderPanel = Application.OutputManager.SelectedOutput as IRenderPanel;
 					var timeEntry = page as SearchTimeEntryMasterPage;
+					// A previous panel that was not seekable gave no search to clone, so a new one
+					// is run on the streams now in the panel.
+					if (_search == null)
+						_search = new Search();
 					if (_search != null)
 					{
                         if (renderPanel != null)
