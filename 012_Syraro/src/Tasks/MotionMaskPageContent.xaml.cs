@@ -469,7 +469,7 @@ namespace Syraro.Tasks
                 // HasChanges false after a successful save and keeps the operator's edits visible
                 // after a failed one.
                 LoadSettings();
-                saveMutex_.WaitOne();
+                saveMutex_.ReleaseMutex();
                 Cursor = cursor;
             }
         }
@@ -1025,7 +1025,7 @@ namespace Syraro.Tasks
         public void StartTestingMotion()
         {
             IStreamRenderInfo info = StreamRenderInfo;
-            if (info == null) return;
+            if (info == null || DvrSystem == null) return;
 
             info.NewSampleReceived += new NewSampleDelegate(OnNewSampleReceived);
             IsTestingMotion = true;
