@@ -59,6 +59,8 @@ namespace Syraro.Tasks
                     foreach (TourItem selectedItem in application.GetOutputSelectedItems<TourItem>())
                     {
                         TourItem item = selectedItem;
+                        if (tour.Items.IndexOf(item) < 0)
+                            continue;
                         // Keys are total minus index, so the sorted dictionary yields the highest
                         // index first; with 5 items, index 3 gets key 2 and index 1 gets key 4.
                         int index = total - tour.Items.IndexOf(item);
