@@ -55,15 +55,15 @@ namespace Syraro.Tasks
             if (value != this.mPTZStream)
             {
                this.mPTZStream = value;
-               // The control is replaced first, so StopPtz and StartPtz below act on the control
-               // of the new stream. The pads are refreshed between the stop and the start.
-               this.mPTZControl = this.GetPTZControl( value );
-
+               // StopPtz acts on the control of the previous stream, then the control is replaced
+               // and StartPtz acts on the new one. The pads are refreshed between the stop and the start.
                IPTZControl control = this.PTZControl;
                if ( ( control != null ) && ( control is IPTZStartStop ) )
                {
                   ( control as IPTZStartStop ).StopPtz();
                }
+               this.mPTZControl = this.GetPTZControl( value );
+               control = this.PTZControl;
                // A pattern recording cannot carry over to another camera, so the record state is
                // cleared on every stream change.
                ucPatternControlpad.IsRecording = false;
@@ -656,7 +656,7 @@ namespace Syraro.Tasks
 
          // For a Search source, the recorder is taken from the first input stream of the first
          // stream.
-         if ( cam != null && cam.Source.Type.ToString() == "Search" && dvrSystem == null )
+         if ( cam != null && cam.Source != null && cam.Source.Type.ToString() == "Search" && dvrSystem == null )
          {
             dvrSystem = ( ( ( Search )cam.Source.Streams [ 0 ].Source ).InputStreams [ 0 ].Source as IRecorder ).DVRSystem;
          }
@@ -918,6 +918,8 @@ namespace Syraro.Tasks
          ucPanTiltComtrolPad.IsEnabled = true;
          ucZoomIrisFocusControlpad.IsEnabled = true;
          ucPresetControlpad.IsEnabled = true;
+         ucPresetControlpad.SetIsEnabled = true;
+         ucPatternControlpad.RecordIsEnabled = true;
          ucAuxControlPad.IsEnabled = ( control is IAuxControl );
          ucPatternControlpad.IsEnabled = ( control is IPatternControl );
 
