@@ -153,7 +153,7 @@ namespace Syraro.Tasks
                 using (SqlCommand cmd = conn.CreateSqlCommand())
                 {
                       cmd.CommandType = CommandType.StoredProcedure;
-                     cmd.CommandText = "UpdateCameraPresets";
+                     cmd.CommandText = "sp_UpdateCameraPresets";
                      // Limits the database call to ten seconds so the interface is not held up
                      // indefinitely.
                      cmd.CommandTimeout = 10;
@@ -212,8 +212,8 @@ namespace Syraro.Tasks
 
                     System.Data.DataSet ds = conn.GetDataSet(cmd, true);
                     int i = 0;
-                    // When the query gives no rows, the array already stored in the field is
-                    // returned unchanged.
+                    _presetNames = null;
+                    // When the query gives no rows, null is returned.
                     if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                     {
                         _presetNames = new string[ds.Tables[0].Rows.Count];
