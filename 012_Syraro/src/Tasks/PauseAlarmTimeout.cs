@@ -173,7 +173,10 @@ namespace Syraro.Tasks
                 AddTimer(syst, minutes);
 
                 // Pop-ups are only turned off when a timer exists that will turn them back on.
-                if (syst != null && _timerDict.ContainsKey(GetKey(syst)))
+                bool hasTimer;
+                lock (_timerLock)
+                    hasTimer = syst != null && _timerDict.ContainsKey(GetKey(syst));
+                if (hasTimer)
                     syst.AlarmPopup = false;
             }
         }
@@ -192,9 +195,17 @@ namespace Syraro.Tasks
         /// </summary>
         private void TimerTick(object state)
         {
-            IIntegralSystem system = state as IIntegralSystem;
+            object[] args = state as object[];
+            IIntegralSystem system = args[0] as IIntegralSystem;
 
-            DisposeTimer(system);
+            lock (_timerLock)
+            {
+                Timer current;
+                if (!_timerDict.TryGetValue(GetKey(system), out current) || current != args[1])
+                    return;
+
+                DisposeTimer(system);
+            }
 
             system.AlarmPopup = true;
         }
@@ -206,20 +217,39 @@ namespace Syraro.Tasks
                 minutes == 0)
                 return;
 
-            DisposeTimer(system);
+            lock (_timerLock)
+            {
+                object[] args = new object[] { system, null };
+                Timer timer;
+                try
+                {
+                    timer = new Timer(new TimerCallback(TimerTick), args, new TimeSpan(0, minutes, 0), new TimeSpan(0, 0, 0, 0, -1));
+                }
+                catch (ArgumentOutOfRangeException)
+                {
+                    // A minute count the timer cannot represent starts no timer.
+                    return;
+                }
+                args[1] = timer;
 
-            // A period of -1 ms makes the timer fire once after the given minutes. Any pending
-            // timer for the same key was disposed first, so re-applying restarts the countdown.
-            _timerDict.Add(GetKey(system), new Timer(new TimerCallback(TimerTick), system, new TimeSpan(0, minutes, 0), new TimeSpan(0, 0, 0, 0, -1)));
+                DisposeTimer(system);
+
+                // A period of -1 ms makes the timer fire once after the given minutes. Any pending
+                // timer for the same key was disposed first, so re-applying restarts the countdown.
+                _timerDict.Add(GetKey(system), timer);
+            }
         }
 
         private void DisposeTimer(IIntegralSystem system)
         {
-            if (_timerDict.ContainsKey(GetKey(system)))
+            lock (_timerLock)
             {
-                _timerDict[GetKey(system)].Dispose();
-                _timerDict[GetKey(system)] = null;
-                _timerDict.Remove(GetKey(system));
+                if (_timerDict.ContainsKey(GetKey(system)))
+                {
+                    _timerDict[GetKey(system)].Dispose();
+                    _timerDict[GetKey(system)] = null;
+                    _timerDict.Remove(GetKey(system));
+                }
             }
         }
 
@@ -245,6 +275,7 @@ namespace Syraro.Tasks
         private readonly string NO_SYSTEM_CONNECTED = Properties.Resources.NoSystemsConnected;
 
         private Dictionary<string, Timer> _timerDict = new Dictionary<string, Timer>();
+        private readonly object _timerLock = new object();
 
         #endregion
     }
