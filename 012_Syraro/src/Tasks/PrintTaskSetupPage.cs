@@ -418,12 +418,13 @@ namespace Syraro.Tasks
 
 						// Only the first image that is added sets the base cell size for the
 						// export canvas.
-						if(_size == System.Drawing.Size.Empty)
+						if(_size == System.Drawing.Size.Empty && bitImage != null)
 						{
 							_size = bitImage.Size;
 						}
 
-						bitImage.Dispose();
+						if(bitImage != null)
+							bitImage.Dispose();
 					}
 				}
 			}
@@ -479,7 +480,7 @@ namespace Syraro.Tasks
 			foreach(double temp in dicRatio.Keys)
 			{
 				double key = (double)temp;
-				if(dicRatio[key] > maxCount)
+				if(key > 0 && dicRatio[key] > maxCount)
 				{
 					ratio = key;
 					maxCount = dicRatio[key];
