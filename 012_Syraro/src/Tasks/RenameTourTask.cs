@@ -62,12 +62,12 @@ namespace Syraro.Tasks
             EditTourOutputContent editOutputTour = null;
 
             IContextManager manager = application.ActiveContextManager;
-            // When the output context is active, the selected output must be a tour editor;
-            // anything else throws rather than falling back.
+            // When the output context is active, the selected output should be a tour editor;
+            // anything else falls back to the secondary selection if tours are selected there, and throws otherwise.
             if ((manager != null) && (manager.Name == Integral.Common.Persistence.Constants.CONTEXT_OUTPUT))
             {
                 editOutputTour = outputManager.SelectedOutput as EditTourOutputContent;
-                if (editOutputTour == null)
+                if ((editOutputTour == null) && !ApplicationTaskHelpers.GetSelectedItems<Tour>(Integral.Common.Persistence.Constants.CONTEXT_SECONDARY, application, null).Any())
                 {
                     throw new InvalidOperationException();
                 }
