@@ -72,9 +72,14 @@ namespace Syraro.Tasks
             }
 
             IContextNode node = null;
-            if (cm.SelectedItems.Count > 0)
+            foreach (IContextNode selected in cm.SelectedItems)
             {
-                node = cm.SelectedItems[0];
+                Tour candidate = selected.ContextObject as Tour;
+                if (candidate != null && candidate.Items.Count > 0)
+                {
+                    node = selected;
+                    break;
+                }
             }
 
             if (node != null)
