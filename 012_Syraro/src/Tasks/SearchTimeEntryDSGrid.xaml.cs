@@ -113,6 +113,8 @@ namespace Syraro.Tasks
 
         private void SearchTimeEntryDSGrid_Loaded(object sender, RoutedEventArgs e)
         {
+            this.Unloaded -= new RoutedEventHandler(SearchTimeEntryDSGrid_Unloaded);
+            this.Unloaded += new RoutedEventHandler(SearchTimeEntryDSGrid_Unloaded);
             ConnectEvents();
             StartFetchThread();
             SetGraphTimeBias();
@@ -120,8 +122,8 @@ namespace Syraro.Tasks
 
         private void SearchTimeEntryDSGrid_Unloaded(object sender, RoutedEventArgs e)
         {
-            // The handler unhooks itself, so events are disconnected and the thread is stopped
-            // only on the first unload.
+            // The handler unhooks itself and is hooked again on each load, so events are
+            // disconnected and the thread is stopped on every unload.
             this.Unloaded -= new RoutedEventHandler(SearchTimeEntryDSGrid_Unloaded);
 
             DisconnectEvents();
