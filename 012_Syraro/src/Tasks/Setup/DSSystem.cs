@@ -61,10 +61,17 @@ namespace Syraro.Tasks.Setup
                 catch (Exception)
                 {
                     //try converting the host name to ip
-                    var ipV4HostEntryAddrssList = Dns.GetHostEntry(value).AddressList.Where(ip => ip.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork);
-                    
-                    if(ipV4HostEntryAddrssList.Count() > 0)
-                        _ip = ipV4HostEntryAddrssList.First().ToString();
+                    try
+                    {
+                        var ipV4HostEntryAddrssList = Dns.GetHostEntry(value).AddressList.Where(ip => ip.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork);
+
+                        if(ipV4HostEntryAddrssList.Count() > 0)
+                            _ip = ipV4HostEntryAddrssList.First().ToString();
+                    }
+                    catch (Exception)
+                    {
+                        // An unresolvable host name leaves the previous value in place.
+                    }
 
                 }
             }
