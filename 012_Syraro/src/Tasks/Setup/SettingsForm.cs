@@ -317,7 +317,7 @@ namespace Syraro.Tasks.Setup
 
             // A language change is only recorded here; it takes effect through the restart prompt
             // below.
-            if (_general.CurrentCulture.Name != newCulture.Name)
+            if (newCulture != null && _general.CurrentCulture.Name != newCulture.Name)
             {
                 _general.CurrentLanguage = newCulture.Name;
                 restartRequired = true;
@@ -528,7 +528,9 @@ namespace Syraro.Tasks.Setup
                 cbOpenPrevious.Checked = _general.OpenPreviousStart;
                 checkBoxRequireAlarmNote.Checked = _general.RequireAlarmNote;
                 // TrackBar.Value must lie within -10000..0, or the setter throws.
-                trackBarBandwidth.Value = _bandwidth.SavedBandwidth;
+                if (_bandwidth.SavedBandwidth >= trackBarBandwidth.Minimum &&
+                    _bandwidth.SavedBandwidth <= trackBarBandwidth.Maximum)
+                    trackBarBandwidth.Value = _bandwidth.SavedBandwidth;
                 checkBoxEnableAlarmPauseTimeout.Checked = _general.EnableAlarmPauseTimeout;
                 checkBoxForceGdi.Checked = _general.ForceGdiRendering;
                 textBoxAlarmExportPath.Text = _export.AlarmExportPath;
