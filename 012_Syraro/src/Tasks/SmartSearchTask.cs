@@ -38,17 +38,19 @@ namespace Syraro.Tasks
                 if (streamRenderInfoCollection.Count == 1 || ContainsAudioAndVideo(streamRenderInfoCollection))
                 {
                     ISeekableSource seekableSource = null;
+                    ObraNia.Sources.StreamRenderInfo videoStreamRenderInfo = null;
                     foreach (ObraNia.Sources.StreamRenderInfo streamRenderInfo in streamRenderInfoCollection)
                     {
                         if (streamRenderInfo.Stream.Type == StreamType.Video)
                         {
                             seekableSource = streamRenderInfo.Source as ISeekableSource;
+                            videoStreamRenderInfo = streamRenderInfo;
                             break;
                         }
                     }
                     if (seekableSource != null && seekableSource.SmartSearchResultsActive == false)
                     {
-                        return seekableSource.IsSmartSearchSupported(streamRenderInfoCollection[0]);
+                        return seekableSource.IsSmartSearchSupported(videoStreamRenderInfo);
                     }
                 }
             }
