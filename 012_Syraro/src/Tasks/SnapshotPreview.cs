@@ -328,8 +328,8 @@ namespace Syraro.Tasks
                         int hBitmapFormat = 0;
                         geSettingsIface.GetGrandeyeCurrentImage(graphNumber,ref hBitmap,ref tstamp, hBitmapFormat);
 
-                        tempBitmap = System.Drawing.Image.FromHbitmap(new IntPtr(hBitmap));
                         if (hBitmap == 0) System.Console.WriteLine("Failed  FromHbitmap((IntPtr)hBitmap)  at geSettingsIface.GetGrandeyeCurrentImage()");
+                        else tempBitmap = System.Drawing.Image.FromHbitmap(new IntPtr(hBitmap));
 
                         // This runs only after FromHbitmap has taken its copy; freeing the handle
                         // earlier would leave nothing to copy.
@@ -351,8 +351,8 @@ namespace Syraro.Tasks
                         int hBitmapFormat = 0;
                         dragonflySettingsIface.GetDragonflyCurrentImage(graphNumber, ref hBitmap, ref tstamp, hBitmapFormat);
 
-                        tempBitmap = System.Drawing.Image.FromHbitmap(new IntPtr(hBitmap));
                         if (hBitmap == 0) System.Console.WriteLine("Failed  FromHbitmap((IntPtr)hBitmap)  at dragonflySettingsIface.GetDragonflyCurrentImage()");
+                        else tempBitmap = System.Drawing.Image.FromHbitmap(new IntPtr(hBitmap));
 
                         DeleteObject(new IntPtr(hBitmap));  // this fixed some memory leaks
 
