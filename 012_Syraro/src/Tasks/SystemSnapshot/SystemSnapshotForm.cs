@@ -160,7 +160,8 @@ namespace Syraro.Tasks.SystemSnapshot
                                                 // Unlike a captured frame, this path keeps the name
                                                 // Path.GetTempFileName produced.
                                                 tempPath = Path.GetTempFileName();
-                                                _imagePaths.Add( tempPath );
+                                                lock ( _imagePaths )
+                                                    _imagePaths.Add( tempPath );
                                                 tempImage.Save( tempPath, System.Drawing.Imaging.ImageFormat.Png );
                                                 tempImage.Dispose();
                                             }
@@ -251,7 +252,8 @@ namespace Syraro.Tasks.SystemSnapshot
                                                 // into 007.tmp in the same folder, so the sort at
                                                 // 296 puts captures in creation order.
                                                 tempPath = tempPath.Replace( Path.GetFileNameWithoutExtension( tempPath ), string.Format( "{0:000}", int.Parse( Thread.CurrentThread.Name ) ) );
-                                                _imagePaths.Add( tempPath );
+                                                lock ( _imagePaths )
+                                                    _imagePaths.Add( tempPath );
                                                 frame.Save( tempPath, System.Drawing.Imaging.ImageFormat.Png );
                                                 frame.Dispose();
                                                 handled = true;
@@ -290,7 +292,8 @@ namespace Syraro.Tasks.SystemSnapshot
                                                                     VideoOverlayItems.ImageQuality |
                                                                     VideoOverlayItems.Pan |
                                                                     VideoOverlayItems.Tilt;
-                                    streamRenderInfos.Add( sri );
+                                    lock ( streamRenderInfos )
+                                        streamRenderInfos.Add( sri );
 
                                     // This pumps this STA thread's message queue, checking every
                                     // 20 ms, until a sample is handled, the timer fires, or abort
