@@ -36,10 +36,13 @@ namespace Syraro.Tasks
             if (e.Command == DialogCommands.Save)
             {
                 bool canSave = true;
-                // Save needs a name and a non-empty camera layout; dwell time is not checked here.
+                // Save needs a name, a non-empty camera layout and a whole-number dwell time.
+                int dwellSeconds;
                 if (string.IsNullOrEmpty(_txtName.Text))
                     canSave = false;
                 else if (_groupBuilder.RenderGroup.IsEmpty)
+                    canSave = false;
+                else if (_txtDwellTime.Text != null && !int.TryParse(_txtDwellTime.Text, out dwellSeconds))
                     canSave = false;
                 e.CanExecute = canSave;
                 e.Handled = true;
