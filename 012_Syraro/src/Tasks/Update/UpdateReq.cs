@@ -172,9 +172,24 @@ namespace Syraro.Tasks.Update
 
         private bool IsNewerVersion(string localVersion, string acquiredVersion)
         {
-            Version local = new Version(localVersion);
-            Version acquired = new Version(acquiredVersion);
-            return acquired > local;
+            try
+            {
+                Version local = new Version(localVersion);
+                Version acquired = new Version(acquiredVersion);
+                return acquired > local;
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
+            catch (OverflowException)
+            {
+                return false;
+            }
         }
     }
 }
