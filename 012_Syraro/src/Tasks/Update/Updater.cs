@@ -279,7 +279,7 @@ namespace Syraro.Tasks.Update
                 item.DownloadProgressChanged -= DownloadProgressChanged;
 
                 // If this download was cancelled, delete the file
-                if (item.HasCancelled)
+                if (item.HasCancelled || e.Error != null)
                     File.Delete(item.SaveToPath);
 
                 // Read once per completion; see IsLastDownload. The status text reflects the item
@@ -290,7 +290,7 @@ namespace Syraro.Tasks.Update
                     buttonCancel.Enabled = false;
 
                     string completed = Resources.Update_Status;
-                    completed = string.Format(completed, item.HasCancelled ? Resources.Update_Dl_Cancelled : Resources.Update_Dl_Succeeded);
+                    completed = string.Format(completed, item.HasCancelled ? Resources.Update_Dl_Cancelled : (e.Error != null ? e.Error.Message : Resources.Update_Dl_Succeeded));
 
                     toolStripStatusLabelInfo.Text = completed;
                 }
