@@ -232,7 +232,8 @@ namespace Syraro
 			if (appInstance != null)
             {
                 // enumerate throttle systems in the list
-                foreach (ThrottleItem item in _sysItems)
+                ThrottleItem[] items = (ThrottleItem[])this.Dispatcher.Invoke(DispatcherPriority.Normal, new Func<ThrottleItem[]>(() => this._sysItems.ToArray()));
+                foreach (ThrottleItem item in items)
                 {
                     if (LocalCache.Instance.Configurations.BWOverrideSystem)
                     {
@@ -298,6 +299,14 @@ namespace Syraro
                 item.Countdown = 0;
                 this._sysItems.Add(item);
             }
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            base.OnClosed(e);
+            this._timer.Dispose();
+            App.IntegralApplication.ThrottleManager.RemovedOverrideOnIP -= new RemovedOverride(ThrottleManager_RemovedOverrideOnIP);
+            App.IntegralApplication.ThrottleManager.RemovedReOverrideWait -= new RemovedOverride(ThrottleManager_RemovedReOverrideWait);
         }
 
         // event handler when external dll deletes override file based on countdown timer
@@ -507,8 +516,10 @@ namespace Syraro
 		/// </summary>
 		private void ValidateApplyButtonState()
 		{
-            if ((this.tbOverrideLength.Text != string.Empty && Convert.ToInt32(this.tbOverrideLength.Text) != this.ORLen)
-                || (this.tbReOverrideTime.Text != string.Empty && Convert.ToInt32(this.tbReOverrideTime.Text) != this.ReORLen))
+            int orLen = this.ORLen, reOrLen = this.ReORLen;
+            bool valid = (this.tbOverrideLength.Text == string.Empty || int.TryParse(this.tbOverrideLength.Text, out orLen))
+                && (this.tbReOverrideTime.Text == string.Empty || int.TryParse(this.tbReOverrideTime.Text, out reOrLen));
+            if (valid && (orLen != this.ORLen || reOrLen != this.ReORLen))
             {
                 btnAdminApply.IsEnabled = true;
             }
