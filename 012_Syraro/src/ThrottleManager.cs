@@ -143,7 +143,10 @@ namespace Syraro
                             if (!TimerTrack.ContainsKey(ip))
                             {
                                 IntegralApplication.BandwidthControl.AddThrottleExemption(ip);
-                                _timerTrack.Add(ip, DateTime.Now);
+                                lock (_timerTrack)
+                                {
+                                    _timerTrack.Add(ip, DateTime.Now);
+                                }
                             }
                         }
                     }
@@ -174,9 +177,9 @@ namespace Syraro
                             {
                                 _overridenSystems.Remove(ip);
                                 _timerTrack.Remove(ip);
-                                // Add throws if the address is still in _reOverrideTrack, so an
-                                // address must finish its wait before it can expire again.
-                                _reOverrideTrack.Add(ip, DateTime.Now);
+                                // If the address is still in _reOverrideTrack, its wait
+                                // restarts from now.
+                                _reOverrideTrack[ip] = DateTime.Now;
                                 IntegralApplication.BandwidthControl.RemoveThrottleExemption(ip);
 
                                 if (RemovedOverrideOnIP != null)
@@ -195,7 +198,10 @@ namespace Syraro
                     TimeSpan diff = DateTime.Now.Subtract(ip.Value);
                     if (diff.TotalSeconds > LocalCache.Instance.Configurations.BWReOverrideLength)
                     {
-                        _reOverrideTrack.Remove(ip.Key);
+                        lock (_reOverrideTrack)
+                        {
+                            _reOverrideTrack.Remove(ip.Key);
+                        }
 
                         if (RemovedReOverrideWait != null)
                         {
