@@ -60,10 +60,11 @@ namespace Syraro
 
         protected override void OnCurrentItemChanged()
         {
-            // Raised before the group is replaced so the resulting event is treated as the tour's
+            // Raised before each group replacement so the resulting events are treated as the tour's
             // own change.
             _SkipNextRenderGroupChange = true;
             _panel.RenderGroup = new RenderGroup();
+            _SkipNextRenderGroupChange = true;
             _panel.RenderGroup = CurrentItem.RenderGroup;
             OutputManager.SetOutputContentText(_panel, CurrentItem.Name);
             base.OnCurrentItemChanged();
