@@ -774,11 +774,13 @@ namespace Syraro
 
                             switch (fieldName)
                             {
-                                // Matches "PaymentMethod" with no space, while the background
-                                // loader looks for "Payment Method". Only a property named exactly
-                                // "PaymentMethod" reaches this combo box.
-                                case "PaymentMethod":
+                                // Matches the "Payment Method" and "Item Desc" names that the
+                                // background loader looks for.
+                                case "Payment Method":
                                     cb = ((ComboBox)this._cmbPaymentMethod);
+                                    break;
+                                case "Item Desc":
+                                    cb = ((ComboBox)this._cmbItemDescription);
                                     break;
                                 case "Alarmed":
                                     // if empty, do nothing with it
@@ -852,31 +854,31 @@ namespace Syraro
                             {
                                 // Total Sale
                                 if (fieldValue != null && this._cmbMinTotalSale != null)
-                                    this.MinTotalSale = Convert.ToInt32(fieldValue.ToString());
+                                    this.MinTotalSale = Convert.ToDouble(fieldValue.ToString());
                             }
                             else if (fieldName == "Amount Tendered")
                             {
                                 // Amount Tendered
                                 if (fieldValue != null && this._cmbMinAmountTendered != null)
-                                    this.MinAmountTendered = Convert.ToInt32(fieldValue.ToString());
+                                    this.MinAmountTendered = Convert.ToDouble(fieldValue.ToString());
                             }
                             else if (fieldName == "Change Given")
                             {
                                 // Change Given
                                 if (fieldValue != null && this._cmbMinChangeGiven != null)
-                                    this.MinChangeGiven = Convert.ToInt32(fieldValue.ToString());
+                                    this.MinChangeGiven = Convert.ToDouble(fieldValue.ToString());
                             }
                             else if (fieldName == "Items Ordered")
                             {
                                 // Items Ordered
                                 if (fieldValue != null && this._cmbMinItemsOrdered != null)
-                                    this.MinItemsOrdered = Convert.ToInt32(fieldValue.ToString());
+                                    this.MinItemsOrdered = Convert.ToDouble(fieldValue.ToString());
                             }
                             else if (fieldName == "Unit cost")
                             {
                                 // Unit cost
                                 if (fieldValue != null && this._cmbMaxUnitCost != null)
-                                    this.MinUnitCost = Convert.ToInt32(fieldValue.ToString());
+                                    this.MinUnitCost = Convert.ToDouble(fieldValue.ToString());
                             }
                         }
                         else if (condition.Operator == Equations.LogicalOperator.LessThanOrEqual)
@@ -911,31 +913,31 @@ namespace Syraro
                             {
                                 // Total Sale
                                 if (fieldValue != null && this._cmbMaxTotalSale != null)
-                                    this.MaxTotalSale = Convert.ToInt32(fieldValue.ToString());
+                                    this.MaxTotalSale = Convert.ToDouble(fieldValue.ToString());
                             }
                             else if (fieldName == "Amount Tendered")
                             {
                                 // Amount Tendered
                                 if (fieldValue != null && this._cmbMaxAmountTendered != null)
-                                    this.MaxAmountTendered = Convert.ToInt32(fieldValue.ToString());
+                                    this.MaxAmountTendered = Convert.ToDouble(fieldValue.ToString());
                             }
                             else if (fieldName == "Change Given")
                             {
                                 // Change Given
                                 if (fieldValue != null && this._cmbMaxChangeGiven != null)
-                                    this.MaxChangeGiven = Convert.ToInt32(fieldValue.ToString());
+                                    this.MaxChangeGiven = Convert.ToDouble(fieldValue.ToString());
                             }
                             else if (fieldName == "Items Ordered")
                             {
                                 // Items Ordered
                                 if (fieldValue != null && this._cmbMaxItemsOrdered != null)
-                                    this.MaxItemsOrdered = Convert.ToInt32(fieldValue.ToString());
+                                    this.MaxItemsOrdered = Convert.ToDouble(fieldValue.ToString());
                             }
                             else if (fieldName == "Unit cost")
                             {
                                 // Unit cost
                                 if (fieldValue != null && this._cmbMaxUnitCost != null)
-                                    this.MaxUnitCost = Convert.ToInt32(fieldValue.ToString());
+                                    this.MaxUnitCost = Convert.ToDouble(fieldValue.ToString());
                             }
                         }
                     }
@@ -1009,14 +1011,11 @@ namespace Syraro
                 // send cancellation request...
                 if (this._worker != null)
                 {
-                    this._worker.CancelAsync();
-
-                    // wait until the background worker has completed cancellation
-                    // process, otherwise it can reset the _worker field after
-                    // this part of the code has already initialized a new worker
-                    // and is in the middle of the initialization stage
-                    _workerCancelComplete.WaitOne();
-                    _workerCancelComplete.Reset();
+                    // detach the running worker before cancelling it, otherwise its
+                    // completion can reset the _worker field after this part of the
+                    // code has already initialized a new worker and is in the middle
+                    // of the initialization stage
+                    this.CancelFieldPopulation();
                 }
                 // now we can safely begin setting up the new worker object...
                 if (this._worker == null)
@@ -1152,9 +1151,7 @@ namespace Syraro
                                     // combo box loop in GetCurrentEquation.
                                     if (comboBoxList.Length == 1)
                                     {
-                                        // Invoke runs synchronously on the UI thread. If the UI
-                                        // thread is blocked in PopulateFields waiting for this
-                                        // worker, this call cannot complete.
+                                        // Invoke runs synchronously on the UI thread.
                                         comboBox.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.DataBind, updateComboBox, new Object[] { field, comboBox, daList });
                                     }
                                     else
@@ -1173,6 +1170,7 @@ namespace Syraro
                         if (_worker.CancellationPending)
                         {
                             e.Cancel = true;
+                            _workerCancelComplete.Set();
                             return;
                         }
                     }
