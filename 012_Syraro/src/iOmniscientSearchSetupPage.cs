@@ -26,8 +26,7 @@ namespace Syraro
         private bool _fieldsDirty;
         private BackgroundWorker _worker;
         /// <summary>
-        /// Signalled by the background proc when it stops on a pending cancel, and waited on by
-        /// PopulateFields before it replaces a running worker.
+        /// Signalled by the background proc when it stops on a pending cancel.
         /// </summary>
         private ManualResetEvent _workerCancelComplete = new ManualResetEvent(false);
         #endregion // Private Member Variables
@@ -580,19 +579,14 @@ namespace Syraro
         {
             lock (this)
             {
-                // This blocks until the running worker sets the event. The worker only sets it
-                // when it notices the cancel inside its per-field check, so a worker that has
-                // finished or fails every field leaves this wait unsatisfied.
+                // A running worker is detached and cancelled without blocking the UI thread, since
+                // it may be waiting on this thread inside its synchronous Invoke.
                 if (_worker != null)
                 {
-                    _worker.CancelAsync();
-                    // Wait for it to stop.
-                    _workerCancelComplete.WaitOne();
-                    _workerCancelComplete.Reset();
+                    CancelFieldPopulation();
                 }
 
-                // Always true once the old worker has stopped, since the completion handler clears
-                // _worker.
+                // Always true here, since CancelFieldPopulation clears _worker.
                 if (_worker == null)
                 {
                     _workerCancelComplete.Reset();
@@ -711,7 +705,7 @@ namespace Syraro
                                     e.Cancel = true;
                                     // The cancel check comes before the Invoke so that a cancelled
                                     // worker never touches the controls. Setting the event
-                                    // releases PopulateFields.
+                                    // marks that the worker has stopped.
                                     _workerCancelComplete.Set();
                                     break;
                                 }
@@ -729,6 +723,7 @@ namespace Syraro
                         if (worker.CancellationPending == true)
                         {
                             e.Cancel = true;
+                            _workerCancelComplete.Set();
                             break;
                         }
                     }
