@@ -248,7 +248,8 @@ namespace ObraNia.Sources.Context
             else if ( ctx is IDVRSystem )
             {
                 IDVRSystem dvrSystem = ctx as IDVRSystem;
-                // When the system is not connected, result is left unassigned here.
+                // When the system is not connected, result is left unassigned here and becomes an
+                // empty array below.
                 if ( dvrSystem.ConnectionStatus == ConnectionState.Connected )
                     result = dvrSystem.Recorders;
             }
@@ -316,6 +317,9 @@ namespace ObraNia.Sources.Context
                 result = recorders;
             }
             else
+                result = new IRecorder[ 0 ];
+
+            if ( result == null )
                 result = new IRecorder[ 0 ];
 
             return result;

@@ -81,6 +81,15 @@ namespace Client.Tests.SourcesContext
         }
 
         [Fact]
+        public void RecordersOfADisconnectedSystemGiveNoNodes()
+        {
+            TestDvrSystem offline = System(ConnectionState.Disconnected);
+            offline.Given.Add(Recorder(offline, "front", "127.0.0.2", ConnectionState.Connected));
+
+            Assert.Empty(Nodes(offline, ICSContextProvider.KeyRecorder));
+        }
+
+        [Fact]
         public void CamerasComeOnlyFromConnectedRecordersOfAConnectedSystem()
         {
             TestDvrSystem system = System(ConnectionState.Connected);
