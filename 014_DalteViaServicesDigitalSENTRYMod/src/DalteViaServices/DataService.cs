@@ -84,7 +84,9 @@ namespace DalteViaServices
         {
             var sqlConnectionString = new SqlConnectionStringBuilder
             {
-                DataSource = hostnameOrIpAddress + "\\DS_MSSQLSERVER",
+                DataSource = hostnameOrIpAddress.IndexOf(',') < 0
+                    ? hostnameOrIpAddress + "\\DS_MSSQLSERVER"
+                    : hostnameOrIpAddress.Insert(hostnameOrIpAddress.IndexOf(','), "\\DS_MSSQLSERVER"),
                 PersistSecurityInfo = true,
                 MultipleActiveResultSets = true,
                 ApplicationName = "EntityFramework"
