@@ -9,7 +9,7 @@ namespace DalteViaServices
 {
     /// <summary>
     /// SyncLock guards the database calls and _cacheLock guards the user cache. RefreshCache takes
-    /// _cacheLock and then SyncLock, while the methods that change data take SyncLock and then call
+    /// SyncLock and then _cacheLock, and the methods that change data take SyncLock and then call
     /// RefreshCache.
     /// </summary>
     public class UserAndRoleDataService : DataService, IUserAndRoleDataService
@@ -253,6 +253,7 @@ namespace DalteViaServices
 
         public void RefreshCache()
         {
+            lock (SyncLock)
             lock (_cacheLock)
             {
                 // While caching is disabled, the existing cache is kept as it is rather than
