@@ -329,16 +329,20 @@ namespace Integral.Archiving.Contracts
 
             // The loop starts at 0 and assumes the walk now sits on a Sunday, as the day count
             // from the previous loop implies when the first began mid-week.
-            for (int j = 0; j < 7; j++)
+            for (int j = 0; j < 14; j++)
             {
-                if (nextWeek >= t && (WeekDays & (DaysOfTheWeek)(1 << j)) != 0)
+                if (j == 7)
+                {
+                    nextWeek += TimeSpan.FromTicks(ticksPerWeeksInterval - 7 * TimeSpan.TicksPerDay);
+                }
+                if (nextWeek >= t && (WeekDays & (DaysOfTheWeek)(1 << (j % 7))) != 0)
                 {
                     return nextWeek;
                 }
                 nextWeek += TimeSpan.FromTicks(TimeSpan.TicksPerDay);
             }
 
-            // Reached only if no selected day matched in either week.
+            // Reached only if no selected day matched in any scanned week.
             return DateTime.MaxValue;
         }
     }

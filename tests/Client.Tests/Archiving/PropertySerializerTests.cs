@@ -50,6 +50,15 @@ namespace Client.Tests.Archiving
         }
 
         [Fact]
+        public void WeeklyScheduleGoesOnToTheNextWeek()
+        {
+            // Begins on a Wednesday and fires on Mondays; asked on the Tuesday before the next block.
+            Recurrence schedule = new WeeklyRecurrence(new DateTime(2020, 3, 4, 8, 30, 0), 1, DaysOfTheWeek.Monday);
+
+            Assert.Equal(new DateTime(2020, 3, 16, 8, 30, 0), schedule.GetNextOccurrence(new DateTime(2020, 3, 10, 12, 0, 0)));
+        }
+
+        [Fact]
         public void MalformedTextIsRejected()
         {
             Assert.Throws<InvalidOperationException>(() =>
