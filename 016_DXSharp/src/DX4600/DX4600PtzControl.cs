@@ -105,19 +105,21 @@ namespace DXSharp.DX4600
             PtzSpeed = speed;
             SendCommand(Commands[i][j]);
 
-            // This clears the stop flag before a running thread checks it, so a new direction
-            // keeps the existing loop alive instead of ending it.
-            doneThread_ = false;
             if (Commands[i][j] != PTZCommand.PTZ_STOP)
             {
-                // At most one repeat thread runs. An already running thread keeps its original i,
-                // j and speed, and it exits once LastPTZCommand differs from them.
-                if (!isRunning_)
+                // At most one repeat thread runs. A running thread is stopped and replaced, so the
+                // new thread repeats the current i, j and speed.
+                if (ptzCommandThread != null && ptzCommandThread.IsAlive)
                 {
-                    ptzCommandThread = new Thread(() => DoPTZThread(i, j, speed));
-                    ptzCommandThread.IsBackground = true;
-                    ptzCommandThread.Start();
+                    doneThread_ = true;
+                    ptzCommandThread.Interrupt();
+                    ptzCommandThread.Join();
                 }
+                // Cleared only once no old thread is left to set it again.
+                doneThread_ = false;
+                ptzCommandThread = new Thread(() => DoPTZThread(i, j, speed));
+                ptzCommandThread.IsBackground = true;
+                ptzCommandThread.Start();
             }
             else
             {
