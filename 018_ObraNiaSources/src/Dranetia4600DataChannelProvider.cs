@@ -26,11 +26,16 @@ namespace ObraNia.Sources
             if (data is DX4600SystemLogData)
             {
                 var sysData = data as DX4600SystemLogData;
+                // Video loss codes carry the channel number in the low bits, which the enums leave
+                // out.
+                var logType = (DX4600SystemLogData.GetChannelNumber(sysData.SystemLogItem, sysData.LogVersion) < 0)
+                    ? sysData.SystemLogItem.LogType
+                    : sysData.SystemLogItem.LogType & 0xFFFF0000;
                 // System log records use different LogType numbering by version. Version 1 maps
                 // through LogTypeMerged and every other version through LogTypeMergedOld.
                 if (sysData.LogVersion == 1)
                 {
-                    var type = (LogTypeMerged)(int)sysData.SystemLogItem.LogType;
+                    var type = (LogTypeMerged)(int)logType;
 
                     switch (type)
                     {
@@ -43,7 +48,7 @@ namespace ObraNia.Sources
                 }
                 else
                 {
-                    var type = (LogTypeMergedOld)(int)sysData.SystemLogItem.LogType;
+                    var type = (LogTypeMergedOld)(int)logType;
 
                     switch (type)
                     {

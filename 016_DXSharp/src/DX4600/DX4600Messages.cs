@@ -14,6 +14,12 @@ namespace DXSharp.DX4600
         /// </summary>
         public static string CreateLogDescription(SystemLogItem item, int logVersion)
         {
+            // Video loss and alarm codes carry the channel number in the low bits, which the tables
+            // leave out.
+            if (DX4600SystemLogData.GetChannelNumber(item, logVersion) >= 0)
+            {
+                item.LogType &= 0xFFFF0000;
+            }
             switch (logVersion)
             {
                 // Only this exact version switches tables, so a newer version number still decodes

@@ -19,8 +19,10 @@ namespace DXSharp.DX4600
 
             Time = Win32.ToDateTime(item.LogTime, DateTimeKind.Local);
             // Version 1 logs use the merged type table; every other version is read with the old
-            // table.
-            Type = (logVersion == 1) ? ((LogTypeMerged)item.LogType).ToString() : ((LogTypeMergedOld)item.LogType).ToString();
+            // table. Video loss and alarm codes carry the channel number in the low bits, which the
+            // names leave out.
+            uint logType = (GetChannelNumber(item, logVersion) < 0) ? item.LogType : item.LogType & 0xFFFF0000;
+            Type = (logVersion == 1) ? ((LogTypeMerged)logType).ToString() : ((LogTypeMergedOld)logType).ToString();
             // A caller-set delegate replaces the built-in message text for every entry created
             // after it is assigned.
             Description = (GetLogDescriptionFunc ?? DX4600Messages.CreateLogDescription).Invoke(item, logVersion);
@@ -43,13 +45,12 @@ namespace DXSharp.DX4600
         {
             if (logVersion == 1)
             {
-                switch ((LogTypeMerged)item.LogType)
+                switch ((LogTypeMerged)(item.LogType & 0xFFFF0000))
                 {
                     case LogTypeMerged.LOG_VIDEOLOSS_DETECTED:
-                        // Clearing the type bits leaves the channel number in the low bits; with
-                        // the version-1 video-loss code the enum value already holds those bits,
-                        // so any channel-specific value must still map to this enum member for the
-                        // case to match.
+                        // Clearing the type bits leaves the channel number in the low bits; the
+                        // switch compares only the type bits so every channel-specific value
+                        // matches its case.
                         return (int)item.LogType & ~0x09110000;
                     case LogTypeMerged.LOG_ALARM_DETECTED:
                         return (int)item.LogType & ~0x09120000;
@@ -57,7 +58,7 @@ namespace DXSharp.DX4600
             }
             else
             {
-                switch ((LogTypeMergedOld)item.LogType)
+                switch ((LogTypeMergedOld)(item.LogType & 0xFFFF0000))
                 {
                     case LogTypeMergedOld.LOG_VIDEOLOSS_DETECTED:
                         return (int)item.LogType & ~0x00110000;

@@ -96,5 +96,20 @@ namespace Client.Tests.DXSharp
             Assert.Equal(isKeyFrame, frame.IsKeyFrame);
             Assert.Equal(isVideo ? new Size(704, 480) : Size.Empty, frame.Resolution);
         }
+
+        [Fact]
+        public void DX4600VideoLossLogEntryKeepsTheChannelOfItsLowBits()
+        {
+            var item = new SystemLogItem
+            {
+                LogTime = Win32.FromDateTime(new DateTime(2020, 5, 6, 7, 8, 9)),
+                LogType = (uint)LogTypeMerged.LOG_VIDEOLOSS_DETECTED | 3,
+            };
+            var log = new DX4600SystemLogData(item, 1);
+
+            Assert.Equal(3, log.ChannelNumber);
+            Assert.Equal("LOG_VIDEOLOSS_DETECTED", log.Type);
+            Assert.Equal("Video Loss Detected", log.Description);
+        }
     }
 }
