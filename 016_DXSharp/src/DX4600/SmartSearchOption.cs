@@ -13,7 +13,7 @@ namespace DXSharp.DX4600
         public Win32.SYSTEMTIME EndTime;
         public Int32 Channel;
         public Int32 Sensitivity;
-        [MarshalAs(UnmanagedType.LPArray,SizeConst=11*9)]
+        [MarshalAs(UnmanagedType.ByValArray,SizeConst=11*9)]
         public byte[] MotionArea;
         /// <summary>
         /// Keep this delegate alive until the search completes.
