@@ -45,6 +45,11 @@ namespace DXSharp.DX8100
                     isWaiting = false;
                     return IntPtr.Zero;
                 }
+                if (handle == IntPtr.Zero)
+                {
+                    Monitor.Pulse(ConnectHackLock);
+                    return IntPtr.Zero;
+                }
                 // The handle is registered with its wait object so Disconnect can wake the worker
                 // that owns it.
                 lock (ConnectionLocks)
