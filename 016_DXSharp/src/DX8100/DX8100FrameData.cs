@@ -77,7 +77,7 @@ namespace DXSharp.DX8100
                 
                 var audioFrameInfo = new DX8100FrameData(new ChannelInfo(videoStream.Channel + 1, false))
                 {
-                    Time = videoStream.FrameItem.AudioTimeStamp.ToDateTime(DateTimeKind.Local),
+                    Time = videoStream.FrameItem.AudioTimeStamp.ToDateTime(isSearchFrame ? DateTimeKind.Local : DateTimeKind.Utc).ToLocalTime(),
                     IsKeyFrame = true,
                     AudioChannels = videoStream.FrameItem.AudioChannels,
                     AudioFormat = videoStream.FrameItem.AudioFormat,
