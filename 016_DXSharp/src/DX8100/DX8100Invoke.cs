@@ -149,11 +149,16 @@ namespace DXSharp.DX8100
         public static extern int DxGetMaxInstantRecFrameRate(IntPtr hServer, int channel, ref int fps);
 
         /// <summary>
-        /// The channel bit mask is a C# long, which is 64 bits. Its width must match the native
-        /// parameter's width.
+        /// The channel bit mask is a C# long, which is 64 bits. The native parameter is 32 bits,
+        /// so only the low 32 bits of the mask are passed.
         /// </summary>
+        public static int DxInstantRecordBegin(IntPtr hServer, long nChBitMask, int nFps)
+        {
+            return DxInstantRecordBeginNative(hServer, unchecked((int)nChBitMask), nFps);
+        }
+
         [DllImport("BasicSDK.dll", EntryPoint = "?DxInstantRecordBegin@@YAHPAXJH@Z")]
-        public static extern int DxInstantRecordBegin(IntPtr hServer, long nChBitMask, int nFps);
+        private static extern int DxInstantRecordBeginNative(IntPtr hServer, int nChBitMask, int nFps);
 
         [DllImport("BasicSDK.dll", EntryPoint = "?DxInstantRecordEnd@@YAHPAXH@Z")]
         public static extern int DxInstantRecordEnd(IntPtr hServer, int channel);
