@@ -152,9 +152,8 @@ namespace DXSharp.DX8100
 
         protected override void OnSearchStreamsChangingInternal(DateTime time)
         {
-            // The requested VideoFormat is not copied into the new SearchInfo; each restart always
-            // uses FORMAT_DXNATIVE.
-            var search = new SearchInfo() { VideoFormat = VideoFormat.FORMAT_DXNATIVE };
+            // The requested VideoFormat is copied into the new SearchInfo on each restart.
+            var search = new SearchInfo() { VideoFormat = this._playback.VideoFormat };
             // One byte per channel, indexed by channel number minus one, so channels 1 to 32 fit;
             // a higher number would throw.
             search.Channels = new byte[32];
@@ -229,9 +228,10 @@ namespace DXSharp.DX8100
             switch (playback)
             {
                 case PlaybackControlCommand.DXSDK_PLAYBACK_PAUSE:
-                    // Pause only counts as a change while playing; pausing while stopped or
+                    // Pause only counts as a change while a search runs; pausing while stopped or
                     // already paused triggers nothing.
-                    changing = this.IsPlaying;
+                    changing = this.CurrentCommand != PlaybackControlCommand.DXSDK_PLAYBACK_STOP
+                        && this.CurrentCommand != PlaybackControlCommand.DXSDK_PLAYBACK_PAUSE;
                     break;
 
                 case PlaybackControlCommand.DXSDK_PLAYBACK_NSTEP:
@@ -266,7 +266,7 @@ namespace DXSharp.DX8100
         }
 
         private SearchInfo _oldPlayback = default(SearchInfo);
-        private SearchInfo _playback = default(SearchInfo);
+        private SearchInfo _playback = new SearchInfo() { VideoFormat = VideoFormat.FORMAT_DXNATIVE };
         private DateTime _searchTime = DateTime.MinValue;
     }
 }
