@@ -134,7 +134,7 @@ namespace DXSharp.DX8100
 
         protected override void OnSearchStreamsChangingInternal(DateTime time)
         {
-            var playback = new PlaybackOption() { VideoFormat = VideoFormat.FORMAT_DXNATIVE };
+            var playback = new PlaybackOption() { VideoFormat = this._playback.VideoFormat };
             playback.Channels = new byte[32];
             playback.PlaybackSpeed = Math.Abs(this.PlaybackSpeed);
             playback.StartTime = Win32.FromDateTime(time.ToLocalTime());
@@ -223,6 +223,6 @@ namespace DXSharp.DX8100
         }
 
         private PlaybackOption _oldPlayback = default(PlaybackOption);
-        private PlaybackOption _playback = default(PlaybackOption);
+        private PlaybackOption _playback = new PlaybackOption() { VideoFormat = VideoFormat.FORMAT_DXNATIVE };
     }
 }
