@@ -500,13 +500,15 @@ namespace DXSharp.DX8100
                 DateTime standardDate = Win32.TimeZoneInfoDateToDateTime(timezoneInfo.StandardDate);
                 DateTime dlightSaveDate = Win32.TimeZoneInfoDateToDateTime(timezoneInfo.DaylightDate);
 
-                if (now >= standardDate && now < dlightSaveDate)
+                if (standardDate < dlightSaveDate
+                        ? (now >= standardDate && now < dlightSaveDate)
+                        : (now >= standardDate || now < dlightSaveDate))
                 {
-                    offset.Add(TimeSpan.FromMinutes(timezoneInfo.StandardBias));
+                    offset = offset.Add(TimeSpan.FromMinutes(-timezoneInfo.StandardBias));
                 }
                 else
                 {
-                    offset.Add(TimeSpan.FromMinutes(timezoneInfo.DaylightBias));
+                    offset = offset.Add(TimeSpan.FromMinutes(-timezoneInfo.DaylightBias));
                 }
 
                 return offset;
