@@ -25,9 +25,9 @@ namespace DXSharp
         /// </summary>
         public int IndexOf<T>(T[] source, T[] find, int startIndex, int length)
         {
+            if (source.Length <= 0) { return -1; }
             if (startIndex >= source.Length) { throw new ArgumentOutOfRangeException(); }
             if (length > source.Length) { throw new ArgumentOutOfRangeException(); }
-            if (source.Length <= 0) { return -1; }
 
             Func<T, T, bool> IsEqual = null;
             // One comparison is chosen from the runtime type of the first element and used for
@@ -49,7 +49,7 @@ namespace DXSharp
                 IsEqual = (a, b) => object.Equals(a, b);
             }
 
-            for (int i = startIndex; i < length - find.Length; i++)
+            for (int i = startIndex; i <= length - find.Length; i++)
             {
                 for (int j = 0; j < find.Length; j++)
                 {

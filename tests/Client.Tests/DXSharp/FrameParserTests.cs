@@ -18,6 +18,7 @@ namespace Client.Tests.DXSharp
         // NAL header, then the slice header: first_mb_in_slice and slice_type as Exp-Golomb codes.
         [Theory]
         [InlineData("00000001 65 88 84 00 21 FF", true)]                          // IDR, slice_type 7 (I)
+        [InlineData("", false)]                                                   // empty buffer
         [InlineData("00000001 41 9A 02 04 08 10", false)]                         // non-IDR, slice_type 5 (P)
         [InlineData("00000001 41 B0 00 00 00 00", true)]                          // non-IDR NAL holding an I slice (type 2)
         [InlineData("00000001 41 C0 00 00 00 00", false)]                         // slice_type 0 (P) after first_mb 0
@@ -40,6 +41,15 @@ namespace Client.Tests.DXSharp
             Assert.False(new H264Parser().IsKeyFrame(data));
 
             Array.Copy(idr, 0, data, 900, idr.Length);
+            Assert.True(new H264Parser().IsKeyFrame(data));
+        }
+
+        [Fact]
+        public void H264ParserFindsAStartCodeEndingAtTheLastSearchedByte()
+        {
+            byte[] data = new byte[2048];
+            byte[] idr = Bytes("00000001 65 88 84 00 21 FF");
+            Array.Copy(idr, 0, data, 1024 - 4, idr.Length);
             Assert.True(new H264Parser().IsKeyFrame(data));
         }
 
