@@ -31,7 +31,7 @@ namespace DXSharp
                 if (startIndex < 0) { return false; }
                 startIndex += StartCode.Length;
 
-                if (startIndex > data.Length) { return false; }
+                if (startIndex >= data.Length) { return false; }
                 // The byte is moved to the top of a 32-bit word, so GetBits(3, 5) takes its low
                 // five bits, the NAL unit type, on a little-endian host. Other NAL units are
                 // skipped.

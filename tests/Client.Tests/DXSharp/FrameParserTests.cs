@@ -27,6 +27,7 @@ namespace Client.Tests.DXSharp
         [InlineData("00000001 67 42 00 1E 95 A8 00000001 68 CE 38 80", false)]    // parameter sets only
         [InlineData("11 22 33 44 55 66 77 88", false)]                            // no start code
         [InlineData("00000001 65 88", false)]                                     // slice header cut short
+        [InlineData("11 00 00 01", false)]                                        // ends right after a start code
         public void H264ParserFindsKeyFrames(string hex, bool isKeyFrame)
         {
             Assert.Equal(isKeyFrame, new H264Parser().IsKeyFrame(Bytes(hex)));
