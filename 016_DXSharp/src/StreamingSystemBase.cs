@@ -132,7 +132,7 @@ namespace DXSharp
                 // disconnected.
                 wasConnected = IsConnected;
             }
-            if (wasConnected) OnConnectionStatusChanged();
+            if (!wasConnected) OnConnectionStatusChanged();
         }
         
         /// <summary>

@@ -40,6 +40,18 @@ namespace Client.Tests.DXSharp
             Assert.Equal(new[] { "video2" }, received);
         }
 
+        [Fact]
+        public void ConnectAndDisconnectEachRaiseTheConnectionStatusEvent()
+        {
+            var system = new LiveSystem();
+            var states = new List<bool>();
+            system.ConnectionStatusChanged += (s, e) => states.Add(system.IsConnected);
+
+            system.Connect();
+            system.Disconnect();
+            Assert.Equal(new[] { true, false }, states);
+        }
+
         static DX4600FrameData Create(DataFormat format, byte[] payload)
         {
             IntPtr buffer = Marshal.AllocHGlobal(Math.Max(1, payload.Length));
