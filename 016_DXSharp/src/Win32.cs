@@ -22,7 +22,7 @@ namespace DXSharp
         /// Field order and sizes must match the structure the native call fills, or marshalling
         /// misreads every field after the change.
         /// </summary>
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         public struct TIME_ZONE_INFORMATION
         {
             public int Bias;
