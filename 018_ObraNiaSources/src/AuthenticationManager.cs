@@ -438,16 +438,17 @@ namespace ObraNia.Sources
 
 			_streamCount++;
 
+			var completedStatus = m_dwSA_NumSamplesCorruptThisStream > 0 ? AuthenticationStatus.Corrupt : AuthenticationStatus.Authentic;
 			if(SRIAuthRecordDictionary.ContainsKey(m_CurrentSRI))
 			{
-				// Every stream that completes is recorded as Authentic here; Corrupt is never
-				// assigned in this method.
-				SRIAuthRecordDictionary[m_CurrentSRI].Status = AuthenticationStatus.Authentic;
+				// A completed stream is recorded as Corrupt when any corrupt samples were
+				// reported for it, otherwise as Authentic.
+				SRIAuthRecordDictionary[m_CurrentSRI].Status = completedStatus;
 				SRIAuthRecordDictionary[m_CurrentSRI].CompleteFlag = true;
 			}
 			else
 			{
-				var record = new StreamRenderInfoAuthenticationRecord(AuthenticationStatus.Authentic /*Authentication status*/, 0/*no. samples*/,
+				var record = new StreamRenderInfoAuthenticationRecord(completedStatus /*Authentication status*/, 0/*no. samples*/,
 									  0/*no. samples authentic*/, 0/*no. samples corrupt*/, null/*list of corrupt sample nos.*/, true/*complete flag*/);
 				SRIAuthRecordDictionary.Add(m_CurrentSRI, record);
 			}

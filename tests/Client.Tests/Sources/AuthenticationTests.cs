@@ -100,6 +100,25 @@ namespace Client.Tests.Sources
             }
         }
 
+        // A stream whose check finds corrupt samples is named corrupt in the completion.
+        [Fact]
+        public void TheCompletionNamesAStreamWithCorruptSamples()
+        {
+            var bad = Info(new AuthenticatingProvider { Corrupt = 1 });
+            using (var manager = new AuthenticationManager())
+            using (var done = new ManualResetEvent(false))
+            {
+                manager.StreamAdd(bad);
+                AuthenticateCompleteEventArgs result = null;
+                manager.AuthenticateComplete += (s, e) => { result = e; done.Set(); };
+
+                manager.Authenticate();
+
+                Assert.True(done.WaitOne(20000));
+                Assert.Same(bad.Stream, Assert.Single(result.CorruptStreams));
+            }
+        }
+
         // A cancelled run stops the provider being checked and leaves the results untested.
         [Fact]
         public void CancellingARunStopsTheProviderAndLeavesTheResultsUntested()
