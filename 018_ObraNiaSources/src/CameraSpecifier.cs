@@ -75,7 +75,7 @@ namespace ObraNia.Sources
         public CameraSpecifier(ICamera cam)
         {
             // A null camera, or one whose source is not a recorder in a system, leaves every field
-            // null or 0. ToString then throws on the null names.
+            // null or 0. ToString then writes the null names as empty.
             if (cam != null)
             {
                 IRecorder recorder = cam.Source as IRecorder;
@@ -181,8 +181,8 @@ namespace ObraNia.Sources
             // Quotes become '_' so they cannot close an attribute and change the 13-token split
             // the XML constructor relies on. For example, a system named a"b is written as a_b and
             // reads back as a_b.
-            return string.Format(CameraSpecifier.XmlFormatString, _system.Replace(
-                '"', '_'), _recorder.Replace('"', '_'), _port, _cameraNumber);
+            return string.Format(CameraSpecifier.XmlFormatString, (_system ?? string.Empty).Replace(
+                '"', '_'), (_recorder ?? string.Empty).Replace('"', '_'), _port, _cameraNumber);
         }
 
         /// <summary>
