@@ -78,9 +78,9 @@ namespace ObraNia.Sources
 				RegistryKey key = Registry.LocalMachine.OpenSubKey(regKey);
 				if (key != null)
 				{
-					// The registry result is the folder value as stored, not the path of the
-					// executable as in the two file checks above.
-					filePath = key.GetValue("CommonDir").ToString();
+					// The registry holds the folder; the executable name is appended to it, as in
+					// the two file checks above.
+					filePath = Path.Combine(key.GetValue("CommonDir").ToString(), "IMedia.exe");
 				}
 			}
 			catch (Exception)
