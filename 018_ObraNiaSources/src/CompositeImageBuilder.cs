@@ -66,7 +66,7 @@ namespace ObraNia.Sources
                 mLayout = value;
                 // Region rectangles are in percent of the canvas, so X=50 means half the width.
                 // Existing elements keep their positions; if the new layout has fewer regions,
-                // later indexing by Position can go out of range.
+                // elements whose Position lies beyond them are skipped.
                 mLayoutRegionRectangles = LayoutHelper.GetLayoutFormatPercentages(mLayout);
             }
         }
@@ -271,8 +271,11 @@ namespace ObraNia.Sources
             foreach (CompositeBitmapElement cbElement in mCompositeBitmapElements)
             {
                 int currPosElement = cbElement.Position;
-                // Assumes every stored Position is within the current layout's region count.
-                isPositionAvailableArray[currPosElement] = false;
+                // Stored positions beyond the current layout's region count are ignored.
+                if (currPosElement < isPositionAvailableArray.Length)
+                {
+                    isPositionAvailableArray[currPosElement] = false;
+                }
             }
 
             for (int i = currentPosition; i < isPositionAvailableArray.Length; i++)
@@ -371,6 +374,11 @@ namespace ObraNia.Sources
 
                 foreach (CompositeBitmapElement cbElement in mCompositeBitmapElements)
                 {
+                    if (cbElement.Position >= mLayoutRegionRectangles.Length)
+                    {
+                        continue;
+                    }
+
                     // find the position
                     RectangleF percentageRectangle = mLayoutRegionRectangles[cbElement.Position];
 
