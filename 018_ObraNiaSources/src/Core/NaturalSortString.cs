@@ -35,7 +35,7 @@ namespace ObraNia.Sources.Core
 		/// </summary>
 		public static implicit operator string( NaturalSortString nat )
 		{
-			return nat.Value;
+			return nat == null ? null : nat.Value;
 		}
 
 		/// <summary>
@@ -55,9 +55,9 @@ namespace ObraNia.Sources.Core
 		/// </summary>
 		public override bool Equals( object obj )
 		{
-			// Compares the string value against obj itself. Two NaturalSortString instances with
-			// equal text are therefore not Equal, yet CompareTo returns 0 for them.
-			return Object.Equals( Value, obj );
+			// Compares the string value against the text of another instance, or against obj itself.
+			NaturalSortString other = obj as NaturalSortString;
+			return Object.Equals( Value, other != null ? other.Value : obj );
 		}
 
 		/// <summary>
@@ -105,8 +105,10 @@ namespace ObraNia.Sources.Core
 		/// </summary>
 		public int CompareTo( NaturalSortString other )
 		{
-			// A null other becomes a null string passed to the comparer, because the cast operator
-			// returns null for a null instance.
+			// Null sorts after any instance, as in CompareTo(object); the comparer takes no null.
+			if( other == null )
+				return -1;
+
 			return NaturalSortComparer.Default.Compare( (string)this, (string)other );
 		}
 
