@@ -113,7 +113,7 @@ namespace ObraNia.Sources.Core.Threading
                 // Zero holds no bits to clear, so it is valid only when the enum defines a zero
                 // member.
                 if (val == 0)
-                    invalid = !Enum.IsDefined(typeof(T), 0);
+                    invalid = !Enum.IsDefined(typeof(T), Enum.ToObject(typeof(T), 0));
                 else
                 {
                     foreach (T value in Enum.GetValues(typeof(T)))
