@@ -207,7 +207,8 @@ namespace ObraNia.Sources.Core.Threading
                     this.Delegate(this.Data);
                     // Has no effect if Cancel ran during the call, because InternalState never
                     // overwrites Cancelled.
-                    this.InternalState = JobState.Successful;
+                    if (this.State != JobState.Failed)
+                        this.InternalState = JobState.Successful;
                 }
             }
             catch (ThreadInterruptedException)
