@@ -225,7 +225,20 @@ namespace ObraNia.Sources.Core.Threading
             }
 
             if (timedOut == true)
+            {
                 this.StopJobPoolItem(item);
+
+                // A job queued while this worker was leaving may have found the pool full, so
+                // start a replacement if work is still waiting.
+                int count;
+                lock (_queue.SyncRoot)
+                {
+                    count = _queue.Count;
+                }
+
+                if (count > 0)
+                    this.StartJobPoolItem();
+            }
         }
 
         private void StartJobPoolItem()
