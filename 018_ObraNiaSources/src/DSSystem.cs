@@ -196,16 +196,19 @@ namespace ObraNia.Sources
         /// </summary>
         void ProcessTimerTick(object obj)
         {
+            dsServers.dsSystem system = _dsServersSystem;
+            if (system == null)
+                return;
 
-            _dsServersSystem.UpdatePasswordIfNecessary();
-            this.Username = _dsServersSystem.GetUserName;
-            this.Password = _dsServersSystem.Password;
+            system.UpdatePasswordIfNecessary();
+            this.Username = system.GetUserName;
+            this.Password = system.Password;
 
 
             // Both strings are parsed with the current culture. A parse failure throws out of the
             // timer callback.
-            DateTime expirationDateTime = DateTime.Parse(_dsServersSystem.ExpirationTime);
-            DateTime serverTimeGmt = DateTime.Parse(_dsServersSystem.ServerTimeGMT);
+            DateTime expirationDateTime = DateTime.Parse(system.ExpirationTime);
+            DateTime serverTimeGmt = DateTime.Parse(system.ServerTimeGMT);
             TimeSpan nextRenewal = expirationDateTime.Subtract(serverTimeGmt);
             if (expirationDateTime >= serverTimeGmt)
             {
@@ -354,7 +357,8 @@ namespace ObraNia.Sources
                 {
                     INetworkEndpoint endpoint = _dataSource as INetworkEndpoint;
                     // A data source that is not an INetworkEndpoint makes endpoint null here.
-                    endpoint.Close();
+                    if (endpoint != null)
+                        endpoint.Close();
                 }
 
                 if (_refreshTokenTimer != null)
@@ -2213,7 +2217,7 @@ namespace ObraNia.Sources
 
         /// <summary>
         /// Matches the camera by zero-based input number, first on its computer's analog cameras
-        /// and then across all IP cameras. Returns -1 when nothing matches.
+        /// and then on that computer's IP cameras. Returns -1 when nothing matches.
         /// </summary>
         private int GetCameraId(RViewCamera camera)
         {
@@ -2236,7 +2240,7 @@ namespace ObraNia.Sources
                         }
                         foreach (dsIPCamera ipCam in _dsServersSystem.IPCameras)
                         {
-                            if (ipCam.InputNumOnVAU_ZeroBased == camera.Number)
+                            if (ipCam.InputNumOnVAU_ZeroBased == camera.Number && ipCam.VAUIPAddress == computer.TCPIPAddress)
                             {
                                 return ipCam.CameraID;
                             }
