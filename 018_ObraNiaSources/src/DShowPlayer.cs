@@ -642,8 +642,8 @@ namespace ObraNia.Sources
             sri.PTZControl = ptz;
           }
 
-          // The mouse handlers are attached on every successful render and are never detached in
-          // the code shown.
+          // The mouse handlers are attached on every successful render and are detached when the
+          // stream is removed.
           if (IsGrandeyeStream != 0 && thisControl != null)
           {
             thisControl.MouseDown += new System.Windows.Forms.MouseEventHandler(this.VideoWindow_MouseDown);
@@ -831,6 +831,20 @@ namespace ObraNia.Sources
       if (thisControl != null)
       {
         thisControl.SizeChanged -= new System.EventHandler(VideoWindow_SizeChanged);
+      }
+      // Only a fisheye stream attached the mouse handlers; an audio stream may share its control.
+      if ((IsGrandeyeStream != 0 || IsDragonflyStream != 0) && thisControl != null)
+      {
+        thisControl.MouseDown -= new System.Windows.Forms.MouseEventHandler(this.VideoWindow_MouseDown);
+        thisControl.MouseUp -= new System.Windows.Forms.MouseEventHandler(this.VideoWindow_MouseUp);
+        thisControl.MouseMove -= new System.Windows.Forms.MouseEventHandler(this.VideoWindow_MouseMove);
+        thisControl.DragDrop -= new System.Windows.Forms.DragEventHandler(this.VideoWindow_DragDrop);
+        thisControl.DragEnter -= new System.Windows.Forms.DragEventHandler(this.VideoWindow_DragDropEnter);
+        thisControl.DragOver -= new System.Windows.Forms.DragEventHandler(this.VideoWindow_DragDropOver);
+        thisControl.MouseWheel -= new System.Windows.Forms.MouseEventHandler(this.VideoWindow_MouseWheel);
+        thisControl.MouseCaptureChanged -= new System.EventHandler(this.VideoWindow_MouseCaptureChanged);
+        thisControl.MouseEnter -= new System.EventHandler(this.VideoWindow_MouseEnter);
+        thisControl.MouseLeave -= new System.EventHandler(this.VideoWindow_MouseLeave);
       }
 
       // The unrender result is overwritten; only the remove result is returned. A throwing remove
