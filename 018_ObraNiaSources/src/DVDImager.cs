@@ -276,9 +276,9 @@ namespace ObraNia.Sources
 				sb.Append((CurMenuY-RectOffset-TextYOffset+MenuHeight).ToString());
 				sb.Append(" '");
 				// The button label is the VOB file name without extension, placed inside single
-				// quotes; a name containing a quote or a double quote would break the draw
-				// argument.
-				sb.Append(Path.GetFileNameWithoutExtension(strCur));
+				// quotes with any single quote escaped; a name containing a double quote would
+				// break the draw argument.
+				sb.Append(Path.GetFileNameWithoutExtension(strCur).Replace("'", "\\'"));
 				sb.Append("'\" ");
 				sb.Append("highlight.png ");
 				sb.Append("highlight.png ");
@@ -334,7 +334,7 @@ namespace ObraNia.Sources
 				sb.Append(",");
 				sb.Append((CurMenuY-RectOffset-TextYOffset+MenuHeight).ToString());
 				sb.Append(" '");
-				sb.Append(Path.GetFileNameWithoutExtension(strCur));
+				sb.Append(Path.GetFileNameWithoutExtension(strCur).Replace("'", "\\'"));
 				sb.Append("'\" ");
 				sb.Append("select.png ");
 				sb.Append("select.png ");
@@ -392,7 +392,7 @@ namespace ObraNia.Sources
 				sb.Append(",");
 				sb.Append((CurMenuY-RectOffset-TextYOffset+MenuHeight).ToString());
 				sb.Append(" '");
-				sb.Append(Path.GetFileNameWithoutExtension(strCur));
+				sb.Append(Path.GetFileNameWithoutExtension(strCur).Replace("'", "\\'"));
 				sb.Append("'\" ");
 				sb.Append("image.png ");
 				sb.Append("image.png ");
