@@ -18,11 +18,12 @@ namespace ObraNia.Sources
         protected IPtzControl PtzControl { get; set; }
 
         /// <summary>
-        /// Rounds toward positive infinity: 50% of 7 gives 4, but -50% of 7 gives -3.
+        /// Rounds away from zero: 50% of 7 gives 4, and -50% of 7 gives -4.
         /// </summary>
         protected int GetSpeed(int maxSpeed, int percentage)
         {
-            return (int)Math.Ceiling((float)(maxSpeed * (percentage/100f)));
+            float speed = maxSpeed * (percentage/100f);
+            return Math.Sign(speed) * (int)Math.Ceiling(Math.Abs(speed));
         }
         
         public int MoveUp(int TiltSpeedPercent)

@@ -92,6 +92,49 @@ namespace Client.Tests.Sources
             Assert.Equal(new[] { "set 0 5 6 7 42", "call 3 42 99" }, camera.Calls);
         }
 
+        /// <summary>A DX recorder's PTZ control with slow axes; it records each pan and tilt.</summary>
+        class DXPtz : global::DXSharp.IPtzControl
+        {
+            public readonly List<string> Calls = new List<string>();
+            public int MaxPanSpeed { get { return 4; } }
+            public int MaxTiltSpeed { get { return 4; } }
+            public int MaxZoomSpeed { get { return 4; } }
+            public int MaxFocusSpeed { get { return 4; } }
+            public int MaxIrisSpeed { get { return 4; } }
+            public int MaxPresetNumber { get { return 0; } }
+            public int MaxPatternNumber { get { return 0; } }
+            public void PanTilt(int pan, int tilt) { Calls.Add(pan + " " + tilt); }
+            public void Zoom(int speed) { }
+            public void Preset(int preset, bool set) { }
+            public void PatternRecord(int pattern, bool start) { }
+            public void Pattern(int pattern) { }
+            public void Aux(int aux, bool on) { }
+            public void Focus(int speed) { }
+            public void Iris(int speed) { }
+            public void Start() { }
+            public void Stop() { }
+        }
+
+        class DXPtzSystem : Client.Tests.DXSharp.FrameDataTests.LiveSystem
+        {
+            public readonly DXPtz Ptz = new DXPtz();
+            public override global::DXSharp.IPtzControl GetPtzControl(int channel) { return Ptz; }
+        }
+
+        // A slow move goes as fast to the left and down as to the right and up.
+        [Fact]
+        public void DXMovesAtASmallPercentageAreAsFastInEveryDirection()
+        {
+            var system = new DXPtzSystem();
+            var ptz = new DXPtzControlBase(system, new global::DXSharp.DX4600.DX4600Channel(1, new global::DXSharp.DX4600.CameraInfo()));
+
+            ptz.MoveRight(10);
+            ptz.MoveLeft(10);
+            ptz.MoveDownLeft(10, 10);
+
+            Assert.Equal(new[] { "1 0", "-1 0", "-1 -1" }, system.Ptz.Calls);
+        }
+
         [Fact]
         public void EnduraPositionsKeepOnlyTheAxesTheDeviceSpecifies()
         {
