@@ -416,9 +416,15 @@ namespace ObraNia.Sources
                     CommandQueue.RemoveAt(0);
                 }
                 // The command runs outside the lock, so new commands can be queued while it
-                // executes; an exception here ends the worker with IsCommandQueueRunning still
-                // true, and no further commands would start.
-                cmd(null);
+                // executes; a command that throws is skipped and the worker moves on to the
+                // next one.
+                try
+                {
+                    cmd(null);
+                }
+                catch (Exception)
+                {
+                }
                 CommandsComplete = true;
             }
         }
