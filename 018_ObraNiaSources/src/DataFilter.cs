@@ -147,9 +147,9 @@ namespace ObraNia.Sources
 
     public override int GetHashCode()
     {
-      // Equal filters can return different hash codes, since this uses the reference-based base
-      // hash.
-      return base.GetHashCode();
+      // Built from the name and usage, which equal filters always share.
+      int hash = _name == null ? 0 : _name.GetHashCode();
+      return (hash * 397) ^ _usage.GetHashCode();
     }
 
 	  public override string ToString()
