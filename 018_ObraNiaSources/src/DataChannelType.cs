@@ -177,7 +177,7 @@ namespace ObraNia.Sources
 			}
 			// Sorting acts on a copy, so the order of the shared Fields collection stays as it is.
 			DataFieldCollection fields = new DataFieldCollection(Fields);
-			fields.SortByDisplayPriority();
+			fields = fields.SortByDisplayPriority();
 			List<PropertyCondition> properties = new List<PropertyCondition>(Fields.Count);
 
 			foreach (IDataField field in fields)

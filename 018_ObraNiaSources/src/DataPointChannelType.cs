@@ -168,12 +168,12 @@ namespace ObraNia.Sources
             }
 
             // sort by priority
-            this.Fields.SortByDisplayPriority();
+            DataFieldCollection fields = this.Fields.SortByDisplayPriority();
 
             // create new property conditions
-            List<PropertyCondition> conditions = new List<PropertyCondition>(this.Fields.Count);
+            List<PropertyCondition> conditions = new List<PropertyCondition>(fields.Count);
             Property prop = null;
-            foreach (IDataField field in this.Fields)
+            foreach (IDataField field in fields)
             {
                 // This mapping (Currency to decimal, DateTime, Float to float, Number to int,
                 // anything else to string) matches the one in DataPointConnection.ConvertArray, so
