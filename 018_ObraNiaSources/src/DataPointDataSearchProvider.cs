@@ -353,15 +353,16 @@ namespace ObraNia.Sources
 			}
 			set
 			{
-				// Clamped to 0..PageCount-1. With Count 0 the upper check makes the value -1, so
-				// the page number can go negative.
+				// Clamped to 0..PageCount-1. With Count 0 the lower check runs last, so the
+				// page number stays 0.
+				if ( value >= PageCount )
+				{
+					value = PageCount - 1;
+				}
+
 				if ( value < 0 )
 				{
 					value = 0;
-				}
-				else if ( value >= PageCount )
-				{
-					value = PageCount - 1;
 				}
 
 				if ( PageNumber != value )
