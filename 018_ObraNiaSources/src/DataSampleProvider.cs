@@ -59,8 +59,8 @@ internal class DataSampleProvider : IIntegralSampleProvider2, IDisposable
 
         DataTransactionItem item = _transactionItems[sampleNumber];
         GARDARIA_FRAME frame = new GARDARIA_FRAME();
-        // The frame time is local file time here, while GetSampleDetails reports UTC file time.
-        frame.FrameAbsoluteTime = item.TimeStamp.ToFileTime();
+        // The frame time is UTC file time, matching what GetSampleDetails reports.
+        frame.FrameAbsoluteTime = item.TimeStamp.ToFileTimeUtc();
         
         byte[] itemText = Encoding.ASCII.GetBytes(item.Text);
         // The fixed 256-char buffer receives at most 255 characters, so at least the last element
