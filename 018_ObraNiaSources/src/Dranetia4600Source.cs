@@ -91,7 +91,7 @@ namespace ObraNia.Sources
         {
             // The bias is in whole minutes, e.g. a value of -300 gives a TimeSpan of minus five
             // hours. Reading this creates the connection if it does not exist yet.
-            get { return new TimeSpan(0, 0, this._connection.GetRecorderLocalTimeBias(), 0, 0); }
+            get { return new TimeSpan(0, 0, this.Connection.GetRecorderLocalTimeBias(), 0, 0); }
         }
 
         public IAudioChannel GetAudioChannel(int channelNumber)

@@ -105,7 +105,7 @@ namespace ObraNia.Sources
             {
                 // The bias is taken to be in minutes; for example a value of -300 gives a span of
                 // minus five hours.
-                return new TimeSpan(0, 0, this._connection.GetRecorderLocalTimeBias(), 0, 0);
+                return new TimeSpan(0, 0, this.Connection.GetRecorderLocalTimeBias(), 0, 0);
             }
         }
 

@@ -334,8 +334,9 @@ namespace ObraNia.Sources
 			get
 			{
 				// The recorder reports the bias in minutes, so a bias of -300 becomes a TimeSpan
-				// of minus five hours.
-				return new TimeSpan(0, 0, _connection.GetRecorderLocalTimeBias(), 0, 0);
+				// of minus five hours. Before a connection exists the bias is 0, rather than
+				// creating one just to read the value.
+				return new TimeSpan(0, 0, _connection == null ? 0 : RecorderConnection.GetRecorderLocalTimeBias(), 0, 0);
 			}
 		}
 
