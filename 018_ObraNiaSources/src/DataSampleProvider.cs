@@ -141,7 +141,7 @@ internal class DataSampleProvider : IIntegralSampleProvider2, IDisposable
         /// <summary>Format block type      </summary>
         internal Guid formattype;    //GUID  formattype
         /// <summary>Future Expansion          </summary>
-        internal uint pUnk;          //UNKNOWNPTR *pUnk
+        internal IntPtr pUnk;        //UNKNOWNPTR *pUnk
         /// <summary>Size of the format block      </summary>
         internal uint cbFormat;      //ULONG cbFormat
         /// <summary>Format block            </summary>

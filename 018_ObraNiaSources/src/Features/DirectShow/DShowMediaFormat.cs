@@ -26,10 +26,10 @@ namespace ObraNia.Sources.Features.DirectShow
             internal uint lSampleSize;
             internal Guid formattype;
             /// <summary>
-            /// Declared as uint, so this field takes 4 bytes, and the struct's size and the offset
-            /// of pbFormat depend on it.
+            /// Declared as IntPtr, so this field takes the native pointer size, and the struct's size
+            /// and the offset of pbFormat depend on it.
             /// </summary>
-            internal uint pUnk;
+            internal IntPtr pUnk;
             internal uint cbFormat;
             internal IntPtr pbFormat;
         }
