@@ -238,13 +238,19 @@ namespace ObraNia.Sources
         public override int GetHashCode()
         {
             StringBuilder sb = new StringBuilder();
+            SortedSet<int> hashes = new SortedSet<int>();
 
             ForEach(item =>
             {
-                // Depends on item order, so equal collections ordered differently can hash
-                // differently.
-                sb.Append(item.GetHashCode());
+                // Item hashes are sorted and deduplicated first, so item order and repeats do not
+                // change the result.
+                hashes.Add(item.GetHashCode());
             });
+
+            foreach (int hash in hashes)
+            {
+                sb.Append(hash);
+            }
 
             return sb.ToString().GetHashCode();
         }
