@@ -233,9 +233,14 @@ namespace ObraNia.Sources
         {
             Dictionary<ISource, StreamCollection> hash = new Dictionary<ISource, StreamCollection>();
 
-            // A stream with a null Source makes Dictionary throw ArgumentNullException here.
+            // Streams with a null Source are left out, since Dictionary does not accept a null key.
             ForEach(item =>
             {
+                if (item.Source == null)
+                {
+                    return;
+                }
+
                 if (hash.ContainsKey(item.Source) == false)
                 {
                     hash.Add(item.Source, new StreamCollection());
