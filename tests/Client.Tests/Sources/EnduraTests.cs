@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 using DSGraphSupport;
 using IntegralBaseSampleProvider;
 using ObraNia.Sources;
@@ -192,6 +193,25 @@ namespace Client.Tests.Sources
                 list.Clear();
                 munmap(graphBuffer, new UIntPtr(4096));
             }
+        }
+
+        // A seek asked for before the clip plays is left for the first play; a sample asked for
+        // meanwhile is not available yet, rather than waited for.
+        [Fact]
+        public void ASampleAskedForAfterASeekBeforePlayIsNotAvailableYet()
+        {
+            var clip = new DranetiaEnduraClipProvider(null, 4);
+            Assert.Equal(DSGSReturnCodes.DSGSNoError, clip.SetPosition(100, 1));
+
+            var request = Task.Run(() =>
+            {
+                int written, extra, changed;
+                long time = 100;
+                return clip.GetSample((int)SyncSampleType.Next, 1, 4096, out written, out extra, out changed, ref time);
+            });
+
+            Assert.True(request.Wait(5000));
+            Assert.Equal(DSGSReturnCodes.DSGS_RC_SAMPLE_NOT_AVAILABLE_YET, request.Result);
         }
 
         // The sample code passes buffer addresses as 32-bit ints (it was built for a 32-bit

@@ -49,6 +49,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
         private long _retrievedSampleTime = -1;
 
         private bool _holdCurrentFrame = false;
+        private int _sampleCacheSize = 0;
 
         public DranetiaEnduraStreamParameters StreamParams
         {
@@ -79,6 +80,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
         public DranetiaEnduraClipProvider(DranetiaEnduraVideoConnection connection, int sampleCacheSize)
         {
             _connection = connection;
+            _sampleCacheSize = sampleCacheSize;
             _sampleList = new DranetiaEnduraSampleList(sampleCacheSize);
             _threadEvent = new AutoResetEvent(false);
         }
@@ -142,6 +144,11 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                 // Every piece of per-run state is reset before the thread starts, so nothing left
                 // over from an earlier run (a rate, a seek or a frame hold) is acted on.
                 _rtspProvider.Start();
+
+                if (_sampleList == null)
+                {
+                    _sampleList = new DranetiaEnduraSampleList(_sampleCacheSize);
+                }
 
                 _exitThread = false;
                 _threadEvent.Reset();
@@ -228,9 +235,10 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                 return DSGraphSupport.DSGSReturnCodes.DSGS_RC_SAMPLE_NOT_AVAILABLE_YET;
             }
 
-            // GetSample waits here until the capture thread has finished a seek, so it never
-            // returns a sample from before the new position.
-            while (_positionChanged)
+            // While the capture thread is running and playing, GetSample waits here until it has
+            // finished a seek, so it never returns a sample from before the new position.
+            Thread captureThread = _captureThread;
+            while (_positionChanged && _currentRate != 0 && captureThread != null && captureThread.IsAlive)
             {
                 Thread.Sleep(2);
             }
@@ -629,9 +637,10 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                     long newTime = 0;
                     if (_connection.SeekStream(_newPosition, ref newTime) != 0)
                     {
-                        // A seek failure is thrown on the capture thread, and nothing here catches
-                        // it.
-                        throw new Exception("Failed to seek the stream");
+                        // A seek failure is logged and the seek request is dropped.
+                        Trace.WriteLine("Failed to seek the stream");
+                        _positionChanged = false;
+                        return false;
                     }
 
                     // Old samples are drained and dropped only after the recorder has moved, so
