@@ -487,6 +487,10 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                         queryId = Int32.Parse(page.pageResp.queryId);
                         next = Int32.Parse(page.pageResp.next);
                     }
+                    else
+                    {
+                        next = 0;
+                    }
                 }
                 while (next > 0);
             }
