@@ -192,9 +192,8 @@ namespace ObraNia.Sources
 			Bitmap bmp;
 			try
 			{
-				// Pointer arithmetic through ToInt32 assumes a 32-bit process and would truncate
-				// addresses in a 64-bit one.
-				bmp = DecodeFrame( new IntPtr( handle.AddrOfPinnedObject().ToInt32() + offset ), (uint)length, mediaSubType, outputSize, outputFormat, DeinterlaceMode.DIMode_MotionAdaptive );
+				// Pointer arithmetic through ToInt64 suits 32-bit and 64-bit processes.
+				bmp = DecodeFrame( new IntPtr( handle.AddrOfPinnedObject().ToInt64() + offset ), (uint)length, mediaSubType, outputSize, outputFormat, DeinterlaceMode.DIMode_MotionAdaptive );
 			}
 			finally
 			{

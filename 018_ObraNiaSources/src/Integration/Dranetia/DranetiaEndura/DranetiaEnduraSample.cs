@@ -300,9 +300,9 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             //write the raw data that follows the sync fields
             WriteInt32(Convert.ToInt32(type));
             WriteInt32(length);
-            // The pointer is built with ToInt32, so this address arithmetic assumes a 32-bit
-            // process.
-            IntPtr dest = new IntPtr(((System.IntPtr)_sample.SampleBuffer).ToInt32() + _sample.BytesWrittenToSampleBuffer);
+            // The pointer is built with ToInt64, so this address arithmetic suits 32-bit and
+            // 64-bit processes.
+            IntPtr dest = new IntPtr(((System.IntPtr)_sample.SampleBuffer).ToInt64() + _sample.BytesWrittenToSampleBuffer);
             Marshal.Copy(buffer, offset, dest, length);
             _sample.BytesWrittenToSampleBuffer += length;
 
@@ -315,7 +315,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             {
                 return null;
             }
-            IntPtr startIndex = new IntPtr(((System.IntPtr)_sample.SampleBuffer).ToInt32() + _userDataStartIndex);
+            IntPtr startIndex = new IntPtr(((System.IntPtr)_sample.SampleBuffer).ToInt64() + _userDataStartIndex);
             // The user data runs from its start index to the end of the bytes written. A negative
             // size is caught below and treated as no user data.
             int size = _sample.BytesWrittenToSampleBuffer - _userDataStartIndex;
