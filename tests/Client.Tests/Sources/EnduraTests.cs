@@ -166,6 +166,7 @@ namespace Client.Tests.Sources
         [InlineData((int)SyncSampleType.Closest_I, 120, 100)]
         [InlineData((int)SyncSampleType.Next, 150, 150)]
         [InlineData((int)SyncSampleType.Next_I, 200, -1)]
+        [InlineData((int)SyncSampleType.Previous, 150, 150)]
         [InlineData((int)SyncSampleType.Previous_I, 200, 100)]
         public void TheClipCacheKeepsFramesInTimeOrderAndFindsThemByTime(int type, long time, long found)
         {

@@ -127,9 +127,8 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
                 case SyncSampleType.Previous:
                     for (int i = Count - 1; i >= 0; --i)
                     {
-                        // Only keyframes strictly before referenceTime match, the same as
-                        // Previous_I.
-                        if (this[i].SampleTime < referenceTime && IsKeyFrame(i))
+                        // Any sample at or before referenceTime matches, mirroring Next.
+                        if (this[i].SampleTime <= referenceTime)
                             return i;
                     }
                     break;
