@@ -1,4 +1,6 @@
 using System;
+using System.Threading;
+using IntegralBaseSampleProvider;
 using ObraNia.Sources.Integration.MultiStream;
 using Xunit;
 
@@ -47,6 +49,28 @@ namespace Client.Tests.Sources
             // (each stream was read once at sample 0 when the search started).
             Assert.Equal(new[] { 0, 2 }, search.Stream(1).Requested.ToArray());
             Assert.Equal(new[] { 0, 1 }, search.Stream(2).Requested.ToArray());
+        }
+
+        sealed class CompletionStatus : IIntegralSampleProviderSampleAuthenticationStatus
+        {
+            public readonly ManualResetEvent Completed = new ManualResetEvent(false);
+
+            public void IntegralSampleProviderSampleAuthenticationProgress(int NumSamples, int NumSamplesAuthentic, int NumSamplesCorrupt) { }
+            public void IntegralSampleProviderSampleAuthenticationComplete() { Completed.Set(); }
+        }
+
+        // Streams that cannot check their samples are passed over; cancelling once the run is
+        // complete leaves them alone.
+        [Fact]
+        public void AMultiStreamCheckOverStreamsThatCannotCheckCanBeCancelled()
+        {
+            var search = new TestMultiStreamSearch(new long[] { 100, 200 }, new long[] { 100, 200 });
+            var status = new CompletionStatus();
+
+            search.AuthenticateSamples(0, 1, status);
+            Assert.True(status.Completed.WaitOne(20000));
+
+            search.CancelAuthenticateSamples();
         }
 
         [Fact]

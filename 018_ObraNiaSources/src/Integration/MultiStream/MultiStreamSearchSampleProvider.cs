@@ -264,12 +264,11 @@ namespace ObraNia.Sources.Integration.MultiStream
 				{
 					foreach (int sampleNumber in corruptArray)
 					{
-						// The per-stream original sample numbers are pushed through the
-						// merged-index formula. Results at or beyond NumSamples (the requested
-						// range length) are dropped, and a sample reported by several streams is
-						// counted once.
+						// The per-stream original sample numbers are mapped to merged sample
+						// numbers. Samples not present after the merge map to -1 and are dropped,
+						// and a sample reported by several streams is counted once.
 						var merged = GetMergedSampleNumber(provider, sampleNumber);
-						if (merged >= 0 && merged < NumSamples && !corruptList.Contains(merged))
+						if (merged >= 0 && !corruptList.Contains(merged))
 						{
 							corruptList.Add(merged);
 						}
@@ -278,9 +277,9 @@ namespace ObraNia.Sources.Integration.MultiStream
 			}
 
 			NumSamplesCorrupt = corruptList.Count;
-			// numAuthentic holds only the value from the last provider processed. The corrupt
-			// count subtracted from it is the union across all streams.
-			NumSamplesAuthentic = numAuthentic - NumSamplesCorrupt;
+			// The authentic count is the requested total minus the union of corrupt samples
+			// across all streams.
+			NumSamplesAuthentic = NumSamples - NumSamplesCorrupt;
 			saCorruptSampleNumbers = corruptList.ToArray();
 
 			return returnStatus;
@@ -654,9 +653,8 @@ namespace ObraNia.Sources.Integration.MultiStream
 				}
 
 				// m_CurrentProvider is the last provider the worker handled, even if it has
-				// already finished. Without the authentication interface the as-cast gives null
-				// and this call throws.
-				if (m_CurrentProvider != null)
+				// already finished. Providers without the authentication interface are skipped.
+				if (m_CurrentProvider is IIntegralSampleProviderSampleAuthentication)
 				{
 					(m_CurrentProvider as IIntegralSampleProviderSampleAuthentication).CancelAuthenticateSamples();
 				}
@@ -1484,10 +1482,13 @@ namespace ObraNia.Sources.Integration.MultiStream
 
 			public int GetMergedSampleNumber(int streamNumber, int originalSampleNumber)
 			{
-				// The stream number is 1-based and turned into a 0-based index here. The sample
-				// number is used as an index into the merged list, so the result only matches the
-				// merged layout when the two numberings agree.
-				return GetMergedSampleIndex(streamNumber - 1, originalSampleNumber);
+				// The stream number is 1-based and turned into a 0-based index here. The original
+				// sample number is looked up in the stream's merged list; -1 means the sample is
+				// not part of the merged data.
+				if (!CheckInit())
+					return -1;
+				var sampleIndex = GetSampleDetails(streamNumber - 1).FindIndex(d => d.OriginalIndex == originalSampleNumber);
+				return sampleIndex < 0 ? -1 : GetMergedSampleIndex(streamNumber - 1, sampleIndex);
 			}
 
 			public int GetSampleCount(int streamNumber)
@@ -1726,7 +1727,7 @@ namespace ObraNia.Sources.Integration.MultiStream
 				// once it's out iteration is simply incrementing/decrementing and checking
 				// against our search parameter for an enormous reduction in difficulty.
 				#endregion
-				Func<int> getStart = () => startIndex != 0 ? startIndex :
+				Func<int> getStart = () => startIndex >= 0 ? startIndex :
 					forward ? 0 : items.Count - 1;
 
 				Predicate<int> test = counter => forward ? counter < items.Count : counter >= 0;
