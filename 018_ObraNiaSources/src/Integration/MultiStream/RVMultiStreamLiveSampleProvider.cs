@@ -606,9 +606,9 @@ namespace ObraNia.Sources.Integration.MultiStream
                         
                         if (sequence.Complete)
                         {
-                            // Removed under its own key. When it was found through the threshold,
-                            // that key is sampleDateTime, not this sequence's Timestamp.
-                            _sequences.Remove(sampleDateTime);
+                            // Removed under its own key, which is this sequence's Timestamp even
+                            // when it was found through the threshold.
+                            _sequences.Remove(sequence.Timestamp);
                             // sequence is ready, put it in sequence queue
                             OnSequenceReady(sequence);
                         }
