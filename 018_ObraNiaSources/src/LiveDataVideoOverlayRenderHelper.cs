@@ -75,7 +75,17 @@ namespace ObraNia.Sources
         {
             // Disarmed at once so a slow draw cannot be followed by another tick before the rearm
             // below.
-            _timer.Change(Timeout.Infinite, Timeout.Infinite);
+            Timer timer = _timer;
+            if (timer == null)
+                return;
+            try
+            {
+                timer.Change(Timeout.Infinite, Timeout.Infinite);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
 
             lock (this._items)
             {
@@ -87,9 +97,16 @@ namespace ObraNia.Sources
 
             // Checked again because Dispose may have nulled the timer while this callback was
             // drawing.
-            if (_timer != null)
+            timer = _timer;
+            if (timer != null)
             {
-                _timer.Change(1000, 0);
+                try
+                {
+                    timer.Change(1000, 0);
+                }
+                catch (ObjectDisposedException)
+                {
+                }
             }
         }
 
