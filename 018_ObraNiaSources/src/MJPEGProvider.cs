@@ -763,7 +763,7 @@ namespace ObraNia.Sources
                 // Forward example: with _gop 30 and skip 3, 30 * (3 - 1) - 1 = 59 samples past the
                 // current frame, and the I-frame search below then lands on the next keyframe from
                 // there.
-                int numberOfSamplesToSkip = (_gop * (skip - 1));
+                int numberOfSamplesToSkip = (_gop * (Math.Abs(skip) - 1));
                 numberOfSamplesToSkip = !forward
                     ? -(numberOfSamplesToSkip + 1)
                     : numberOfSamplesToSkip - 1;
@@ -805,7 +805,7 @@ namespace ObraNia.Sources
 
             image = GetImage(provider, sampleReadNumber, size, false);
 
-            return CloneImage(ref image);
+            return CloneImage(ref image, true);
         }
         #endregion Illegal Methods
 
@@ -911,7 +911,7 @@ namespace ObraNia.Sources
                 Image clonedImage = null;
                 if (image != null)
                 {    
-                    clonedImage = CloneImage(ref image);
+                    clonedImage = CloneImage(ref image, true);
                     TagImage(ref clonedImage, _lastSampleTime);
                 }
 
@@ -1279,7 +1279,7 @@ namespace ObraNia.Sources
                 // before returning one. -1 means none found.
                 for (int i = (sampleNumber - 1); i >= 0; i--)
                 {
-                    if (i > sampleRecordFlags.Length)
+                    if (i >= sampleRecordFlags.Length)
                     {
                         return -1;
                     }
