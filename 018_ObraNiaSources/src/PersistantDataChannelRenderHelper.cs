@@ -55,9 +55,9 @@ internal class PersistantDataChannelRenderHelper : DataChannelRenderHelper
             _items.TrimToCount(MaxHistoricalItemsLimit);
             _items.TrimToTime(DateTime.UtcNow.Subtract(MaxHistoricalTimeLimit), DateTime.MaxValue);
 
-            // This is the count after trimming, one past the last index; if trimming removed the
-            // new item, it points past its slot.
-            index = _items.Count;
+            // This is the last index after trimming; if trimming removed the
+            // new item, it points to another entry.
+            index = _items.Count - 1;
         }
 
         object destination = RenderDestination;
