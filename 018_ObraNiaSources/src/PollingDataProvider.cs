@@ -51,10 +51,9 @@ namespace ObraNia.Sources
 
             this._interval = TimeSpan.FromMilliseconds(200); // prime the interval
 
-            // Due time zero fires the first tick immediately, so polling begins at construction
-            // even though Enabled is still false until Start is called.
+            // The timer is created stopped; polling begins only when Start sets Enabled to true.
             this._poller = new Timer(new TimerCallback(Poller_Elapsed), null,
-                TimeSpan.Zero, this._interval); // start it off.
+                TimeSpan.FromMilliseconds(-1), TimeSpan.FromMilliseconds(-1)); // created idle.
         }
         #endregion
 
