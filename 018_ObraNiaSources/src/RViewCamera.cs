@@ -198,8 +198,6 @@ namespace ObraNia.Sources
             set
             {
                 this._osdSettings = value;
-                this._osdSettings = null;
-                this._osdSettings = new VideoOSDSettings();
 
                 var source = (RViewSource)this.Source;
                 source.SaveOSDDefaults(this, this._osdSettings);
