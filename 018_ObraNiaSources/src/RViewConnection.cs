@@ -811,6 +811,25 @@ namespace ObraNia.Sources
 
         public void SetAudioMonitorEnable(int channelNumber, bool value)
         {
+            if (!value)
+            {
+                if (mAudioMonitor != null)
+                {
+                    mAudioMonitor.Close();
+                    if (Marshal.IsComObject(mAudioMonitor))
+                    {
+                        Marshal.FinalReleaseComObject(mAudioMonitor);
+                    }
+                    mAudioMonitor = null;
+                }
+                int offReserved = 0;
+                int offReserved2 = 0;
+                lock (RVCommandLock)
+                {
+                    RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOR, (uint)channelNumber, (uint)AudioRecordOption.AudioRecord_Off, null, ref offReserved, null, ref offReserved2);
+                }
+                return;
+            }
             byte[] data = new byte[Marshal.SizeOf(typeof(RVAUDIOMONITORINFO))];
             int reserved = 0;
             int dataSize = Marshal.SizeOf(typeof(RVAUDIOMONITORINFO));
@@ -1535,6 +1554,7 @@ namespace ObraNia.Sources
 
                 // Free unmanagedString ASAP. 
                 Marshal.FreeHGlobal(unmanagedString);
+                unmanagedString = IntPtr.Zero;
 
                 if (retValue >= 0)
                 {
@@ -1647,7 +1667,10 @@ namespace ObraNia.Sources
             bool bCancel = false;
 
             double progress = ((double)dwProgress / (double)dwTotal) * 100;
-            RVProgressCallback((StreamCollection)null, (int)progress, out bCancel);
+            if (RVProgressCallback != null)
+            {
+                RVProgressCallback((StreamCollection)null, (int)progress, out bCancel);
+            }
 
             return 0;
         }
