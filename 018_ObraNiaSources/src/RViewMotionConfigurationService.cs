@@ -60,7 +60,7 @@ namespace ObraNia.Sources
             {
                 settings = GetSettings();
 
-                if (Camera.IsIpCamera)
+                if (Camera.IsIpCamera && settings != null)
                 {
                     // The IP camera row is located by the CameraId taken from the settings row, so
                     // the settings row must be loaded first.
