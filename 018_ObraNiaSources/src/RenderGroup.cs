@@ -260,7 +260,7 @@ namespace ObraNia.Sources {
 
         /// <summary>
         /// Throws when sys is null. Takes at most 36 cameras from the connected recorders; when
-        /// nothing qualifies, FromStreams returns null and setting Name throws.
+        /// nothing qualifies, FromStreams returns null and so does this.
         /// </summary>
         public static RenderGroup FromDVRSystem(IDVRSystem sys) {
             if (sys == null) {
@@ -271,7 +271,9 @@ namespace ObraNia.Sources {
             streams.AddRange(GetLiveStreamsFromSystem(sys));
 
             var rg = FromStreams(streams);
-            rg.Name = sys.Name;
+            if (rg != null) {
+                rg.Name = sys.Name;
+            }
 
             return rg;
         }
@@ -302,7 +304,9 @@ namespace ObraNia.Sources {
             }
 
             var rg = FromStreams(streams);
-            rg.Name = src.Name;
+            if (rg != null) {
+                rg.Name = src.Name;
+            }
             return rg;
         }
 

@@ -99,6 +99,16 @@ namespace Client.Tests.Sources
             Assert.Equal(16, LayoutHelper.GetLayoutFormatPercentages(group.Layout).Length);
         }
 
+        // A source with no cameras to show gives no group.
+        [Fact]
+        public void ASourceWithoutCamerasGivesNoRenderGroup()
+        {
+            using (var file = new ObraNia.Sources.File())
+            {
+                Assert.Null(RenderGroup.FromSource(file));
+            }
+        }
+
         [Fact]
         public void AnUnknownLayoutHasNoTiles()
         {
