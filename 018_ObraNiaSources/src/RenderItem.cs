@@ -144,6 +144,8 @@ namespace ObraNia.Sources {
                         // entries with the same key.
                         value = (TValue)kvp.Value;
                         return true;
+                    } catch (NullReferenceException) {
+
                     } catch (InvalidCastException) {
 
                     }
