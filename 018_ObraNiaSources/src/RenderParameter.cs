@@ -121,6 +121,7 @@ namespace ObraNia.Sources
                         return true;
                     }
                     catch (InvalidCastException) { }
+                    catch (NullReferenceException) { }
                 }
             }
             return false;
