@@ -99,7 +99,9 @@ namespace ObraNia.Sources
 			this._maxPreset = source.GetMaxPtzPreset( _camera);
             doneThread_ = false;
             queueEvent_ = new AutoResetEvent(false);
-            ptzCommandThread = new Thread(DoPTZThread);
+            WeakReference owner = new WeakReference(this);
+            AutoResetEvent queueEvent = queueEvent_;
+            ptzCommandThread = new Thread(() => RunPTZThread(owner, queueEvent));
             ptzCommandThread.IsBackground = true;
             // The thread is a background thread, so it does not keep the process alive.
             ptzCommandThread.Start();
@@ -727,44 +729,46 @@ namespace ObraNia.Sources
 
         #endregion
 
-        private void DoPTZThread()
+        /// <summary>
+        /// Sender loop that holds the instance only weakly between waits, so an unused instance can
+        /// be finalized and the loop then ends.
+        /// </summary>
+        private static void RunPTZThread(WeakReference owner, AutoResetEvent queueEvent)
         {
-            while (!doneThread_)
+            RviewPTZControl control = null;
+            while (true)
             {
                 try
                 {
-                    // The timeout lets the loop recheck doneThread_ even when nothing is signaled.
-                    bool signaled = queueEvent_.WaitOne(2000);
-                    if (!signaled)
+                    bool signaled = queueEvent.WaitOne(2000);
+                    control = owner.Target as RviewPTZControl;
+                    if (control == null || control.doneThread_)
                     {
-                        continue;
+                        return;
                     }
-
-                    // Sends happen while holding the queue lock, so callers queueing a command
-                    // block until the whole batch has been sent.
-                    lock (ptzCommandQueue)
+                    if (signaled)
                     {
-
-                        while (ptzCommandQueue != null && ptzCommandQueue.Count > 0)
+                        lock (control.ptzCommandQueue)
                         {
-                            PtzCommandStruct ptzCommand = ptzCommandQueue.Dequeue();
-                            SendPtzCommand(ptzCommand);
-
+                            while (control.ptzCommandQueue.Count > 0)
+                            {
+                                control.SendPtzCommand(control.ptzCommandQueue.Dequeue());
+                            }
                         }
                     }
-
                 }
-
                 catch (ThreadAbortException)
                 {
-                    // Cancels an abort so the loop continues; only doneThread_ ends the thread.
                     Thread.ResetAbort();
                 }
                 catch (System.Exception)
                 {
                 }
+                finally
+                {
+                    control = null;
+                }
             }
-
         }
     }
 }
