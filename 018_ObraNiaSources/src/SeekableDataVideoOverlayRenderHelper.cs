@@ -313,16 +313,34 @@ namespace ObraNia.Sources
         {
             // One-shot like the live helper: disarm, draw, then rearm only if Dispose has not
             // nulled the timer.
-            _timer.Change(Timeout.Infinite, Timeout.Infinite);
+            Timer timer = _timer;
+
+            if (timer == null)
+                return;
+            try
+            {
+                timer.Change(Timeout.Infinite, Timeout.Infinite);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
 
             object obj = this.RenderDestination;
 
             if (obj is IVideoOverlay)
                 SynchronizeCall(new WaitCallback(DrawOverlay), null);
 
-            if (_timer != null)
+            timer = _timer;
+            if (timer != null)
             {
-                _timer.Change(1000, 0);
+                try
+                {
+                    timer.Change(1000, 0);
+                }
+                catch (ObjectDisposedException)
+                {
+                }
             }
         }
 
