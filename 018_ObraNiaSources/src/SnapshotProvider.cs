@@ -243,7 +243,10 @@ namespace ObraNia.Sources
                 _bufferSize = sample.SampleBufferSize;
 
             if (result != default(DSGSReturnCodes))
+            {
+                sample.Dispose();
                 return null;
+            }
 
             uint bufferSize;
             IntPtr buffer;
