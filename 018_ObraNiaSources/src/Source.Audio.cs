@@ -80,7 +80,7 @@ namespace ObraNia.Sources
                 {
                     Info = info,
                     StartTime = DateTime.Now.Add(info.BeginRecordDelay),
-                    EndTime = DateTime.Now.Add(TimeSpan.FromSeconds(2))
+                    EndTime = DateTime.Now.Add(info.BeginRecordDelay).Add(TimeSpan.FromSeconds(2))
                 };
                 InjectionList.Add(item);
 
@@ -142,14 +142,8 @@ namespace ObraNia.Sources
             lock (InjectionList)
             {
 
-                // Takes the first item whose next action (show or clear) is not yet overdue in
-                // list order; if all are overdue, the earliest is taken.
-                info = InjectionList.FirstOrDefault(item => now <= (item.IsInjected ? item.EndTime : item.StartTime));
-                if (info == null)
-                {
-                    // fallback, get first item
-                    info = InjectionList.OrderBy(item => item.IsInjected ? item.EndTime : item.StartTime).FirstOrDefault();
-                }
+                // Takes the item whose next action (show or clear) is due earliest.
+                info = InjectionList.OrderBy(item => item.IsInjected ? item.EndTime : item.StartTime).FirstOrDefault();
 
                 if (info == null)
                     return;
