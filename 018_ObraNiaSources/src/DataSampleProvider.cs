@@ -59,8 +59,8 @@ internal class DataSampleProvider : IIntegralSampleProvider2, IDisposable
 
         DataTransactionItem item = _transactionItems[sampleNumber];
         GARDARIA_FRAME frame = new GARDARIA_FRAME();
-        // The frame time is local file time here, while GetSampleDetails reports UTC file time.
-        frame.FrameAbsoluteTime = item.TimeStamp.ToFileTime();
+        // The frame time is UTC file time, matching what GetSampleDetails reports.
+        frame.FrameAbsoluteTime = item.TimeStamp.ToFileTimeUtc();
         
         byte[] itemText = Encoding.ASCII.GetBytes(item.Text);
         // The fixed 256-char buffer receives at most 255 characters, so at least the last element
@@ -141,7 +141,7 @@ internal class DataSampleProvider : IIntegralSampleProvider2, IDisposable
         /// <summary>Format block type      </summary>
         internal Guid formattype;    //GUID  formattype
         /// <summary>Future Expansion          </summary>
-        internal uint pUnk;          //UNKNOWNPTR *pUnk
+        internal IntPtr pUnk;        //UNKNOWNPTR *pUnk
         /// <summary>Size of the format block      </summary>
         internal uint cbFormat;      //ULONG cbFormat
         /// <summary>Format block            </summary>

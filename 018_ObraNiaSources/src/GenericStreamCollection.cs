@@ -233,9 +233,14 @@ namespace ObraNia.Sources
         {
             Dictionary<ISource, StreamCollection> hash = new Dictionary<ISource, StreamCollection>();
 
-            // A stream with a null Source makes Dictionary throw ArgumentNullException here.
+            // Streams with a null Source are left out, since Dictionary does not accept a null key.
             ForEach(item =>
             {
+                if (item.Source == null)
+                {
+                    return;
+                }
+
                 if (hash.ContainsKey(item.Source) == false)
                 {
                     hash.Add(item.Source, new StreamCollection());
@@ -368,13 +373,19 @@ namespace ObraNia.Sources
         public override int GetHashCode()
         {
             StringBuilder sb = new StringBuilder();
+            SortedSet<int> hashes = new SortedSet<int>();
 
             ForEach(item =>
             {
-                // Depends on item order, so two collections that are Equal but ordered differently
-                // can give different hash codes.
-                sb.Append(item.GetHashCode());
+                // Item hashes are sorted and deduplicated first, so item order and repeats do not
+                // change the result.
+                hashes.Add(item.GetHashCode());
             });
+
+            foreach (int hash in hashes)
+            {
+                sb.Append(hash);
+            }
 
             return sb.ToString().GetHashCode();
         }

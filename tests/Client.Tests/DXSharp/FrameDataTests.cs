@@ -40,6 +40,18 @@ namespace Client.Tests.DXSharp
             Assert.Equal(new[] { "video2" }, received);
         }
 
+        [Fact]
+        public void ConnectAndDisconnectEachRaiseTheConnectionStatusEvent()
+        {
+            var system = new LiveSystem();
+            var states = new List<bool>();
+            system.ConnectionStatusChanged += (s, e) => states.Add(system.IsConnected);
+
+            system.Connect();
+            system.Disconnect();
+            Assert.Equal(new[] { true, false }, states);
+        }
+
         static DX4600FrameData Create(DataFormat format, byte[] payload)
         {
             IntPtr buffer = Marshal.AllocHGlobal(Math.Max(1, payload.Length));
@@ -95,6 +107,21 @@ namespace Client.Tests.DXSharp
             Assert.Equal(isVideo, frame.ChannelInfo.IsVideo);
             Assert.Equal(isKeyFrame, frame.IsKeyFrame);
             Assert.Equal(isVideo ? new Size(704, 480) : Size.Empty, frame.Resolution);
+        }
+
+        [Fact]
+        public void DX4600VideoLossLogEntryKeepsTheChannelOfItsLowBits()
+        {
+            var item = new SystemLogItem
+            {
+                LogTime = Win32.FromDateTime(new DateTime(2020, 5, 6, 7, 8, 9)),
+                LogType = (uint)LogTypeMerged.LOG_VIDEOLOSS_DETECTED | 3,
+            };
+            var log = new DX4600SystemLogData(item, 1);
+
+            Assert.Equal(3, log.ChannelNumber);
+            Assert.Equal("LOG_VIDEOLOSS_DETECTED", log.Type);
+            Assert.Equal("Video Loss Detected", log.Description);
         }
     }
 }
