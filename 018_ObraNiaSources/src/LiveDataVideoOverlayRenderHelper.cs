@@ -75,17 +75,8 @@ namespace ObraNia.Sources
         {
             // Disarmed at once so a slow draw cannot be followed by another tick before the rearm
             // below.
-            Timer timer = _timer;
-            if (timer == null)
+            if (!TryChangeTimer(_timer, Timeout.Infinite, Timeout.Infinite))
                 return;
-            try
-            {
-                timer.Change(Timeout.Infinite, Timeout.Infinite);
-            }
-            catch (ObjectDisposedException)
-            {
-                return;
-            }
 
             lock (this._items)
             {
@@ -97,17 +88,7 @@ namespace ObraNia.Sources
 
             // Checked again because Dispose may have nulled the timer while this callback was
             // drawing.
-            timer = _timer;
-            if (timer != null)
-            {
-                try
-                {
-                    timer.Change(1000, 0);
-                }
-                catch (ObjectDisposedException)
-                {
-                }
-            }
+            TryChangeTimer(_timer, 1000, 0);
         }
 
         private void DrawOverlay(object data)

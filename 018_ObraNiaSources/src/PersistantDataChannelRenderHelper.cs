@@ -22,6 +22,25 @@ internal class PersistantDataChannelRenderHelper : DataChannelRenderHelper
     {
     }
 
+    /// <summary>
+    /// Changes a derived helper's draw timer; false when Dispose, on another thread, has already
+    /// nulled or disposed it.
+    /// </summary>
+    protected static bool TryChangeTimer(System.Threading.Timer timer, int dueTime, int period)
+    {
+        if (timer == null)
+            return false;
+        try
+        {
+            timer.Change(dueTime, period);
+            return true;
+        }
+        catch (ObjectDisposedException)
+        {
+            return false;
+        }
+    }
+
     public override void AddRange(DataTransactionItem[] items)
     {
         // The lock guards the local copy, since grid binding and handlers read it on the UI

@@ -440,15 +440,23 @@ namespace ObraNia.Sources
 
                 SetConnectionStatus(ConnectionState.Disconnected);
 
-                if (mAudioMonitor != null)
+                CloseAudioMonitor();
+            }
+        }
+
+        /// <summary>
+        /// Closes and releases the audio monitor, if one is open.
+        /// </summary>
+        private void CloseAudioMonitor()
+        {
+            if (mAudioMonitor != null)
+            {
+                mAudioMonitor.Close();
+                if (Marshal.IsComObject(mAudioMonitor))
                 {
-                    mAudioMonitor.Close();
-                    if (Marshal.IsComObject(mAudioMonitor))
-                    {
-                        Marshal.FinalReleaseComObject(mAudioMonitor);
-                    }
-                    mAudioMonitor = null;
+                    Marshal.FinalReleaseComObject(mAudioMonitor);
                 }
+                mAudioMonitor = null;
             }
         }
 
@@ -813,15 +821,7 @@ namespace ObraNia.Sources
         {
             if (!value)
             {
-                if (mAudioMonitor != null)
-                {
-                    mAudioMonitor.Close();
-                    if (Marshal.IsComObject(mAudioMonitor))
-                    {
-                        Marshal.FinalReleaseComObject(mAudioMonitor);
-                    }
-                    mAudioMonitor = null;
-                }
+                CloseAudioMonitor();
                 int offReserved = 0;
                 int offReserved2 = 0;
                 lock (RVCommandLock)

@@ -313,35 +313,15 @@ namespace ObraNia.Sources
         {
             // One-shot like the live helper: disarm, draw, then rearm only if Dispose has not
             // nulled the timer.
-            Timer timer = _timer;
-
-            if (timer == null)
+            if (!TryChangeTimer(_timer, Timeout.Infinite, Timeout.Infinite))
                 return;
-            try
-            {
-                timer.Change(Timeout.Infinite, Timeout.Infinite);
-            }
-            catch (ObjectDisposedException)
-            {
-                return;
-            }
 
             object obj = this.RenderDestination;
 
             if (obj is IVideoOverlay)
                 SynchronizeCall(new WaitCallback(DrawOverlay), null);
 
-            timer = _timer;
-            if (timer != null)
-            {
-                try
-                {
-                    timer.Change(1000, 0);
-                }
-                catch (ObjectDisposedException)
-                {
-                }
-            }
+            TryChangeTimer(_timer, 1000, 0);
         }
 
         private void DrawOverlay(object data)
