@@ -28,9 +28,7 @@ namespace ObraNia.Sources
                 var sysData = data as DX4600SystemLogData;
                 // Video loss codes carry the channel number in the low bits, which the enums leave
                 // out.
-                var logType = (DX4600SystemLogData.GetChannelNumber(sysData.SystemLogItem, sysData.LogVersion) < 0)
-                    ? sysData.SystemLogItem.LogType
-                    : sysData.SystemLogItem.LogType & 0xFFFF0000;
+                var logType = DX4600SystemLogData.GetLogTypeWithoutChannel(sysData.SystemLogItem, sysData.LogVersion);
                 // System log records use different LogType numbering by version. Version 1 maps
                 // through LogTypeMerged and every other version through LogTypeMergedOld.
                 if (sysData.LogVersion == 1)

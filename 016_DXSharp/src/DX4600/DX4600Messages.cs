@@ -16,10 +16,7 @@ namespace DXSharp.DX4600
         {
             // Video loss and alarm codes carry the channel number in the low bits, which the tables
             // leave out.
-            if (DX4600SystemLogData.GetChannelNumber(item, logVersion) >= 0)
-            {
-                item.LogType &= 0xFFFF0000;
-            }
+            item.LogType = DX4600SystemLogData.GetLogTypeWithoutChannel(item, logVersion);
             switch (logVersion)
             {
                 // Only this exact version switches tables, so a newer version number still decodes

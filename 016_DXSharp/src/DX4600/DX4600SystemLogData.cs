@@ -21,7 +21,7 @@ namespace DXSharp.DX4600
             // Version 1 logs use the merged type table; every other version is read with the old
             // table. Video loss and alarm codes carry the channel number in the low bits, which the
             // names leave out.
-            uint logType = (GetChannelNumber(item, logVersion) < 0) ? item.LogType : item.LogType & 0xFFFF0000;
+            uint logType = GetLogTypeWithoutChannel(item, logVersion);
             Type = (logVersion == 1) ? ((LogTypeMerged)logType).ToString() : ((LogTypeMergedOld)logType).ToString();
             // A caller-set delegate replaces the built-in message text for every entry created
             // after it is assigned.
@@ -40,6 +40,15 @@ namespace DXSharp.DX4600
         public string Status { get; set; }
 
         public static Func<SystemLogItem, int, string> GetLogDescriptionFunc { get; set; }
+
+        /// <summary>
+        /// The log type with the channel number that video loss and alarm codes carry in their low
+        /// bits cleared, so it matches the LogTypeMerged and LogTypeMergedOld names.
+        /// </summary>
+        public static uint GetLogTypeWithoutChannel(SystemLogItem item, int logVersion)
+        {
+            return (GetChannelNumber(item, logVersion) < 0) ? item.LogType : item.LogType & 0xFFFF0000;
+        }
 
         public static int GetChannelNumber(SystemLogItem item, int logVersion)
         {
