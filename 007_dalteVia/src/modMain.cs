@@ -16,55 +16,13 @@ namespace dalteVia
 
 			try
 			{
-				long CurrentVersionLng = 0;
-				long CheckVersionLng = 0;
-				short i = 0;
-				string TempValue = "";
-				string TempReturn = "";
-
 				if (Operators.CompareString(Strings.Trim(CurrentVersion), "", false) == 0 | Operators.CompareString(Strings.Trim(CheckVersion), "", false) == 0)
 				{
 					returnValue = false;
 				}
 				else
 				{
-					// Every non-digit character is dropped and the digits joined, so 8.0.2 becomes
-					// 802 and 10.1 becomes 101; the comparison below is made part by part
-					// instead.
-					for (i = 1; i <= Strings.Len(CurrentVersion); i = checked((short) (i + 1)))
-					{
-						if (Operators.CompareString(Strings.Mid(CurrentVersion, i, 1), ".", false) != 0 & Versioned.IsNumeric(Strings.Mid(CurrentVersion, i, 1)))
-						{
-							TempValue = TempValue + Strings.Mid(CurrentVersion, i, 1);
-						}
-					}
-
-					if (Versioned.IsNumeric(TempValue))
-					{
-						CurrentVersionLng = Conversions.ToLong(TempValue);
-					}
-					else
-					{
-						CurrentVersionLng = 0;
-					}
-
-					for (i = 1; i <= Strings.Len(CheckVersion); i = checked((short) (i + 1)))
-					{
-						if (Operators.CompareString(Strings.Mid(CheckVersion, i, 1), ".", false) != 0 & Versioned.IsNumeric(Strings.Mid(CheckVersion, i, 1)))
-						{
-							TempReturn = TempReturn + Strings.Mid(CheckVersion, i, 1);
-						}
-					}
-
-					if (Versioned.IsNumeric(TempReturn))
-					{
-						CheckVersionLng = Conversions.ToLong(TempReturn);
-					}
-					else
-					{
-						CheckVersionLng = 0;
-					}
-
+					// The versions are compared part by part, so 8.0.2 is older than 10.1.
 					// Returns true when the current version is equal to or newer than the required
 					// one; an empty or non-numeric argument yields false or a zero value.
 					returnValue = CompareVersionParts(CurrentVersion, CheckVersion) >= 0;

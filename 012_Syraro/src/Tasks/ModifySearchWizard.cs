@@ -222,22 +222,19 @@ namespace Syraro.Tasks
 					// is run on the streams now in the panel.
 					if (_search == null)
 						_search = new Search();
-					if (_search != null)
-					{
-                        if (renderPanel != null)
+                    if (renderPanel != null)
+                    {
+                        // The inputs are rebuilt from the panel's current items, so streams
+                        // added or removed during editing are searched.
+                        _search.InputStreams.Clear();
+                        foreach (var renderPanelItem in renderPanel.Items)
                         {
-                            // The inputs are rebuilt from the panel's current items, so streams
-                            // added or removed during editing are searched.
-                            _search.InputStreams.Clear();
-                            foreach (var renderPanelItem in renderPanel.Items)
-                            {
-                                _search.InputStreams.AddRange(renderPanelItem.Streams);
-                            }
+                            _search.InputStreams.AddRange(renderPanelItem.Streams);
                         }
+                    }
 
-						_search.TimeStart = timeEntry.TimeStart;
-						_search.TimeEnd = timeEntry.TimeEnd;
-					}
+					_search.TimeStart = timeEntry.TimeStart;
+					_search.TimeEnd = timeEntry.TimeEnd;
 
 					OnStatus(Properties.Resources.ModifySearch_Searching_MainInstruction, 0);
 
