@@ -269,6 +269,14 @@ namespace Syraro.Tasks
         #region Events
 
         /// <summary>
+        /// True for a row whose stream is of the given type; disabled rows have a null Tag.
+        /// </summary>
+        private static bool IsRowOfType(CheckBox row, StreamType type)
+        {
+            return row.Tag != null && (row.Tag as IStream).Type == type;
+        }
+
+        /// <summary>
         /// Runs on every check and uncheck. When a type's limit is reached, every unchecked row of
         /// that type is disabled; below it, every exportable row of that type is enabled again.
         /// </summary>
@@ -290,7 +298,7 @@ namespace Syraro.Tasks
                         // total with this type's limit.
                         foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                         {
-                            if (lChildItem.IsChecked == true && lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
+                            if (lChildItem.IsChecked == true && IsRowOfType(lChildItem, lStreamType))
                             {
                                 ++checkedStreamNumber;
                             }
@@ -301,7 +309,7 @@ namespace Syraro.Tasks
                             // row to free a slot.
                             foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                             {
-                                if (lChildItem.IsChecked == false && lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
+                                if (lChildItem.IsChecked == false && IsRowOfType(lChildItem, lStreamType))
                                 {
                                     lChildItem.IsEnabled = false;
                                     lChildItem.IsChecked = false;
@@ -312,7 +320,7 @@ namespace Syraro.Tasks
                         {
                             foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                             {
-                                if (lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
+                                if (IsRowOfType(lChildItem, lStreamType))
                                 {
                                     lChildItem.IsEnabled = true;
                                 }
@@ -323,7 +331,7 @@ namespace Syraro.Tasks
                     {
                         foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                         {
-                            if (lChildItem.IsChecked == true && lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
+                            if (lChildItem.IsChecked == true && IsRowOfType(lChildItem, lStreamType))
                             {
                                 ++checkedStreamNumber;
                             }
@@ -332,7 +340,7 @@ namespace Syraro.Tasks
                         {
                             foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                             {
-                                if (lChildItem.IsChecked == false && lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
+                                if (lChildItem.IsChecked == false && IsRowOfType(lChildItem, lStreamType))
                                 {
                                     lChildItem.IsEnabled = false;
                                     lChildItem.IsChecked = false;
@@ -343,7 +351,7 @@ namespace Syraro.Tasks
                         {
                             foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                             {
-                                if (lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
+                                if (IsRowOfType(lChildItem, lStreamType))
                                 {
                                     lChildItem.IsEnabled = true;
                                 }
@@ -354,7 +362,7 @@ namespace Syraro.Tasks
                     {
                         foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                         {
-                            if (lChildItem.IsChecked == true && lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
+                            if (lChildItem.IsChecked == true && IsRowOfType(lChildItem, lStreamType))
                             {
                                 ++checkedStreamNumber;
                             }
@@ -363,7 +371,7 @@ namespace Syraro.Tasks
                         {
                             foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                             {
-                                if (lChildItem.IsChecked == false && lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
+                                if (lChildItem.IsChecked == false && IsRowOfType(lChildItem, lStreamType))
                                 {
                                     lChildItem.IsEnabled = false;
                                     lChildItem.IsChecked = false;
@@ -374,7 +382,7 @@ namespace Syraro.Tasks
                         {
                             foreach (CheckBox lChildItem in lbStreamsAvailableForExport.Items)
                             {
-                                if (lChildItem.Tag != null && (lChildItem.Tag as IStream).Type == lStreamType)
+                                if (IsRowOfType(lChildItem, lStreamType))
                                 {
                                     lChildItem.IsEnabled = true;
                                 }
