@@ -186,6 +186,7 @@ namespace ObraNia.Sources
 				if (source == null && ipaddress != null)
 				{
 					source = CreateSource<T>(host, ipaddress, port, username, password);
+					AddCachedSource(hostnameOrIpAddress, port, username, source);
 				}
 			}
 

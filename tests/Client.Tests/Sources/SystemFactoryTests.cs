@@ -46,5 +46,23 @@ namespace Client.Tests.Sources
             Assert.Null(SystemFactory.FindSystem<IDVRSystem>("127.0.0.1", port, "user"));
             Assert.DoesNotContain(SystemFactory.Systems, s => s.Port == port);
         }
+
+        // A recorder endpoint made for a host name (as DSSystem makes its recorders) is found again
+        // by that name, as CameraSpecifier.ToCamera looks it up.
+        [Fact]
+        public void AnEndpointCreatedForAHostNameIsFoundByThatName()
+        {
+            int port = DataPointTests.ClosedLoopbackPort();
+            var recorder = SourceFactory.Instance.FindOrCreateEndpoint<RViewSource>("localhost", port, "user", "pw");
+            try
+            {
+                Assert.NotNull(recorder);
+                Assert.Same(recorder, SourceFactory.Instance.FindSource<IRecorder>("localhost", port, "user"));
+            }
+            finally
+            {
+                SourceFactory.Instance.RemoveEndpoint(recorder);
+            }
+        }
     }
 }
