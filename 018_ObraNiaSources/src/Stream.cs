@@ -385,9 +385,9 @@ namespace ObraNia.Sources
         /// </returns>
         public override int GetHashCode()
         {
-            // Name and Source must not be null here, or this throws. Parent is left out, so
+            // A null Name or Source hashes as 0. Parent is left out, so
             // streams that differ only by parent share a hash code, which is still allowed.
-            return String.Format("{0}{1}{2}{3}{4}", this.Type, this.Name.GetHashCode(), this.Number, this.Generation, this.Source.GetHashCode()).GetHashCode();
+            return String.Format("{0}{1}{2}{3}{4}", this.Type, this.Name == null ? 0 : this.Name.GetHashCode(), this.Number, this.Generation, this.Source == null ? 0 : this.Source.GetHashCode()).GetHashCode();
         }
 
         /// <summary>

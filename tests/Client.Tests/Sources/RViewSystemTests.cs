@@ -134,5 +134,15 @@ namespace Client.Tests.Sources
             Assert.Equal(system.Name, recorder.Name);
             Assert.Same(system, recorder.DVRSystem);
         }
+
+        // RViewConnection.GetCameras leaves a camera the recorder reports as other than detected
+        // without a name; 012's manual recording still keeps such cameras in a set.
+        [Fact]
+        public void ACameraWithoutANameCanBeKeptInASet()
+        {
+            var camera = new RViewCamera { Number = 3 };
+
+            Assert.Contains(camera, new System.Collections.Generic.HashSet<ICamera> { camera });
+        }
     }
 }
