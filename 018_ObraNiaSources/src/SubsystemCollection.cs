@@ -16,12 +16,12 @@ namespace ObraNia.Sources
 
 		public bool ExistsType(SubsystemTypes type)
 		{
-			return this.Exists(subsystem => subsystem.Type == type);
+			return this.Exists(subsystem => subsystem.Type == type || (type != 0 && (subsystem.Type & type) == type));
 		}
 
 		public SystemSettings FindByType(SubsystemTypes type)
 		{
-			return this.Find(subsystem => subsystem.Type == type);
+			return this.Find(subsystem => subsystem.Type == type || (type != 0 && (subsystem.Type & type) == type));
 		}
 	}
 }
