@@ -33,7 +33,7 @@ namespace ObraNia.Sources
 			set
 			{
 				_password = value;
-				SourceFactory.Instance.Username = value;
+				SourceFactory.Instance.Password = value;
 			}
 		}
 
@@ -488,7 +488,7 @@ namespace ObraNia.Sources
 
 				// Domain accounts are stored under an empty username, matching how
 				// FindCachedSystem builds its key.
-				if (username.Contains('\\'))
+				if (string.IsNullOrEmpty(username) || username.Contains('\\'))
 					username = string.Empty;
 
 				// add system to the cache for all available hostnames/IP addresses
@@ -527,10 +527,10 @@ namespace ObraNia.Sources
 
 				foreach (string lookupValue in lookupValuesList)
 				{
-					// The key is rebuilt from the system's current Port and Username, so it only
-					// matches entries stored under those same values.
-					string key = string.Format("{0}:{1}:{2}", lookupValue, system.Port, system.Username);
-					Cache.Remove(key);
+					// Every key for this host name that still points at this system is removed,
+					// whatever port and username it was stored under.
+					foreach (string key in Cache.Where(kv => kv.Value == system && kv.Key.StartsWith(lookupValue + ":")).Select(kv => kv.Key).ToList())
+						Cache.Remove(key);
 				}
 
 				ReverseCache.Remove(system);

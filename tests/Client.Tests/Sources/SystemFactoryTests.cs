@@ -33,6 +33,18 @@ namespace Client.Tests.Sources
             Assert.DoesNotContain(system, SystemFactory.Systems);
         }
 
+        // A domain account is cached under no username; removing the system drops that entry too,
+        // so the disposed system is not handed out again.
+        [Fact]
+        public void ARemovedSystemWithADomainAccountIsNoLongerFound()
+        {
+            int port = DataPointTests.ClosedLoopbackPort();
+            var system = SystemFactory.FindOrCreateSystem<ITransactionalDataSource>("127.0.0.1", port, "DOMAIN\\user", "pw");
+            SystemFactory.RemoveSystem(system);
+
+            Assert.Null(SystemFactory.FindSystem<ITransactionalDataSource>("127.0.0.1", port, "DOMAIN\\user"));
+        }
+
         // Where nothing listens every probe fails (no database login, no transaction host, no
         // recorder answers): the kind of recorder stays unknown, no system is made and none cached.
         [Fact]
