@@ -36,7 +36,8 @@ namespace ObraNia.Sources.Util
         void DisposeInternal()
         {
             Pointer = IntPtr.Zero;
-            Handle.Free();
+            if (Handle.IsAllocated)
+                Handle.Free();
         }
     }
 }
