@@ -39,15 +39,15 @@ namespace ObraNia.Sources.Util
 		}
 
 		/// <summary>
-		/// Only the first tenth of the samples is examined. With fewer than 10 samples no intervals
-		/// are collected, and the Aggregate call then throws on the empty dictionary.
+		/// Only the first tenth of the samples is examined, but at least one interval when there are
+		/// two or more samples. With fewer than two samples -1 is returned.
 		/// </summary>
 		public static int EstimateFrameRate( long[] sampleTimes )
 		{
 
 			// Example: 250 samples give 25 intervals, between sample 0 and 1 through sample 24 and
 			// 25.
-			int tenPercent = sampleTimes.Length * 10 / 100;
+			int tenPercent = Math.Min( Math.Max( sampleTimes.Length * 10 / 100, 1 ), sampleTimes.Length - 1 );
 			List<double> diffs = new List<double>();
 			int index = 0;
 			for( int i = 1; i <= tenPercent; i++ )
@@ -73,6 +73,10 @@ namespace ObraNia.Sources.Util
 			}
 			// Takes the interval that occurs most often. A mode of 40 ms gives 1000 / 40 = 25 fps,
 			// and a mode of 0 ms gives an infinite rate, which the conversion rejects.
+			if( occurance.Count == 0 )
+			{
+				return -1;
+			}
 			double timeDifference = occurance.Aggregate( ( l, r ) => l.Value > r.Value ? l : r ).Key;
 
 			double frameRate = 1000 / timeDifference;
