@@ -281,10 +281,12 @@ namespace ObraNia.Sources
             {
                 // Iterates over the destination's keys. If the destination has an item this
                 // instance lacks, for example after the browsable set changed, the indexer returns
-                // null here.
+                // null and that item is left as it is.
                 foreach(VideoOverlayDescriptor target in destination)
                 {
-                    this[target.Item].CopyTo(target);
+                    VideoOverlayDescriptor source = this[target.Item];
+                    if (source != null)
+                        source.CopyTo(target);
                 }
             }
         }
