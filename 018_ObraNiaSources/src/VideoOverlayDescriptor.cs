@@ -528,7 +528,7 @@ namespace ObraNia.Sources
             {
                 // Writes ToArgb as hex with a leading #. For example, opaque white gives
                 // #FFFFFFFF, and FromHtml parses it back on read.
-                _layerColorsHtml[c] = string.Format("#{0:X}", _layerColors[c].ToArgb());
+                _layerColorsHtml[c] = string.Format("#{0:X8}", _layerColors[c].ToArgb());
             }
         }
 

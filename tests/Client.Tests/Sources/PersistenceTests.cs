@@ -132,5 +132,19 @@ namespace Client.Tests.Sources
             Assert.Equal(new Point(12, 34), position);
             Assert.Equal(2, format);
         }
+
+        [Fact]
+        public void VideoOsdSettingsKeepATransparentBackgroundThroughXml()
+        {
+            var settings = new VideoOSDSettings();
+            settings.SetOverlayColor(VideoOverlayItems.CameraName, VideoOverlayLayer.Background, true, Color.FromArgb(0, 40, 50, 60));
+
+            VideoOSDSettings copy = RoundTrip(settings);
+
+            bool visible;
+            Color color;
+            copy.GetOverlayColor(VideoOverlayItems.CameraName, VideoOverlayLayer.Background, out visible, out color);
+            Assert.Equal(Color.FromArgb(0, 40, 50, 60).ToArgb(), color.ToArgb());
+        }
     }
 }
