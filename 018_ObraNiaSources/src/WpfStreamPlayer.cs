@@ -43,10 +43,14 @@ namespace ObraNia.Sources
 
             // Remove all of the streams from the rendering graph
             StreamRenderInfoCollection streamsInGraph = new StreamRenderInfoCollection(_streamsInGraph.Values);
-            // Iterates a copy because Unrender removes entries from the dictionary it would
-            // otherwise be walking.
+            // Iterates a copy because ProviderRegistrarRemove removes entries from the dictionary
+            // it would otherwise be walking.
             foreach(IStreamRenderInfo sri in streamsInGraph)
-                Unrender(sri);
+            {
+                if (_syncMgr != null)
+                    _syncMgr.Remove((StreamRenderInfo)sri);
+                ProviderRegistrarRemove((StreamRenderInfo)sri);
+            }
             _streamsInGraph.Clear();
 
             // Dispose of SyncManager
@@ -642,9 +646,9 @@ namespace ObraNia.Sources
 
             if (_syncMgr != null)
             {
-                // This local is set to not-initialized and never changed, so the branch below is
-                // never entered.
-                DSGSReturnCodes result = DSGSReturnCodes.DSGS_NOT_INITIALIZED;
+                // This local is set to no-error and never changed, so the branch below is
+                // always entered.
+                DSGSReturnCodes result = DSGSReturnCodes.DSGSNoError;
                 if (result == DSGSReturnCodes.DSGSNoError)
                 {
                     // call player set rate, will set the actual rate at seek time

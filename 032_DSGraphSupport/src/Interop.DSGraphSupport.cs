@@ -141,9 +141,6 @@ namespace DSGraphSupport {
         /// No sample is available yet; ask again
         DSGS_RC_SAMPLE_NOT_AVAILABLE_YET = -29,
 
-        /// The player's graph is not set up
-        DSGS_NOT_INITIALIZED = -30,
-
         /// The sample was read, but samples before it may have been dropped
         DSGS_W_SAMPLES_MIGHT_BE_DROPPED = 1,
 
