@@ -55,6 +55,9 @@ namespace ObraNia.Sources
 			DataTransactionItemCollection items = new DataTransactionItemCollection();
 			Array times, IDs, IsActives, StartTimes, EndTimes;
 
+			if (_provider == null)
+				return null;
+
 			_provider.GetAllTDSamples(
 				this.Number,
 				out times,
@@ -76,9 +79,9 @@ namespace ObraNia.Sources
 			{
 				for (int i = 0; i < numtimes; i++)
 				{
-					// Each time is unboxed as an int and then widened to ticks, so a value of
-					// 10,000,000 becomes one second after DateTime.MinValue.
-					System.DateTime frameTime = new System.DateTime((long)(int)times.GetValue(i));
+					// Each time is unboxed as a long and read as FILETIME ticks in UTC, as in the
+					// constructor.
+					System.DateTime frameTime = DateTime.FromFileTimeUtc((long)times.GetValue(i));
 
 					// test event id
 					string msgID = (string)IDs.GetValue(i);

@@ -15,6 +15,29 @@ namespace Client.Tests.Sources
         internal override object CreateProvider(RenderParameter parameter) { return null; }
     }
 
+    // The XPA file reader with one data stream whose entries are stamped with the given UTC times.
+    internal sealed class TestXpaReader : IntegralFileProvider.IIntegralFileProvider
+    {
+        readonly DateTime[] _times;
+
+        public TestXpaReader(params DateTime[] times) { _times = times; }
+
+        public IntegralFileProvider.DSGSReturnCodes LoadFile(string fileName) { return IntegralFileProvider.DSGSReturnCodes.DSGSR_OK; }
+        public int NumVideoStreams { get { return 0; } }
+        public int NumAudioStreams { get { return 0; } }
+        public int NumTDStreams { get { return 1; } }
+        public void GetSampleProvider(int streamNumber, IntegralFileProvider.StreamTypes streamType, out object provider) { provider = new TimedProvider(_times); }
+
+        public void GetAllTDSamples(int streamNumber, out Array times, out Array ids, out Array isActives, out Array startTimes, out Array endTimes)
+        {
+            times = Array.ConvertAll(_times, t => t.ToFileTimeUtc());
+            ids = Array.ConvertAll(_times, t => "SALE");
+            isActives = new bool[_times.Length];
+            startTimes = new int[_times.Length];
+            endTimes = new int[_times.Length];
+        }
+    }
+
     public class DataPointTests
     {
         internal static int ClosedLoopbackPort()
@@ -73,6 +96,22 @@ namespace Client.Tests.Sources
             {
                 Assert.ThrowsAny<CommunicationException>(() => source.Open());
                 Assert.Equal(ConnectionState.Disconnected, source.ConnectionStatus);
+            }
+        }
+
+        [Fact]
+        public void AnXpaDataStreamsProviderGivesItsEntriesAtTheirRecordedTimes()
+        {
+            var recorded = new DateTime(2020, 5, 4, 10, 30, 0, DateTimeKind.Utc);
+            using (var file = new ObraNia.Sources.File())
+            {
+                var channel = new XpaDataChannel(file, 0, new TestXpaReader(recorded));
+
+                var provider = (IntegralBaseSampleProvider.IIntegralSampleProvider2)channel.CreateProvider(null);
+                Array times, flags;
+                provider.GetSampleDetails(out times, out flags);
+
+                Assert.Equal(new[] { recorded.ToFileTimeUtc() }, (long[])times);
             }
         }
     }
