@@ -130,6 +130,11 @@ namespace ZalnoLin
                 // SetProjectError has to run first so that Err() reflects exc. Before that call,
                 // Err still holds the value cleared when the method started.
                 int number = Information.Err().Number;
+                // Number and description are read before the temp-file cleanup runs, so the raised
+                // error carries the original values.
+                string readErr = Information.Err().Description;
+                if (Strings.Len(strTempFileName) != 0 && mobjFileUtil.FileExists(strTempFileName))
+                    mobjFileUtil.KillFile(ref strTempFileName);
 
                 // Numbers raised above are caught here and raised again with a fixed source and
                 // text. Any other number keeps its own description.
@@ -161,7 +166,7 @@ namespace ZalnoLin
 						 
 						break;
 					default: 
-						Information.Err().Raise(Information.Err().Number, "cDigRecordPersist SaveRecordsetToFileUsingSQL", Information.Err().Description); 
+						Information.Err().Raise(number, "cDigRecordPersist SaveRecordsetToFileUsingSQL", readErr); 
 						 
 						break;
 				}
