@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Net;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Windows.Forms;
@@ -73,6 +74,44 @@ namespace JpegExportAPI
         private const string INSTANCE = @"\DS_MSSQLSERVER";
 
         #endregion
+
+        /// <summary>
+        /// Limits the types that can be created when reading extraction info, and the alarm ids it carries, from the TCP interface
+        /// </summary>
+        private sealed class ExtractionInfoBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !IsAllowedType(type))
+                {
+                    throw new SerializationException("Type not permitted in extraction info: " + typeName);
+                }
+                return type;
+            }
+
+            private static bool IsAllowedType(Type type)
+            {
+                if (type.IsArray)
+                    return IsAllowedType(type.GetElementType());
+                if (type.Assembly == typeof(ExtractionInfo).Assembly)
+                    return true;
+                if (type.IsGenericType)
+                {
+                    bool isNullable = type.GetGenericTypeDefinition() == typeof(Nullable<>);
+                    if (!isNullable && (type.Namespace != "System.Collections.Generic" || type.Assembly != typeof(List<>).Assembly))
+                        return false;
+                    foreach (Type arg in type.GetGenericArguments())
+                    {
+                        if (!IsAllowedType(arg))
+                            return false;
+                    }
+                    return true;
+                }
+                return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(DateTime)
+                    || type == typeof(TimeSpan) || type == typeof(decimal) || type == typeof(Guid);
+            }
+        }
 
         #region Methods
 
@@ -313,6 +352,7 @@ namespace JpegExportAPI
                 // Deserialize the memory stream
                 MemoryStream ms = new MemoryStream(bytes);
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new ExtractionInfoBinder();
                 ms.Position = 0;
 
                 ret = (Dictionary<string, List<string>>)formatter.Deserialize(ms);
@@ -357,6 +397,7 @@ namespace JpegExportAPI
             // Deserialize the memory stream
             MemoryStream ms = new MemoryStream(bytes);
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new ExtractionInfoBinder();
             ms.Position = 0;
 
             ret = (ExtractionInfo)formatter.Deserialize(ms);
