@@ -66,13 +66,16 @@ namespace Integral.Video.ImageTools
         {
             // FromHbitmap builds a managed copy of the bitmap, so the caller keeps ownership of
             // the handle passed in.
-            Bitmap bmpImage = (Bitmap)Image.FromHbitmap(image);
+            using (Bitmap bmpImage = (Bitmap)Image.FromHbitmap(image))
+            {
             // The bitmap will be scaled to the given width and height
 
      
             
             Image ThumbnailImage = bmpImage.GetThumbnailImage(width, height, null, IntPtr.Zero);                                                   
 
+            using (ThumbnailImage)
+            {
             // Only the JPEG case sets a MIME type; the other cases save inside the switch and
             // leave this empty so the block after the switch is skipped.
             string mimeType = "";
@@ -162,6 +165,8 @@ namespace Integral.Video.ImageTools
                     ThumbnailImage.Save(filename, ImageFormat.Bmp);
                 }
             }
+            }
+            }
 
         } 
         catch (SecurityException)
@@ -188,10 +193,11 @@ namespace Integral.Video.ImageTools
 
         try
         {
-            Bitmap bmpImage = (Bitmap)Bitmap.FromHbitmap(Image);
-
-            Width = bmpImage.Width;
-            Height = bmpImage.Height;
+            using (Bitmap bmpImage = (Bitmap)Bitmap.FromHbitmap(Image))
+            {
+                Width = bmpImage.Width;
+                Height = bmpImage.Height;
+            }
 
             iRes = 0;
         }
