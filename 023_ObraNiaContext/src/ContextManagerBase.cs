@@ -129,7 +129,7 @@ namespace ObraNia.Context
 		/// Only one thread rebuilds at a time. A caller that cannot get the provider lock within 10
 		/// ms cancels the running rebuild, bumps the id and returns, so the thread that holds the
 		/// lock runs one more pass. With _token still null, a first caller that finds the lock held
-		/// by another call would fail in Cancel.
+		/// by another call only bumps the id.
 		/// </summary>
 		public void  Invalidate()
         {
@@ -155,7 +155,8 @@ namespace ObraNia.Context
                         lock (_invalidationLock)
                         {
                             _invalidateId++;
-                            _token.Cancel();
+                            if (_token != null)
+                                _token.Cancel();
                             break;
                         }
                     }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using ObraNia.Context;
 using Xunit;
 using static Client.Tests.Context.TestProvider;
@@ -164,6 +166,24 @@ namespace Client.Tests.Context
 
             Assert.Equal(expected, Dump(manager.Items));
             Assert.Same(south, Assert.Single(events).Node);
+        }
+
+        [Fact]
+        public void Invalidate_WhileABranchIsRebuiltBeforeAnyFullRebuild_ReturnsWithoutThrowing()
+        {
+            var building = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            var manager = new XmlContextManager(NavigationXml);
+            manager.AddContextProvider(SiteProvider()
+                .For("Device", p => { building.Set(); release.Wait(); return new IContextNode[0]; }));
+            Task branch = Task.Run(() => manager.Invalidate(Node("Site", "north")));
+            Assert.True(building.Wait(10000));
+
+            Exception error = Record.Exception(() => manager.Invalidate());
+            release.Set();
+            branch.Wait();
+
+            Assert.Null(error);
         }
 
         private sealed class Generator : IGenerateContext
