@@ -101,7 +101,7 @@ namespace ObraNia.Context
 
             // A node may sit under only one parent at a time; the shared null-owner collection
             // skips this check and never sets or clears Parent.
-            if (!Object.ReferenceEquals(Owner, NullOwner) && item.Parent != null)
+            if (!Object.ReferenceEquals(Owner, NullOwner) && item.Parent != null && !Object.ReferenceEquals(item.Parent, Owner))
             {
                 throw new InvalidOperationException(String.Format(
                     "Context node {0} already belongs to {1}. You must remove it from {1} before adding it to {2}",
