@@ -126,7 +126,7 @@ namespace ObraNia.Context
 			{
 				if( reader.Depth > depth )
 				{ // More inside
-					RecurseXml( reader, thisNode ) ;
+					RecurseXml( reader, thisNode ?? parent ) ;
 				}
 				else
 				if( reader.Depth < depth )

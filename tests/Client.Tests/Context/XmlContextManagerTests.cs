@@ -119,6 +119,14 @@ namespace Client.Tests.Context
             }
         }
 
+        [Fact]
+        public void GetNextKeys_TakesGroupsInsideANonGroupElementAsChildrenOfTheGroupAround()
+        {
+            var manager = new LevelProbe("<group key=\"Site\"><folder><group key=\"Device\" /></folder></group>");
+
+            Assert.Equal(new[] { "Device" }, manager.NextKeys(new KeyNode("Site", null)));
+        }
+
         [WeakEventsFact]
         public void Invalidate_Again_KeepsMatchingNodesTakesNewValuesAndClearsRemovedOnes()
         {
