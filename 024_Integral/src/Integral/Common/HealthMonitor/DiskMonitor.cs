@@ -25,6 +25,7 @@ namespace Integral.Common.HealthMonitor
 
         private DSHardDrives hardDrives = new DSHardDrives(false);
         private Thread thread = null;
+        private ManualResetEvent stopEvent = new ManualResetEvent(false);
 
         #endregion
         #region Constructor and Destructor
@@ -32,6 +33,7 @@ namespace Integral.Common.HealthMonitor
         public DiskMonitor()
         {
             thread = new Thread(new ThreadStart(this.CheckDisks));
+            thread.IsBackground = true;
             thread.Start();
         }
 
@@ -39,6 +41,7 @@ namespace Integral.Common.HealthMonitor
         {
             if (thread != null)
             {
+                stopEvent.Set();
                 if (!thread.Join(3000))
                     thread.Abort();
             }
@@ -200,8 +203,10 @@ namespace Integral.Common.HealthMonitor
 
         private void CheckDisks()
         {
-            while (true)
+            while (!stopEvent.WaitOne(0))
             {
+                try
+                {
                 lock (this)
                 {
                     hardDrives.Refresh();
@@ -236,7 +241,11 @@ namespace Integral.Common.HealthMonitor
                         }
                     }
                 }
-                Thread.Sleep(PollInterval);
+                }
+                catch (Exception)
+                {
+                }
+                stopEvent.WaitOne(PollInterval);
             }
         }
 
