@@ -503,6 +503,8 @@ namespace Integral.Common.HealthMonitor
 
         void CheckErrorLog(object state)
         {
+            try
+            {
             var UnackErrorMessages = DatabaseHelper.GetUnacknowledgedErrorMessages(VideoDeletedTooSoonErrorCode);
             
             foreach (var error in UnackErrorMessages)
@@ -516,9 +518,25 @@ namespace Integral.Common.HealthMonitor
                 }
             }
 
-            // If the poll throws, or Dispose has nulled PollTimer, this re-arm does not happen and
+            }
+            catch (Exception e)
+            {
+                HealthMonitorLogger.Write("Error checking the error log: " + e.Message, MessageSeverity.Warning);
+            }
+
+            // Once Dispose has nulled or disposed PollTimer, this re-arm does not happen and
             // polling stops.
-            PollTimer.Change(PollTimerInterval, -1);
+            Timer timer = PollTimer;
+            if (timer != null)
+            {
+                try
+                {
+                    timer.Change(PollTimerInterval, -1);
+                }
+                catch (ObjectDisposedException)
+                {
+                }
+            }
         }
     }
     #endregion
@@ -622,6 +640,8 @@ namespace Integral.Common.HealthMonitor
 
             // The list is rebuilt outside the lock so registry access does not block readers. Only
             // the merge is locked.
+            try
+            {
             lock (ProductList)
             {
                 foreach (ZenvitoProduct p in NewProductList)
@@ -668,9 +688,24 @@ namespace Integral.Common.HealthMonitor
                         ProductListChanged();
                     }
                 }
-                    // A Dispose racing with this callback nulls PollTimer and makes this line
-                    // throw.
-                    PollTimer.Change(PollTimerInterval, -1);
+            }
+            catch (Exception e)
+            {
+                HealthMonitorLogger.Write("Error checking the licensed products: " + e.Message, MessageSeverity.Warning);
+            }
+
+            // Once Dispose has nulled or disposed PollTimer, this re-arm does not happen.
+            Timer timer = PollTimer;
+            if (timer != null)
+            {
+                try
+                {
+                    timer.Change(PollTimerInterval, -1);
+                }
+                catch (ObjectDisposedException)
+                {
+                }
+            }
         }
 	
 	    public int GetNumLicensedProducts()
