@@ -60,6 +60,7 @@ namespace Integral.Common.HealthMonitor
 
             // thread to listen for alarms
             System.Threading.Thread alarmThread = new System.Threading.Thread(AlarmConnectionThread);
+            alarmThread.IsBackground = true;
             alarmThread.Start();
         }
 

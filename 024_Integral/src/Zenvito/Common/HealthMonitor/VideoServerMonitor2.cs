@@ -120,6 +120,7 @@ namespace Integral.Common.HealthMonitor
             // reset.
             monitorShutdown = new ManualResetEvent(false);
             videoCheckThread = new Thread(RunCheckVideoServer);
+            videoCheckThread.IsBackground = true;
             videoCheckThread.Start();
 
             WriteTrace("Monitor started.");
