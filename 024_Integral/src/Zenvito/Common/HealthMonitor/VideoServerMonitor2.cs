@@ -241,10 +241,9 @@ namespace Integral.Common.HealthMonitor
         ///</summary>
         private void RunCheckVideoServer()
         {
+            AlarmConnectionEventState alarmConnectionState = new AlarmConnectionEventState();
             try
             {
-                AlarmConnectionEventState alarmConnectionState = new AlarmConnectionEventState();
-
                 System.Diagnostics.Stopwatch checkVideoStopwatch = new System.Diagnostics.Stopwatch();
                 checkVideoStopwatch.Start();
 
@@ -286,6 +285,14 @@ namespace Integral.Common.HealthMonitor
                 // handler, ends this thread. Nothing restarts it but another Start.
                 WriteTrace(exception.ToString());
                 HealthMonitorLogger.Write(MessageSeverity.Error, 6015, "Error in check video server task: " + exception.Message);
+            }
+            finally
+            {
+                if (alarmConnectionState.AlarmConnectionHandle != 0)
+                {
+                    RemoteViewHelper.RV_CloseConnection(alarmConnectionState.AlarmConnectionHandle);
+                    alarmConnectionState.AlarmConnectionHandle = 0;
+                }
             }
 
             WriteTrace("CheckVideoServerAsync task exited.");
