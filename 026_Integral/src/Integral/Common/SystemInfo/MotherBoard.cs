@@ -32,7 +32,7 @@ namespace Integral.Common.SystemInfo
 		public string Product
 		{
 			get { 
-				return GetItem("Name"); 
+				return GetItem("Product"); 
 			}
 		}
 
