@@ -89,11 +89,11 @@ namespace Integral.Common.SystemInfo
 						// both.
 						IsMACAddressSpoofed(adapter);
 
-                        adapter.ipfs.IPFilterSecurityEnabled = (bool)obj["IPFilterSecurityEnabled"];
+                        if (obj["IPFilterSecurityEnabled"] != null) adapter.ipfs.IPFilterSecurityEnabled = (bool)obj["IPFilterSecurityEnabled"];
 
                         // Permitted ports and protocols are copied as strings, in WMI order.
                         adapter.ipfs.TCPports = new System.Collections.ArrayList();
-                        string[] arrTCP = (string[])obj["IPSecPermitTCPPorts"];
+                        string[] arrTCP = (string[])obj["IPSecPermitTCPPorts"] ?? new string[0];
                         for (int i = 0; i < arrTCP.Length; i++)
                         {
                             string port = arrTCP[i];
@@ -101,7 +101,7 @@ namespace Integral.Common.SystemInfo
                         }
                         
                         adapter.ipfs.UDPports = new System.Collections.ArrayList();
-                        arrTCP = (string[])obj["IPSecPermitUDPPorts"];
+                        arrTCP = (string[])obj["IPSecPermitUDPPorts"] ?? new string[0];
                         for (int i = 0; i < arrTCP.Length; i++)
                         {
                             string port = arrTCP[i];
@@ -109,7 +109,7 @@ namespace Integral.Common.SystemInfo
                         }
 
                         adapter.ipfs.OtherProtocols = new System.Collections.ArrayList();
-                        arrTCP = (string[])obj["IPSecPermitIPProtocols"];
+                        arrTCP = (string[])obj["IPSecPermitIPProtocols"] ?? new string[0];
                         for (int i = 0; i < arrTCP.Length; i++)
                         {
                             string port = arrTCP[i];
@@ -222,7 +222,7 @@ namespace Integral.Common.SystemInfo
             System.Collections.IEnumerator e = adapters.GetEnumerator();
             // Moves to the first element. That element's IP filter flag is applied to the whole
             // machine.
-            e.MoveNext();
+            bool hasCurrent = e.MoveNext();
             
             object[] filterSecObj = new object[] {((NetworkAdapter)e.Current).ipfs.IPFilterSecurityEnabled};
             // EnableIPFilterSec is a static method of the class, so it is invoked on mc rather
@@ -232,6 +232,7 @@ namespace Integral.Common.SystemInfo
             if (moc != null) 
                 foreach (ManagementObject mo in moc)
                 {
+                    if (!hasCurrent) break;
                     // Entries that aren't IP-enabled are skipped without advancing the enumerator,
                     // so they use up no element of adapters.
                     if ((bool)mo["IPEnabled"])
@@ -280,7 +281,7 @@ namespace Integral.Common.SystemInfo
                         // NB: This cycle can't be moved to the outher place (in base cycle definition)
                         // since in case if NetworkAdapters array contains not active adapters, current base loop object
                         // will not be moved and NetworkAdapter will lagged for a step.
-                        e.MoveNext();
+                        hasCurrent = e.MoveNext();
                     }
 
                 }
