@@ -364,32 +364,32 @@ namespace Integral.Common.SystemInfo
                 OK2Loop = true;
                 if (watchdogInstalled == true)
                 {
-                    if (_DSServiceRunning(m_WATCHDOGSERVICE) == true)
+                    if (_DSServiceStillStopping(m_WATCHDOGSERVICE) == true)
                         OK2Loop = false;
                 }
                 if (storageInstalled == true)
                 {
-                    if (_DSServiceRunning(m_STORAGESERVER) == true)
+                    if (_DSServiceStillStopping(m_STORAGESERVER) == true)
                         OK2Loop = false;
                 }
                 if (videoInstatlled == true)
                 {
-                    if (_DSServiceRunning(m_VIDEOSERVER) == true)
+                    if (_DSServiceStillStopping(m_VIDEOSERVER) == true)
                         OK2Loop = false;
                 }
                 if (vsanInstalled == true)
                 {
-                    if (_DSServiceRunning(m_VSANSERVER) == true)
+                    if (_DSServiceStillStopping(m_VSANSERVER) == true)
                         OK2Loop = false;
                 }
                 if (IncludeSQLServer == true && agentInstalled == true)
                 {
-                    if (_DSServiceRunning(m_ZENVITOAGENT) == true)
+                    if (_DSServiceStillStopping(m_ZENVITOAGENT) == true)
                         OK2Loop = false;
                 }
                 if (IncludeSQLServer == true && sqlInstalled == true)
                 {
-                    if (_DSServiceRunning(m_SQL_SERVER) == true)
+                    if (_DSServiceStillStopping(m_SQL_SERVER) == true)
                         OK2Loop = false;
                 }
 
@@ -534,6 +534,16 @@ namespace Integral.Common.SystemInfo
                 found = sc[0].Status == ServiceControllerStatus.Running;
             }
             return found;
+        }
+
+        //Returns true if the service is running or still stopping
+        private bool _DSServiceStillStopping(string ServiceName)
+        {
+            ServiceController[] sc = scontroller.GetServiceWithFilter(ServiceName);
+            if (sc == null)
+                return false;
+            return sc[0].Status == ServiceControllerStatus.Running ||
+                sc[0].Status == ServiceControllerStatus.StopPending;
         }
 
         private  bool SecondsHasPassed(DateTime StartHere, double CompareSeconds)
