@@ -208,9 +208,11 @@ namespace Integral.Common.SystemInfo
             psi.CreateNoWindow=true;
 
             var process = Process.Start(psi);
-            // Blocks until net.exe exits; its exit code is never read, so a failed mapping is not
-            // reported to the caller.
+            // Blocks until net.exe exits; a non-zero exit code means the mapping failed and is
+            // reported to the caller as an exception.
             process.WaitForExit();
+            if(process.ExitCode!=0)
+                throw new InvalidOperationException("net use failed with exit code " + process.ExitCode + ".");
         }
 
         //If no user or password credentials are needed for the
