@@ -153,6 +153,15 @@ namespace Integral.Common.Net
 					NetworkSystem netSystem = new NetworkSystem();
 					for (int i = 0; i < parts.Length; i += 2)
 					{
+						if (parts[i].Length == 0)
+						{
+							// An empty part separates instances
+							if (netSystem.InstanceName == INSTANCE_NAME)
+								systems.Add(netSystem);
+							netSystem = new NetworkSystem();
+							i--;
+							continue;
+						}
 						switch (parts[i].ToLower())
 						{
 							case "servername":
@@ -329,7 +338,7 @@ namespace Integral.Common.Net
 					}
 					else if (!string.IsNullOrEmpty(ipAddresses[i]) && (!string.IsNullOrEmpty(ipSubnets[i])))
 					{
-						ipSubnet.Add(ipSubnets[i], ipAddresses[i]);
+						ipSubnet[ipSubnets[i]] = ipAddresses[i];
 					}
 				}
 			}
