@@ -53,7 +53,7 @@ namespace Integral.Common
 			int size = Marshal.SizeOf(obj);
 			byte[] dataOut = new byte[size];
 			IntPtr buffer = Marshal.AllocHGlobal(size);
-			Marshal.StructureToPtr(obj, buffer, true);
+			Marshal.StructureToPtr(obj, buffer, false);
 			Marshal.Copy(buffer, dataOut, 0, size);
 			Marshal.FreeHGlobal(buffer);
 			return dataOut;
