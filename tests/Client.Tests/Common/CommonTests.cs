@@ -21,6 +21,15 @@ namespace Client.Tests.Common
             Assert.Null(parser["tour"]);
         }
 
+        [Fact]
+        public void CommandLineParser_KeepsADriveLetterPathGivenAfterASpace()
+        {
+            var parser = new CommandLineParser(new[] { "-search", @"C:\Searches\night.xml", "--fullscreen" });
+
+            Assert.Equal(@"C:\Searches\night.xml", parser["search"]);
+            Assert.Equal("true", parser["fullscreen"]);
+        }
+
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
         private struct Header
         {

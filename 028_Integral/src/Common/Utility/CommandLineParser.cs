@@ -30,7 +30,9 @@ namespace Integral.Common.Utility
             {
                 // Look for new parameters (-,/ or --) and a
                 // possible enclosed value (=,:)
-                parts = splitterExp.Split(txt, 3);
+                parts = (txt.StartsWith("-") || txt.StartsWith("/"))
+                            ? splitterExp.Split(txt, 3)
+                            : new string[] { txt };
 
                 switch (parts.Length)
                 {
