@@ -42,6 +42,8 @@ namespace Integral.Communication
 		{
 			// Each call starts a new Listen thread, so calling twice creates a second listener on
 			// the same port.
+			EndListening = false;
+			ContinueReclaim = true;
 			ThreadListen = new Thread(new ThreadStart(Listen));
 			ThreadListen.Start();
 		}			
@@ -226,9 +228,10 @@ namespace Integral.Communication
 
 		public void Stop()
 		{
-			// Join waits until the current blocking Read returns, so Stop can block until the peer
-			// sends data or closes.
+			// Closing the socket ends any blocking Read, so Join returns without waiting on the peer.
 			ContinueProcess = false;
+			if (ClientSocket != null)
+				ClientSocket.Close();
             if (ClientThread != null && ClientThread.IsAlive)
                 ClientThread.Join(); 
 		}

@@ -101,5 +101,34 @@ namespace Client.Tests.Communication
                 listener.StopListening();
             }
         }
+
+        [Fact]
+        public void StopListening_ReturnsWhileAClientIsIdle_AndTheListenerServesAgainAfterARestart()
+        {
+            var received = new BlockingCollection<byte[]>();
+            var listener = new ITTCPListener { portNum = FreePort() };
+            listener.PortEvent += (sender, args) => received.Add(args.bytes);
+            listener.StartListening();
+            using (TcpClient idle = Connect(listener.portNum))
+            {
+                idle.GetStream().Write(new byte[] { 1 }, 0, 1);
+                Assert.Equal(new byte[] { 1 }, Take(received));
+                Assert.True(System.Threading.Tasks.Task.Run(() => listener.StopListening()).Wait(5000), "StopListening hung");
+            }
+
+            listener.StartListening();
+            try
+            {
+                using (TcpClient again = Connect(listener.portNum))
+                {
+                    again.GetStream().Write(new byte[] { 2 }, 0, 1);
+                    Assert.Equal(new byte[] { 2 }, Take(received));
+                }
+            }
+            finally
+            {
+                listener.StopListening();
+            }
+        }
     }
 }
