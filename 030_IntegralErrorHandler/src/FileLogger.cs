@@ -32,9 +32,8 @@ namespace Integral.ErrorHandler
 			{
 				for (int i = 0; i < charDataArray.Length; i++)
 				{
-					// Each character must be at most 255; Convert.ToByte throws OverflowException
-					// for anything wider.
-					b[i] =  Convert.ToByte(charDataArray[i]);
+					// Each character is written as one byte; anything above 255 is written as '?'.
+					b[i] = charDataArray[i] <= 255 ? (byte)charDataArray[i] : (byte)'?';
 				}
 				WriteToLogFile(b);
 			}
@@ -52,7 +51,7 @@ namespace Integral.ErrorHandler
             {
                 for (int i = 0; i < charDataArray.Length; i++)
                 {
-                    b[i] = Convert.ToByte(charDataArray[i]);
+                    b[i] = charDataArray[i] <= 255 ? (byte)charDataArray[i] : (byte)'?';
                 }
                 WriteToLogFile(b);
             }

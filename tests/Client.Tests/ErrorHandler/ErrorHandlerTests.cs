@@ -28,6 +28,22 @@ namespace Client.Tests.ErrorHandler
             }
         }
 
+        [Fact]
+        public void FileLogger_WritesACharacterAbove255AsAQuestionMark()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".log");
+            try
+            {
+                var logger = new FileLogger(path, 100);
+                logger.WritelineToLogFile("Price \u20ac5");
+                Assert.Equal("Price ?5", ReadLog(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         private static string ReadLog(string path)
         {
             // The logger leaves the stream it opened first unclosed (sharing writes only) until it is
