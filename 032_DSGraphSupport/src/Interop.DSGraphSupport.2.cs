@@ -58,11 +58,11 @@ namespace DSGraphSupport {
         
         /// <summary>
         /// saHeight is passed by ref while the other three are out, so the caller must supply an
-        /// array reference for it before the call. The callee writes through the other three.
+        /// array reference for it before the call. The callee writes through all four.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(8)]
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        DSGSReturnCodes GetExportLayout([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_I4)] out Array saLeft, [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_I4)] out Array saTop, [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_I4)] out Array saWidth, [In()] [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_I4)] ref Array saHeight);
+        DSGSReturnCodes GetExportLayout([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_I4)] out Array saLeft, [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_I4)] out Array saTop, [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_I4)] out Array saWidth, [In()] [Out()] [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_I4)] ref Array saHeight);
     }
     
     /// <summary>
