@@ -124,6 +124,7 @@ namespace Dranetia
             {
                 // Polls every 50 ms on a pool thread. The caller blocks for at most ts.
                 var mutex = new AutoResetEvent(false);
+                var stop = new ManualResetEvent(false);
                 ThreadPool.QueueUserWorkItem(obj =>
                 {
                     var found = new List<LocalHardware>();
@@ -131,11 +132,12 @@ namespace Dranetia
                     {                        
                         Thread.Sleep(50);
                         found = (List<LocalHardware>) GetHardware(sensor);
-                    } while (found.Count <= 0);                    
+                    } while (found.Count <= 0 && !stop.WaitOne(0));                    
                     hardware = found;
                     mutex.Set();
                 });
                 mutex.WaitOne(ts);
+                stop.Set();
             }
             return hardware;
         }
