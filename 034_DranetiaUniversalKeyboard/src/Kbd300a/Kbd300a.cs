@@ -98,9 +98,18 @@ namespace Dranetia.UniversalKeyboard.Kbd300a
                 {
                     // The port settings are fixed here: 9600 baud, odd parity, 8 data bits, 1 stop
                     // bit. The timeout is the same 10 ms used as the idle sleep in Read.
-                    SerialPortItm = new SerialPort(portName, 9600, Parity.Odd, 8, StopBits.One);
-                    SerialPortItm.ReadTimeout = SerialReadTimeout;
-                    SerialPortItm.Open();
+                    var port = new SerialPort(portName, 9600, Parity.Odd, 8, StopBits.One);
+                    port.ReadTimeout = SerialReadTimeout;
+                    try
+                    {
+                        port.Open();
+                    }
+                    catch (Exception)
+                    {
+                        port.Dispose();
+                        throw;
+                    }
+                    SerialPortItm = port;
                 }
 
                 if (ReadThread == null)
