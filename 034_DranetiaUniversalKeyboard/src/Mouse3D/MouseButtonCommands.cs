@@ -37,12 +37,12 @@ namespace Dranetia.UniversalKeyboard.Mouse3D
 
         public static bool QuickSearch(uint bits)
         {
-            return (bits | QUICKSEARCH) == QUICKSEARCH;
+            return (bits & QUICKSEARCH) == QUICKSEARCH;
         }
 
         public static bool ActivatePtzSet(uint bits)
         {
-            return (bits | ACTIVATE_PTZ) == ACTIVATE_PTZ;
+            return (bits & ACTIVATE_PTZ) == ACTIVATE_PTZ;
         }
 
         public static bool GoLive(uint bits)

@@ -38,5 +38,20 @@ namespace Client.Tests.UniversalKeyboard
 
             Assert.Equal(new[] { "Move 100/0", "Push " + (int)SpeedomeKeycode.ZoomIn + "/-1", "Push " + (int)SpeedomeKeycode.GoLive + "/-1" }, events);
         }
+
+        [Fact]
+        public void PtzKeyPressedWithQuickSearch_ActivatesPtz()
+        {
+            var events = new List<string>();
+            var mouse = new SpacemouseInputDevice();
+            mouse.KeyPush += (s, e) => { var k = (KeyEventArgs)e; events.Add("Push " + k.UKey + "/" + k.Value); };
+
+            // key codes 10 (ActivatePtz) and 9 (QuickSearch) in one key report
+            byte[] report = Report(3, key: 10);
+            report[8] = 9;
+            mouse.ReportReceived(report);
+
+            Assert.Equal(new[] { "Push " + (int)SpeedomeKeycode.Screen + "/" + SpacemouseInputDevice.ACTIVEPTZ }, events);
+        }
     }
 }
