@@ -181,15 +181,15 @@ namespace Dranetia.UniversalKeyboard.Mouse3D
 
         private void HandleJoystickMove(int xAxis, int yAxis)
         {
-            // Only values above the current maximum raise it.
-            if (xAxis > AXIS_MAX)
+            // Only magnitudes above the current maximum raise it.
+            if (Math.Abs(xAxis) > AXIS_MAX)
             {
-                AXIS_MAX = Convert.ToDouble(xAxis);   
+                AXIS_MAX = Convert.ToDouble(Math.Abs(xAxis));   
             }
 
-            if (yAxis > AXIS_MAX)
+            if (Math.Abs(yAxis) > AXIS_MAX)
             {
-                AXIS_MAX = Convert.ToDouble(yAxis);
+                AXIS_MAX = Convert.ToDouble(Math.Abs(yAxis));
             }
 
             // Convert.ToInt32 rounds to the nearest value, with ties to even. For example, an
@@ -235,8 +235,8 @@ namespace Dranetia.UniversalKeyboard.Mouse3D
                 // slot 2 ends up holding the second keycode.
                 this.Raise(KeyPushEvnt, new KeyEventArgs((int)SpeedomeKeycode.OpenIris));
                 LastJoystickEvent[2] = (int) SpeedomeKeycode.OpenIris;
-                this.Raise(KeyPushEvnt, new KeyEventArgs((int)SpeedomeKeycode.ZoomStop));
-                LastJoystickEvent[2] = (int) SpeedomeKeycode.ZoomStop;
+                this.Raise(KeyPushEvnt, new KeyEventArgs((int)SpeedomeKeycode.IrisStop));
+                LastJoystickEvent[2] = (int) SpeedomeKeycode.IrisStop;
             }
             else if (MouseButtonCommands.CloseIrisSet(joystickData.Buttons))
             {

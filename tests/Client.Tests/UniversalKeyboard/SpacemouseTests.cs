@@ -53,5 +53,18 @@ namespace Client.Tests.UniversalKeyboard
 
             Assert.Equal(new[] { "Push " + (int)SpeedomeKeycode.Screen + "/" + SpacemouseInputDevice.ACTIVEPTZ }, events);
         }
+
+        [Fact]
+        public void OpenIrisKey_OpensTheIrisThenStopsIt()
+        {
+            var events = new List<string>();
+            var mouse = new SpacemouseInputDevice();
+            mouse.KeyPush += (s, e) => { var k = (KeyEventArgs)e; events.Add("Push " + k.UKey + "/" + k.Value); };
+
+            // key code 5: OpenIris
+            mouse.ReportReceived(Report(3, key: 5));
+
+            Assert.Equal(new[] { "Push " + (int)SpeedomeKeycode.OpenIris + "/-1", "Push " + (int)SpeedomeKeycode.IrisStop + "/-1" }, events);
+        }
     }
 }
