@@ -458,6 +458,28 @@ namespace Integral.Common.HealthMonitor
     }
     #endregion
 
+    /// <summary>
+    /// The monitors' polling timers fire once and are re-armed after each poll.
+    /// </summary>
+    static class PollTimers
+    {
+        /// <summary>
+        /// Re-arms a one-shot poll timer, unless Dispose has already nulled or disposed it.
+        /// </summary>
+        internal static void Rearm(Timer timer, int interval)
+        {
+            if (timer == null)
+                return;
+            try
+            {
+                timer.Change(interval, -1);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+        }
+    }
+
     #region LogMonitor
     /// <summary>
     /// Polls the database every minute for unacknowledged errors with code 120 and raises
@@ -526,17 +548,7 @@ namespace Integral.Common.HealthMonitor
 
             // Once Dispose has nulled or disposed PollTimer, this re-arm does not happen and
             // polling stops.
-            Timer timer = PollTimer;
-            if (timer != null)
-            {
-                try
-                {
-                    timer.Change(PollTimerInterval, -1);
-                }
-                catch (ObjectDisposedException)
-                {
-                }
-            }
+            PollTimers.Rearm(PollTimer, PollTimerInterval);
         }
     }
     #endregion
@@ -694,18 +706,7 @@ namespace Integral.Common.HealthMonitor
                 HealthMonitorLogger.Write("Error checking the licensed products: " + e.Message, MessageSeverity.Warning);
             }
 
-            // Once Dispose has nulled or disposed PollTimer, this re-arm does not happen.
-            Timer timer = PollTimer;
-            if (timer != null)
-            {
-                try
-                {
-                    timer.Change(PollTimerInterval, -1);
-                }
-                catch (ObjectDisposedException)
-                {
-                }
-            }
+            PollTimers.Rearm(PollTimer, PollTimerInterval);
         }
 	
 	    public int GetNumLicensedProducts()
