@@ -64,7 +64,7 @@ namespace DalteViaServices
 
                 // Construction runs inside the lock, so a slow connect blocks every other caller
                 // of this factory.
-                result = (DataService)this.CreateDataService<T>(info);
+                result = this.CreateDataService<T>(info);
 
                 // An unauthenticated service is neither cached nor disposed here and is dropped;
                 // the caller gets null.
