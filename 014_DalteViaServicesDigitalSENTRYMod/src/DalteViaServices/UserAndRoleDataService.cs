@@ -317,12 +317,11 @@ namespace DalteViaServices
 
         private DsRole CreateDsRole(sp_GetDSRoles_Result role)
         {
-            var dsRole = new DsRole
+            return new DsRole
             {
                 Id = (int)(role.RoleId.HasValue ? role.RoleId : (short)-1).Value,
                 Name = role.RoleName
             };
-            return dsRole;
         }
 
         // Stop the timeout dispatcher
