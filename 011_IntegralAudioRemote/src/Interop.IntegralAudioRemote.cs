@@ -22,11 +22,11 @@ namespace IntegralAudioRemote
         /// With no handler attached, the notification is dropped without error. An exception thrown
         /// by the handler is not caught here and propagates back to the COM caller.
         /// </summary>
-        public void OnStatusChange(eAudioRemoteStatus a)
+        public void OnStatusChange(eAudioRemoteStatus status)
         {
             if (this.m_OnStatusChangeDelegate != null)
             {
-                this.m_OnStatusChangeDelegate(a);
+                this.m_OnStatusChangeDelegate(status);
                 return;
             }
         }

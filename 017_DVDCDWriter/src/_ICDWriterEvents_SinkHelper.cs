@@ -18,20 +18,20 @@ namespace DVDCDWriter
         public _ICDWriterEvents_HasUserCancelledEventHandler m_HasUserCancelledDelegate;
         public int m_dwCookie;
 
-        public void Progress(int a, int b)
+        public void Progress(int Step, int PercentComplete)
         {
             if (m_ProgressDelegate != null)
             {
-                m_ProgressDelegate(a, b);
+                m_ProgressDelegate(Step, PercentComplete);
                 return;
             }
         }
 
-        public void HasUserCancelled(ref int a)
+        public void HasUserCancelled(ref int Cancel)
         {
             if (m_HasUserCancelledDelegate != null)
             {
-                m_HasUserCancelledDelegate(out a);
+                m_HasUserCancelledDelegate(out Cancel);
                 return;
             }
         }

@@ -17,14 +17,14 @@ public sealed class _IGenericGraphManagerEvents_SinkHelper : _IGenericGraphManag
 
     public int m_dwCookie;
     /// <summary>
-    /// Arguments reach the handler as received, including the decimal amount and the untyped data
-    /// object.
+    /// Arguments reach the handler as received, including the decimal sample time and the untyped
+    /// extended data.
     /// </summary>
-    public void OnNewSample(int first, int second, int third, int fourth, decimal amount, object data)
+    public void OnNewSample(int StreamID, int ChannelType, int SampleNumber, int SampleSize, decimal SampleTime, object vtExtendedData)
     {
         if (m_OnNewSampleDelegate != null)
         {
-            m_OnNewSampleDelegate(first, second, third, fourth, amount, data);
+            m_OnNewSampleDelegate(StreamID, ChannelType, SampleNumber, SampleSize, SampleTime, vtExtendedData);
             return;
         }
 
@@ -42,11 +42,11 @@ public sealed class _IGenericGraphManagerEvents_SinkHelper : _IGenericGraphManag
         return;
     }
 
-    public void OnNewTDSample(int source, uint firstValue, uint secondValue)
+    public void OnNewTDSample(int StreamID, uint StreamTimeHigh, uint StreamTimeLow)
     {
         if (m_OnNewTDSampleDelegate != null)
         {
-            m_OnNewTDSampleDelegate(source, firstValue, secondValue);
+            m_OnNewTDSampleDelegate(StreamID, StreamTimeHigh, StreamTimeLow);
             return;
         }
 
