@@ -22,7 +22,7 @@ internal sealed partial class _IAudioRemoteClientEvents_EventProvider : _IAudioR
             31, 234, 149, 219, 152, 41
         });
         ((IConnectionPointContainer)m_wkConnectionPointContainer.Target).FindConnectionPoint(ref guid, out connectionPoint);
-        m_ConnectionPoint = (IConnectionPoint)connectionPoint;
+        m_ConnectionPoint = connectionPoint;
         m_aEventSinkHelpers = new ArrayList();
     }
 

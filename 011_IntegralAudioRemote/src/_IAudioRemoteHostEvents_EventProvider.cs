@@ -25,7 +25,7 @@ internal sealed partial class _IAudioRemoteHostEvents_EventProvider : _IAudioRem
             23, 57, 159, 157, 151, 164
         });
         ((IConnectionPointContainer)m_wkConnectionPointContainer.Target).FindConnectionPoint(ref guid, out connectionPoint);
-        m_ConnectionPoint = (IConnectionPoint)connectionPoint;
+        m_ConnectionPoint = connectionPoint;
         m_aEventSinkHelpers = new ArrayList();
     }
 

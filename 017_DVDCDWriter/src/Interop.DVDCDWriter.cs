@@ -25,7 +25,7 @@ namespace DVDCDWriter
                 0x1c, 0x21, 0x1f, 0x8b, 0xdc, 0x83, 0xc6, 0x46, 0x89, 0x77,
                 0x62, 0x75, 0x86, 0xed, 0xe3, 0xa8});
                 ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer) m_wkConnectionPointContainer.Target).FindConnectionPoint(ref CLSID_ICDWriterEvents, out pConnectionPoint);
-            m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)pConnectionPoint;
+            m_ConnectionPoint = pConnectionPoint;
             // A fresh list is made on every Init, because the last removal sets it to null.
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
