@@ -65,15 +65,15 @@ namespace Dranetia.UniversalKeyboard.Kbd300a
             }
         }
 
-        private void LogMessage(string startingKbd300)
+        private void LogMessage(string message)
         {
             if (!LoggingEnabled)
             {
                 return;
             }
 
-            EventLog.WriteEntry(eventLogSource, startingKbd300);
-            Console.WriteLine(startingKbd300);
+            EventLog.WriteEntry(eventLogSource, message);
+            Console.WriteLine(message);
         }
 
         private SerialPort SerialPortItm { get; set; }
