@@ -121,7 +121,7 @@ namespace Dranetia.UniversalKeyboard.Kbd5000
                 // release; a stick that stays centred raises nothing more.
                 if (LastJoystickEvent[0] != 0 || LastJoystickEvent[1] != 0)
                 {
-                    Raise(KeyPushEvnt, new EventParams.KeyEventArgs(216));
+                    Raise(KeyPushEvnt, new EventParams.KeyEventArgs(UniversalKey.Stop));
                     EmptyLastJoystickMove();
                 }
             }
@@ -165,8 +165,8 @@ namespace Dranetia.UniversalKeyboard.Kbd5000
                     }
                     else
                     {
-                        Raise(KeyPushEvnt, new EventParams.KeyEventArgs(217)); //zoom away
-                        LastJoystickEvent[2] = 217;
+                        Raise(KeyPushEvnt, new EventParams.KeyEventArgs(UniversalKey.Spacemouse_Zoom_Out)); //zoom away
+                        LastJoystickEvent[2] = UniversalKey.Spacemouse_Zoom_Out;
                     }
                 }
                 else if (zAxis < 0)// help, or focus light or iris zoom - toward
@@ -183,8 +183,8 @@ namespace Dranetia.UniversalKeyboard.Kbd5000
                     }
                     else
                     {
-                        Raise(KeyPushEvnt, new EventParams.KeyEventArgs(218)); //zoom toward
-                        LastJoystickEvent[2] = 218;
+                        Raise(KeyPushEvnt, new EventParams.KeyEventArgs(UniversalKey.Spacemouse_Zoom_In)); //zoom toward
+                        LastJoystickEvent[2] = UniversalKey.Spacemouse_Zoom_In;
                     }
                 }
             }
