@@ -9,8 +9,8 @@ namespace DXSharp
     public class H264Parser : FrameParser
     {
         public static readonly byte[] StartCode = new byte[] { 0, 0, 1 };
-        public static readonly byte NonIDRPicture = 5;
-        public static readonly byte IDRPicture = 1;
+        public static readonly byte IDRPicture = 5;
+        public static readonly byte NonIDRPicture = 1;
 
         public override bool IsKeyFrame(byte[] data)
         {
