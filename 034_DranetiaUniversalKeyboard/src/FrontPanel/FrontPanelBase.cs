@@ -98,9 +98,7 @@ namespace Dranetia.UniversalKeyboard.FrontPanel
 
 			public virtual void Send()
 			{
-				byte[] d = CreateData();
-
-				SetBuffer(d);
+				SetBuffer(CreateData());
 
 				Panel.Write(this);
 			}
