@@ -39,9 +39,9 @@ namespace EquationEditor
                         condition.Parent = and;
                         and.Operands.Add(condition);
                     }
-                    if (((ICondition)and).Operands.Count > 0)
+                    if (and.Operands.Count > 0)
                     {
-                        ((ICondition)and).Parent = root;
+                        and.Parent = root;
                         root.Operands.Add(and);
                     }
                     _equation.RootCondition = root;

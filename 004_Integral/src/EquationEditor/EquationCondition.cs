@@ -18,8 +18,8 @@ namespace EquationEditor
         public EquationCondition(Equation eqn, LogicalCondition condition)
         {
             _equation = eqn;
-            _operator = ((ICondition)condition).Operator as LogicalOperator;
-            foreach (ICondition operand in ((ICondition)condition).Operands)
+            _operator = condition.Operator as LogicalOperator;
+            foreach (ICondition operand in condition.Operands)
             {
                 // PropertyCondition is a LeafCondition too, so it is tested first.
                 PropertyCondition pc = operand as PropertyCondition;

@@ -274,9 +274,9 @@ namespace Integral.UI.Windows.EquationEditorControls
 					m_LogicCondTuple = new EquationEditorLogicalCondition(
 						this.m_OperatorButton,
 						(this.m_OperatorButton.DefaultDropdownMenuItem != null && 
-						 (Equations.LogicalOperator) (Equations.LogicalOperator) 
+						 (Equations.LogicalOperator) 
 						 this.m_OperatorButton.DefaultDropdownMenuItem != null) ? 
-						(Equations.LogicalOperator) (Equations.LogicalOperator) 
+						(Equations.LogicalOperator) 
 						this.m_OperatorButton.DefaultDropdownMenuItem : Equations.LogicalOperator.And
 					);
 				}	catch (InvalidCastException)	{
@@ -318,9 +318,9 @@ namespace Integral.UI.Windows.EquationEditorControls
 					"EquationEditorLogicalConditionFromText: Required argument is null!");
 
 			// Needs at least two leaf operands; extra operands past the second are ignored.
-			if (((Equations.ICondition)logicCond).Operands.Count < 2
-					|| !(((Equations.ICondition)logicCond).Operands[0] is Equations.LeafCondition) 
-					|| !(((Equations.ICondition)logicCond).Operands[1] is Equations.LeafCondition)
+			if (logicCond.Operands.Count < 2
+					|| !(logicCond.Operands[0] is Equations.LeafCondition) 
+					|| !(logicCond.Operands[1] is Equations.LeafCondition)
 					)
 				throw new System.ArgumentException(
 					"EquationEditorLogicalConditionFromText: required argument does not " + 
@@ -328,8 +328,8 @@ namespace Integral.UI.Windows.EquationEditorControls
 
 			// Menu text on each button is set from the operands before the tuple is built, so the
 			// tuple reflects the restored selections.
-			this.m_LeftPredicateButton.MenuFromText = ((Equations.ICondition)logicCond).Operands[0];
-			this.m_RightPredicateButton.MenuFromText = ((Equations.ICondition)logicCond).Operands[1];
+			this.m_LeftPredicateButton.MenuFromText = logicCond.Operands[0];
+			this.m_RightPredicateButton.MenuFromText = logicCond.Operands[1];
 			this.m_OperatorButton.MenuFromText = logicCond;
 		
 			if (this.m_LeftPredicateButton.ButtonForm != eButtonForm.Rectangle)
@@ -340,7 +340,7 @@ namespace Integral.UI.Windows.EquationEditorControls
 	
 			// Takes the parent of the given condition, but only the first call builds the tuple
 			// from these buttons.
-			InitializeLogicalTuple(((Equations.ICondition)logicCond).Parent);
+			InitializeLogicalTuple(logicCond.Parent);
 		}
 
 		/// <summary>

@@ -145,7 +145,7 @@ namespace Integral.UI.Windows.EquationEditorControls
 			addFilterBuddyButton.TextColor = m_TextColor;
 
 			String[] itemsAND = new string [] {"Add Filter (AND)","Also include other items filter (OR)"};
-			addFilterBuddyButton.DropdownMenuItems =(string[])itemsAND;			
+			addFilterBuddyButton.DropdownMenuItems =itemsAND;			
 			addFilterBuddyButton.DefaultDropdownMenuItem = itemsAND[0];
 
 			addFilterBuddyButton.DropdownMenuClosed +=new EventHandler(AddFilterButton_DropdownMenuClosed);
@@ -316,7 +316,7 @@ namespace Integral.UI.Windows.EquationEditorControls
 							// example, XOffset 30 with a 50 label taking over a 100 label gives 30
 							// + 50 - 100 = -20, which is clamped to 0.
 							int offset = ((EquationEditorGenericConditionStrip )Controls[1]).XOffset;
-							offset += ((Control)((EquationEditorGenericConditionStrip )Controls[1]).Controls[0]).Width; 
+							offset += ((EquationEditorGenericConditionStrip )Controls[1]).Controls[0].Width; 
 							offset-= parentStrip.Controls[0].Width;
 							AdjustStripDimentions((EquationEditorGenericConditionStrip )Controls[1], 
 								new Size(parentStrip.Controls[0].Width, parentStrip.Controls[0].Height), 
