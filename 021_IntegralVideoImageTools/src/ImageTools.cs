@@ -66,7 +66,7 @@ namespace Integral.Video.ImageTools
         {
             // FromHbitmap builds a managed copy of the bitmap, so the caller keeps ownership of
             // the handle passed in.
-            using (Bitmap bmpImage = (Bitmap)Image.FromHbitmap(image))
+            using (Bitmap bmpImage = Image.FromHbitmap(image))
             {
             // The bitmap will be scaled to the given width and height
 
@@ -193,7 +193,7 @@ namespace Integral.Video.ImageTools
 
         try
         {
-            using (Bitmap bmpImage = (Bitmap)Bitmap.FromHbitmap(Image))
+            using (Bitmap bmpImage = Bitmap.FromHbitmap(Image))
             {
                 Width = bmpImage.Width;
                 Height = bmpImage.Height;
