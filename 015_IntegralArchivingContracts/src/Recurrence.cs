@@ -130,9 +130,7 @@ namespace Integral.Archiving.Contracts
                 t = new DateTime(Beginning.Ticks + 1);
             }
 
-            // Computed in int arithmetic of short times long, so it is widened before overflow can
-            // occur.
-            long ticksPerMinutesInterval = (long)(MinutesInterval * TimeSpan.TicksPerMinute);
+            long ticksPerMinutesInterval = MinutesInterval * TimeSpan.TicksPerMinute;
             // Ceiling division rounds up to the next boundary: with a 15-minute interval and t 20
             // minutes after Beginning, i is 2 and the result is Beginning plus 30 minutes.
             long i = ((t - Beginning).Ticks + ticksPerMinutesInterval - 1) / ticksPerMinutesInterval;
@@ -182,7 +180,7 @@ namespace Integral.Archiving.Contracts
                 t = new DateTime(Beginning.Ticks + 1);
             }
 
-            long ticksPerHoursInterval = (long)(HoursInterval * TimeSpan.TicksPerHour);
+            long ticksPerHoursInterval = HoursInterval * TimeSpan.TicksPerHour;
             // Same rounding as the minutely case: a 2-hour interval with t 3 hours past Beginning
             // gives i 2, so Beginning plus 4 hours.
             long i = ((t - Beginning).Ticks + ticksPerHoursInterval - 1) / ticksPerHoursInterval;
@@ -232,7 +230,7 @@ namespace Integral.Archiving.Contracts
                 t = new DateTime(Beginning.Ticks + 1);
             }
 
-            long ticksPerDaysInterval = (long)(DaysInterval * TimeSpan.TicksPerDay);
+            long ticksPerDaysInterval = DaysInterval * TimeSpan.TicksPerDay;
             // Days are fixed 24-hour tick spans, so the result keeps Beginning's time of day
             // regardless of calendar changes.
             long i = ((t - Beginning).Ticks + ticksPerDaysInterval - 1) / ticksPerDaysInterval;
