@@ -179,8 +179,7 @@ namespace Equations.Persistence
                 string eqName = reader.GetString(2);
                 string rawRuleDefinition = reader.GetString(3);
 
-                string xmlEquationDefinition = rawRuleDefinition;
-                Equation equation = Translators.XMLTranslator.Instance.Translate(xmlEquationDefinition);
+                Equation equation = Translators.XMLTranslator.Instance.Translate(rawRuleDefinition);
                 // The row's name replaces whatever name the translator gave the equation.
                 equation.Name = eqName;
                 list.Add(equation);

@@ -370,9 +370,7 @@ namespace Equations.Translators
 		}
 		public ArrayList InfixStack(string equationLine)
 		{
-			ArrayList inputStack = Tokenize(equationLine);
-		
-			return inputStack;
+			return Tokenize(equationLine);
 		}
 		public ArrayList PrefixStack(string equationLine)
 		{
