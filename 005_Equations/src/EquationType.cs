@@ -44,8 +44,7 @@ namespace Equations
 
         public override string ToString()
         {
-            string s = string.Format("EquationType [{0}]: {1}", _id.ToString(), _name);
-            return s;
+            return string.Format("EquationType [{0}]: {1}", _id.ToString(), _name);
         }
     }
 }
