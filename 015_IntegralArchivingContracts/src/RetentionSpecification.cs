@@ -123,8 +123,7 @@ namespace Integral.Archiving.Contracts
         public object Clone()
         {
             // A shallow copy suffices because both fields are value types.
-            RetentionSpecification clone = (RetentionSpecification)MemberwiseClone();
-            return clone;
+            return MemberwiseClone();
         }
 
         #endregion

@@ -2324,8 +2324,7 @@ namespace Integral.Archiving.Storage
 
 			cmd.CommandText = "SELECT @@IDENTITY";
 			cmd.Parameters.Clear();
-			int streamId = (int)cmd.ExecuteScalar();
-			return streamId;
+			return (int)cmd.ExecuteScalar();
 		}
 
 		/// <summary>
