@@ -1151,7 +1151,7 @@ namespace Integral.UI.Windows.EquationEditorControls
 		{
 			get
 			{
-				return this as System.Windows.Forms.Control;
+				return this;
 			}
 		}
 
