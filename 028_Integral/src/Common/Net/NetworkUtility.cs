@@ -86,18 +86,18 @@ namespace Integral.Common.Net
 			{
 				byte[] ipAdressBytes = ip.GetAddressBytes();
                 byte[] subnetMaskBytes = System.Linq.Enumerable.ToArray(BitConverter.GetBytes(mask).Reverse());
-				byte[] broadcastAddress = new byte[ipAdressBytes.Length];
 				byte[] networkAddress = new byte[ipAdressBytes.Length];
+				byte[] broadcastAddress = new byte[ipAdressBytes.Length];
 
 				for (int i = 0; i < ipAdressBytes.Length; i++)
 				{
-					broadcastAddress[i] = (byte)(ipAdressBytes[i] & (subnetMaskBytes[i]));
-					networkAddress[i] = (byte)(ipAdressBytes[i] | ~(subnetMaskBytes[i]));
+					networkAddress[i] = (byte)(ipAdressBytes[i] & (subnetMaskBytes[i]));
+					broadcastAddress[i] = (byte)(ipAdressBytes[i] | ~(subnetMaskBytes[i]));
 				}
 
 				// Using the IPAddress class
-				ipRange.StartingIPAddress = new IPAddress(broadcastAddress);
-				ipRange.EndingIPAddress = new IPAddress(networkAddress);
+				ipRange.StartingIPAddress = new IPAddress(networkAddress);
+				ipRange.EndingIPAddress = new IPAddress(broadcastAddress);
 			}
 
 			return ipRange;
