@@ -203,11 +203,11 @@ namespace Integral.Common.Net
 			{
 				SqlDataSourceEnumerator instance = SqlDataSourceEnumerator.Instance;
 				DataTable table = instance.GetDataSources();
-				foreach (DataRow dable in table.Rows)
+				foreach (DataRow row in table.Rows)
 				{
-					if (dable[1].ToString().Trim() == INSTANCE_NAME)
+					if (row[1].ToString().Trim() == INSTANCE_NAME)
 					{
-						NetworkSystem networkSystem = new NetworkSystem { ServerName = dable[0].ToString(), InstanceName = dable[1].ToString() };
+						NetworkSystem networkSystem = new NetworkSystem { ServerName = row[0].ToString(), InstanceName = row[1].ToString() };
 
 						try
 						{

@@ -70,9 +70,9 @@ namespace Integral.Common.Password
 
         public static string EncryptAndEncodePassword(string password, byte[] key, byte[] iv)
         {
-            byte[] eUsername = EncryptPassword(password, key, iv);
-            if (eUsername != null)
-                return Convert.ToBase64String(eUsername);
+            byte[] encryptedPassword = EncryptPassword(password, key, iv);
+            if (encryptedPassword != null)
+                return Convert.ToBase64String(encryptedPassword);
             return null;
         }
 
