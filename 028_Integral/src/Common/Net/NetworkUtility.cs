@@ -531,7 +531,7 @@ namespace Integral.Common.Net
                 SrcIP = 0;
                 MacAddr[0] = 0xFF;
                 MacAddr[1] = 0xFF;
-                MacAddrLEN = (uint)6;
+                MacAddrLEN = 6;
 
                 error_code = SendARP(DestIP, SrcIP, ref MacAddr[0], ref MacAddrLEN);
 

@@ -220,7 +220,7 @@ namespace Integral.Common.HealthMonitor
                         {
                             if (reader.Read())
                             {
-                                date = (DateTime)reader.GetDateTime(0);
+                                date = reader.GetDateTime(0);
                             }
                         }
                     }

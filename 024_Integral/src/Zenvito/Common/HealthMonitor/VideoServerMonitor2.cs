@@ -691,7 +691,7 @@ namespace Integral.Common.HealthMonitor
                         {
                             videoServerCameraState[cameraIndex].Status = 
                                 cameraEnabled[cameraNumber] ? CameraStatus.Recording : CameraStatus.Disabled;
-                            string cameraStatus = Enum.GetName(typeof(CameraStatus), (CameraStatus)videoServerCameraState[cameraIndex].Status);
+                            string cameraStatus = Enum.GetName(typeof(CameraStatus), videoServerCameraState[cameraIndex].Status);
                             WriteTrace("+++ Updated Analog camera {0} status: {1}", videoServerCameraState[cameraIndex].Name, cameraStatus);
                         }
                         else
@@ -709,8 +709,8 @@ namespace Integral.Common.HealthMonitor
                                 if ((state = activeCameraTable[cameraIndex].CameraInformation.Status) != CameraStatus.Unknown)
                                 {
                                     fStaleCameraStatePresent = true;
-                                    videoServerCameraState[cameraIndex].Status = (CameraStatus) state;
-                                    string cameraStatus = Enum.GetName(typeof(CameraStatus), (CameraStatus)videoServerCameraState[cameraIndex].Status);
+                                    videoServerCameraState[cameraIndex].Status = state;
+                                    string cameraStatus = Enum.GetName(typeof(CameraStatus), videoServerCameraState[cameraIndex].Status);
                                     WriteTrace("*** Stale IP camera {0} status: {1}", videoServerCameraState[cameraIndex].Name, cameraStatus);
                                 }
                             }
@@ -759,21 +759,21 @@ namespace Integral.Common.HealthMonitor
                                     {
                                         // Camera is connected and working
                                         videoServerCameraState[cameraIndex].Status = CameraStatus.Recording;
-                                        string cameraStatus = Enum.GetName(typeof(CameraStatus), (CameraStatus)videoServerCameraState[cameraIndex].Status);
+                                        string cameraStatus = Enum.GetName(typeof(CameraStatus), videoServerCameraState[cameraIndex].Status);
                                         WriteTrace("+++ Updated IP camera {0} status: {1}", videoServerCameraState[cameraIndex].Name, cameraStatus);
                                     }
                                     else if (error == 5)
                                     {
                                         // Camera is not connected
                                         videoServerCameraState[cameraIndex].Status = CameraStatus.NoSignal;
-                                        string cameraStatus = Enum.GetName(typeof(CameraStatus), (CameraStatus)videoServerCameraState[cameraIndex].Status);
+                                        string cameraStatus = Enum.GetName(typeof(CameraStatus), videoServerCameraState[cameraIndex].Status);
                                         WriteTrace("*** Lost IP camera {0} status: {1}", videoServerCameraState[cameraIndex].Name, cameraStatus);
                                     }
                                     else
                                     {
                                         // Something unexpected happened
                                         videoServerCameraState[cameraIndex].Status = CameraStatus.Unknown;
-                                        string cameraStatus = Enum.GetName(typeof(CameraStatus), (CameraStatus)videoServerCameraState[cameraIndex].Status);
+                                        string cameraStatus = Enum.GetName(typeof(CameraStatus), videoServerCameraState[cameraIndex].Status);
                                         WriteTrace("*** Error IP camera {0} status: {1} RV_GetLiveFrameEx Error: {2}", videoServerCameraState[cameraIndex].Name, cameraStatus, error);
                                     }
                                 }
