@@ -215,9 +215,6 @@ namespace ObraNia.Context
 
 			Thread.CurrentThread.CurrentUICulture = Culture;
 
-			IContextNode oldItem = item;
-			ContextNodeCollection items = Items;
-
 			List<IContextNode> removedNodes = new List<IContextNode>();
 			lock( _providers )
 			{
@@ -252,7 +249,7 @@ namespace ObraNia.Context
 
 			try
 			{
-				OnContextNodeChanged( oldItem );
+				OnContextNodeChanged( item );
 				// The nodes are cleared only after the event, so handlers can still read their
 				// data.
 				DestroyItems( removedNodes );

@@ -45,16 +45,14 @@ namespace Integral.RViewPasswordHelpers
 
             clsPassword pPass = new clsPassword();
             pPass.Init(pszKey);
-            bool temp = pPass.EncodePassword(pszPassword, out Cipher);
-            return temp;
+            return pPass.EncodePassword(pszPassword, out Cipher);
         }
      
         static public bool DecodePassword(String pszKey, Byte[] Cipher, out String pszPassword)
         {
             clsPassword pPass = new clsPassword();
             pPass.Init(pszKey);
-            bool temp = pPass.DecodePassword(Cipher, out pszPassword);
-            return temp;
+            return pPass.DecodePassword(Cipher, out pszPassword);
         }
      
         private bool EncodePassword(String pszPassword, out Byte[] Cipher)
