@@ -37,7 +37,7 @@ namespace Integral.Common.HealthMonitor
             }
             catch (Exception e)
             {
-                HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                     "Error retrieving ODBC DSN in LocalMachine: " + e.Message);
             }
 
@@ -56,7 +56,7 @@ namespace Integral.Common.HealthMonitor
             }
             catch (Exception e)
             {
-                HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                     "Error retrieving ODBC DSN in CurrentUser: " + e.Message);
             }
             }
@@ -111,7 +111,7 @@ namespace Integral.Common.HealthMonitor
                 }
                 catch (Exception e)
                 {
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                         "Error retrieving computer ID: " + e.Message);
                 }
             }
@@ -151,7 +151,7 @@ namespace Integral.Common.HealthMonitor
                 }
                 catch (Exception e)
                 {
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                         "Error retrieving camera active status: " + e.Message);
                 }
             }
@@ -191,7 +191,7 @@ namespace Integral.Common.HealthMonitor
                 }
                 catch (Exception e)
                 {
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                         "Error retrieving IP camera info: " + e.Message);
                 }
             }
@@ -231,7 +231,7 @@ namespace Integral.Common.HealthMonitor
                 }
                 catch (Exception e)
                 {
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                         "Error retrieving oldest video date and time: " + e.Message);
                 }
             }
@@ -264,7 +264,7 @@ namespace Integral.Common.HealthMonitor
                 }
                 catch (Exception e)
                 {
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                         "Error retrieving software version: " + e.Message);
                 }
             }
@@ -308,7 +308,7 @@ namespace Integral.Common.HealthMonitor
                 }
                 catch (Exception e)
                 {
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                         "Error retrieving DigitalSENTRY error messages: " + e.Message);
                 }
             }

@@ -42,7 +42,7 @@ namespace Integral.Common.HealthMonitor
             string eventIds = RegistryHelpers.GetDSRegistryKey("WatchedEventIDs");
             if (eventLogNames == null || eventIds == null)
             {
-                HealthMonitorLogger.Write(MessageSeverity.Warning, 6012,
+                HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DSWatchedEventListNull,
                     "Either WatchedEventLogs or WatchedEventIDs is null for DigitalSENTRY.");
                 return;
             }
@@ -61,7 +61,7 @@ namespace Integral.Common.HealthMonitor
                 }
                 catch (Exception e)
                 {
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6013,
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.ParsingDSEventIDException,
                         "Error parsing DS event ID string: " + e.Message);
                     continue;
                 }

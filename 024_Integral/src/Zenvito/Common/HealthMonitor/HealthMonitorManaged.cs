@@ -76,7 +76,7 @@ namespace Integral.Common.HealthMonitor
             }
             #endregion
 
-            HealthMonitorLogger.Write(MessageSeverity.InformationHigh, 6004, "HealthMonitor has started.");
+            HealthMonitorLogger.Write(MessageSeverity.InformationHigh, (int)ErrorID.HealthMonitorStartingUp, "HealthMonitor has started.");
         }
 
         #endregion
@@ -221,7 +221,7 @@ namespace Integral.Common.HealthMonitor
             }
             catch (Exception e)
             {
-                HealthMonitorLogger.Write(MessageSeverity.Warning, 6001, 
+                HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.CPUTemperatureException, 
                     "Error retrieving CPU Temperature: " + e.Message);
             }
             
@@ -238,7 +238,7 @@ namespace Integral.Common.HealthMonitor
             }
             catch (Exception e)
             {
-                HealthMonitorLogger.Write(MessageSeverity.Warning, 6002,
+                HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.MBTemperatureException,
                     "Error retrieving Motherboard Temperature: " + e.Message);
             }
             
@@ -347,7 +347,7 @@ namespace Integral.Common.HealthMonitor
             }
             catch (Exception e)
             {
-                HealthMonitorLogger.Write(MessageSeverity.Warning, 6006,
+                HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.MBSerialNumberException,
                     "Error retrieving Motherboard Serial Number: " + e.Message);
             }
             return Msn;

@@ -218,7 +218,7 @@ namespace Integral.Common.HealthMonitor
                 catch (Exception exception)
                 {
                     WriteTrace(exception.ToString());
-                    HealthMonitorLogger.Write(MessageSeverity.Error, 6015, "Error retrieving software version from database: " + exception.Message);
+                    HealthMonitorLogger.Write(MessageSeverity.Error, (int)ErrorID.VideoServerMonitorException, "Error retrieving software version from database: " + exception.Message);
                 }
             }
 
@@ -284,7 +284,7 @@ namespace Integral.Common.HealthMonitor
                 // Any exception, including one from an AlarmEvent or VideoServerCameraListChanged
                 // handler, ends this thread. Nothing restarts it but another Start.
                 WriteTrace(exception.ToString());
-                HealthMonitorLogger.Write(MessageSeverity.Error, 6015, "Error in check video server task: " + exception.Message);
+                HealthMonitorLogger.Write(MessageSeverity.Error, (int)ErrorID.VideoServerMonitorException, "Error in check video server task: " + exception.Message);
             }
             finally
             {
@@ -437,7 +437,7 @@ namespace Integral.Common.HealthMonitor
                     hPollConnection = 0;
 
                     WriteTrace("Lost connection to local VAU, port " + VAUListenPort);
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6017, "Lost connection to local VAU, port " + VAUListenPort);
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.HMRVConnectionProblem, "Lost connection to local VAU, port " + VAUListenPort);
                 }
             }
 
@@ -499,7 +499,7 @@ namespace Integral.Common.HealthMonitor
                         state.AlarmConnectionHandle = 0;
 
                         WriteTrace("Error (" + lastError + ") setting alarm connection to local VAU port " + VAUListenPort);
-                        HealthMonitorLogger.Write(MessageSeverity.Warning, 6017, "Error (" + lastError + ") setting alarm connection to local VAU port " + VAUListenPort);
+                        HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.HMRVConnectionProblem, "Error (" + lastError + ") setting alarm connection to local VAU port " + VAUListenPort);
                     }
                     else
                     {
@@ -541,7 +541,7 @@ namespace Integral.Common.HealthMonitor
                         state.AlarmConnectionHandle = 0;
 
                         WriteTrace("Lost alarm connection to local VAU port " + VAUListenPort);
-                        HealthMonitorLogger.Write(MessageSeverity.Warning, 6017, "Lost alarm connection to local VAU port " + VAUListenPort);
+                        HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.HMRVConnectionProblem, "Lost alarm connection to local VAU port " + VAUListenPort);
                     }
                 }
                 else
@@ -551,7 +551,7 @@ namespace Integral.Common.HealthMonitor
                     state.AlarmConnectionHandle = 0;
 
                     WriteTrace("Lost alarm connection to local VAU port " + VAUListenPort);
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6017, "Lost alarm connection to local VAU port " + VAUListenPort);
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.HMRVConnectionProblem, "Lost alarm connection to local VAU port " + VAUListenPort);
                 }
             }
         }
