@@ -674,7 +674,7 @@ namespace Integral.Common.HealthMonitor
             // Discovery loop to determine status.
             //
 
-            if ((serverCaps & 0x40000000u) != 0x40000000u)
+            if ((serverCaps & RemoteViewHelper.ServerCapsExCameraStatus) != RemoteViewHelper.ServerCapsExCameraStatus)
             {
                 // Runs only while serverCaps lacks bit 0x40000000; otherwise the server's own
                 // status stands. Only camera numbers 1 to cameraEnabled.Count are refined, and
@@ -735,15 +735,15 @@ namespace Integral.Common.HealthMonitor
                                 // probed camera on each poll.
                                 byte[] audioData = new byte[262144];
 
-                                if ((serverCaps & 0x10000000u) == 0x10000000u)
+                                if ((serverCaps & RemoteViewHelper.ServerCapsExFrameRequest) == RemoteViewHelper.ServerCapsExFrameRequest)
                                 {
                                     WriteTrace("IP Camera " + videoServerCameraState[cameraIndex].IPAddress + " status pending, grabbing frame.");
 
                                     RemoteViewHelper.RV_FRAMEREQUEST frameRequest = new RemoteViewHelper.RV_FRAMEREQUEST()
                                     {
                                         dwSize = (uint) Marshal.SizeOf(typeof(RemoteViewHelper.RV_FRAMEREQUEST)),
-                                        dwFrameType = 6u,
-                                        dwFrameFlags = 1u
+                                        dwFrameType = RemoteViewHelper.FrameTypeUnknown,
+                                        dwFrameFlags = RemoteViewHelper.FrameRequestAll
                                     };
 
                                     // The frame call takes the zero-based number, not cameraIndex.
@@ -755,14 +755,14 @@ namespace Integral.Common.HealthMonitor
                                         ref frameInfo, 
                                         audioData, 
                                         ref frameRequest);
-                                    if (error >= 9)
+                                    if (error >= RemoteViewHelper.RetMaxError)
                                     {
                                         // Camera is connected and working
                                         videoServerCameraState[cameraIndex].Status = CameraStatus.Recording;
                                         string cameraStatus = Enum.GetName(typeof(CameraStatus), videoServerCameraState[cameraIndex].Status);
                                         WriteTrace("+++ Updated IP camera {0} status: {1}", videoServerCameraState[cameraIndex].Name, cameraStatus);
                                     }
-                                    else if (error == 5)
+                                    else if (error == RemoteViewHelper.RetLiveFrameNoVideo)
                                     {
                                         // Camera is not connected
                                         videoServerCameraState[cameraIndex].Status = CameraStatus.NoSignal;
@@ -785,7 +785,7 @@ namespace Integral.Common.HealthMonitor
                                     // On this path a return of 9 or more still needs a nonzero
                                     // frame type to count as Recording. A return of 5 is not
                                     // singled out and ends as Unknown.
-                                    if (error >= 9)
+                                    if (error >= RemoteViewHelper.RetMaxError)
                                     {
                                         if (frameInfo.dwFrameType == 0u)
                                         {
