@@ -65,14 +65,14 @@ namespace DSHardDrive
                 {
                     foreach (var mo in searcher.Get())
                     {
-                        string vendor_specific, deviceId, serial_txt, sn_convert;
+                        string status, deviceId, serial_txt, sn_convert;
 
-                        vendor_specific = mo["Status"] as string;
+                        status = mo["Status"] as string;
                         // A drive that reports OK but has no partition count is marked DEGRADED
                         // instead.
-                        if (string.Compare(vendor_specific, "OK", true) == 0 && String.IsNullOrEmpty(Convert.ToString(mo["Partitions"])))
+                        if (string.Compare(status, "OK", true) == 0 && String.IsNullOrEmpty(Convert.ToString(mo["Partitions"])))
                         {
-                            vendor_specific = "DEGRADED";
+                            status = "DEGRADED";
                         }
                         deviceId = mo["PNPDeviceID"] as string;
 
@@ -109,7 +109,7 @@ namespace DSHardDrive
                             DriveName = deviceId,
                             DriveSerialNumber = sn_convert,
                             DriveFound = true,
-                            DriveStatus = vendor_specific,
+                            DriveStatus = status,
                             DriveIndex = Convert.ToInt32(mo["Index"]),
                             DriveCapacity = Convert.ToInt64(mo["Size"]),
                             SmartAttributes = smartSearcher.GetAttributes(deviceId)

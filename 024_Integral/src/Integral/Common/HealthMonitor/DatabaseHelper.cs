@@ -241,7 +241,7 @@ namespace Integral.Common.HealthMonitor
 
         public static string GetSoftwareVersion()
         {
-            string ss = string.Empty;
+            string version = string.Empty;
 
             lock (db)
             {
@@ -257,7 +257,7 @@ namespace Integral.Common.HealthMonitor
                         {
                             if (reader.Read())
                             {
-                                ss = reader.GetString(1);
+                                version = reader.GetString(1);
                             }
                         }
                     }
@@ -269,7 +269,7 @@ namespace Integral.Common.HealthMonitor
                 }
             }
 
-            return ss;
+            return version;
         }
 
         public static List<ErrorMessage> GetUnacknowledgedErrorMessages(int ErrorCode)

@@ -72,7 +72,7 @@ namespace Integral.Common.HealthMonitor
 
         public String GetSerialNumber(int PhysicalDriveNumber)
         {
-            String ss = "Unknown";
+            String serialNumber = "Unknown";
 
             try
             {
@@ -81,7 +81,7 @@ namespace Integral.Common.HealthMonitor
                     List<DSHardDrive.DSHardDriveInfo> lstDrives = hardDrives.hardDriveInfo.ToList<DSHardDrive.DSHardDriveInfo>();
                     if (PhysicalDriveNumber < lstDrives.Count())
                     {
-                        ss = lstDrives[PhysicalDriveNumber].DriveSerialNumber;
+                        serialNumber = lstDrives[PhysicalDriveNumber].DriveSerialNumber;
                     }
                 }
             }
@@ -89,7 +89,7 @@ namespace Integral.Common.HealthMonitor
             {
             }
 
-            return ss;
+            return serialNumber;
         }
 
         public int GetTemperature(int PhysicalDriveNumber)
@@ -144,7 +144,7 @@ namespace Integral.Common.HealthMonitor
 
         public string GetAttributeName(int PhysicalDriveNumber, int AttributeIndex)
         {
-            String ss = "";
+            String name = "";
 
             try
             {
@@ -156,7 +156,7 @@ namespace Integral.Common.HealthMonitor
                         List<DSSmartDrive.SmartAttributeEx> lstAttr = lstDrives[PhysicalDriveNumber].SmartAttributes.ToList<DSSmartDrive.SmartAttributeEx>();
                         if (AttributeIndex < lstAttr.Count())
                         {
-                            ss = lstAttr[AttributeIndex].smartAttr.AttributeType.ToString();
+                            name = lstAttr[AttributeIndex].smartAttr.AttributeType.ToString();
                         }
                     }
                 }
@@ -165,7 +165,7 @@ namespace Integral.Common.HealthMonitor
             {
             }
 
-            return ss;
+            return name;
         }
 
         public void GetAttributeValue(int PhysicalDriveNumber, int AttributeIndex, out int Value, out int Threshold, out bool Prefail)
