@@ -332,7 +332,7 @@ namespace ObraNia.Context
 				IContextNode node = pItems[ l ] ;
 				// Root nodes are matched with Equals; child nodes are matched when parent path
 				// plus the new node's path equals the old path.
-				int index = pNewChildNodes.FindIndex( existingNode => { return ( node.Parent == null ? Equals( node, existingNode ) : String.Equals( node.Parent.Path + existingNode.Path, node.Path ) ) ; } ) ;
+				int index = pNewChildNodes.FindIndex( newNode => { return ( node.Parent == null ? Equals( node, newNode ) : String.Equals( node.Parent.Path + newNode.Path, node.Path ) ) ; } ) ;
 				if( index < 0 )
 				{ // Obsolete
 					RemoveSubTree( node.Items, removedNodes, token ) ;
