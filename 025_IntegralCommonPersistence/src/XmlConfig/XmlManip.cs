@@ -365,15 +365,15 @@ namespace Integral.Common.Persistence.XmlConfig
                 return;
             }
 
-            foreach (XmlNode systemNode in newNode.ChildNodes)
+            foreach (XmlNode child in newNode.ChildNodes)
             {
                 // A new child is skipped only when the comparer matches it to an existing original
                 // child; text and whitespace nodes are compared too.
-                bool nodeInList = comparer != null && NodeInList(systemNode, originalNode.ChildNodes, comparer);
+                bool nodeInList = comparer != null && NodeInList(child, originalNode.ChildNodes, comparer);
 
                 if (!nodeInList)
                 {
-                    XmlNode nodeToAdd = originalDoc.ImportNode(systemNode, true);
+                    XmlNode nodeToAdd = originalDoc.ImportNode(child, true);
                     originalNode.AppendChild(nodeToAdd);
                 }
             }
