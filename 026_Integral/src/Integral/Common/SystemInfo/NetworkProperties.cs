@@ -427,7 +427,7 @@ namespace Integral.Common.SystemInfo
 		private bool IsMACAddressSpoofed(NetworkAdapter adapter)
 		{
 			RegistryKey rKey = null;
-			RegistryKey diskInfo = null;
+			RegistryKey registryKey = null;
 			string Key = "";
 			string result = null;
 			adapter.MacAddressSpoofed = false;
@@ -442,21 +442,21 @@ namespace Integral.Common.SystemInfo
 					char[] slice = {'\\'};
 					string[] subkey = @"System\CurrentControlSet\Control\Network".Split(slice);
 
-					diskInfo = Registry.LocalMachine;
+					registryKey = Registry.LocalMachine;
 					foreach (string name in subkey) 
 					{
-						if (diskInfo != null)
+						if (registryKey != null)
 						{
-							diskInfo = diskInfo.OpenSubKey(name);
+							registryKey = registryKey.OpenSubKey(name);
 						}
 					}
 					
-					if (diskInfo == null) return false;
+					if (registryKey == null) return false;
 		    
-					string[] subKeyNames = diskInfo.GetSubKeyNames();
+					string[] subKeyNames = registryKey.GetSubKeyNames();
 					foreach (string sKey in subKeyNames) 
 					{
-						rKey = diskInfo.OpenSubKey(sKey);
+						rKey = registryKey.OpenSubKey(sKey);
 						if (rKey != null)
 						{
 							string[] Keys = rKey.GetSubKeyNames();
@@ -482,23 +482,23 @@ namespace Integral.Common.SystemInfo
 				char[] slice1 = {'\\'};
 				string[] subkey1 = (@"System\CurrentControlSet\Control\Class").Split(slice1);
 
-				diskInfo = Registry.LocalMachine;
+				registryKey = Registry.LocalMachine;
 				foreach (string name in subkey1) 
 				{
-					if (diskInfo != null) 
+					if (registryKey != null) 
 					{ 
-						diskInfo = diskInfo.OpenSubKey(name);
+						registryKey = registryKey.OpenSubKey(name);
 					}
 				}
-				diskInfo = diskInfo.OpenSubKey(Key);
+				registryKey = registryKey.OpenSubKey(Key);
 		    
 				// Four digits with leading zeros. For example, Index 7 gives "0007" and Index 12
 				// gives "0012".
 				String query = adapter.Index.ToString("0000");
-				diskInfo = diskInfo.OpenSubKey(query);
+				registryKey = registryKey.OpenSubKey(query);
 		    
 				// If we found the correct network interface then retrieve the spoofed address
-				result = (string) diskInfo.GetValue("NetworkAddress");
+				result = (string) registryKey.GetValue("NetworkAddress");
 			}
 			catch 
 			{

@@ -40,21 +40,21 @@ namespace Integral.Common.SystemInfo
 		/// </summary>
 		public ServiceController[] GetServiceWithFilter( string serviceNameFilter )
 		{
-			ServiceController[] serials;
+			ServiceController[] services;
 
-			serials = GetServices();
-			if ( serials.Length > 0 )
-			   return( ApplyServiceNameFilter( serials, serviceNameFilter ) );
+			services = GetServices();
+			if ( services.Length > 0 )
+			   return( ApplyServiceNameFilter( services, serviceNameFilter ) );
 			return( null );
 		}
 
 		public ServiceController[] GetServiceWithFilter( string remoteComputer, string serviceNameFilter )
 		{
-			ServiceController[] serials;
+			ServiceController[] services;
 
-			serials = GetServices( remoteComputer );
-			if ( ( serials != null ) && ( serials.Length > 0 ) )
-			   return( ApplyServiceNameFilter( serials, serviceNameFilter ) );
+			services = GetServices( remoteComputer );
+			if ( ( services != null ) && ( services.Length > 0 ) )
+			   return( ApplyServiceNameFilter( services, serviceNameFilter ) );
 			return( null );
 		}
 
@@ -64,26 +64,26 @@ namespace Integral.Common.SystemInfo
 		/// </summary>
 		private ServiceController[] ApplyServiceNameFilter( ServiceController[] serviceArray, string filterName )
 		{
-			ArrayList			serials;
+			ArrayList			matches;
 			ServiceController	theService;
 			ServiceController[]	ScArray;
 			int				   i;
 
-			serials = new ArrayList();
+			matches = new ArrayList();
 			foreach( ServiceController service in serviceArray )
 			{
 				theService = service;
 				// Example: filter "sql" matches display name "SQL Server Agent", since both sides
 				// are lowercased before IndexOf.
 				if ( theService.DisplayName.ToLower().IndexOf( filterName.ToLower() ) >= 0 )
-					serials.Add( theService );
+					matches.Add( theService );
 			}
-			if ( serials.Count > 0 )
+			if ( matches.Count > 0 )
 			{
-				ScArray = new ServiceController[ serials.Count ];
-				for ( i = 0; i < serials.Count; i++ )
+				ScArray = new ServiceController[ matches.Count ];
+				for ( i = 0; i < matches.Count; i++ )
 				{
-				   ScArray[i] = ( ServiceController ) serials[i];
+				   ScArray[i] = ( ServiceController ) matches[i];
 				}
             return ( ScArray );
          }
