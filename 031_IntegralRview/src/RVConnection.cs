@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using Integral.Common;
-using Diagostics = System.Diagnostics.Debug;
 using Marshal = System.Runtime.InteropServices.Marshal;
 using GC = System.GC;
 
