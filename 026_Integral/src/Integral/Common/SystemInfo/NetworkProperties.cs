@@ -93,26 +93,26 @@ namespace Integral.Common.SystemInfo
 
                         // Permitted ports and protocols are copied as strings, in WMI order.
                         adapter.ipfs.TCPports = new System.Collections.ArrayList();
-                        string[] arrTCP = (string[])obj["IPSecPermitTCPPorts"] ?? new string[0];
-                        for (int i = 0; i < arrTCP.Length; i++)
+                        string[] permitted = (string[])obj["IPSecPermitTCPPorts"] ?? new string[0];
+                        for (int i = 0; i < permitted.Length; i++)
                         {
-                            string port = arrTCP[i];
+                            string port = permitted[i];
                             adapter.ipfs.TCPports.Add(port);
                         }
                         
                         adapter.ipfs.UDPports = new System.Collections.ArrayList();
-                        arrTCP = (string[])obj["IPSecPermitUDPPorts"] ?? new string[0];
-                        for (int i = 0; i < arrTCP.Length; i++)
+                        permitted = (string[])obj["IPSecPermitUDPPorts"] ?? new string[0];
+                        for (int i = 0; i < permitted.Length; i++)
                         {
-                            string port = arrTCP[i];
+                            string port = permitted[i];
                             adapter.ipfs.UDPports.Add(port);
                         }
 
                         adapter.ipfs.OtherProtocols = new System.Collections.ArrayList();
-                        arrTCP = (string[])obj["IPSecPermitIPProtocols"] ?? new string[0];
-                        for (int i = 0; i < arrTCP.Length; i++)
+                        permitted = (string[])obj["IPSecPermitIPProtocols"] ?? new string[0];
+                        for (int i = 0; i < permitted.Length; i++)
                         {
-                            string port = arrTCP[i];
+                            string port = permitted[i];
                             adapter.ipfs.OtherProtocols.Add(port);
                         }
                         adapterList.Add(adapter);
@@ -173,10 +173,10 @@ namespace Integral.Common.SystemInfo
                     if (obj["IPSecPermitTCPPorts"] != null)
                     {
                         adapter.ipfs.TCPports = new System.Collections.ArrayList();
-                        string[] arrTCP = (string[])obj["IPSecPermitTCPPorts"];
-                        for (int i = 0; i < arrTCP.Length; i++)
+                        string[] permitted = (string[])obj["IPSecPermitTCPPorts"];
+                        for (int i = 0; i < permitted.Length; i++)
                         {
-                            string port = arrTCP[i];
+                            string port = permitted[i];
                             adapter.ipfs.TCPports.Add(port);
                         }
                     }
@@ -184,10 +184,10 @@ namespace Integral.Common.SystemInfo
                     if (obj["IPSecPermitUDPPorts"] != null)
                     {
                         adapter.ipfs.UDPports = new System.Collections.ArrayList();
-                        string[] arrTCP = (string[])obj["IPSecPermitUDPPorts"];
-                        for (int i = 0; i < arrTCP.Length; i++)
+                        string[] permitted = (string[])obj["IPSecPermitUDPPorts"];
+                        for (int i = 0; i < permitted.Length; i++)
                         {
-                            string port = arrTCP[i];
+                            string port = permitted[i];
                             adapter.ipfs.UDPports.Add(port);
                         }
                     }
@@ -195,10 +195,10 @@ namespace Integral.Common.SystemInfo
                     if (obj["IPSecPermitIPProtocols"] != null)
                     {
                         adapter.ipfs.OtherProtocols = new System.Collections.ArrayList();
-                        string[] arrTCP = (string[])obj["IPSecPermitIPProtocols"];
-                        for (int i = 0; i < arrTCP.Length; i++)
+                        string[] permitted = (string[])obj["IPSecPermitIPProtocols"];
+                        for (int i = 0; i < permitted.Length; i++)
                         {
-                            string port = arrTCP[i];
+                            string port = permitted[i];
                             adapter.ipfs.OtherProtocols.Add(port);
                         }
                     }
