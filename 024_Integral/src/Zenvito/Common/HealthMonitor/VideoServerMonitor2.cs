@@ -733,7 +733,7 @@ namespace Integral.Common.HealthMonitor
                                 RemoteViewHelper.FRAMEINFO frameInfo = new RemoteViewHelper.FRAMEINFO();
                                 // 262144 bytes (256 KiB) to receive the frame, allocated for each
                                 // probed camera on each poll.
-                                byte[] audioData = new byte[262144];
+                                byte[] frameData = new byte[262144];
 
                                 if ((serverCaps & RemoteViewHelper.ServerCapsExFrameRequest) == RemoteViewHelper.ServerCapsExFrameRequest)
                                 {
@@ -753,7 +753,7 @@ namespace Integral.Common.HealthMonitor
                                         0u, 
                                         ref actualTime, 
                                         ref frameInfo, 
-                                        audioData, 
+                                        frameData, 
                                         ref frameRequest);
                                     if (error >= RemoteViewHelper.RetMaxError)
                                     {
@@ -781,7 +781,7 @@ namespace Integral.Common.HealthMonitor
                                 {
                                     WriteTrace("IP Camera " + videoServerCameraState[cameraIndex].IPAddress + " status pending, frame grab unsupported.");
 
-                                    int error = RemoteViewHelper.RV_GetLiveFrame(hPollConnection, (uint) cameraNumber, 0u, ref actualTime, ref frameInfo, audioData);
+                                    int error = RemoteViewHelper.RV_GetLiveFrame(hPollConnection, (uint) cameraNumber, 0u, ref actualTime, ref frameInfo, frameData);
                                     // On this path a return of 9 or more still needs a nonzero
                                     // frame type to count as Recording. A return of 5 is not
                                     // singled out and ends as Unknown.
