@@ -117,7 +117,7 @@ namespace ObraNia.Sources.UI
         {
             width = _mask.Columns;
             height = _mask.Rows;
-            maskData = _mask.ToArray().Cast<int>().Select(cell => (byte)(cell != 0 ? 1 : 0)).ToArray();
+            maskData = _mask.ToArray().Select(cell => (byte)(cell != 0 ? 1 : 0)).ToArray();
             return maskData.Length > 0;
         }
 

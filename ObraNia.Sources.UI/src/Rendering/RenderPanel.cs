@@ -218,7 +218,7 @@ namespace ObraNia.Sources.UI
         {
             if (_backgroundRenders.Count > 0)
                 return;
-            EventArgs args = (EventArgs)_remoteStreamRefused ?? EventArgs.Empty;
+            EventArgs args = _remoteStreamRefused ?? EventArgs.Empty;
             _remoteStreamRefused = null;
             EventHandler handler = RenderComplete;
             if (handler != null)
