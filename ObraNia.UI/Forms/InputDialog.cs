@@ -43,18 +43,18 @@ namespace ObraNia.UI.Windows
             _description = new Label { Location = new Point(12, 34), Size = new Size(336, 40) };
             _input = new TextBox { Location = new Point(12, 80), Size = new Size(336, 20) };
 
-            var button2 = new Button { Text = "OK", Location = new Point(192, 114), Size = new Size(75, 23), DialogResult = DialogResult.OK };
-            button2.Click += (s, e) => ButtonClicked = Buttons.Button2;
-            var button1 = new Button { Text = "Cancel", Location = new Point(273, 114), Size = new Size(75, 23), DialogResult = DialogResult.Cancel };
-            button1.Click += (s, e) => ButtonClicked = Buttons.Button1;
+            var okButton = new Button { Text = "OK", Location = new Point(192, 114), Size = new Size(75, 23), DialogResult = DialogResult.OK };
+            okButton.Click += (s, e) => ButtonClicked = Buttons.Button2;
+            var cancelButton = new Button { Text = "Cancel", Location = new Point(273, 114), Size = new Size(75, 23), DialogResult = DialogResult.Cancel };
+            cancelButton.Click += (s, e) => ButtonClicked = Buttons.Button1;
 
             Controls.Add(_header);
             Controls.Add(_description);
             Controls.Add(_input);
-            Controls.Add(button2);
-            Controls.Add(button1);
-            AcceptButton = button2;
-            CancelButton = button1;
+            Controls.Add(okButton);
+            Controls.Add(cancelButton);
+            AcceptButton = okButton;
+            CancelButton = cancelButton;
         }
 
         public string Header
