@@ -2305,7 +2305,7 @@ namespace ObraNia.Sources
 
       DSGSReturnCodes ret = ((DSGSReturnCodes)(-1));
       if (_graphMgr is IIntegralTransport)
-        ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).SampleAdvance(Convert.ToInt32(Forward));
+        ret = (_graphMgr as IIntegralTransport).SampleAdvance(Convert.ToInt32(Forward));
 
       if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;
@@ -2338,7 +2338,7 @@ namespace ObraNia.Sources
       {
           DSGSReturnCodes retVal = ((DSGSReturnCodes)(-1));
           if (_graphMgr is IIntegralTransport)
-              retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayAtRate(1.0);
+              retVal = (_graphMgr as IIntegralTransport).PlayAtRate(1.0);
         if (retVal == DSGSReturnCodes.DSGSNoError && _syncMgr != null)
           ret = _syncMgr.Play(Rate);
       }
@@ -2348,7 +2348,7 @@ namespace ObraNia.Sources
 
         DSGSReturnCodes retVal = ((DSGSReturnCodes)(-1));
         if (_graphMgr is IIntegralTransport)
-            retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayAtRate(Rate);
+            retVal = (_graphMgr as IIntegralTransport).PlayAtRate(Rate);
 
         if (retVal == DSGSReturnCodes.DSGSNoError)
           ret = TransportReturnCodes.NoError;
@@ -2397,12 +2397,12 @@ namespace ObraNia.Sources
         if (_graphMgr is IIntegralTransport)
         {
           int IsRunning = 0;
-          retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).IsRunning(out IsRunning);
+          retVal = (_graphMgr as IIntegralTransport).IsRunning(out IsRunning);
           // The sync manager pauses on its own clock, so the graph itself has to be running for it
           // to pause.
           if (retVal == DSGSReturnCodes.DSGSNoError && IsRunning == 0)
           {
-            retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayAtRate(1);
+            retVal = (_graphMgr as IIntegralTransport).PlayAtRate(1);
           }
         }
 
@@ -2416,7 +2416,7 @@ namespace ObraNia.Sources
       {
         DSGSReturnCodes retVal = ((DSGSReturnCodes)(-1));
         if (_graphMgr is IIntegralTransport)
-            retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).Pause();
+            retVal = (_graphMgr as IIntegralTransport).Pause();
         if (retVal == DSGSReturnCodes.DSGSNoError)
           ret = TransportReturnCodes.NoError;
 
@@ -2483,7 +2483,7 @@ namespace ObraNia.Sources
 
       DSGSReturnCodes ret = ((DSGSReturnCodes)(-1));
       if (_graphMgr is IIntegralTransport)
-        ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayReverse();
+        ret = (_graphMgr as IIntegralTransport).PlayReverse();
 
       if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;
@@ -2504,7 +2504,7 @@ namespace ObraNia.Sources
 
       DSGSReturnCodes ret = ((DSGSReturnCodes)(-1));
       if (_graphMgr is IIntegralTransport)
-        ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayFastReverse();
+        ret = (_graphMgr as IIntegralTransport).PlayFastReverse();
 
       if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;
@@ -2525,7 +2525,7 @@ namespace ObraNia.Sources
 
         DSGSReturnCodes ret = ((DSGSReturnCodes)(-1));
         if (_graphMgr is IIntegralTransport)
-            ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayBOF();
+            ret = (_graphMgr as IIntegralTransport).PlayBOF();
 
         if (ret == DSGSReturnCodes.DSGSNoError)
             return TransportReturnCodes.NoError;
@@ -2546,7 +2546,7 @@ namespace ObraNia.Sources
 
       DSGSReturnCodes ret = ((DSGSReturnCodes)(-1));
       if (_graphMgr is IIntegralTransport)
-        ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayFastForward();
+        ret = (_graphMgr as IIntegralTransport).PlayFastForward();
 
       if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;
@@ -2567,7 +2567,7 @@ namespace ObraNia.Sources
 
       DSGSReturnCodes ret = ((DSGSReturnCodes)(-1));
       if (_graphMgr is IIntegralTransport)
-        ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayEOF();
+        ret = (_graphMgr as IIntegralTransport).PlayEOF();
 
       if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;

@@ -763,14 +763,14 @@ namespace ObraNia.Sources
             {
                 lock (RVCommandLock)
                 {
-                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOREX, (uint)channel.Number, (uint)(int)AudioRecordOption.AudioRecord_OnAlways, null, ref reserved, data, ref dataSize);
+                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOREX, (uint)channel.Number, (uint)AudioRecordOption.AudioRecord_OnAlways, null, ref reserved, data, ref dataSize);
                 }
             }
             else
             {
                 lock (RVCommandLock)
                 {
-                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOR, (uint)channel.Number, (uint)(int)AudioRecordOption.AudioRecord_OnAlways, null, ref reserved, data, ref dataSize);
+                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOR, (uint)channel.Number, (uint)AudioRecordOption.AudioRecord_OnAlways, null, ref reserved, data, ref dataSize);
                 }
             }
             if (result >= 0 && dataSize > 0)
@@ -1825,7 +1825,7 @@ namespace ObraNia.Sources
 
                     if (returnValue == 0 && searchResult.dwFrameCount > 0)
                     {
-                        currentCam = (int)searchResult.dwCamera;
+                        currentCam = searchResult.dwCamera;
                         int streamId = 0;
                         // Camera values above 128 are combined multi-stream IDs. Each stream of
                         // one camera can report the same time range, so a repeat of the last range
@@ -1922,12 +1922,12 @@ namespace ObraNia.Sources
                     RetValue returnValue;
                     lock (RVCommandLock)
                     {
-                        returnValue = (RetValue)RV_GetAudioSearchResult(mRVConn, (uint)i, ref searchResult);
+                        returnValue = RV_GetAudioSearchResult(mRVConn, (uint)i, ref searchResult);
                     }
 
                     if ((int)returnValue >= 0)
                     {
-                        currentCam = (int)searchResult.dwChannel;
+                        currentCam = searchResult.dwChannel;
                         camDetails = inputStreams.FindByNumberAndType(currentCam, StreamType.Audio) as RViewAudioChannel;
                         retCam = resultStreams.FindByNumberAndType(currentCam, StreamType.Audio) as RViewSeekableAudioChannel;
 
@@ -2234,7 +2234,7 @@ namespace ObraNia.Sources
                 {
                     // PTZ configuration camera numbers are one-based here, but GetMaxPTZPreset
                     // compares them without adding one.
-                    if (config.dwCamera == (int)CameraNumber + 1)
+                    if (config.dwCamera == CameraNumber + 1)
                     {
                         return true;
                     }
@@ -2260,7 +2260,7 @@ namespace ObraNia.Sources
                 {
                     foreach (PTZCONFIG config in mPTZConfigInfo)
                     {
-                        if (config.dwCamera == (int)CameraNumber)
+                        if (config.dwCamera == CameraNumber)
                         {
                             maxPreset = config.dwNumPresets;
                             break;
@@ -2910,7 +2910,7 @@ namespace ObraNia.Sources
                 if (ServerType != ServerType.MasterControl)
                     alarmEvent.dwCamera = alarmEvent.dwTrigger;
 
-                var sCam = Owner.Streams.FindByNumberAndType((int)alarmEvent.dwCamera, StreamType.Video) as ICamera;
+                var sCam = Owner.Streams.FindByNumberAndType(alarmEvent.dwCamera, StreamType.Video) as ICamera;
                 if (sCam != null)
                 {
                     retVal.Add("CameraName", sCam.Name);
@@ -2931,7 +2931,7 @@ namespace ObraNia.Sources
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
                         }
-                        if (Owner.Streams.FindByNumberAndType((int)data.dwCameraNumber, StreamType.Video) != null)
+                        if (Owner.Streams.FindByNumberAndType(data.dwCameraNumber, StreamType.Video) != null)
                         {
                             if (retVal.ContainsKey("CameraName"))
                             {
@@ -2964,7 +2964,7 @@ namespace ObraNia.Sources
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
                         }
-                        if (Owner.Streams.FindByNumberAndType((int)data.dwCameraNumber, StreamType.Video) != null)
+                        if (Owner.Streams.FindByNumberAndType(data.dwCameraNumber, StreamType.Video) != null)
                         {
                             if (retVal.ContainsKey("CameraName"))
                             {
@@ -2997,7 +2997,7 @@ namespace ObraNia.Sources
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
                         }
-                        if (Owner.Streams.FindByNumberAndType((int)data.dwCameraNumber, StreamType.Video) != null)
+                        if (Owner.Streams.FindByNumberAndType(data.dwCameraNumber, StreamType.Video) != null)
                         {
                             if (retVal.ContainsKey("CameraName"))
                             {
@@ -3040,7 +3040,7 @@ namespace ObraNia.Sources
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
                         }
-                        if (Owner.Streams.FindByNumberAndType((int)data.dwCameraNumber, StreamType.Video) != null)
+                        if (Owner.Streams.FindByNumberAndType(data.dwCameraNumber, StreamType.Video) != null)
                         {
                             if (retVal.ContainsKey("CameraName"))
                             {
@@ -3072,7 +3072,7 @@ namespace ObraNia.Sources
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
                         }
-                        if (Owner.Streams.FindByNumberAndType((int)data.dwCameraNumber, StreamType.Video) != null)
+                        if (Owner.Streams.FindByNumberAndType(data.dwCameraNumber, StreamType.Video) != null)
                         {
                             if (retVal.ContainsKey("CameraName"))
                             {
@@ -3115,7 +3115,7 @@ namespace ObraNia.Sources
                         if (analyticsData.dwCameraNumber > 0)
                             analyticsData.dwCameraNumber--; // adjust for RVIEW Win index
                     }
-                    if (Owner.Streams.FindByNumberAndType((int)analyticsData.dwCameraNumber, StreamType.Video) != null)
+                    if (Owner.Streams.FindByNumberAndType(analyticsData.dwCameraNumber, StreamType.Video) != null)
                     {
                         if (retVal.ContainsKey("CameraName"))
                         {

@@ -186,8 +186,8 @@ namespace ObraNia.Sources
             _functionType = PTZ_VARSPEED;
             // The diagonal codes are sums of the single-direction bits: 9 = UP(8) + RIGHT(1) and
             // 10 = UP(8) + LEFT(2).
-            _panSpeedOrPreset = (short)Math.Max(0, Math.Min(100, (int)PanSpeedPercent));
-            _tiltSpeed = (short)Math.Max(0, Math.Min(100, (int)TiltSpeedPercent));
+            _panSpeedOrPreset = (short)Math.Max(0, Math.Min(100, PanSpeedPercent));
+            _tiltSpeed = (short)Math.Max(0, Math.Min(100, TiltSpeedPercent));
             _ptzFunction = PTZ_FUNC_UPRIGHT;
 
             return SendPtzCommand();
@@ -197,7 +197,7 @@ namespace ObraNia.Sources
         public int MoveRight(int PanSpeedPercent)
         {
             _functionType = PTZ_VARSPEED;
-            _panSpeedOrPreset = (short)Math.Max(0, Math.Min(100, (int)PanSpeedPercent));
+            _panSpeedOrPreset = (short)Math.Max(0, Math.Min(100, PanSpeedPercent));
             _tiltSpeed = 0;
             _ptzFunction = PTZ_FUNC_RIGHT;
 
@@ -208,8 +208,8 @@ namespace ObraNia.Sources
         public int MoveDownRight(int PanSpeedPercent, int TiltSpeedPercent)
         {
             _functionType = PTZ_VARSPEED;
-            _panSpeedOrPreset = (short)Math.Max(0, Math.Min(100, (int)PanSpeedPercent));
-            _tiltSpeed = (short)Math.Max(0, Math.Min(100, (int)TiltSpeedPercent));
+            _panSpeedOrPreset = (short)Math.Max(0, Math.Min(100, PanSpeedPercent));
+            _tiltSpeed = (short)Math.Max(0, Math.Min(100, TiltSpeedPercent));
             _ptzFunction = PTZ_FUNC_DOWNRIGHT;
 
             return SendPtzCommand();
@@ -220,7 +220,7 @@ namespace ObraNia.Sources
         {
             _functionType = PTZ_VARSPEED;
             _panSpeedOrPreset = 0;
-            _tiltSpeed = (short)Math.Max(0, Math.Min(100, (int)TiltSpeedPercent));
+            _tiltSpeed = (short)Math.Max(0, Math.Min(100, TiltSpeedPercent));
             _ptzFunction = PTZ_FUNC_DOWN;
 
             return SendPtzCommand();
@@ -230,8 +230,8 @@ namespace ObraNia.Sources
         public int MoveDownLeft(int PanSpeedPercent, int TiltSpeedPercent)
         {
             _functionType = PTZ_VARSPEED;
-            _panSpeedOrPreset = (short)Math.Max(0, Math.Min(100, (int)PanSpeedPercent));
-            _tiltSpeed = (short)Math.Max(0, Math.Min(100, (int)TiltSpeedPercent));
+            _panSpeedOrPreset = (short)Math.Max(0, Math.Min(100, PanSpeedPercent));
+            _tiltSpeed = (short)Math.Max(0, Math.Min(100, TiltSpeedPercent));
             _ptzFunction = PTZ_FUNC_DOWNLEFT;
 
             return SendPtzCommand();
@@ -241,7 +241,7 @@ namespace ObraNia.Sources
         public int MoveLeft(int PanSpeedPercent)
         {
             _functionType = PTZ_VARSPEED;
-            _panSpeedOrPreset = (short)Math.Max(0, Math.Min(100, (int)PanSpeedPercent));
+            _panSpeedOrPreset = (short)Math.Max(0, Math.Min(100, PanSpeedPercent));
             _tiltSpeed = 0;
             _ptzFunction = PTZ_FUNC_LEFT;
 
@@ -252,8 +252,8 @@ namespace ObraNia.Sources
         public int MoveUpLeft(int PanSpeedPercent, int TiltSpeedPercent)
         {
             _functionType = PTZ_VARSPEED;
-            _panSpeedOrPreset = (short)Math.Max(0, Math.Min(100, (int)PanSpeedPercent));
-            _tiltSpeed = (short)Math.Max(0, Math.Min(100, (int)TiltSpeedPercent));
+            _panSpeedOrPreset = (short)Math.Max(0, Math.Min(100, PanSpeedPercent));
+            _tiltSpeed = (short)Math.Max(0, Math.Min(100, TiltSpeedPercent));
             _ptzFunction = PTZ_FUNC_UPLEFT;
 
             return SendPtzCommand();

@@ -31,7 +31,7 @@ namespace ObraNia.Sources
         /// </summary>
         public void Add(IDataChannel channel)
         {
-            IStreamRenderInfo info = channel.Render((object)this);
+            IStreamRenderInfo info = channel.Render(this);
             if (info != null)
             {
                 lock (_renders)

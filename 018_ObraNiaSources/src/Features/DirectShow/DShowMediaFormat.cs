@@ -186,9 +186,9 @@ namespace ObraNia.Sources.Features.DirectShow
             { 
                 // Source and target rectangles are kept in step with the bitmap size, so a
                 // 640-wide frame gives rectangles from 0 to 640.
-                header.bmiHeader.biWidth = (int)value;
-                header.rcSource.right = (int)value;
-                header.rcTarget.right = (int)value;
+                header.bmiHeader.biWidth = value;
+                header.rcSource.right = value;
+                header.rcTarget.right = value;
             }
         }
         public int Height
@@ -196,9 +196,9 @@ namespace ObraNia.Sources.Features.DirectShow
             get { return header.bmiHeader.biHeight; }
             set 
             { 
-                header.bmiHeader.biHeight = (int)value;
-                header.rcSource.bottom = (int)value;
-                header.rcTarget.bottom = (int)value;
+                header.bmiHeader.biHeight = value;
+                header.rcSource.bottom = value;
+                header.rcTarget.bottom = value;
             }
         }
         public Int16 Planes
