@@ -30,8 +30,7 @@ namespace ObraNia.Sources
         /// </summary>
         public bool ValidateCredentials(String user, String pass)
         {
-            bool validated = SystemFactory.ValidateCredentials(this.IPAddress, user, pass, this.SystemType);
-            return validated;
+            return SystemFactory.ValidateCredentials(this.IPAddress, user, pass, this.SystemType);
         }
 
         #endregion

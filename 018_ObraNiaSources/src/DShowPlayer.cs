@@ -1972,8 +1972,7 @@ namespace ObraNia.Sources
       int supported = 0;
       int StreamID = this.GetStreamIdFromStreamRenderInfo(info);
       (this._graphMgr as IIntegralSmartSearch).GetSmartSearchSupported(StreamID, out supported);
-      bool res = Convert.ToBoolean(supported);
-      return res;
+      return Convert.ToBoolean(supported);
     }
 
     public Size GetSmartSearchResolution(IStreamRenderInfo info)
@@ -1982,8 +1981,7 @@ namespace ObraNia.Sources
       int iwidth = 0;
       int iheight = 0;
       (this._graphMgr as IIntegralSmartSearch).GetSmartSearchResolution(StreamID, out iwidth, out iheight);
-      Size res = new System.Drawing.Size(iwidth, iheight);
-      return res;
+      return new System.Drawing.Size(iwidth, iheight);
     }
 
     void OnSmartSearchComplete(SmartSearchCompleteEventArgs e)

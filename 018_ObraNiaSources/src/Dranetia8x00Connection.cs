@@ -358,8 +358,7 @@ namespace ObraNia.Sources
             int[] Cams,
             int nFps)
         {
-            int retval = 0;
-            return retval;
+            return 0;
         }
         internal void StartStopRecordingDurationThread(object param)
         {
@@ -474,8 +473,7 @@ namespace ObraNia.Sources
 
         internal int SendPTZCameraCommand(int cameraNumber, int actCtrlCode, int args)
         {
-            int retval = -1;
-            return retval;
+            return -1;
         }
 
         #endregion

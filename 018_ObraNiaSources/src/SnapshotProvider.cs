@@ -285,8 +285,7 @@ namespace ObraNia.Sources
         {
             SampleProviderCapabilities capabilities;
             provider.GetSampleProviderCapabilities(out capabilities);
-            bool searchCapability = IsSearchProvider(capabilities);
-            return searchCapability;
+            return IsSearchProvider(capabilities);
         }
 
         static bool IsSearchProvider(SampleProviderCapabilities capabilities)
@@ -373,8 +372,7 @@ namespace ObraNia.Sources
 
             size = new Size(format.Width, format.Height);
 
-            MediaSubType mediaSubType = IntegralCodec.GetMediaSubTypeFromGuid(format.SubType);
-            return mediaSubType;
+            return IntegralCodec.GetMediaSubTypeFromGuid(format.SubType);
         }
 
     }

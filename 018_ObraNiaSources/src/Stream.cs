@@ -231,8 +231,7 @@ namespace ObraNia.Sources
             // The cast throws InvalidCastException for any IStreamPlayer that is not a
             // StreamPlayer.
             var internalPlayer = (StreamPlayer)player;
-            var info = internalPlayer.Render(this, parameter);
-            return info;
+            return internalPlayer.Render(this, parameter);
         }
 
         /// <summary>

@@ -461,8 +461,7 @@ namespace ObraNia.Sources
 
 		private static INetworkEndpoint CreateDataSystem(string host, string address, int port, string username, string password)
 		{
-			DataPointSource dataPointSource = new DataPointSource(host, address, port, username, password);
-			return dataPointSource;
+			return new DataPointSource(host, address, port, username, password);
 		}
 
 		/// <summary>

@@ -426,8 +426,7 @@ namespace ObraNia.Sources
 			{
 				return new Mask();
 			}
-			Mask mask = new Mask(NoOfXBlocks, NoOfYBlocks, MaskData);
-			return mask;
+			return new Mask(NoOfXBlocks, NoOfYBlocks, MaskData);
 		}
 
 		/// <summary>

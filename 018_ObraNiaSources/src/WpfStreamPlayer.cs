@@ -713,10 +713,7 @@ namespace ObraNia.Sources
             else
                 Rate *= 2;
 
-            TransportReturnCodes res = TransportReturnCodes.NoError;
-
-            res = Play(Rate);
-            return res;
+            return Play(Rate);
         }
 
         /// <summary>
@@ -743,10 +740,7 @@ namespace ObraNia.Sources
             else
                 Rate *= 2;
 
-            TransportReturnCodes res = TransportReturnCodes.NoError;
-
-            res = Play(Rate);
-            return res;
+            return Play(Rate);
         }
 
         /// <summary>

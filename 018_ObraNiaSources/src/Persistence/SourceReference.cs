@@ -353,8 +353,7 @@ namespace ObraNia.Sources.Persistence
                 {
                     // Constructing the file may throw when it cannot be opened. Any exception
                     // falls back to the placeholder.
-                    File result = new File(this.Path);
-                    return result;
+                    return new File(this.Path);
                 }
                 catch (Exception)
                 {

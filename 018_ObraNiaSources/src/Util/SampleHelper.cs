@@ -80,8 +80,7 @@ namespace ObraNia.Sources.Util
 			double timeDifference = occurance.Aggregate( ( l, r ) => l.Value > r.Value ? l : r ).Key;
 
 			double frameRate = 1000 / timeDifference;
-			int rate = Convert.ToInt32( frameRate );
-			return rate;
+			return Convert.ToInt32( frameRate );
 		}
 
 		private class GOPSet

@@ -487,8 +487,7 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
         {
             try
             {
-                T result = command();
-                return result;
+                return command();
             }
             catch { }
             return default(T);
