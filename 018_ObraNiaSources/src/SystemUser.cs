@@ -44,10 +44,9 @@ namespace ObraNia.Sources
 		{
 			// Null and empty values both hash to 0, so they agree with Equals for values that
 			// compare equal.
-			int hashProductCode = string.IsNullOrEmpty(Username) ? 0 : Username.GetHashCode();
-			int hashProductName = string.IsNullOrEmpty(IPAddress) ? 0 : IPAddress.GetHashCode();
-			int hashProductIPAddress = hashProductCode ^ hashProductName;
-			return hashProductIPAddress;
+			int hashUsername = string.IsNullOrEmpty(Username) ? 0 : Username.GetHashCode();
+			int hashIPAddress = string.IsNullOrEmpty(IPAddress) ? 0 : IPAddress.GetHashCode();
+			return hashUsername ^ hashIPAddress;
 		}
 	}
 }
