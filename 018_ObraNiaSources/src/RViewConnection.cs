@@ -1242,7 +1242,7 @@ namespace ObraNia.Sources
         /// </summary>
         internal RetValue StartStopRecording(Guid guid, bool bStart, TimeSpan Duration, uint[] Cams, uint[] OutCams, bool TDAlarm, string description, ref List<double> timeReturned)
         {
-            RetValue retValue = (RetValue)0;
+            RetValue retValue = RetValue.RET_SUCCESS;
 
             var iStart = bStart ? (uint)StartOrStopRecording.Start : (uint)StartOrStopRecording.Stop;
             var iAlarm = TDAlarm ? 1u : 0u;
@@ -1462,7 +1462,7 @@ namespace ObraNia.Sources
         /// </summary>
         internal int StartRecording(Guid guid, RecordCameraInfo CameraInfo)
         {
-            RetValue retValue = (RetValue)0;
+            RetValue retValue = RetValue.RET_SUCCESS;
 
             CameraCollection cameras = CameraInfo.Cameras;
             uint[] cams, OutCams;
@@ -2336,7 +2336,7 @@ namespace ObraNia.Sources
 
         internal void Connect(bool login)
         {
-            RetValue retValue = (RetValue)0;
+            RetValue retValue = RetValue.RET_SUCCESS;
             int connId = 0;
             lock (SyncRoot)
             {
@@ -2357,7 +2357,7 @@ namespace ObraNia.Sources
                     throw new RecorderNotConnectedException((int)retValue, "RV_Init(1) failed");
                 }
 
-                if (retValue != (RetValue)0)
+                if (retValue != RetValue.RET_SUCCESS)
                 {
                     ErrorDebug.DebugMsg("RV_Init returned " + retValue);
                     SetConnectionStatus(ConnectionState.Uninitialized);
@@ -2463,7 +2463,7 @@ namespace ObraNia.Sources
         /// </summary>
         private void LoginUnchecked()
         {
-            RetValue retValue = (RetValue)0;
+            RetValue retValue = RetValue.RET_SUCCESS;
 
             if (mLoggedIn)
             {
@@ -2493,7 +2493,7 @@ namespace ObraNia.Sources
                 }
             }
 
-            if (retValue == (RetValue)0)
+            if (retValue == RetValue.RET_SUCCESS)
             {
                 // The advanced capability list is fetched only from servers that report the
                 // capability-list bit. For other servers the array stays all zero, so the thread-safe
@@ -2780,7 +2780,7 @@ namespace ObraNia.Sources
                 // This call and the one in PollForAlarmEvents run without RVCommandLock, unlike
                 // the other native calls in this class.
                 RetValue result = RV_CheckAlarmManagementConnectionEx(mRVConn, ref alarmEvent, misc, (uint)misc.Length);
-                if (result != (RetValue)0)
+                if (result != RetValue.RET_SUCCESS)
                 {
                     // no events
                     return null;
@@ -2825,7 +2825,7 @@ namespace ObraNia.Sources
 
                 byte[] misc = new byte[2048];
                 RetValue result = RV_CheckAlarmManagementConnectionEx(mRVConn, ref alarmEvent, misc, (uint)misc.Length);
-                if (result != (RetValue)0)
+                if (result != RetValue.RET_SUCCESS)
                 {
                     // no events
                     return retVal.ToArray();
