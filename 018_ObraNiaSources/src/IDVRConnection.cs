@@ -221,7 +221,7 @@ namespace ObraNia.Sources
         DisableEventMonitor = 27,
         DatabaseAdmin = 28,
         PTZAdmin = 29,
-        // Rights of the other servers 012 names; matched by these names (see DSSystem.GetUserRightString).
+        // Rights of the other servers; matched by these names (see DSSystem.GetUserRightString).
         ViewAlerts = 30,
         SURVEYOR_DASHBOARD = 31,
         RetrieveBlackjackEvents = 32,

@@ -169,7 +169,7 @@ namespace ObraNia.Sources
 
             // A player is started once it has something rendered (IInternalStreamPlayer): a graph
             // shared by several renders with its first one. A seekable source's is left to its
-            // source's transport, which 012 plays itself.
+            // source's transport, which the client plays itself.
             if (first && !(stream.Source is ISeekableSource))
             {
                 try
