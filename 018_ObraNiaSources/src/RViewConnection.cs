@@ -1823,7 +1823,7 @@ namespace ObraNia.Sources
                         returnValue = RV_GetSearchResults(mRVConn, (uint)i, ref searchResult);
                     }
 
-                    if (returnValue == 0 && searchResult.dwFrameCount > 0)
+                    if (returnValue == RetValue.RET_SUCCESS && searchResult.dwFrameCount > 0)
                     {
                         currentCam = searchResult.dwCamera;
                         int streamId = 0;
