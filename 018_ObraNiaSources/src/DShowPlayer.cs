@@ -2217,9 +2217,7 @@ namespace ObraNia.Sources
       else
         throw new Exception();
 
-      bool res = Convert.ToBoolean(deinterlace);
-
-      return res;
+      return Convert.ToBoolean(deinterlace);
     }
 
     #endregion

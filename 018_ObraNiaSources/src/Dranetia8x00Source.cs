@@ -513,9 +513,7 @@ namespace ObraNia.Sources
         internal object CreateProvider(Dranetia8x00Camera camera)
         {
             this.VerifyCamera(camera);
-            Dranetia8x00LiveProvider provider = new Dranetia8x00LiveProvider(this, Connection.Connection, camera.DxChannel);
-
-            return provider;
+            return new Dranetia8x00LiveProvider(this, Connection.Connection, camera.DxChannel);
         }
 
         internal object CreateProvider(Dranetia8x00SeekableCamera camera)

@@ -1056,9 +1056,7 @@ namespace ObraNia.Sources
             SampleProviderCapabilities capabilities;
             provider.GetSampleProviderCapabilities(out capabilities);
 
-            bool isSearch = IsSearchProvider(capabilities);
-
-            return isSearch;
+            return IsSearchProvider(capabilities);
         }
         
         private bool IsLocalProvider(IIntegralSampleProvider2 provider)
@@ -1087,9 +1085,7 @@ namespace ObraNia.Sources
             Array sampleTimes, sampleRecordFlags;
 
             GetSampleDetails(out sampleTimes, out sampleRecordFlags);
-            int sampleNumber = GetSampleNumberOfFirstIFrameAtTime(sampleTimes, sampleRecordFlags, ref time);
-
-            return sampleNumber;
+            return GetSampleNumberOfFirstIFrameAtTime(sampleTimes, sampleRecordFlags, ref time);
 
         }
 
@@ -1192,9 +1188,7 @@ namespace ObraNia.Sources
 
             var badFormat = new DShowMediaFormat(mediaType as byte[], mediaTypeStructure as byte[]);
             size = new Size(badFormat.Width, badFormat.Height);
-            MediaSubType subtype = IntegralCodec.GetMediaSubTypeFromGuid(badFormat.SubType);
-
-            return subtype;
+            return IntegralCodec.GetMediaSubTypeFromGuid(badFormat.SubType);
         }
 
         private void GetSampleDetails(out Array sampleTimes, out Array sampleRecordFlags)

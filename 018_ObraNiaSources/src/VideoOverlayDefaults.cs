@@ -97,9 +97,7 @@ namespace ObraNia.Sources
         public static Color ColorShadow(VideoOverlayItems item)
         {
             // The item is ignored; every item gets the same opaque black shadow.
-            Color colorShadow = Color.FromArgb(255, 0, 0, 0);
-
-            return colorShadow;
+            return Color.FromArgb(255, 0, 0, 0);
         }
 
         /// <summary>
@@ -125,9 +123,7 @@ namespace ObraNia.Sources
         /// <returns>default font name</returns>
         public static string FontName(VideoOverlayItems item)
         {
-            var fontName = "Lucida Console";
-
-            return fontName;
+            return "Lucida Console";
         }
 
         /// <summary>
@@ -157,9 +153,7 @@ namespace ObraNia.Sources
             if (descriptor == null)
                 return true;
 
-            var isDefault = (_defaults.ContainsKey(descriptor.Item) && object.Equals(descriptor, _defaults[descriptor.Item]));
-
-            return isDefault;
+            return (_defaults.ContainsKey(descriptor.Item) && object.Equals(descriptor, _defaults[descriptor.Item]));
         }
 
         /// <summary>

@@ -33,9 +33,7 @@ namespace ObraNia.Sources.Util
 		public static int EstimateGop( long[] sampleTimes, int[] sampleRecordFlags, int iFramesPerEvaluation, int evaluations )
 		{
 			var gopSets = GetGOPSets( sampleTimes, sampleRecordFlags, iFramesPerEvaluation, evaluations );
-			int estimateGOP = GetEstimatedGOP( gopSets );
-
-			return estimateGOP;
+			return GetEstimatedGOP( gopSets );
 		}
 
 		/// <summary>
