@@ -31,7 +31,7 @@ namespace Syraro.Tasks
 		protected override bool CanExecute(IntegralApplication application, IContextManager specificContext)
 		{
             bool canExecute = false;
-            //Issue 3811: by getting rid of the alarm popup, we also got rid of the button to clear all the alarms.
+            //By getting rid of the alarm popup, we also got rid of the button to clear all the alarms.
             //So we need to enable the "Clear All Alarms" option in the "RVIEWX configurator" and prevent it when JPEG Exporting is enabled
             if (LocalCache.Instance.AlarmPopup.AllowClearAll && !LocalCache.Instance.AlarmPopup.JPEGExportEnabled)
                 canExecute = App.IntegralApplication.OutputManager.SelectedOutput == App.IntegralApplication.AlarmPage;

@@ -147,7 +147,7 @@ namespace Syraro.Tasks.Setup
 
             if (LocalCache.Instance.CurrentLanguage != null)
             {
-                var ruCulture = new CultureInfo("ru"); //Russian is the exception in Revised Auto Layout issue
+                var ruCulture = new CultureInfo("ru"); //Russian is the exception in the revised auto layout
                 var current = new CultureInfo(LocalCache.Instance.CurrentLanguage);
 
                 if (current.DisplayName.Contains(ruCulture.DisplayName))
