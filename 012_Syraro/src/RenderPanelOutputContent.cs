@@ -45,7 +45,7 @@ namespace Syraro
             this.Name = string.Format("RenderPanelOutput_{0}", DateTime.UtcNow.Ticks);
             RenderPanelOutputContent renderPanelOutputContent = this;
             RenderPanel renderPanel = RenderPanelHelper.GenerateBasicLiveRenderPanel();
-            renderPanelOutputContent.RenderPanel = (IRenderPanel)renderPanel;
+            renderPanelOutputContent.RenderPanel = renderPanel;
             this._tourPausedByMe = false;
         }
 
@@ -87,8 +87,8 @@ namespace Syraro
                     // Each assigned panel gets a new context node. Its name comes from the panel
                     // element, or falls back to a tick stamp such as "RenderPanel_<ticks>" when
                     // that name is empty.
-                    this._renderPanelNode = (IContextNode)new ContextNode(RenderPanelOutputContent.KEY_RenderPanel);
-                    this._renderPanelNode.ContextObject = (object)this._renderPanel;
+                    this._renderPanelNode = new ContextNode(RenderPanelOutputContent.KEY_RenderPanel);
+                    this._renderPanelNode.ContextObject = this._renderPanel;
                     var element = _renderPanel as FrameworkElement;
                     if (element != null)
                         _renderPanelNode.Name = element.Name;
@@ -98,7 +98,7 @@ namespace Syraro
                     // Registering as the selector makes the panel call GetRenderPossibility when
                     // items are dropped on it.
                     if (panel != null)
-                        panel.RenderPossibilitySelector = (IRenderPossibilitySelector)this;
+                        panel.RenderPossibilitySelector = this;
                 }
             }
         }
@@ -113,7 +113,7 @@ namespace Syraro
             {
                 // Assigning the same manager does nothing. Any other value disposes the previous
                 // manager, so a caller must not keep using the old one.
-                if (!object.ReferenceEquals((object)this.TourRenderManager, (object)value))
+                if (!object.ReferenceEquals(this.TourRenderManager, value))
                 {
                     if (this._tourRenderManager != null)
                     {
@@ -122,15 +122,15 @@ namespace Syraro
                         this._tourRenderManager.Disposing -= new EventHandler(this.TourRenderManager_Disposing);
                         this._tourRenderManager.Dispose();
                         if (this._tourManagerNode != null)
-                            this._tourManagerNode.ContextObject = (object)null;
-                        this._tourManagerNode = (IContextNode)null;
+                            this._tourManagerNode.ContextObject = null;
+                        this._tourManagerNode = null;
                     }
                     this._tourRenderManager = value;
                     if (this._tourRenderManager != null)
                     {
                         this._tourRenderManager.Disposing += new EventHandler(this.TourRenderManager_Disposing);
-                        this._tourManagerNode = (IContextNode)new ContextNode(RenderPanelOutputContent.KEY_TourManager);
-                        this._tourManagerNode.ContextObject = (object)this._tourRenderManager;
+                        this._tourManagerNode = new ContextNode(RenderPanelOutputContent.KEY_TourManager);
+                        this._tourManagerNode.ContextObject = this._tourRenderManager;
                         this._tourManagerNode.Name = this._tourRenderManager.Name;
                         if (string.IsNullOrEmpty(this._tourRenderManager.Name))
                             this._tourManagerNode.Name = string.Format("TourManager_{0}", DateTime.UtcNow.Ticks);
@@ -237,7 +237,7 @@ namespace Syraro
                 // with no context object are skipped.
                 foreach (RenderPanelItem selectedItem in this._renderPanel.SelectedItems)
                 {
-                    IContextNode[] itemsByContextObject = this._renderPanelNode.FindItems((object)selectedItem);
+                    IContextNode[] itemsByContextObject = this._renderPanelNode.FindItems(selectedItem);
                     if (itemsByContextObject != null && itemsByContextObject.Length > 0)
                     {
                         foreach (IContextNode contextNode in itemsByContextObject)
@@ -247,7 +247,7 @@ namespace Syraro
                         }
                     }
                 }
-                return (IEnumerable<IContextNode>)nodes;
+                return nodes;
             }
         }
 
@@ -257,7 +257,7 @@ namespace Syraro
         {
             if (this.ContextChanged == null)
                 return;
-            this.ContextChanged((object)this, e);
+            this.ContextChanged(this, e);
         }
 
         public event EventHandler SelectedContextChanged;
@@ -266,7 +266,7 @@ namespace Syraro
         {
             if (this.SelectedContextChanged == null)
                 return;
-            this.SelectedContextChanged((object)this, e);
+            this.SelectedContextChanged(this, e);
         }
 
         public event EventHandler<StatusEventArgs> Status;
@@ -275,7 +275,7 @@ namespace Syraro
         {
             if (this.Status == null)
                 return;
-            this.Status((object)this, e);
+            this.Status(this, e);
         }
 
         public event EventHandler StatusComplete;
@@ -284,7 +284,7 @@ namespace Syraro
         {
             if (this.StatusComplete == null)
                 return;
-            this.StatusComplete((object)this, e);
+            this.StatusComplete(this, e);
         }
 
         public void Clear()
@@ -556,7 +556,7 @@ namespace Syraro
         {
             this._disposing = true;
             // The tour manager is released first; this disposes it and raises ContextChanged.
-            this.TourRenderManager = (TourRenderManager)null;
+            this.TourRenderManager = null;
             // The seekable source is read before the panel is disposed.
             ISeekableSource seekableSource = this._renderPanel.RenderGroup.GetSeekableSource();
             this._renderPanel.RenderComplete -= new EventHandler(this.RenderPanel_RenderComplete);
@@ -590,7 +590,7 @@ namespace Syraro
 
         protected override void OnPreviewDrop(DragEventArgs e)
         {
-            Point position = e.GetPosition((IInputElement)this);
+            Point position = e.GetPosition(this);
             base.OnPreviewDrop(e);
         }
 
@@ -627,7 +627,7 @@ namespace Syraro
                     RenderPanelItem contextObject = contextNode.ContextObject as RenderPanelItem;
                     // Names follow DestinationIndex, for example "RenderPanelItem[3]" for
                     // destination 3.
-                    contextNode.Name = string.Format("RenderPanelItem[{0}]", (object)contextObject.DestinationIndex);
+                    contextNode.Name = string.Format("RenderPanelItem[{0}]", contextObject.DestinationIndex);
                 }
             }
             // index1 is the slot the current item's node must occupy. A matching node further on
@@ -635,7 +635,7 @@ namespace Syraro
             // For nodes [A,C] and items [C,B,A]: C moves to slot 0, B is inserted at slot 1 and A
             // stays at slot 2, giving [C,B,A].
             int index1 = 0;
-            foreach (RenderPanelItem renderPanelItem in (IEnumerable<RenderPanelItem>)this._renderPanel.Items)
+            foreach (RenderPanelItem renderPanelItem in this._renderPanel.Items)
             {
                 if (index1 < this._renderPanelNode.Items.Count)
                 {
@@ -647,7 +647,7 @@ namespace Syraro
                         if (contextObject == renderPanelItem)
                         {
                             flag = true;
-                            contextNode.Name = string.Format("RenderPanelItem[{0}]", (object)contextObject.DestinationIndex);
+                            contextNode.Name = string.Format("RenderPanelItem[{0}]", contextObject.DestinationIndex);
                             this._renderPanelNode.Items.Move(index2, index1);
                             break;
                         }
@@ -659,9 +659,9 @@ namespace Syraro
                     }
                 }
                 var contextNode1 = new ContextNode(KEY_RenderPanelItem);
-                contextNode1.ContextObject = (object)renderPanelItem;
-                contextNode1.Name = string.Format("RenderPanelItem[{0}]", (object)renderPanelItem.DestinationIndex);
-                this._renderPanelNode.Items.Insert(index1++, (IContextNode)contextNode1);
+                contextNode1.ContextObject = renderPanelItem;
+                contextNode1.Name = string.Format("RenderPanelItem[{0}]", renderPanelItem.DestinationIndex);
+                this._renderPanelNode.Items.Insert(index1++, contextNode1);
                 RenderPanelHelper.LoadOSDSettings(renderPanelItem);
             }
             // Commands re-evaluate CanExecute against the new set of items.
@@ -685,10 +685,10 @@ namespace Syraro
                 tourRenderManager = this.TourRenderManager;
             if (tourRenderManager != null)
                 tourRenderManager.Disposing -= new EventHandler(this.TourRenderManager_Disposing);
-            this._tourRenderManager = (TourRenderManager)null;
+            this._tourRenderManager = null;
             if (this._tourManagerNode != null)
-                this._tourManagerNode.ContextObject = (object)null;
-            this._tourManagerNode = (IContextNode)null;
+                this._tourManagerNode.ContextObject = null;
+            this._tourManagerNode = null;
             this.OnContextChanged(EventArgs.Empty);
         }
 
@@ -702,7 +702,7 @@ namespace Syraro
             {
                 try
                 {
-                    foreach (RenderPanelItem renderPanelItem in (IEnumerable<RenderPanelItem>)this._renderPanel.Items)
+                    foreach (RenderPanelItem renderPanelItem in this._renderPanel.Items)
                     {
                         foreach (IStreamRenderInfo renderInfo in renderPanelItem.StreamRenderInfos)
                         {
@@ -724,7 +724,7 @@ namespace Syraro
                 }
                 catch (Exception ex)
                 {
-                    Trace.WriteLine(string.Format("Error trying to unpause foreground tab. {0}", (object)ex.ToString()));
+                    Trace.WriteLine(string.Format("Error trying to unpause foreground tab. {0}", ex.ToString()));
                 }
             }
             else
@@ -736,8 +736,8 @@ namespace Syraro
                 {
                     try
                     {
-                        ISeekableSource seekableSource = (ISeekableSource)null;
-                        foreach (RenderPanelItem renderPanelItem in (IEnumerable<RenderPanelItem>)this._renderPanel.Items)
+                        ISeekableSource seekableSource = null;
+                        foreach (RenderPanelItem renderPanelItem in this._renderPanel.Items)
                         {
                             foreach (StreamRenderInfo renderInfo in renderPanelItem.StreamRenderInfos)
                             {
@@ -751,14 +751,14 @@ namespace Syraro
                     }
                     catch (Exception ex)
                     {
-                        Trace.WriteLine(string.Format("Error trying to pause background seekable tab. {0}", (object)ex.ToString()));
+                        Trace.WriteLine(string.Format("Error trying to pause background seekable tab. {0}", ex.ToString()));
                     }
                 }
                 else
                 {
                     try
                     {
-                        foreach (RenderPanelItem renderPanelItem in (IEnumerable<RenderPanelItem>)this._renderPanel.Items)
+                        foreach (RenderPanelItem renderPanelItem in this._renderPanel.Items)
                         {
                             foreach (IStreamRenderInfo renderInfo in renderPanelItem.StreamRenderInfos)
                                 renderInfo.IsPaused = true;
@@ -766,7 +766,7 @@ namespace Syraro
                     }
                     catch (Exception ex)
                     {
-                        Trace.WriteLine(string.Format("Error trying to pause background live tab. {0}", (object)ex.ToString()));
+                        Trace.WriteLine(string.Format("Error trying to pause background live tab. {0}", ex.ToString()));
                     }
                 }
                 if (this._tourRenderManager != null)
