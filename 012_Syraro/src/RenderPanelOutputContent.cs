@@ -579,10 +579,10 @@ namespace Syraro
             if (this._renderPanel is RenderPanel)
             {
                 // Sources held by the concrete panel are disposed, then the list is emptied.
-                foreach (ISeekableSource seekableSource1 in (this._renderPanel as RenderPanel).SeekableSources)
+                foreach (ISeekableSource panelSource in (this._renderPanel as RenderPanel).SeekableSources)
                 {
-                    if (seekableSource1 is IDisposable)
-                        (seekableSource1 as IDisposable).Dispose();
+                    if (panelSource is IDisposable)
+                        (panelSource as IDisposable).Dispose();
                 }
                 (this._renderPanel as RenderPanel).SeekableSources.Clear();
             }
@@ -630,38 +630,38 @@ namespace Syraro
                     contextNode.Name = string.Format("RenderPanelItem[{0}]", contextObject.DestinationIndex);
                 }
             }
-            // index1 is the slot the current item's node must occupy. A matching node further on
+            // targetIndex is the slot the current item's node must occupy. A matching node further on
             // is moved there; otherwise a new node is inserted and its OSD settings are loaded.
             // For nodes [A,C] and items [C,B,A]: C moves to slot 0, B is inserted at slot 1 and A
             // stays at slot 2, giving [C,B,A].
-            int index1 = 0;
+            int targetIndex = 0;
             foreach (RenderPanelItem renderPanelItem in this._renderPanel.Items)
             {
-                if (index1 < this._renderPanelNode.Items.Count)
+                if (targetIndex < this._renderPanelNode.Items.Count)
                 {
-                    bool flag = false;
-                    for (int index2 = index1; index2 < this._renderPanelNode.Items.Count; ++index2)
+                    bool found = false;
+                    for (int nodeIndex = targetIndex; nodeIndex < this._renderPanelNode.Items.Count; ++nodeIndex)
                     {
-                        IContextNode contextNode = this._renderPanelNode.Items[index2];
+                        IContextNode contextNode = this._renderPanelNode.Items[nodeIndex];
                         RenderPanelItem contextObject = contextNode.ContextObject as RenderPanelItem;
                         if (contextObject == renderPanelItem)
                         {
-                            flag = true;
+                            found = true;
                             contextNode.Name = string.Format("RenderPanelItem[{0}]", contextObject.DestinationIndex);
-                            this._renderPanelNode.Items.Move(index2, index1);
+                            this._renderPanelNode.Items.Move(nodeIndex, targetIndex);
                             break;
                         }
                     }
-                    if (flag)
+                    if (found)
                     {
-                        ++index1;
+                        ++targetIndex;
                         continue;
                     }
                 }
-                var contextNode1 = new ContextNode(KEY_RenderPanelItem);
-                contextNode1.ContextObject = renderPanelItem;
-                contextNode1.Name = string.Format("RenderPanelItem[{0}]", renderPanelItem.DestinationIndex);
-                this._renderPanelNode.Items.Insert(index1++, contextNode1);
+                var itemNode = new ContextNode(KEY_RenderPanelItem);
+                itemNode.ContextObject = renderPanelItem;
+                itemNode.Name = string.Format("RenderPanelItem[{0}]", renderPanelItem.DestinationIndex);
+                this._renderPanelNode.Items.Insert(targetIndex++, itemNode);
                 RenderPanelHelper.LoadOSDSettings(renderPanelItem);
             }
             // Commands re-evaluate CanExecute against the new set of items.
