@@ -43,9 +43,7 @@ namespace Syraro
         {
             // The UTC tick stamp gives panels created at different moments different names.
             this.Name = string.Format("RenderPanelOutput_{0}", DateTime.UtcNow.Ticks);
-            RenderPanelOutputContent renderPanelOutputContent = this;
-            RenderPanel renderPanel = RenderPanelHelper.GenerateBasicLiveRenderPanel();
-            renderPanelOutputContent.RenderPanel = renderPanel;
+            this.RenderPanel = RenderPanelHelper.GenerateBasicLiveRenderPanel();
             this._tourPausedByMe = false;
         }
 

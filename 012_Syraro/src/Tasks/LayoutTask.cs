@@ -335,9 +335,8 @@ namespace Syraro.Tasks
                                         analogCameraNumbers[p] = -1;    // Coerce all analog cameras to be -1 (their default), assign slightly later
 
                                     // Pull out all analog cameras
-                                    foreach (RenderPanelItem item2 in panel.Items)
+                                    foreach (RenderPanelItem panelItem in panel.Items)
                                     {
-                                        RenderPanelItem panelItem = item2;
                                         // Tiles past the fifteenth are ignored so the array bounds
                                         // are never exceeded.
                                         if (i >= analogCameraNumbers.Length)
@@ -374,8 +373,7 @@ namespace Syraro.Tasks
                                         // Make sure that the item selected isn't empty. Pre-redesign was checking the renderer for null.
                                         foreach (RenderPanelItem renderPanelItem in items)
                                         {
-                                            RenderPanelItem item2 = renderPanelItem;
-                                            if (item2.Streams.Count == 0)
+                                            if (renderPanelItem.Streams.Count == 0)
                                             {
                                                 continue;
                                             }
@@ -384,7 +382,7 @@ namespace Syraro.Tasks
                                             // IRenderPanel implementations change layout without
                                             // it.
                                             if (panel is RenderPanel)
-                                                (panel as RenderPanel).SwapRenderPanelItems(item2, panel.Items[0]);
+                                                (panel as RenderPanel).SwapRenderPanelItems(renderPanelItem, panel.Items[0]);
                                             break;
                                         }
                                     }
