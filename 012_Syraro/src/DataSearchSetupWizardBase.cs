@@ -275,8 +275,7 @@ namespace Syraro
 
         protected virtual DataSearchResultOutputContent GenerateSearchResultOutputContent()
         {
-            DataSearchResultOutputContent output = new DataSearchResultOutputContent();
-            return output;
+            return new DataSearchResultOutputContent();
         }
 
         /// <summary>

@@ -17,8 +17,7 @@ namespace Syraro
             // gives -1 + 1 = 0.
             ListViewItem item = (ListViewItem)value;
             ListView listView = ItemsControl.ItemsControlFromItemContainer(item) as ListView;
-            int index = listView.ItemContainerGenerator.IndexFromContainer(item) + 1;
-            return index;
+            return listView.ItemContainerGenerator.IndexFromContainer(item) + 1;
         }
 
         /// <summary>

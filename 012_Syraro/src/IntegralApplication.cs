@@ -467,8 +467,7 @@ namespace Syraro
             get
             {
                 BaseKeyboard kbd = CurrentKeyboard;
-                bool result = kbd != null && kbd.KeyboardConnected;
-                return result;
+                return kbd != null && kbd.KeyboardConnected;
             }
         }
 

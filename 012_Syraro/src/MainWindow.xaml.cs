@@ -365,8 +365,7 @@ namespace Syraro
             get
             {
                 WindowInteropHelper helper = new WindowInteropHelper(this);
-                IntPtr handle = helper.Handle;
-                return handle;
+                return helper.Handle;
             }
         }
 

@@ -35,8 +35,7 @@ namespace Syraro.Tasks
             {
                 // Every read wraps the current systems in a new object, so callers get a fresh
                 // wrapper each time.
-                SystemsToDiagnose systems = new SystemsToDiagnose(_systems);
-                return systems;
+                return new SystemsToDiagnose(_systems);
             }
             set
             {

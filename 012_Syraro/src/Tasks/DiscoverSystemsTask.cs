@@ -40,8 +40,7 @@ namespace Syraro.Tasks
             // The task is enabled only when a system list output is selected; the wizard reads
             // that list.
             var systemList = ApplicationTaskHelpers.GetOutputSelectedItems<SystemListOutputContent>(application, specificContext);
-             var enabled = systemList.Any();  
-			return enabled;
+			return systemList.Any();
 		}
 		#endregion // CanExecute
 

@@ -109,8 +109,7 @@ namespace Syraro.Tasks
                     }
                     else
                     {
-                        ExportVideoFormatSelectPage sfPage = new ExportVideoFormatSelectPage();
-                        return sfPage;
+                        return new ExportVideoFormatSelectPage();
                     }
                 }
                 else if (page is ExportVideoFormatSelectPage)

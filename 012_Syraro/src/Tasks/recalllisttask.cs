@@ -86,8 +86,7 @@ namespace Syraro.Tasks
         protected override bool CanExecute(IntegralApplication application, IContextManager specificContext)
         {
             var outputSelectedItems = ApplicationTaskHelpers.GetOutputSelectedItems<SystemListOutputContent>(application, specificContext);
-            bool enabled = outputSelectedItems.Any();
-            return enabled;
+            return outputSelectedItems.Any();
         }
 
         protected override void OnExecute(IntegralApplication application)

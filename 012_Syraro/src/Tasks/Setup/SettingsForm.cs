@@ -1163,8 +1163,7 @@ namespace Syraro.Tasks.Setup
                     ? Syraro.Properties.Resources.Interval_Disabled
                     : cmbAutoSync.SelectedItem.ToString();
 
-                var interval = LocalCacheUpdater.LocalizedTextToInterval(selected);
-                return interval;
+                return LocalCacheUpdater.LocalizedTextToInterval(selected);
             }
         }
 

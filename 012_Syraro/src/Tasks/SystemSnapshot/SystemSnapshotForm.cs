@@ -692,8 +692,7 @@ namespace Syraro.Tasks.SystemSnapshot
                 stitchedPaths.Add( StitchImages( prestitchedImages ) );
             }
 
-            string[] ret = stitchedPaths.ToArray();
-            return ret;
+            return stitchedPaths.ToArray();
         }
         /// <summary>
         /// Images are laid out in two columns, each 480 px wide, with a 2 px gap between columns
@@ -743,8 +742,7 @@ namespace Syraro.Tasks.SystemSnapshot
         }
         private Bitmap[] GetImages()
         {
-            Bitmap[] images = _imagePaths.Select( path => new Bitmap( path ) ).ToArray();
-            return images;
+            return _imagePaths.Select( path => new Bitmap( path ) ).ToArray();
         }
         /// <summary>
         /// This must pair images exactly as the drawing loop in StitchImages does: each row takes

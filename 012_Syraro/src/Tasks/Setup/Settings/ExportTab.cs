@@ -78,8 +78,7 @@ namespace Syraro.Tasks.Setup.Settings {
             {
                 // The port is cached as a number and exposed as text for the settings form, for
                 // example 587 becomes "587".
-                string port = LocalCache.Instance.ExportInfo.SmtpPort.ToString();
-                return port;
+                return LocalCache.Instance.ExportInfo.SmtpPort.ToString();
             }
             set 
             {
