@@ -948,24 +948,24 @@ namespace Syraro
             initialTextMessageForValidAlarm.Comments = popup.SavedAlarmNote;
             popup.Dispose();
 
-            string sdsrv = branchnum;
-            string sdcam = camNum.ToString();
+            string site = branchnum;
+            string cameraNumber = camNum.ToString();
             // Quality comes from configuration, or 50 when unset. Frames are requested at 640×480.
-            string mode_sdfree = GetJPEGExtractQuality().ToString();
-            string mode_newx = string.Format("{0}", 640);
-            string mode_newy = string.Format("{0}", 480);
-            string sssodefuser = integralSystem.Username;
-            string sssodefpass = integralSystem.Password;
-            string sdhost = LocalCache.Instance.AlarmPopup.FTPURL;
-            string hddx = LocalCache.Instance.JPEGSavePath;
-            string ftptr = LocalCache.Instance.AlarmPopup.UseFTP ? Boolean.TrueString : Boolean.FalseString;
+            string quality = GetJPEGExtractQuality().ToString();
+            string width = string.Format("{0}", 640);
+            string height = string.Format("{0}", 480);
+            string username = integralSystem.Username;
+            string password = integralSystem.Password;
+            string ftpUrl = LocalCache.Instance.AlarmPopup.FTPURL;
+            string savePath = LocalCache.Instance.JPEGSavePath;
+            string useFtp = LocalCache.Instance.AlarmPopup.UseFTP ? Boolean.TrueString : Boolean.FalseString;
             string alarmlist = allAlarmsString;
             // The "s" format gives a sortable ISO 8601 time without offset, one minute before now
             // up to now.
             string preAlarmStartDT = DateTime.UtcNow.AddMinutes(-1).ToString("s");
             string preAlarmEndDT = DateTime.UtcNow.ToString("s");
             
-            var iei = new JpegExportAPI.Tcp.ExtractionInfo(sdsrv, sdcam, mode_sdfree, mode_newx, mode_newy, sssodefuser, sssodefpass, sdhost, hddx, ftptr, alarmlist, preAlarmStartDT, preAlarmEndDT, integralSystem.IpAddress, integralSystem.DvrPort.ToString(), LocalCache.Instance.AlarmPopup.FTPUsername, LocalCache.Instance.AlarmPopup.FTPPassword);
+            var iei = new JpegExportAPI.Tcp.ExtractionInfo(site, cameraNumber, quality, width, height, username, password, ftpUrl, savePath, useFtp, alarmlist, preAlarmStartDT, preAlarmEndDT, integralSystem.IpAddress, integralSystem.DvrPort.ToString(), LocalCache.Instance.AlarmPopup.FTPUsername, LocalCache.Instance.AlarmPopup.FTPPassword);
             var valid_file_export = new CameraExport(iei);
             Utils.EnterLogEntry(integralSystem.Username, integralSystem.Password, integralSystem.IpAddress, camNum, Utils.LogType.REAL_ALARM_FROM_CLIENT);
 
@@ -1504,21 +1504,21 @@ namespace Syraro
                 initialTextMessageForFalseAlarm.Comments = popup.SavedAlarmNote;
                 popup.Dispose();
 
-                string sdsrv = branchnum;
-                string sdcam = camNum.ToString();
-                string mode_sdfree = GetJPEGExtractQuality().ToString();
-                string mode_newx = string.Format("{0}", 640);
-                string mode_newy = string.Format("{0}", 480);
-                string sssodefuser = integralSystem.Username;
-                string sssodefpass = integralSystem.Password;
-                string sdhost = LocalCache.Instance.AlarmPopup.FTPURL;
-                string hddx = LocalCache.Instance.JPEGSavePath;
-                string ftptr = LocalCache.Instance.AlarmPopup.UseFTP ? Boolean.TrueString : Boolean.FalseString;
+                string site = branchnum;
+                string cameraNumber = camNum.ToString();
+                string quality = GetJPEGExtractQuality().ToString();
+                string width = string.Format("{0}", 640);
+                string height = string.Format("{0}", 480);
+                string username = integralSystem.Username;
+                string password = integralSystem.Password;
+                string ftpUrl = LocalCache.Instance.AlarmPopup.FTPURL;
+                string savePath = LocalCache.Instance.JPEGSavePath;
+                string useFtp = LocalCache.Instance.AlarmPopup.UseFTP ? Boolean.TrueString : Boolean.FalseString;
                 string alarmlist = allAlarmsString;
                 string preAlarmStartDT = DateTime.UtcNow.AddMinutes(-1).ToString("s");
                 string preAlarmEndDT = DateTime.UtcNow.ToString("s");
 
-                var iei = new JpegExportAPI.Tcp.ExtractionInfo(sdsrv, sdcam, mode_sdfree, mode_newx, mode_newy, sssodefuser, sssodefpass, sdhost, hddx, ftptr, alarmlist, preAlarmStartDT, preAlarmEndDT, integralSystem.IpAddress, integralSystem.DvrPort.ToString(), LocalCache.Instance.AlarmPopup.FTPUsername, LocalCache.Instance.AlarmPopup.FTPPassword);
+                var iei = new JpegExportAPI.Tcp.ExtractionInfo(site, cameraNumber, quality, width, height, username, password, ftpUrl, savePath, useFtp, alarmlist, preAlarmStartDT, preAlarmEndDT, integralSystem.IpAddress, integralSystem.DvrPort.ToString(), LocalCache.Instance.AlarmPopup.FTPUsername, LocalCache.Instance.AlarmPopup.FTPPassword);
                 var invalid_file_export = new CameraExport(iei);
                 invalid_file_export.AddTextMessage(false, Utils.CreateInitialTextMessage(initialTextMessageForFalseAlarm));
             }
