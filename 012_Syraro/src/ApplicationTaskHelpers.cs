@@ -43,14 +43,14 @@ namespace Syraro
             // Panels are taken from the output content of every tab, and only panels whose render
             // group has content are kept.
             var items = GetOutputItems<IRenderPanel>(application, specificContext);
-            var items2 = new List<IRenderPanel>();
+            var nonEmptyPanels = new List<IRenderPanel>();
             foreach (var item in items)
             {
                 if (item.RenderGroup.IsEmpty == false)
-                    items2.Add(item);
+                    nonEmptyPanels.Add(item);
             }
 
-            return items2.ToArray();
+            return nonEmptyPanels.ToArray();
         }
 
         public static IRenderPanel[] GetNonEmptySelectedRenderPanels(IntegralApplication application, IContextManager specificContext = null)
@@ -58,8 +58,8 @@ namespace Syraro
             var items = new List<IRenderPanel>();
             // Only selected panels under output content are considered. Panels in the dashboard
             // view are not included.
-            var items2 = GetOutputSelectedItems<IRenderPanel>(application, specificContext);
-            foreach (var item in items2)
+            var selectedPanels = GetOutputSelectedItems<IRenderPanel>(application, specificContext);
+            foreach (var item in selectedPanels)
             {
                 if (item.RenderGroup.IsEmpty == false)
                     items.Add(item);

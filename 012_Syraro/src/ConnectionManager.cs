@@ -1374,7 +1374,7 @@ namespace Syraro
                 }
             }
 
-            bool result2 = true;
+            bool tdResult = true;
 
             if (system.IsTdSystem)
             {
@@ -1385,15 +1385,15 @@ namespace Syraro
 
                 if (tdSystem == null)
                 {
-                    result2 = false;
+                    tdResult = false;
                 }
                 else if (tdSystem.ConnectionStatus != ConnectionState.Connected)
                 {
-                    result2 = false;
+                    tdResult = false;
                 }
             }
 
-            return result && result2;
+            return result && tdResult;
         }
         #endregion
 

@@ -259,10 +259,10 @@ namespace Syraro
                     task = GetTask<ViewLiveTask>();
                 else if (contextProviderType == PrimaryNavigationContextProvider.KEY_Search)
                 {
-                    var task1 = GetTask<QuickReviewTask>();
+                    var quickReviewTask = GetTask<QuickReviewTask>();
                     // Search opens a quick review of the last one minute.
-                    TimeSpan _price = new TimeSpan(0, 1, 0);
-                    task1.Execute(this, _price);
+                    TimeSpan reviewSpan = new TimeSpan(0, 1, 0);
+                    quickReviewTask.Execute(this, reviewSpan);
                 }
                 else if (contextProviderType == PrimaryNavigationContextProvider.KEY_ManagementConsole)
                     task = GetTask<ManageConnectedSystemsTask>();

@@ -590,15 +590,15 @@ namespace Syraro
                         outputType != PrimaryNavigationContextProvider.KEY_Search)
                         return;
 
-                    IContextManager testManager = _app.ContextManagers["CONTEXT_OUTPUT"];
-                    var test = ApplicationTaskHelpers.GetSelectedItems<RenderPanel>(testManager).FirstOrDefault();
+                    IContextManager outputContextManager = _app.ContextManagers["CONTEXT_OUTPUT"];
+                    var selectedPanel = ApplicationTaskHelpers.GetSelectedItems<RenderPanel>(outputContextManager).FirstOrDefault();
                     // The tree is synced only when a render panel is selected and its item has at
                     // least one stream.
-                    if (test != null && test.SelectedItem != null && test.SelectedItem.Streams.Count > 0)
+                    if (selectedPanel != null && selectedPanel.SelectedItem != null && selectedPanel.SelectedItem.Streams.Count > 0)
                     {
-                        IContextNode contextNode1 = _app.GetCameraNode(test.SelectedItem);
-                        if (contextNode1 != null)
-                            SecondaryNavigation.SelectTreeViewItem(contextNode1);
+                        IContextNode cameraNode = _app.GetCameraNode(selectedPanel.SelectedItem);
+                        if (cameraNode != null)
+                            SecondaryNavigation.SelectTreeViewItem(cameraNode);
                     }
                 }
                 finally

@@ -308,9 +308,9 @@ namespace Syraro
         return null;
       }
 
-      System.Windows.Window window1 = args[0] as System.Windows.Window;
-      IOutputContent content1 = args[1] as IOutputContent;
-      return FindContentControl(window1, content1);
+      System.Windows.Window targetWindow = args[0] as System.Windows.Window;
+      IOutputContent targetContent = args[1] as IOutputContent;
+      return FindContentControl(targetWindow, targetContent);
     }), new object[] { window, content }) as OutputContentControl;
               if (cc != null)
               {
@@ -363,30 +363,30 @@ namespace Syraro
                   return null;
                 }
 
-                string text2 = args[2] as string;
+                string newText = args[2] as string;
                 IOutputContent outputContent = args[0] as IOutputContent;
                 if (outputContent != null)
                 {
-                  outputContent.Text = text2;
+                  outputContent.Text = newText;
                 }
 
                 OutputContentControl ccontrol = args[1] as OutputContentControl;
                 if (ccontrol != null)
                 {
-                  ccontrol.Header = text2;
+                  ccontrol.Header = newText;
 
                   object dockingHost = ccontrol.DockingHost;
                   if (dockingHost is System.Windows.Window)
                   {
-                    (dockingHost as System.Windows.Window).Title = text2;
+                    (dockingHost as System.Windows.Window).Title = newText;
                   }
                   else if (dockingHost is HeaderedContentControl)
                   {
-                    (dockingHost as HeaderedContentControl).Header = text2;
+                    (dockingHost as HeaderedContentControl).Header = newText;
                   }
                   else if (dockingHost is HeaderedItemsControl)
                   {
-                    (dockingHost as HeaderedItemsControl).Header = text2;
+                    (dockingHost as HeaderedItemsControl).Header = newText;
                   }
                 }
 

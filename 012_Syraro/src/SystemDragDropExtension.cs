@@ -78,9 +78,9 @@ namespace Syraro
         /// </summary>
         private static IDVRSystem GetDvrSystem(object data)
         {
-            IIntegralSystem is2 = data as IIntegralSystem;
-            if (is2 != null)
-                return is2.DvrSystem;
+            IIntegralSystem integralSystem = data as IIntegralSystem;
+            if (integralSystem != null)
+                return integralSystem.DvrSystem;
 
             return data as IDVRSystem;
         }

@@ -147,15 +147,15 @@ namespace Syraro
                 MultiBinding mb = new MultiBinding();
                 mb.Converter = new CustomFieldLookupConverter();
                 mb.Mode = BindingMode.OneWay;
-                Binding b1 = new Binding();
-                b1.Path = new PropertyPath("AddedFieldValues");
-                mb.Bindings.Add(b1);
-                Binding b2 = new Binding();
+                Binding valuesBinding = new Binding();
+                valuesBinding.Path = new PropertyPath("AddedFieldValues");
+                mb.Bindings.Add(valuesBinding);
+                Binding fieldBinding = new Binding();
 
                 // The second binding carries the field identity as a fixed source, so the
                 // converter can pick this field's value out of AddedFieldValues.
-                b2.Source = new SavedCustomFields(savedCustomField.GuidTag, savedCustomField.StrValue);
-                mb.Bindings.Add(b2);
+                fieldBinding.Source = new SavedCustomFields(savedCustomField.GuidTag, savedCustomField.StrValue);
+                mb.Bindings.Add(fieldBinding);
                 var dt = new DataTemplate { VisualTree = new FrameworkElementFactory(typeof(AutoHyperlink)) };
                 dt.VisualTree.SetBinding(ContentControl.ContentProperty, mb);
 

@@ -433,12 +433,12 @@ namespace Syraro.Tasks
                 string inputFile = xpafilename;
                 string comamdLineOptions = " /a \"" + inputFile + "\"";
                 System.Diagnostics.Process proc = System.Diagnostics.Process.Start(filename, comamdLineOptions);
-                long filesize1 = new FileInfo(filename).Length;
-                long filesize2 = new FileInfo(inputFile).Length;
+                long converterSize = new FileInfo(filename).Length;
+                long inputSize = new FileInfo(inputFile).Length;
                 // The converter writes its output beside the input with an .exe extension. That
                 // file is watched for progress and renamed to exefilename afterwards.
                 inputFile = Path.ChangeExtension(inputFile, "exe");
-                long approximateExeSize = filesize1 + filesize2;
+                long approximateExeSize = converterSize + inputSize;
                 // Blocks the calling thread, polling every 500 ms until the converter exits.
                 while (!proc.WaitForExit(500))
                 {

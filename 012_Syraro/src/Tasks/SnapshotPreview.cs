@@ -306,7 +306,7 @@ namespace Syraro.Tasks
             if (sri != null)
             {
                 Bitmap tempBitmap = null;
-                double tempDouble1 = 13;
+                double aspectRatio = 13;
 
                 IContextManager contextManager = ApplicationTaskHelpers.GetContextManager("CONTEXT_OUTPUT", App.IntegralApplication);
 
@@ -361,7 +361,7 @@ namespace Syraro.Tasks
                 }
                 else
                 {
-                    if (sri.VideoOverlay != null) sri.VideoOverlay.GetCurrentImage(true, out tempBitmap, out tempDouble1);
+                    if (sri.VideoOverlay != null) sri.VideoOverlay.GetCurrentImage(true, out tempBitmap, out aspectRatio);
                 }
 
                 // The preview changes only if a frame was grabbed. The old image is disposed

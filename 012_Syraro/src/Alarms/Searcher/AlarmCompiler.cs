@@ -271,11 +271,11 @@ namespace Syraro.Alarms.Searcher
            return passesFilter;
         }
 
-       protected bool Contains(string str1, string str2)
+       protected bool Contains(string text, string value)
         {
-           // Case-insensitive ordinal match. str1 must not be null; the queries store empty
+           // Case-insensitive ordinal match. text must not be null; the queries store empty
            // strings for database nulls.
-           return str1.IndexOf(str2, StringComparison.OrdinalIgnoreCase) >= 0;
+           return text.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
        /// <summary>

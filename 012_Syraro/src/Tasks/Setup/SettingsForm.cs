@@ -881,12 +881,12 @@ namespace Syraro.Tasks.Setup
 
                         // Port, DVR flag and system type are fixed for every imported system and
                         // are not read from the file.
-                        var system2 = new Integral.Common.Persistence.IntegralSystem(section.Name, ip);
-                        system2.AutoConnect = auto;
-                        system2.IsDvrSystem = true;
-                        system2.DvrPort = 18776;
-                        system2.SystemType = SystemType.DvsNetwork;
-                        LocalCache.Instance.Systems.Add(system2);
+                        var importedSystem = new Integral.Common.Persistence.IntegralSystem(section.Name, ip);
+                        importedSystem.AutoConnect = auto;
+                        importedSystem.IsDvrSystem = true;
+                        importedSystem.DvrPort = 18776;
+                        importedSystem.SystemType = SystemType.DvsNetwork;
+                        LocalCache.Instance.Systems.Add(importedSystem);
                         systems++;
                     }
 
