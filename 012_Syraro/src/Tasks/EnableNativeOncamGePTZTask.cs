@@ -222,7 +222,7 @@ namespace Syraro.Tasks
 
                         // The Tag holds this task, which makes EnablePTZTask.CanExecute (it needs
                         // a null Tag) and this task's CanExecute both report false for the tile.
-                        selectedItems[0].Tag = (object)this;
+                        selectedItems[0].Tag = this;
 
                     }
 
