@@ -73,9 +73,9 @@ namespace Syraro
         public AlarmOutputContent()
         {
             // Layouts are restored from the cached configuration. Dispose writes them back.
-            IRenderPanel temp = RenderPanelHelper.GenerateBasicLiveAlarmRenderPanel();
-            temp.LayoutFormat = LocalCache.Instance.Configurations.AlarmPageLiveLayout;
-            LivePanel = temp;
+            IRenderPanel livePanel = RenderPanelHelper.GenerateBasicLiveAlarmRenderPanel();
+            livePanel.LayoutFormat = LocalCache.Instance.Configurations.AlarmPageLiveLayout;
+            LivePanel = livePanel;
             RenderPanel searchPanel = RenderPanelHelper.GenerateBasicSearchAlarmRenderPanel();
             searchPanel.LayoutFormat = LocalCache.Instance.Configurations.AlarmPagePlaybackLayout;
             // Recorded footage loops, so playback keeps repeating the alarm window.

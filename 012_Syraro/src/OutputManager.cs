@@ -2042,14 +2042,14 @@ namespace Syraro
         OutputTab selectedTab = _outputTabs.SelectedItem as OutputTab;
         if (selectedTab != null)
         {
-          OutputContentControl x = selectedTab.OutputContent;
-          if (x != null)
+          OutputContentControl selectedControl = selectedTab.OutputContent;
+          if (selectedControl != null)
           {
-            IOutputContent c = x.MainContent;
-            if (c != null)
+            IOutputContent selectedContent = selectedControl.MainContent;
+            if (selectedContent != null)
             {
               // Only the selected tab changes visibility; floating windows keep their own state.
-              c.IsVisible = window.WindowState != System.Windows.WindowState.Minimized;
+              selectedContent.IsVisible = window.WindowState != System.Windows.WindowState.Minimized;
             }
           }
         }

@@ -447,11 +447,11 @@ namespace Syraro.Alarms
         /// </summary>
         private void PauseThreadExecution()
         {
-            int x = 0;
-            while (x != UNACKNOWLEDGE_INTERVAL && !this._cancelThread && !this._forceRequery)
+            int seconds = 0;
+            while (seconds != UNACKNOWLEDGE_INTERVAL && !this._cancelThread && !this._forceRequery)
             {
                 Thread.Sleep(1000);
-                x++;
+                seconds++;
             }
 
             // The flag is cleared after each pause, so one request shortens at most one pause.
