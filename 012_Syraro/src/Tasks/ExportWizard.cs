@@ -151,7 +151,7 @@ namespace Syraro.Tasks
                 }
                 else if (page is ExportVideoSelectFilePage)
                 {
-                    ExportVideoSelectFilePage page2 = page as ExportVideoSelectFilePage;
+                    ExportVideoSelectFilePage filePage = page as ExportVideoSelectFilePage;
                     if (result == DialogCommands.Back.Name)
                     {
                         object nextPage = null;
@@ -164,7 +164,7 @@ namespace Syraro.Tasks
 
                     // Answering anything other than Yes returns the same page so the user can pick
                     // another name; the export state is left as it was.
-                    if (System.IO.File.Exists(page2.ExportFileName))
+                    if (System.IO.File.Exists(filePage.ExportFileName))
                     {
                         TaskDialog cdlg = new TaskDialog();
                         string tdresult;
@@ -180,7 +180,7 @@ namespace Syraro.Tasks
 
                         if (tdresult != DialogCommands.Yes.Name)
                         {
-                            return page2;
+                            return filePage;
                         }
                     }
 
@@ -188,9 +188,9 @@ namespace Syraro.Tasks
                     {
                         if (ExportVideoFormatSelectPage.ConvertToExe) 
                         {
-                            mVideoFileName = page2.ExportFileName;
+                            mVideoFileName = filePage.ExportFileName;
 
-                            string s = page2.ExportFileName;
+                            string s = filePage.ExportFileName;
                             string n = Path.GetFileNameWithoutExtension(s);
                             string f = Path.GetFileName(s);
                             // Same directory split as in SetFilename: "C:\Out\clip.exe" gives
@@ -204,22 +204,22 @@ namespace Syraro.Tasks
                         }
                         else
                         {
-                            mVideoFileName = page2.ExportFileName;
-                            mSelectedSearch.ExportFileName = page2.ExportFileName;
+                            mVideoFileName = filePage.ExportFileName;
+                            mSelectedSearch.ExportFileName = filePage.ExportFileName;
                         }
                     }
                     return GetExportTask_CameraSelectionPage();
                 }
                 else if (page is ExportImageSetupPage)
                 {
-                    ExportImageSetupPage page2 = page as ExportImageSetupPage;
+                    ExportImageSetupPage imagePage = page as ExportImageSetupPage;
                     if (result == DialogCommands.Back.Name)
                     {
                         return GetExportTask_SetupPage();
                     }
 
-                    mImageOverlay = page2.IsOverlay;
-                    mImageBestFit = page2.IsBestFit;
+                    mImageOverlay = imagePage.IsOverlay;
+                    mImageBestFit = imagePage.IsBestFit;
 
                     ExportImage();
 
@@ -247,9 +247,9 @@ namespace Syraro.Tasks
                         return nextPage;
                     }
 
-                    ExportStreamSelectionPage page2 = page as ExportStreamSelectionPage;
-                    if (page2 != null)
-                        mSelectedStreams = page2.SelectedStreams;
+                    ExportStreamSelectionPage streamPage = page as ExportStreamSelectionPage;
+                    if (streamPage != null)
+                        mSelectedStreams = streamPage.SelectedStreams;
 
                     SetRenderPanelTransportVisibility(false);
 
@@ -280,7 +280,7 @@ namespace Syraro.Tasks
                     if (result == DialogCommands.Back.Name)
                         return GetExportTask_StartVideoPage();
                     
-                    ExportVideoStopPage page2 = page as ExportVideoStopPage;
+                    ExportVideoStopPage stopPage = page as ExportVideoStopPage;
 
                     // Transport controls were hidden while the range was being picked and are
                     // shown again once export begins.
@@ -326,9 +326,9 @@ namespace Syraro.Tasks
             string filename = string.Empty;
             string xpaFilename = string.Empty;
 
-            ExportVideoSelectFilePage page2 = GetExportTaks_SelectFileNamePage() as ExportVideoSelectFilePage;
+            ExportVideoSelectFilePage filePage = GetExportTaks_SelectFileNamePage() as ExportVideoSelectFilePage;
 
-            string[] filSplit = page2.ExportFileName.Split(new char[] {'.'});
+            string[] filSplit = filePage.ExportFileName.Split(new char[] {'.'});
             string ext = filSplit[filSplit.Length - 1];
 
             if (useTempName)
@@ -345,7 +345,7 @@ namespace Syraro.Tasks
                 filename = ExportVideoSelectFilePage.CurrentDirectory;
                 // Reached when the previous name was a temporary one, so the page's default name
                 // in the current directory is used instead of reusing the temporary path.
-                filename = filename + "\\" + page2.mDefaultFileName;
+                filename = filename + "\\" + filePage.mDefaultFileName;
                 xpaFilename = filename;
             }
             else
