@@ -165,7 +165,7 @@ namespace Syraro.Tasks
 
                                 System.Drawing.Bitmap image = null;
                                 // time only feeds the overlay capture below; the two alternate
-                                // capture paths write their time into time1, which is never read.
+                                // capture paths write their time into imageTime, which is never read.
                                 double time = (double)GraceStampSettings.TimeStamp;
                                 try
                                 {
@@ -179,9 +179,9 @@ namespace Syraro.Tasks
                                         if (geSettingsIface != null)
                                         {
                                             int hBitmap = 0;
-                                            double time1 = 0;
+                                            double imageTime = 0;
                                             int buffer = 0;
-                                            geSettingsIface.GetGrandeyeCurrentImage(pin, ref hBitmap, ref time1, buffer);
+                                            geSettingsIface.GetGrandeyeCurrentImage(pin, ref hBitmap, ref imageTime, buffer);
                                             // FromHbitmap copies the pixels into a managed Bitmap,
                                             // so the GDI handle can be freed right after with
                                             // DeleteObject.
@@ -199,9 +199,9 @@ namespace Syraro.Tasks
                                         if (geSettingsIface != null)
                                         {
                                             int hBitmap = 0;
-                                            double time1 = 0;
+                                            double imageTime = 0;
                                             int buffer = 0;
-                                            geSettingsIface.GetDragonflyCurrentImage(pin, ref hBitmap, ref time1, buffer);
+                                            geSettingsIface.GetDragonflyCurrentImage(pin, ref hBitmap, ref imageTime, buffer);
                                             image = System.Drawing.Image.FromHbitmap((IntPtr)hBitmap);
                                             if (hBitmap == 0)
                                                 Console.WriteLine("Failed  FromHbitmap((IntPtr)hBitmap)  at dragonflySettingsIface.GetDragonflyCurrentImage()");

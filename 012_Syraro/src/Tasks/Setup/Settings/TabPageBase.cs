@@ -38,11 +38,11 @@ namespace Syraro.Tasks.Setup.Settings
 			
 			if (retVal.Length > length+3)
 			{
-				int pos1 = length / 2;
-				int pos2 = length - pos1;
+				int firstLength = length / 2;
+				int lastLength = length - firstLength;
 
-				string firstSubstr = path.Substring(0, pos1);
-				string secondSubstr = path.Substring(path.Length - pos2, pos2);
+				string firstSubstr = path.Substring(0, firstLength);
+				string secondSubstr = path.Substring(path.Length - lastLength, lastLength);
 				retVal = String.Format("{0}...{1}", firstSubstr, secondSubstr);
 			}
 
