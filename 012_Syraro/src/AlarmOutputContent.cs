@@ -1696,13 +1696,10 @@ namespace Syraro
                 {
                     try
                     {
-                        foreach (RenderPanelItem renderItem in _renderPanel.Items)
+                        foreach (RenderPanelItem item in _renderPanel.Items)
                         {
-                            RenderPanelItem item = renderItem;
-                            foreach (StreamRenderInfo iRenderInfo in item.StreamRenderInfos)
+                            foreach (StreamRenderInfo renderInfo in item.StreamRenderInfos)
                             {
-                                StreamRenderInfo renderInfo = (StreamRenderInfo) iRenderInfo;
-
                                 if (!(renderInfo.Source is ISeekableSource))
                                     continue;
 
@@ -1721,13 +1718,10 @@ namespace Syraro
                     //Scope Pause to Live and Search streams when hiding the alarm page
                     try
                     {
-                        foreach (RenderPanelItem renderItem in _renderPanel.Items)
+                        foreach (RenderPanelItem item in _renderPanel.Items)
                         {
-                            RenderPanelItem item = renderItem;
-                            foreach (IStreamRenderInfo iRenderInfo in item.StreamRenderInfos)
+                            foreach (IStreamRenderInfo renderInfo in item.StreamRenderInfos)
                             {
-                                IStreamRenderInfo renderInfo = (IStreamRenderInfo)iRenderInfo;
-
                                 renderInfo.IsPaused = true;
                             }
                         }
