@@ -328,11 +328,11 @@ namespace Syraro
                     newCondition.Operands.Add(alarmedProperty);
                     if (Alarmed.Value)
                     {
-                        newCondition.Operands.Add(new LeafCondition( (int)(1)) );
+                        newCondition.Operands.Add(new LeafCondition(1));
                     }
                     else
                     {
-                        newCondition.Operands.Add(new LeafCondition((int)(0)));
+                        newCondition.Operands.Add(new LeafCondition(0));
                     }
 
                     currentRootCondition.Operands.Add(newCondition);
