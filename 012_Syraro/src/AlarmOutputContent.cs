@@ -1675,9 +1675,8 @@ namespace Syraro
                 try
                 {
                     //Scope un-Pause to Live and Search streams when displaying the alarm page
-                    foreach (IStreamRenderInfo renderInfo in _renderPanel.SelectStreamRenderInfos())
+                    foreach (IStreamRenderInfo info in _renderPanel.SelectStreamRenderInfos())
                     {
-                        IStreamRenderInfo info = renderInfo;
                         // Only streams with the video flag are unpaused.
                         if ((info.Stream.Type & StreamType.Video) == StreamType.Video)
                         {

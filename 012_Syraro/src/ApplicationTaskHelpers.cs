@@ -205,9 +205,8 @@ namespace Syraro
                     }
                 }
 
-                foreach (var rootItem in outputManager.Items)
+                foreach (var item in outputManager.Items)
                 {
-                    var item = rootItem;
                     if (item.ContextObject is IOutputManager)
                     {
                         return (item.ContextObject as IOutputManager);

@@ -241,14 +241,12 @@ namespace Syraro
         /// </summary>
         private void Selection_Changed(object sender, SelectionChangedEventArgs e)
         {
-            foreach (var item in e.RemovedItems)
+            foreach (var value in e.RemovedItems)
             {
-                object value = item;
                 _selectedItems.Remove(value as DataTransaction);
             }
-            foreach (var item in e.AddedItems)
+            foreach (var value in e.AddedItems)
             {
-                object value = item;
                 if (value is DataTransaction)
                 {
                     _selectedItems.Add(value as DataTransaction);

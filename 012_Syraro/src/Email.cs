@@ -47,9 +47,8 @@ namespace Syraro
             List<string> tempAttachments = new List<string>();
             // Attachments are copied into the temp folder under unique names; a missing source
             // file throws here, before the message is built.
-            foreach (string att in p.Attachments)
+            foreach (string source in p.Attachments)
             {
-                string source = att;
                 string dest = TempPath(source); 
                 System.IO.File.Copy(source, dest); 
                 tempAttachments.Add(dest);
@@ -92,9 +91,8 @@ namespace Syraro
             }
 
             // Delete the copied (renamed) attachments if need to
-            foreach (string att in p.Attachments)
+            foreach (string path in p.Attachments)
             {
-                string path = att;
                 System.IO.File.Delete(path); 
             }
         }

@@ -163,9 +163,8 @@ namespace Syraro
                     else
                     {
                         // Null entries from SelectedContext are skipped.
-                        foreach (var node in genCtx.SelectedContext)
+                        foreach (var nextNode in genCtx.SelectedContext)
                         {
-                            var nextNode = node;
                             if (nextNode != null)
                                 nextNodes.Add(nextNode);
                         }
@@ -184,9 +183,8 @@ namespace Syraro
                     }
                     else
                     {
-                        foreach (var node in genCtx.SelectedContext)
+                        foreach (var nextNode in genCtx.SelectedContext)
                         {
-                            var nextNode = node;
                             if (nextNode != null)
                                 nextNodes.Add(nextNode);
                         }

@@ -158,9 +158,8 @@ namespace Syraro
                 search.Stop();
                 search.PerformSearchAsyncCancel();
 
-                foreach (var strm in listOfStreams)
+                foreach (var stream in listOfStreams)
                 {
-                    var stream = strm;
                     si.Add(stream);
 
                     if (stream is ICamera)

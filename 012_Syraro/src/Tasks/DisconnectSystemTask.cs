@@ -97,9 +97,8 @@ namespace Syraro.Tasks
             }
             else
             {
-                foreach (IIntegralSystem system in ApplicationTaskHelpers.GetOutputSelectedItems<IIntegralSystem>(application, null))
+                foreach (IIntegralSystem s in ApplicationTaskHelpers.GetOutputSelectedItems<IIntegralSystem>(application, null))
                 {
-                    IIntegralSystem s = system;
                     if (s.IsConnected)
                         systemsToDisconnect.Add(s);
                 }
@@ -112,9 +111,8 @@ namespace Syraro.Tasks
                 if (ConfirmDisconnect(application, systemsToDisconnect))
                 {
                     ConnectionManager cm = application.ConnectionManager;
-                    foreach (IIntegralSystem system in systemsToDisconnect)
+                    foreach (IIntegralSystem s in systemsToDisconnect)
                     {
-                        IIntegralSystem s = system;
                         // Begins an asynchronous disconnection; this method does not wait for it
                         // to finish.
                         cm.BeginDisconnection(s);
@@ -182,9 +180,8 @@ namespace Syraro.Tasks
                         {
                             foreach (IStreamRenderInfo si in item.StreamRenderInfos)
                             {
-                                foreach (IIntegralSystem system in systemsToDisconnect)
+                                foreach (IIntegralSystem s in systemsToDisconnect)
                                 {
-                                    IIntegralSystem s = system;
 
                                     ISource stiSource = si.Source;
                                     // Seekable sources are matched through the parent stream's
@@ -229,9 +226,8 @@ namespace Syraro.Tasks
                         {
                             foreach (IStream stream in item.Streams)
                             {
-                                foreach (IIntegralSystem system in systemsToDisconnect)
+                                foreach (IIntegralSystem s in systemsToDisconnect)
                                 {
-                                    IIntegralSystem s = system;
 
                                     ISource streamSource = stream.Source;
                                     if (streamSource is ISeekableSource && stream.Parent != null)
@@ -326,9 +322,8 @@ namespace Syraro.Tasks
 
                                 foreach (KeyValuePair<int, RenderGroupItem> item in expandedRenderGroup.Items)
                                 {
-                                    foreach (IStream s in affectedStreams)
+                                    foreach (IStream stream in affectedStreams)
                                     {
-                                        IStream stream = s;
 
                                         // A displayed stream may be the child of the stream held
                                         // by the group item, so both the stream and its parent are
@@ -356,9 +351,8 @@ namespace Syraro.Tasks
                 // remove the streams from the search source
                 foreach (KeyValuePair<IRenderPanel, ISearch> pair in affectedPanels)
                 {
-                    foreach (IStream s in affectedStreams)
+                    foreach (IStream stream in affectedStreams)
                     {
-                        IStream stream = s;
 
                         // The search takes parent streams as input and produces the displayed
                         // streams as output, so both sides must drop the stream or the search

@@ -56,9 +56,8 @@ namespace Syraro.Tasks
                 {
                     SortedDictionary<int, TourItem> selectedItems = new SortedDictionary<int,TourItem>();
                     int total = tour.Items.Count;
-                    foreach (TourItem selectedItem in application.GetOutputSelectedItems<TourItem>())
+                    foreach (TourItem item in application.GetOutputSelectedItems<TourItem>())
                     {
-                        TourItem item = selectedItem;
                         if (tour.Items.IndexOf(item) < 0)
                             continue;
                         // Keys are total minus index, so the sorted dictionary yields the highest

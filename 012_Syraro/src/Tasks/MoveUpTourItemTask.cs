@@ -55,9 +55,8 @@ namespace Syraro.Tasks
                 if (tour != null)
                 {
                     SortedDictionary<int, TourItem> selectedItems = new SortedDictionary<int,TourItem>();
-                    foreach (TourItem selectedItem in application.GetOutputSelectedItems<TourItem>())
+                    foreach (TourItem item in application.GetOutputSelectedItems<TourItem>())
                     {
-                        TourItem item = selectedItem;
                         // Sorted by index ascending, so items nearer the top move first and do not
                         // disturb later ones.
                         int index = tour.Items.IndexOf(item);

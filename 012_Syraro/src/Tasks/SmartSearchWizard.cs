@@ -122,16 +122,14 @@ namespace Syraro.Tasks {
 		private void EnableDragDrop(IntegralApplication application, bool enable) {
 			RenderPanel[] renderPanelItems = ApplicationTaskHelpers.GetSelectedItems<RenderPanel>(application, null).ToArray();
 			if (enable) {
-				foreach (RenderPanel rpi in renderPanelItems) {
-					RenderPanel renderPanel = rpi;
+				foreach (RenderPanel renderPanel in renderPanelItems) {
 					IList<IDragDropExtension> extList = new List<IDragDropExtension>(renderPanel.DragDropExtensions);
 					foreach (IDragDropExtension ext in extList) {
 						if (ext is DisableDragDropExtension) renderPanel.DragDropExtensions.Remove(ext);
 					}
 				}
 			} else {
-				foreach (RenderPanel rpi in renderPanelItems) {
-					RenderPanel renderPanel = rpi;
+				foreach (RenderPanel renderPanel in renderPanelItems) {
 					renderPanel.RegisterDragDropExtension(new DisableDragDropExtension());
 				}
 			}

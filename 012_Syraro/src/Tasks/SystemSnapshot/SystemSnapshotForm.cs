@@ -352,8 +352,7 @@ namespace Syraro.Tasks.SystemSnapshot
                 // reported complete.
                 foreach ( var thread in threadTasks )
                 {
-                    var t = thread;
-                    t.Join();
+                    thread.Join();
                 }
 
                 streamRenderInfos.ForEach( sri => { if ( sri != null ) sri.Unrender(); } );
