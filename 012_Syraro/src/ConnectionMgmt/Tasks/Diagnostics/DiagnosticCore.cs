@@ -248,7 +248,7 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
             Username = System.String.Empty;
             Password = System.String.Empty;
             // Default server port. It matches the port named in the Unreachable comment.
-            Port = 17772;
+            Port = VssUtilityService.DEFAULT_PORT;
             DiagServiceInfo = new Dictionary<ServiceName, ServiceInfo>();
             SvrStatus = ServerStatus.Unknown;
             QryStatus = new QueryStatus();

@@ -414,7 +414,7 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
         {
             bool ret = true;
             // Port 17772 is also used for the unit checks and is stored in every DiagnosticItem.
-            using (var service = new VssUtilityService(queryStatus.System.IpAddress, 17772))
+            using (var service = new VssUtilityService(queryStatus.System.IpAddress, VssUtilityService.DEFAULT_PORT))
             {
                 // The checks go from cheapest to most expensive: a UDP liveness check with a 5 s
                 // timeout, then building the proxy, then a TCP ping. The first failure throws, and
@@ -446,7 +446,7 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
                         var vaus = service.GetNetworkVaus();
                         foreach (var vau in vaus)
                         {
-                            using (var vauService = new VssUtilityService(vau.IP, 17772))
+                            using (var vauService = new VssUtilityService(vau.IP, VssUtilityService.DEFAULT_PORT))
                             {
                                 string vauInfo;
                                 if (VssUtilityIsOk(vauService, out vauInfo))
@@ -513,7 +513,7 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
             item.DiagnosticInfo.Username = system.Username;
             item.DiagnosticInfo.Password = system.Password;
             item.DiagnosticInfo.IPAddress = computer.IP;
-            item.DiagnosticInfo.Port = 17772;
+            item.DiagnosticInfo.Port = VssUtilityService.DEFAULT_PORT;
             item.IsVau = true;
 
             FireDiagnosticItemAdded(item);
@@ -533,7 +533,7 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
             item.DiagnosticInfo.Username = system.Username;
             item.DiagnosticInfo.Password = system.Password;
             item.DiagnosticInfo.IPAddress = computer.IP;
-            item.DiagnosticInfo.Port = 17772;
+            item.DiagnosticInfo.Port = VssUtilityService.DEFAULT_PORT;
             item.IsVau = true;
 
             FireDiagnosticItemAdded(item);

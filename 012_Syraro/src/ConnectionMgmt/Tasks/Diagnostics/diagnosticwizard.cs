@@ -111,7 +111,7 @@ namespace Syraro.ConnectionMgmt.Tasks.Diagnostics
                     Username = system.Username,
                     Password = system.Password,
                     IPAddress = system.IpAddress,
-                    Port = 17772
+                    Port = VssUtilityService.DEFAULT_PORT
                 }
             };
             return item;
