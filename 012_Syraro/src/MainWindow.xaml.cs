@@ -227,7 +227,7 @@ namespace Syraro
                 // Bytes received since the previous tick, in KB (divide by 1024). Example: counter
                 // 3,145,728 then 4,194,304 gives 1,048,576 bytes, so 1024 KB. Because the timer
                 // fires every second this reads as KB/s.
-                float totalluck = ((float)_totalThisSecondData - (float)_totalLastSecondData) / 1024;
+                float receivedKB = ((float)_totalThisSecondData - (float)_totalLastSecondData) / 1024;
 
                 for (int x = 0; x < dataHistory.Length; x++)
                 {
@@ -235,7 +235,7 @@ namespace Syraro
                     {
                         // Slot 0 takes the new sample in the unit shown now: KB as is, or times 8
                         // when the label shows bits.
-                        dataHistory[0] = _toggleMegaBitByte == 0 ? totalluck : totalluck * 8;
+                        dataHistory[0] = _toggleMegaBitByte == 0 ? receivedKB : receivedKB * 8;
                     }
                     avg += dataHistory[x];
                 }
