@@ -41,7 +41,7 @@ namespace Syraro.Tasks
         }
         public void Dispose()
         {
-            ((IExport)Search).ExportComplete -= new ExportCompleteEventHandler(Search_ExportComplete);
+            Search.ExportComplete -= new ExportCompleteEventHandler(Search_ExportComplete);
             // The timer may already be gone after completion or cancel, so it is checked for null.
             if (mProgressTimer != null)
             {
@@ -101,7 +101,7 @@ namespace Syraro.Tasks
             // Unsubscribing first means a repeated completion event does not run conversion, burn
             // or email again.
             if (Search != null)
-                ((IExport)Search).ExportComplete -= new ExportCompleteEventHandler(Search_ExportComplete);
+                Search.ExportComplete -= new ExportCompleteEventHandler(Search_ExportComplete);
 
             // Stops progress polling so the timer no longer overwrites the percentage set by the
             // later stages.
@@ -115,13 +115,13 @@ namespace Syraro.Tasks
             // those steps use the .exe file.
             if (ExportVideoFormatSelectPage.ConvertToExe)
             {
-                string xpaFileName = ((IExport)mSearch).ExportFileName;
+                string xpaFileName = mSearch.ExportFileName;
                 // Splits at the first underscore only. "clip_part.xpa" becomes "clip.exe". A name
                 // with no underscore keeps its whole text, so "clip.xpa" becomes "clip.xpa.exe".
                 string[] splitFileName = xpaFileName.Split(new char[] { '_' }, 2);
                 string exeFileName = splitFileName[0] + ".exe";
                 ConvertXPAToEXE(xpaFileName, exeFileName);
-                ((IExport)mSearch).ExportFileName = exeFileName;
+                mSearch.ExportFileName = exeFileName;
             }
 
             if (ExportVideoFormatSelectPage.WriteToCd)
@@ -139,7 +139,7 @@ namespace Syraro.Tasks
 
         private String CopyExportFileToDesktop()
         {
-            var destination = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), Path.GetFileName(((IExport)mSearch).ExportFileName));
+            var destination = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), Path.GetFileName(mSearch.ExportFileName));
 
             if (System.IO.File.Exists(destination))
             {
@@ -159,7 +159,7 @@ namespace Syraro.Tasks
                 }
             }
 
-            System.IO.File.Copy(((IExport)mSearch).ExportFileName, destination);
+            System.IO.File.Copy(mSearch.ExportFileName, destination);
 
             return destination;
         }
@@ -167,7 +167,7 @@ namespace Syraro.Tasks
         private void SendEmail(String filename)
         {
             if (String.IsNullOrEmpty(filename))
-                filename = ((IExport)mSearch).ExportFileName;
+                filename = mSearch.ExportFileName;
 
             var p = new Email.EmailParams();
             p.UseDefaultMailClient = ExportVideoViaEmailPage.IsUsingSystemMailClient;
@@ -202,7 +202,7 @@ namespace Syraro.Tasks
             burner.BurnProgressChanged += new FileBurner.ProgressChangedHandlerExt(fileBurner_BurnProgressChanged);
             burner.ErrorOccurred += new ErrHandler(fileBurner_ErrorOccurred);
 
-            burner.AddFile(((IExport)mSearch).ExportFileName);
+            burner.AddFile(mSearch.ExportFileName);
 
             var recorders = burner.GetDiscRecorders();
             // With no recorder found, DiscRecorder is left unset and BurnDisk receives the options
@@ -225,7 +225,7 @@ namespace Syraro.Tasks
         {
             // Marshalled because Information is a UI property and burner events may come from
             // another thread.
-            this.Dispatcher.BeginInvoke(new System.Windows.Forms.MethodInvoker(() => { this.Information = ((Err)err).ToString() + ": " + details; }));
+            this.Dispatcher.BeginInvoke(new System.Windows.Forms.MethodInvoker(() => { this.Information = err.ToString() + ": " + details; }));
         }
         void fileBurner_BurnProgressChanged(object obj, int percent, string status)
         {
@@ -264,7 +264,7 @@ namespace Syraro.Tasks
                         SendEmail(filename);
                     }
 
-                    System.IO.File.Delete(((IExport)mSearch).ExportFileName);
+                    System.IO.File.Delete(mSearch.ExportFileName);
                     ExecuteCommand(DialogCommands.Finish);
                     return;
                 }
@@ -289,7 +289,7 @@ namespace Syraro.Tasks
                         SendEmail(filename);
                     }
 
-                    System.IO.File.Delete(((IExport)mSearch).ExportFileName);
+                    System.IO.File.Delete(mSearch.ExportFileName);
                     ExecuteCommand(DialogCommands.Finish);
                     return;
                 }
@@ -321,7 +321,7 @@ namespace Syraro.Tasks
             {
                 try
                 {
-                    Int64 currentTimeTicks = ((ITransport)Search).CurrentPosition.Ticks;
+                    Int64 currentTimeTicks = Search.CurrentPosition.Ticks;
                     Int64 currentTime = currentTimeTicks / 10000;
 
                     // On the first tick only: if playback reports a position before the adjusted
@@ -372,12 +372,12 @@ namespace Syraro.Tasks
             try
             {
                 // Removes an earlier file of the same name before exporting to it.
-                if (System.IO.File.Exists(((IExport)Search).ExportFileName))
+                if (System.IO.File.Exists(Search.ExportFileName))
                 {
-                    System.IO.File.Delete(((IExport)Search).ExportFileName);
+                    System.IO.File.Delete(Search.ExportFileName);
                 }
 
-                ((IExport)Search).ExportFileVideoFormat = ExportVideoFormatSelectPage.ExportVideoType;
+                Search.ExportFileVideoFormat = ExportVideoFormatSelectPage.ExportVideoType;
 
                 // Every stream of the search is checked. Only those found by FindSelectedStream
                 // are exported.
@@ -386,27 +386,27 @@ namespace Syraro.Tasks
                     IStream stream = this.FindSelectedStream(selectedStream);
                     if (stream != null)
                     {
-                        ((IExport)Search).Export(selectedStream, null);
+                        Search.Export(selectedStream, null);
                     }
                 }
-                ((IExport)Search).ExportComplete += new ExportCompleteEventHandler(Search_ExportComplete);
+                Search.ExportComplete += new ExportCompleteEventHandler(Search_ExportComplete);
 
-                ((ITransport)Search).CurrentPosition = TimeSpan.FromTicks(0);
+                Search.CurrentPosition = TimeSpan.FromTicks(0);
                 // These conversions run after the position is reset to zero, and the playback
                 // window is then set from their results.
-                _exportStartAdjusted = ((ITransport)Search).ConvertAbsoluteTimeToAdjustedTime(_exportStartAbsolute).Ticks;
-                _exportStopAdjusted = ((ITransport)Search).ConvertAbsoluteTimeToAdjustedTime(_exportStopAbsolute).Ticks;
+                _exportStartAdjusted = Search.ConvertAbsoluteTimeToAdjustedTime(_exportStartAbsolute).Ticks;
+                _exportStopAdjusted = Search.ConvertAbsoluteTimeToAdjustedTime(_exportStopAbsolute).Ticks;
 
-                ((ITransport)Search).StopPosition = TimeSpan.FromTicks(_exportStopAdjusted);
-                ((ITransport)Search).CurrentPosition = TimeSpan.FromTicks(_exportStartAdjusted);
-                ((ITransport)Search).SetCurrentPositionFinal(TimeSpan.FromTicks(_exportStartAdjusted));
+                Search.StopPosition = TimeSpan.FromTicks(_exportStopAdjusted);
+                Search.CurrentPosition = TimeSpan.FromTicks(_exportStartAdjusted);
+                Search.SetCurrentPositionFinal(TimeSpan.FromTicks(_exportStartAdjusted));
 
                 bExportTimerRunning = false;
                 // The first tick fires immediately, then every 500 ms. The flag is reset just
                 // before this so the first tick can realign the window.
                 mProgressTimer = new Timer(ProgressTimerCallback, null, 0, 500);
 
-                ((ISeekableSource)Search).Transport.Play();
+                Search.Transport.Play();
             }
             catch (Exception exportException)
             {

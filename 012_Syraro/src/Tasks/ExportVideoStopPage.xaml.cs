@@ -220,8 +220,8 @@ namespace Syraro.Tasks
         {
             Dispatcher.BeginInvoke(new System.Threading.ThreadStart(() =>
                 {
-                    sliderVideo.Maximum = ((ISearch)SelectedSearch).Transport.Duration.Ticks;
-                    sliderVideo.Value = ((ISearch)SelectedSearch).CurrentPosition.Ticks;
+                    sliderVideo.Maximum = SelectedSearch.Transport.Duration.Ticks;
+                    sliderVideo.Value = SelectedSearch.CurrentPosition.Ticks;
 
                     if (mAbsoluteExportStart != DateTime.MinValue)
                     {

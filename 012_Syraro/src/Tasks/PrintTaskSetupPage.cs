@@ -34,7 +34,7 @@ namespace Syraro.Tasks
 				// image. The value must implement ISeekableSource or the cast throws.
 				if (mSelectedSearch != null)
 				{
-					((ISeekableSource)mSelectedSearch).Transport.Pause();
+					mSelectedSearch.Transport.Pause();
 				}
 			}
 		}
