@@ -146,7 +146,7 @@ namespace Syraro
                                 IDVRSystem system = SystemFactory.FindOrCreateSystem<IDVRSystem>(reference.SystemNameOrIp, reference.PortNumber);
                                 if (system != null)
                                 {
-                                    ((INetworkEndpoint)system).Open();
+                                    system.Open();
                                 }
 
                                 List<IStream> streams = new List<IStream>();
@@ -155,13 +155,13 @@ namespace Syraro
                                 // search is skipped, but the search wizard is still shown.
                                 if (system != null && system.LocalRecorder != null)
                                 {
-                                    ((INetworkEndpoint)system.LocalRecorder).Open();
+                                    system.LocalRecorder.Open();
                                     foreach (string cameraName in reference.CameraList)
                                     {
                                         // FindByName may add a null entry for a camera name that
                                         // is not found. Nothing here filters such entries, and the
                                         // Count check below counts them too.
-                                        streams.Add(((GenericStreamCollection<IStream>)((ISource)system.LocalRecorder).Streams).FindByName(cameraName));
+                                        streams.Add(system.LocalRecorder.Streams.FindByName(cameraName));
                                     }
                                 }
 
@@ -191,13 +191,13 @@ namespace Syraro
                                     ISearch search = new ObraNia.Sources.Search();
                                     search.TimeStart = reference.BeginSearch;
                                     search.TimeEnd = reference.EndSearch;
-                                    ((BaseCollection<IStream>)search.InputStreams).AddRange(streams);
+                                    search.InputStreams.AddRange(streams);
                                     search.PerformSearch();
 
                                     // Playback is set up only when the search returned at least
                                     // one stream. With no results the finished wizard stays as the
                                     // visible output.
-                                    if (((BaseCollection<IStream>)search.OutputStreams).Count > 0)
+                                    if (search.OutputStreams.Count > 0)
                                     {
                                         RenderGroup inputGroup = RenderGroupHelper.GenerateRenderGroup(search.InputStreams);
                                         RenderGroup resultGroup = RenderGroupHelper.GenerateSearchResultRenderGroup(search, inputGroup);
@@ -210,7 +210,7 @@ namespace Syraro
                                         // Replace swaps out the wizard output set above instead of
                                         // opening another tab beside it.
                                         _app.OutputManager.SetOutput(panelContent, SetOutputType.Replace);
-                                        ((ISeekableSource)search).Transport.Play();
+                                        search.Transport.Play();
                                     }
                                 }
                             }
