@@ -586,7 +586,7 @@ namespace Syraro
                     Width = 400,
                     Title = str,
                     Icon = App.CreateImageSource("Exclamation_Image.png"),
-                }.ShowDialog((Window)App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
+                }.ShowDialog(App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
 
                 // Choosing No aborts the whole clear, not just the export stop.
                 if (strAlertSelectionJpegExportRemoveAlarm == DialogCommands.No.Name)
@@ -909,7 +909,7 @@ namespace Syraro
                 Width = 400,
                 Title = str,
                 Icon = App.CreateImageSource("Exclamation_Image.png"),
-            }.ShowDialog((Window)App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
+            }.ShowDialog(App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
 
             if (strAlertSelectionJpegExportMarkRealAlarms != DialogCommands.Yes.Name) return;
 
@@ -1032,7 +1032,7 @@ namespace Syraro
                         Width = 400,
                         Title = str,
                         Icon = App.CreateImageSource("Error_Image.png"),
-                    }.ShowDialog((Window)App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
+                    }.ShowDialog(App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
                 }));
 
                 // Only the export's own camera key is removed here. Other associated keys may
@@ -1148,7 +1148,7 @@ namespace Syraro
                     Width = 400,
                     Title = str,
                     Icon = App.CreateImageSource("Error_Image.png"),
-                }.ShowDialog((Window)App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
+                }.ShowDialog(App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
             }
         }
 
@@ -1475,7 +1475,7 @@ namespace Syraro
                 Width = 400,
                 Title = str,
                 Icon = App.CreateImageSource("Exclamation_Image.png"),
-            }.ShowDialog((Window)App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
+            }.ShowDialog(App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
 
             if (strAlertSelectionJpegExportMarkFalseAlarms != DialogCommands.Yes.Name) return;
 

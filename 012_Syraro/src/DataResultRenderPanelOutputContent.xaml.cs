@@ -40,7 +40,7 @@ namespace Syraro
             // Single-cell group with an empty stream collection, shown when a search finds no
             // streams so the no-results extension can draw into it.
             _emptyRenderGroup = new RenderGroup(LayoutFormat._1x1);
-            ((ICollection<KeyValuePair<int, RenderGroupItem>>)_emptyRenderGroup.Items).Add(new KeyValuePair<int, RenderGroupItem>(0, new RenderGroupItem(new StreamCollection(), null)));
+            _emptyRenderGroup.Items.Add(new KeyValuePair<int, RenderGroupItem>(0, new RenderGroupItem(new StreamCollection(), null)));
             (RenderPanel as RenderPanel).RegisterRenderExtension(new SearchNoResultsRenderExtension(_emptyRenderGroup, false));
             Type = PrimaryNavigationContextProvider.KEY_Search;
         }

@@ -66,7 +66,7 @@ namespace Syraro
             _selectedNodes.Add(_systemListNode);
             OnSelectedContextChanged(EventArgs.Empty);
 
-            ((INotifyPropertyChanged)LocalCache.Instance.AlarmPopup).PropertyChanged += AlarmPopup_PropertyChanged;
+            LocalCache.Instance.AlarmPopup.PropertyChanged += AlarmPopup_PropertyChanged;
             // A width of 0 hides the Alarm Popup column unless unique per-system alarms are
             // enabled. 85 is its shown width.
             PART_AlarmPopupColumn.Width = LocalCache.Instance.AlarmPopup.IsUniqueSystemAlarm ? 85 : 0;
@@ -592,7 +592,7 @@ namespace Syraro
                 _systems = null;
             }
 
-            ((INotifyPropertyChanged)LocalCache.Instance.AlarmPopup).PropertyChanged -= AlarmPopup_PropertyChanged;
+            LocalCache.Instance.AlarmPopup.PropertyChanged -= AlarmPopup_PropertyChanged;
             LocalCache.Instance.Configurations.AddedFields.CollectionChanged -= AddedFields_CollectionChanged;
 
             if (lv != null && lv.View != null)

@@ -777,10 +777,10 @@ namespace Syraro
                                 // Matches the "Payment Method" and "Item Desc" names that the
                                 // background loader looks for.
                                 case "Payment Method":
-                                    cb = ((ComboBox)this._cmbPaymentMethod);
+                                    cb = this._cmbPaymentMethod;
                                     break;
                                 case "Item Desc":
-                                    cb = ((ComboBox)this._cmbItemDescription);
+                                    cb = this._cmbItemDescription;
                                     break;
                                 case "Alarmed":
                                     // if empty, do nothing with it

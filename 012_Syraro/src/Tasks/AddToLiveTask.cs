@@ -169,7 +169,7 @@ namespace Syraro.Tasks
                         foreach (var stream in itemStreams)
                         {
                             //don't allow live setups to combine streams.
-                            if ((stream.Source as INetworkSource).IPAddress != output.itemDetails.RecIp || (int)(stream.Number / 32) != (output.itemDetails.BoardNumber - 1))
+                            if ((stream.Source as INetworkSource).IPAddress != output.itemDetails.RecIp || (stream.Number / 32) != (output.itemDetails.BoardNumber - 1))
                             {
                                 // One mismatched stream cancels the whole addition, so nothing is
                                 // added partially.

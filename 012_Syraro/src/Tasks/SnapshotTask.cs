@@ -155,7 +155,7 @@ namespace Syraro.Tasks
                                 // captured.
                                 if (renderInfo.Stream.Type == StreamType.Local)
                                     continue;
-                                IStream myIStream = (IStream) renderInfo.Stream;
+                                IStream myIStream = renderInfo.Stream;
                                 if (myIStream != null && myIStream is ICameraDetails)
                                 {
                                     // camDetails is kept from the last stream that supplied it, so

@@ -67,7 +67,7 @@ namespace Syraro.Tasks
             if (WindowExists)
                 return;
 
-            Updater updater = new Updater(items, (Window)application.MainPage);
+            Updater updater = new Updater(items, application.MainPage);
             updater.Show();
         }
     }

@@ -65,7 +65,7 @@ namespace Syraro.Thumbnails
                 }
                 else
                 {
-                    relativeFrameNum -= (int)Results[i].dwFrameCount;
+                    relativeFrameNum -= Results[i].dwFrameCount;
                 }
             }
 
@@ -479,7 +479,7 @@ namespace Syraro.Thumbnails
                             accumResult.dwTriggerFlags |= crSearch.dwTriggerFlags;
                         }
 
-                        _searchResults.Results.Add((int)crSearch.dwEntryIndex, crSearch);
+                        _searchResults.Results.Add(crSearch.dwEntryIndex, crSearch);
                     }
                 }
             }
