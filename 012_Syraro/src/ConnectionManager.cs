@@ -973,7 +973,7 @@ namespace Syraro
             }
 
             // Bandwidth Remote properties
-            IRemoteSystem remoteSystem = dvrSystem as IRemoteSystem;
+            IRemoteSystem remoteSystem = dvrSystem;
             if (remoteSystem != null)
             {
                 remoteSystem.RemoteModeEnabled = LocalCache.Instance.Configurations.BWRemoteMode;

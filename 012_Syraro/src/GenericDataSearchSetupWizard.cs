@@ -81,7 +81,7 @@ namespace Syraro
                     Search.EndTime = ApplicationTimeFormat.ConvertTime(DataChannel, sourceObjectPage.EndDate, ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.GMT);
 
                     // Reading Equation rebuilds it from the controls when they have changed.
-                    SearchCriteria = (sourceObjectPage as GenericDataSearchSetupPage).Equation;
+                    SearchCriteria = sourceObjectPage.Equation;
                 }
 
                 dialog = null;

@@ -838,7 +838,7 @@ namespace Syraro
                     {
                         panel = ApplicationTaskHelpers.GetSelectedItems<RenderPanel>(mgr).FirstOrDefault();
                         
-                        IDragDropAdvisor advisor = panel as IDragDropAdvisor;
+                        IDragDropAdvisor advisor = panel;
 
                         if (node.ContextObject is IStream)
                         {

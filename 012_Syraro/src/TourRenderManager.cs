@@ -45,7 +45,7 @@ namespace Syraro
         {
             if (App.IntegralApplication != null)
             {
-                IOutputContent selectedoutput = App.IntegralApplication.OutputManager.SelectedOutput as IOutputContent;
+                IOutputContent selectedoutput = App.IntegralApplication.OutputManager.SelectedOutput;
                 if (!_SkipNextRenderGroupChange && selectedoutput != null && selectedoutput is RenderPanelOutputContent && (selectedoutput as RenderPanelOutputContent).LayoutFormat == LayoutFormat.SingleWithPTZ)
                 {
                     Stop();

@@ -106,7 +106,7 @@ namespace Syraro.Tasks
 				foreach (RenderPanel panel in ApplicationTaskHelpers
 					.GetSelectedItems<RenderPanel>(application, null))
 				{
-					rp = panel as RenderPanel;
+					rp = panel;
 					// Iterating a copy lets the live collection be changed in the loop. Every
 					// DisableDragDropExtension is removed, even one registered more than once.
 					IList<IDragDropExtension> tempDragDropExtensions = 
@@ -124,7 +124,7 @@ namespace Syraro.Tasks
 				foreach (RenderPanel panel in ApplicationTaskHelpers
 					.GetSelectedItems<RenderPanel>(application, null))
 				{
-					rp = panel as RenderPanel;
+					rp = panel;
 					rp.RegisterDragDropExtension(new DisableDragDropExtension());
 				}
 			}

@@ -1221,7 +1221,7 @@ namespace Syraro.Tasks
             var control = new MotionMaskControl();
             control.MaskChanged += OnMaskChanged;
             // Storing the editor in Tag is what MotionMaskControl reads back.
-            CurrentItem.Tag = control as MotionMaskControl;
+            CurrentItem.Tag = control;
             control.RenderInfo = info;
             control.Enabled = true;
             control.Visible = true;

@@ -91,7 +91,7 @@ namespace Syraro.Tasks
 
         protected override void OnExecute(IntegralApplication application)
         {
-            var outputMgr = ApplicationTaskHelpers.GetOutputManager(application, null) as IOutputManager;
+            var outputMgr = ApplicationTaskHelpers.GetOutputManager(application, null);
             if (outputMgr != null)
             {
                 if (outputMgr.CloseDashboard())
