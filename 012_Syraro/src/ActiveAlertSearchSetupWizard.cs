@@ -39,8 +39,8 @@ namespace Syraro
                 ActiveAlertSearchSetupPage search = new ActiveAlertSearchSetupPage()
                 {
                     Commands = { DialogCommands.Next },
-                    StartDate = ApplicationTimeFormat.ConvertTime(DataChannel, Search.StartTime, ClientTimeFormat.Time, ApplicationTimeFormat.SelectedTimeFormat),
-                    EndDate = ApplicationTimeFormat.ConvertTime(DataChannel, Search.EndTime, ClientTimeFormat.Time, ApplicationTimeFormat.SelectedTimeFormat),
+                    StartDate = ApplicationTimeFormat.ConvertTime(DataChannel, Search.StartTime, ClientTimeFormat.GMT, ApplicationTimeFormat.SelectedTimeFormat),
+                    EndDate = ApplicationTimeFormat.ConvertTime(DataChannel, Search.EndTime, ClientTimeFormat.GMT, ApplicationTimeFormat.SelectedTimeFormat),
                     DataChannel = DataChannel,
                     Equation = SearchCriteria as Equation
                 };
@@ -53,8 +53,8 @@ namespace Syraro
 
                 // Dates are converted back from the selected time format, so the search always
                 // stores client-format times.
-                Search.StartTime = ApplicationTimeFormat.ConvertTime(DataChannel, search.StartDate, ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.Time);
-                Search.EndTime = ApplicationTimeFormat.ConvertTime(DataChannel, search.EndDate, ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.Time);
+                Search.StartTime = ApplicationTimeFormat.ConvertTime(DataChannel, search.StartDate, ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.GMT);
+                Search.EndTime = ApplicationTimeFormat.ConvertTime(DataChannel, search.EndDate, ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.GMT);
 
                 SearchCriteria = search.Equation;
             }

@@ -1050,8 +1050,8 @@ namespace Syraro
                 // Dates are turned from the user's selected time format into Modified Julian Date
                 // before they are passed to GetValues. This happens before the null check on the
                 // channel.
-                DateTime startDateTime = ApplicationTimeFormat.ConvertTime(dataStream, (DateTime)arguments[1], ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.ModifiedJulianDate);
-                DateTime endDateTime = ApplicationTimeFormat.ConvertTime(dataStream, (DateTime)arguments[2], ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.ModifiedJulianDate);
+                DateTime startDateTime = ApplicationTimeFormat.ConvertTime(dataStream, (DateTime)arguments[1], ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.GMT);
+                DateTime endDateTime = ApplicationTimeFormat.ConvertTime(dataStream, (DateTime)arguments[2], ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.GMT);
 
                 if (dataStream != null)
                 {

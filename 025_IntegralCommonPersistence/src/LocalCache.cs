@@ -52,7 +52,7 @@ namespace Integral.Common.Persistence
         /// The cached time format for the user.
         /// </summary>
         [DataMember(Name = "TimeFormat", IsRequired = true, Order = 1)]
-        private ClientTimeFormat _timeFormat = ClientTimeFormat.ElevenThirtyFourMorning;
+        private ClientTimeFormat _timeFormat = ClientTimeFormat.Local;
 
         /// <summary>
         /// Systems the user has interacted with historically.

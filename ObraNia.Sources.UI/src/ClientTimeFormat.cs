@@ -16,7 +16,6 @@ namespace ObraNia.Sources.UI
         LocalTime = Local,
         WindowsTime = Local,
         Client = Local,
-        ElevenThirtyFourMorning = Local,
 
         [EnumMember]
         GMT = 1,
@@ -24,8 +23,6 @@ namespace ObraNia.Sources.UI
         GmtTime = GMT,
         UTC = GMT,
         UniversalTime = GMT,
-        Time = GMT,
-        ModifiedJulianDate = GMT,
 
         [EnumMember]
         ServerTime = 2,
