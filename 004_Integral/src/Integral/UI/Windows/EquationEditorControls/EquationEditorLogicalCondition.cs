@@ -5,16 +5,16 @@ using Equations;
 namespace Integral.UI.Windows.EquationEditorControls
 {
 	/// <summary>
-	/// LogicalCondition અનુવાદન થયેલ સાધન, ડિઝાઇનરમાં ઉપયોગ માટે આ પ્રમાણે.
+	/// A LogicalCondition simulated by an EquationEditorButton, for use in the designer.
 	/// </summary>
 	[Serializable]
 	public class EquationEditorLogicalCondition : LogicalCondition, ICondition
 	{
 		/// <summary>
-		/// EquationEditorLogicalCondition કોન્સ્ટ્રક્ટર
+		/// EquationEditorLogicalCondition constructor
 		/// </summary>
-		/// <param name="buttonOperator">simulate કરવાનું ButtonOperator</param>
-		/// <param name="defaultOperator"> મૂળ Operator</param>
+		/// <param name="buttonOperator">The ButtonOperator to simulate</param>
+		/// <param name="defaultOperator">The default Operator</param>
 		public EquationEditorLogicalCondition(
 			EquationEditorButton buttonOperator,
 			LogicalOperator defaultOperator )

@@ -11,10 +11,10 @@ namespace Integral.UI.Windows.EquationEditorControls
 	public class EquationEditorPropertyCondition : PropertyCondition
 	{
 		/// <summary>
-		/// EquationEditorPropertyCondition કોન્સ્ટ્રક્ટર
+		/// EquationEditorPropertyCondition constructor
 		/// </summary>
-		/// <param name="buttonCondition">simulate કરવાનું ButtonCondition</param>
-		/// <param name="defaultCondition">મૂળ Operator</param>
+		/// <param name="buttonCondition">The ButtonCondition to simulate</param>
+		/// <param name="defaultCondition">The default condition</param>
 		public EquationEditorPropertyCondition(
 			EquationEditorButton buttonCondition,
 			PropertyCondition defaultCondition )
@@ -34,7 +34,7 @@ namespace Integral.UI.Windows.EquationEditorControls
 		private EquationEditorButton m_ButtonCondition = null;
 
 		/// <summary>
-		/// PropertyCondition ના Property ને સંશોધિત કરે છે, હવે તે ButtonProperty નો ઉપયોગ કરે છે
+		/// Overrides PropertyCondition's Property; it now uses the ButtonProperty
 		/// </summary>
 		public override Property Property
 		{
@@ -46,7 +46,7 @@ namespace Integral.UI.Windows.EquationEditorControls
 			}
 		}
 		/// <summary>
-		/// PropertyCondition ના Object ને સંશોધિત કરે છે, હવે તે ButtonProperty નો ઉપયોગ કરે છે
+		/// Overrides PropertyCondition's Object; it now uses the ButtonProperty
 		/// </summary>
 		public override Object Object
 		{
@@ -58,7 +58,7 @@ namespace Integral.UI.Windows.EquationEditorControls
 			}
 		}
 		/// <summary>
-		/// ToString તે PropertyCondition ના ToString નો ઉપયોગ કરતું હતું, હવે તે ButtonProperty (જે ToString ને ઓવરરાઈડ કરે છે) નો ઉપયોગ કરે છે
+		/// ToString used PropertyCondition's ToString; it now uses the ButtonProperty (which overrides ToString)
 		/// </summary>
 		public override String ToString()
 		{

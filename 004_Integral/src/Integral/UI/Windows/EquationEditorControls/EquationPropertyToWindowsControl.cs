@@ -16,8 +16,8 @@ namespace Integral.UI.Windows.EquationEditorControls
 		/// </summary>
 		static int ctrlID=0;
 		/// <summary>
-		/// Equation property ના પ્રકાર માટે વિન્ડોઝ કન્ટ્રોલમાં કન્વર્ટ કરે છે
-		/// વિન્ડોઝ કન્ટ્રોલ ગુણધર્મો ઇનપુટ પ્રકારો કે જે મૂલ્ય લેવામાં આવ્યો SET સંપાદક એક મૂલ્ય તપાસ જરૂરિયાત બતાવતા.
+		/// Converts the type of an Equation property to a Windows control:
+		/// the control that takes the value in the SET editor, with the value check its input type needs.
 		/// </summary>
 		public static Control ToControl(Type type )
 		{
