@@ -227,8 +227,7 @@ namespace dsServersFile
         {
             get
             {
-                string filter_Renamed = this.sFilter;
-                return filter_Renamed;
+                return this.sFilter;
             }
             set
             {
@@ -240,8 +239,7 @@ namespace dsServersFile
         {
             get
             {
-                string fileName = this.sFileName;
-                return fileName;
+                return this.sFileName;
             }
             set
             {
@@ -257,8 +255,7 @@ namespace dsServersFile
         {
             get
             {
-                short action = this.iAction;
-                return action;
+                return this.iAction;
             }
         }
 
@@ -270,8 +267,7 @@ namespace dsServersFile
         {
             get
             {
-                short filterIndex = this.iFilterIndex;
-                return filterIndex;
+                return this.iFilterIndex;
             }
             set
             {
@@ -286,8 +282,7 @@ namespace dsServersFile
         {
             get
             {
-                bool cancelError = this.bCancelError;
-                return cancelError;
+                return this.bCancelError;
             }
             set
             {
@@ -299,8 +294,7 @@ namespace dsServersFile
         {
             get
             {
-                int color = this.lColor;
-                return color;
+                return this.lColor;
             }
             set
             {
@@ -312,8 +306,7 @@ namespace dsServersFile
         {
             get
             {
-                int copies = this.lCopies;
-                return copies;
+                return this.lCopies;
             }
             set
             {
@@ -325,8 +318,7 @@ namespace dsServersFile
         {
             get
             {
-                string defaultExt = this.sDefaultExt;
-                return defaultExt;
+                return this.sDefaultExt;
             }
             set
             {
@@ -338,8 +330,7 @@ namespace dsServersFile
         {
             get
             {
-                string dialogTitle = this.sDialogTitle;
-                return dialogTitle;
+                return this.sDialogTitle;
             }
             set
             {
@@ -351,8 +342,7 @@ namespace dsServersFile
         {
             get
             {
-                int flags = this.lFlags;
-                return flags;
+                return this.lFlags;
             }
             set
             {
@@ -364,8 +354,7 @@ namespace dsServersFile
         {
             get
             {
-                bool fontBold = this.bFontBold;
-                return fontBold;
+                return this.bFontBold;
             }
             set
             {
@@ -377,8 +366,7 @@ namespace dsServersFile
         {
             get
             {
-                bool fontItalic = this.bFontItalic;
-                return fontItalic;
+                return this.bFontItalic;
             }
             set
             {
@@ -390,8 +378,7 @@ namespace dsServersFile
         {
             get
             {
-                string fontName = this.sFontName;
-                return fontName;
+                return this.sFontName;
             }
             set
             {
@@ -407,8 +394,7 @@ namespace dsServersFile
         {
             get
             {
-                int fontSize = this.lFontSize;
-                return fontSize;
+                return this.lFontSize;
             }
             set
             {
@@ -420,8 +406,7 @@ namespace dsServersFile
         {
             get
             {
-                bool fontStrikethru = this.bFontStrikethru;
-                return fontStrikethru;
+                return this.bFontStrikethru;
             }
             set
             {
@@ -433,8 +418,7 @@ namespace dsServersFile
         {
             get
             {
-                bool fontUnderline = this.bFontUnderline;
-                return fontUnderline;
+                return this.bFontUnderline;
             }
             set
             {
@@ -450,8 +434,7 @@ namespace dsServersFile
         {
             get
             {
-                int fromPage = this.lFromPage;
-                return fromPage;
+                return this.lFromPage;
             }
             set
             {
@@ -467,8 +450,7 @@ namespace dsServersFile
         {
             get
             {
-                int hdc = this.lhdc;
-                return hdc;
+                return this.lhdc;
             }
             set
             {
@@ -480,8 +462,7 @@ namespace dsServersFile
         {
             get
             {
-                int helpCommand = this.lHelpCommand;
-                return helpCommand;
+                return this.lHelpCommand;
             }
             set
             {
@@ -493,8 +474,7 @@ namespace dsServersFile
         {
             get
             {
-                string helpContext = this.sHelpContext;
-                return helpContext;
+                return this.sHelpContext;
             }
             set
             {
@@ -506,8 +486,7 @@ namespace dsServersFile
         {
             get
             {
-                string helpFile = this.sHelpFile;
-                return helpFile;
+                return this.sHelpFile;
             }
             set
             {
@@ -519,8 +498,7 @@ namespace dsServersFile
         {
             get
             {
-                string helpKey = this.sHelpKey;
-                return helpKey;
+                return this.sHelpKey;
             }
             set
             {
@@ -532,8 +510,7 @@ namespace dsServersFile
         {
             get
             {
-                string initDir = this.sInitDir;
-                return initDir;
+                return this.sInitDir;
             }
             set
             {
@@ -545,8 +522,7 @@ namespace dsServersFile
         {
             get
             {
-                int max = this.lMax;
-                return max;
+                return this.lMax;
             }
             set
             {
@@ -562,8 +538,7 @@ namespace dsServersFile
         {
             get
             {
-                int maxFileSize = this.lMaxFileSize;
-                return maxFileSize;
+                return this.lMaxFileSize;
             }
             set
             {
@@ -575,8 +550,7 @@ namespace dsServersFile
         {
             get
             {
-                int min = this.lMin;
-                return min;
+                return this.lMin;
             }
             set
             {
@@ -588,9 +562,7 @@ namespace dsServersFile
         {
             get
             {
-                object obj;
-                obj = RuntimeHelpers.GetObjectValue(this.objObject);
-                return obj;
+                return RuntimeHelpers.GetObjectValue(this.objObject);
             }
             set
             {
@@ -602,8 +574,7 @@ namespace dsServersFile
         {
             get
             {
-                short printerDefault = this.iPrinterDefault;
-                return printerDefault;
+                return this.iPrinterDefault;
             }
             set
             {
@@ -615,8 +586,7 @@ namespace dsServersFile
         {
             get
             {
-                int toPage = this.lToPage;
-                return toPage;
+                return this.lToPage;
             }
             set
             {
@@ -632,8 +602,7 @@ namespace dsServersFile
         {
             get
             {
-                string fileTitle = this.sFileTitle;
-                return fileTitle;
+                return this.sFileTitle;
             }
             set
             {
@@ -649,8 +618,7 @@ namespace dsServersFile
         {
             get
             {
-                int apiReturn = this.lApiReturn;
-                return apiReturn;
+                return this.lApiReturn;
             }
         }
 
@@ -661,8 +629,7 @@ namespace dsServersFile
         {
             get
             {
-                int extendedError = this.lExtendedError;
-                return extendedError;
+                return this.lExtendedError;
             }
         }
 

@@ -619,9 +619,7 @@ namespace dsServersFile
 		{
 			get
 			{
-				int result;
-				result = mCol.Count;
-				return result;
+				return mCol.Count;
 			}
 		}
 
@@ -629,17 +627,13 @@ namespace dsServersFile
 		{
 			get
 			{
-				dsiSystem result;
-				result = (dsiSystem) mCol[vntIndexKey];
-				return result;
+				return (dsiSystem) mCol[vntIndexKey];
 			}
 		}
 
 		public IEnumerator GetEnumerator()
 		{
-			IEnumerator result;
-			result = mCol.GetEnumerator();
-			return result;
+			return mCol.GetEnumerator();
 		}
 
 		public void Remove(ref object vntIndexKey)

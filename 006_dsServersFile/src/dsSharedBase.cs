@@ -111,8 +111,7 @@ namespace dsServersFile
         public bool ReadDB(ref Object gdbaData, ref string sSQL, ref Object vResult, ref Object vColumnNames, ref short iReturnRows, ref short iReturnCols, [Runtime.InteropServices.Optional, Runtime.InteropServices.DefaultParameterValue( null)] ref Object vSort)
         {
             
-            bool functionReturnValue = false;
-            return functionReturnValue;
+            return false;
         }
         
         public object LoadArray(ref object argXArray, [Runtime.InteropServices.Optional, Runtime.InteropServices.DefaultParameterValue( null)] object argDB, [Runtime.InteropServices.Optional, Runtime.InteropServices.DefaultParameterValue( "")] string argStrSQLString, [Runtime.InteropServices.Optional, Runtime.InteropServices.DefaultParameterValue( null)] ref Recordset argDAORstToLoad)
@@ -124,8 +123,7 @@ namespace dsServersFile
         
         public object DLookup(object argDatabase, string argStrFieldToReturn, string argStrTableName, string argStrWhereCriteria)
         {
-            object functionReturnValue = null;
-            return functionReturnValue;
+            return null;
         }
         
         /// <summary>

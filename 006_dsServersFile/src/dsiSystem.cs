@@ -31,9 +31,7 @@ namespace dsServersFile
             }
             get
             {
-                short rtn;
-                rtn = miSystemID;
-                return rtn;
+                return miSystemID;
             }
         }
 
@@ -151,9 +149,7 @@ namespace dsServersFile
         /// </summary>
         public override string ToString()
         {
-            string rtn;
-            rtn = SystemName;
-            return rtn;
+            return SystemName;
         }
 
     }

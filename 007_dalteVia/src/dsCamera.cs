@@ -171,8 +171,7 @@ namespace dalteVia
 		{
 			get
 			{
-				bool Continue_Renamed = mbContinue;
-				return Continue_Renamed;
+				return mbContinue;
 			}
 			set
 			{
@@ -184,8 +183,7 @@ namespace dalteVia
 		{
 			get
 			{
-				dsCameraSortBy SortBy = mSortBy;
-				return SortBy;
+				return mSortBy;
 			}
 			set
 			{
@@ -202,8 +200,7 @@ namespace dalteVia
 		{
 			get
 			{
-				clsMyConnection ConnectionInfo = mobjMyConnection;
-				return ConnectionInfo;
+				return mobjMyConnection;
 			}
 		}
 

@@ -36,8 +36,7 @@ namespace dalteVia
 		{
 			get
 			{
-				int ExtendedErrorNumber = sExtendedErrorNumber;
-				return ExtendedErrorNumber;
+				return sExtendedErrorNumber;
 			}
 		}
 
@@ -45,8 +44,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string ExtendedErrorString = sExtendedErrorString;
-				return ExtendedErrorString;
+				return sExtendedErrorString;
 			}
 		}
 
@@ -89,8 +87,7 @@ namespace dalteVia
         {
             get
             {
-                bool IsFirstTimeSqlLogin = isFirstDBCallConnected;
-                return IsFirstTimeSqlLogin;
+                return isFirstDBCallConnected;
             }
         }
 

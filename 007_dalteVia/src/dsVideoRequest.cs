@@ -284,9 +284,7 @@ namespace dalteVia
         {
             get
             {
-                clsMyConnection returnValue;
-                returnValue = mobjMyConnection;
-                return returnValue;
+                return mobjMyConnection;
             }
         }
 
