@@ -410,7 +410,7 @@ namespace dsServersFile
 					Root = "HKEY_LOCAL_MACHINE";
 					Key = "SOFTWARE\\BririFen, Inc.\\DigitalSENTRY\\";
 					Value = "ServersFile";
-					Data = (object) msINIFileName;
+					Data = msINIFileName;
 					Type = "string";
 					objReg.SetRegistryValue(ref Root, ref Key, ref Value, ref Data, ref Type);
 					// SetRegistryValue takes Data by ref, so the stored path is read back from
@@ -425,7 +425,7 @@ namespace dsServersFile
 					Type = "HKEY_LOCAL_MACHINE";
 					Key = "SOFTWARE\\BririFen, Inc.\\DigitalSENTRY\\";
 					Value = "ServersFile";
-					Data = (object) msDSSName;
+					Data = msDSSName;
 					Root = "string";
 					objReg.SetRegistryValue(ref Type, ref Key, ref Value, ref Data, ref Root);
 					msDSSName = Conversions.ToString(Data);
@@ -468,8 +468,8 @@ namespace dsServersFile
 				// GetSectionNames returns the section names separated by null characters. Every
 				// section except INIGlobal is treated as one system.
 				string[] aSystemNames = Strings.Split(sSections, "\0", -1, CompareMethod.Binary);
-				short K = (short) Information.LBound((Array) aSystemNames, 1);
-				short M = (short) Information.UBound((Array) aSystemNames, 1);
+				short K = (short) Information.LBound(aSystemNames, 1);
+				short M = (short) Information.UBound(aSystemNames, 1);
 				var loopTo = M;
 				for (; K <= loopTo; K = (short) (K + 1))
 				{
@@ -607,7 +607,7 @@ namespace dsServersFile
 			Root = "HKEY_LOCAL_MACHINE";
 			Key = "SOFTWARE\\BririFen, Inc.\\DigitalSENTRY\\";
 			Value = "ServersFile";
-			Data = (object) msINIFileName;
+			Data = msINIFileName;
 			sType = "string";
 			objReg.SetRegistryValue(ref Root, ref Key, ref Value, ref Data, ref sType);
 			msINIFileName = Conversions.ToString(Data);
