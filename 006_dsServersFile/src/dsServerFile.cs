@@ -419,15 +419,12 @@ namespace dsServersFile
 				}
 				else if (Operators.CompareString(msDSSName, "", false) != 0)
 				{
-					// Root and Type hold swapped values here, but they are passed in swapped order
-					// too, so the call gets the hive first and the type last, as in the branch
-					// above.
-					Type = "HKEY_LOCAL_MACHINE";
+					Root = "HKEY_LOCAL_MACHINE";
 					Key = "SOFTWARE\\BririFen, Inc.\\DigitalSENTRY\\";
 					Value = "ServersFile";
 					Data = msDSSName;
-					Root = "string";
-					objReg.SetRegistryValue(ref Type, ref Key, ref Value, ref Data, ref Root);
+					Type = "string";
+					objReg.SetRegistryValue(ref Root, ref Key, ref Value, ref Data, ref Type);
 					msDSSName = Conversions.ToString(Data);
 				}
 				objReg = null;
