@@ -107,11 +107,10 @@ namespace ZalnoLin
 						arsRecordSet.Save(strTempFileName, 0);
 						
 						//encrypt the file
-						string tempRefParam = strTempFileName;
 						// These flags go through locals because literals cannot be passed by ref.
 						bool tempRefParam2 = true;
 						bool tempRefParam3 = false;
-						lngStatus = mobjDigSenEnc.EncryptFile(tempRefParam, ref astrDestinationFileName, ref astrKey, ref tempRefParam2, ref tempRefParam3);
+						lngStatus = mobjDigSenEnc.EncryptFile(strTempFileName, ref astrDestinationFileName, ref astrKey, ref tempRefParam2, ref tempRefParam3);
 						SaveRecordsetToFileUsingSQL = true;
 						//delete temp file
 						mobjFileUtil.KillFile(ref strTempFileName);
@@ -242,10 +241,9 @@ namespace ZalnoLin
 						rsClient.Save(strTempFileName, 0);
 						
 						//encrypt the file
-						string tempRefParam = strTempFileName;
 						bool tempRefParam2 = true;
 						bool tempRefParam3 = false;
-						mobjDigSenEnc.EncryptFile(tempRefParam, ref astrDestinationFileName, ref astrKey, ref tempRefParam2, ref tempRefParam3);
+						mobjDigSenEnc.EncryptFile(strTempFileName, ref astrDestinationFileName, ref astrKey, ref tempRefParam2, ref tempRefParam3);
 						SaveRecordsetToFile = true;
 						//delete temp file
 						mobjFileUtil.KillFile(ref strTempFileName);
