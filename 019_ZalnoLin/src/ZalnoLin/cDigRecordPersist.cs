@@ -108,9 +108,9 @@ namespace ZalnoLin
 						
 						//encrypt the file
 						// These flags go through locals because literals cannot be passed by ref.
-						bool tempRefParam2 = true;
-						bool tempRefParam3 = false;
-						lngStatus = mobjDigSenEnc.EncryptFile(strTempFileName, ref astrDestinationFileName, ref astrKey, ref tempRefParam2, ref tempRefParam3);
+						bool blnOverwriteFile = true;
+						bool blnDeleteSourceFile = false;
+						lngStatus = mobjDigSenEnc.EncryptFile(strTempFileName, ref astrDestinationFileName, ref astrKey, ref blnOverwriteFile, ref blnDeleteSourceFile);
 						SaveRecordsetToFileUsingSQL = true;
 						//delete temp file
 						mobjFileUtil.KillFile(ref strTempFileName);
@@ -241,9 +241,9 @@ namespace ZalnoLin
 						rsClient.Save(strTempFileName, 0);
 						
 						//encrypt the file
-						bool tempRefParam2 = true;
-						bool tempRefParam3 = false;
-						mobjDigSenEnc.EncryptFile(strTempFileName, ref astrDestinationFileName, ref astrKey, ref tempRefParam2, ref tempRefParam3);
+						bool blnOverwriteFile = true;
+						bool blnDeleteSourceFile = false;
+						mobjDigSenEnc.EncryptFile(strTempFileName, ref astrDestinationFileName, ref astrKey, ref blnOverwriteFile, ref blnDeleteSourceFile);
 						SaveRecordsetToFile = true;
 						//delete temp file
 						mobjFileUtil.KillFile(ref strTempFileName);
