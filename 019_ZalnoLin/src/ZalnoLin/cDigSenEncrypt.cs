@@ -66,16 +66,16 @@ namespace ZalnoLin
             {
                 // Delegates compare by target and method, so this new delegate still unhooks the
                 // one attached earlier.
-                clsCryptoFilterBox.FileProgressEventHandler value2 = new clsCryptoFilterBox.FileProgressEventHandler(mclsEncrypt_FileProgress);
+                clsCryptoFilterBox.FileProgressEventHandler handler = new clsCryptoFilterBox.FileProgressEventHandler(mclsEncrypt_FileProgress);
                 if (_mclsEncrypt != null)
                 {
-                    _mclsEncrypt.FileProgress -= value2;
+                    _mclsEncrypt.FileProgress -= handler;
                 }
 
                 _mclsEncrypt = value;
                 if (_mclsEncrypt != null)
                 {
-                    _mclsEncrypt.FileProgress += value2;
+                    _mclsEncrypt.FileProgress += handler;
                 }
             }
         }
