@@ -113,8 +113,7 @@ namespace Dranetia.DSReports.Reports
                 tempHtmlFile = $"{Resources.Instance.DestDir}{System.Name}_{Path.GetFileNameWithoutExtension(Style)}.html";
             }
 
-            var tempHtmlFileName = tempHtmlFile;
-            tempHtmlFileName = Regex.Replace(tempHtmlFile, @"\\", "/");
+            var tempHtmlFileName = Regex.Replace(tempHtmlFile, @"\\", "/");
             tempHtmlFileName = $"file:///{tempHtmlFileName}";
 
             // The tick count makes each output name unique across runs.
