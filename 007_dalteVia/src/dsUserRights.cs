@@ -452,47 +452,45 @@ namespace dalteVia
 
 			// Rights are combined with a logical OR across systems: a right granted on any one
 			// system is true in the result, and nothing is ever reset to false here.
-			foreach (dsUserRight tmpType in mCol)
+			foreach (dsUserRight objSystemRight in mCol)
 			{
-			    dsUserRight units= tmpType;
-
 			    //----------------------------
 			    // Match up the User Rights
 			    //----------------------------
 
-			    if (units.AudioDefaultOn) objUserRight.AudioDefaultOn = true;
-			    if (units.AudioMonitor) objUserRight.AudioMonitor = true;
-			    if (units.AnalogOutputUser) objUserRight.AnalogOutputUser = true;
-			    if (units.ChangeColors) objUserRight.ChangeColors = true;
-			    if (units.ReportsInClient) objUserRight.ReportsInClient = true;
-			    if (units.PTZUser) objUserRight.PTZUser = true;
-			    if (units.ZoneAdmin) objUserRight.ZoneAdmin = true;
-			    if (units.InformationalMessage) objUserRight.InformationalMessage = true;
-			    if (units.WarningMessage) objUserRight.WarningMessage = true;
-			    if (units.CriticalMessage) objUserRight.CriticalMessage = true;
-			    if (units.DeleteComputer) objUserRight.DeleteComputer = true;
-			    if (units.DatabaseAdmin) objUserRight.DatabaseAdmin = true;
-			    if (units.ErrorViewer) objUserRight.ErrorViewer = true;
-			    if (units.AlarmActivity) objUserRight.AlarmActivity = true;
-			    if (units.AlarmClearer) objUserRight.AlarmClearer = true;
-			    if (units.ApplicationExit) objUserRight.ApplicationExit = true;
-			    if (units.ConfigManager) objUserRight.ConfigManager = true;
-			    if (units.ConfigViewer) objUserRight.ConfigViewer = true;
-			    if (units.EventViewer) objUserRight.EventViewer = true;
-			    if (units.ExportUser) objUserRight.ExportUser = true;
-			    if (units.LiveVideo) objUserRight.LiveVideo = true;
-			    if (units.NoConfig) objUserRight.NoConfig = true;
-			    if (units.PointStatus) objUserRight.PointStatus = true;
-			    if (units.PointStatusViewer) objUserRight.PointStatusViewer = true;
-			    if (units.PrintUser) objUserRight.PrintUser = true;
-			    if (units.RecordedVideoViewer) objUserRight.RecordedVideoViewer = true;
-			    if (units.UserAdmin) objUserRight.UserAdmin = true;
-			    if (units.ManualRecord) objUserRight.ManualRecord = true;
-			    if (units.ChangePassword) objUserRight.ChangePassword = true;
-			    if (units.DisableErrorMonitor) objUserRight.DisableErrorMonitor = true;
-			    if (units.DisableEventMonitor) objUserRight.DisableEventMonitor = true;
-			    if (units.TapeInfo) objUserRight.TapeInfo = true;
-			    if (units.TapeRequest) objUserRight.TapeRequest = true;
+			    if (objSystemRight.AudioDefaultOn) objUserRight.AudioDefaultOn = true;
+			    if (objSystemRight.AudioMonitor) objUserRight.AudioMonitor = true;
+			    if (objSystemRight.AnalogOutputUser) objUserRight.AnalogOutputUser = true;
+			    if (objSystemRight.ChangeColors) objUserRight.ChangeColors = true;
+			    if (objSystemRight.ReportsInClient) objUserRight.ReportsInClient = true;
+			    if (objSystemRight.PTZUser) objUserRight.PTZUser = true;
+			    if (objSystemRight.ZoneAdmin) objUserRight.ZoneAdmin = true;
+			    if (objSystemRight.InformationalMessage) objUserRight.InformationalMessage = true;
+			    if (objSystemRight.WarningMessage) objUserRight.WarningMessage = true;
+			    if (objSystemRight.CriticalMessage) objUserRight.CriticalMessage = true;
+			    if (objSystemRight.DeleteComputer) objUserRight.DeleteComputer = true;
+			    if (objSystemRight.DatabaseAdmin) objUserRight.DatabaseAdmin = true;
+			    if (objSystemRight.ErrorViewer) objUserRight.ErrorViewer = true;
+			    if (objSystemRight.AlarmActivity) objUserRight.AlarmActivity = true;
+			    if (objSystemRight.AlarmClearer) objUserRight.AlarmClearer = true;
+			    if (objSystemRight.ApplicationExit) objUserRight.ApplicationExit = true;
+			    if (objSystemRight.ConfigManager) objUserRight.ConfigManager = true;
+			    if (objSystemRight.ConfigViewer) objUserRight.ConfigViewer = true;
+			    if (objSystemRight.EventViewer) objUserRight.EventViewer = true;
+			    if (objSystemRight.ExportUser) objUserRight.ExportUser = true;
+			    if (objSystemRight.LiveVideo) objUserRight.LiveVideo = true;
+			    if (objSystemRight.NoConfig) objUserRight.NoConfig = true;
+			    if (objSystemRight.PointStatus) objUserRight.PointStatus = true;
+			    if (objSystemRight.PointStatusViewer) objUserRight.PointStatusViewer = true;
+			    if (objSystemRight.PrintUser) objUserRight.PrintUser = true;
+			    if (objSystemRight.RecordedVideoViewer) objUserRight.RecordedVideoViewer = true;
+			    if (objSystemRight.UserAdmin) objUserRight.UserAdmin = true;
+			    if (objSystemRight.ManualRecord) objUserRight.ManualRecord = true;
+			    if (objSystemRight.ChangePassword) objUserRight.ChangePassword = true;
+			    if (objSystemRight.DisableErrorMonitor) objUserRight.DisableErrorMonitor = true;
+			    if (objSystemRight.DisableEventMonitor) objUserRight.DisableEventMonitor = true;
+			    if (objSystemRight.TapeInfo) objUserRight.TapeInfo = true;
+			    if (objSystemRight.TapeRequest) objUserRight.TapeRequest = true;
 			}
 
 			result = objUserRight;
