@@ -749,7 +749,6 @@ namespace dsServersFile
 
 		private string GetMyString(ref string sKey, ref string sDefault)
 		{
-			string result;
 			if (mobjSTR == null)
 			{
 				mobjSTR = new Integral.DigitalSENTRY.DSVBResources();
@@ -761,8 +760,7 @@ namespace dsServersFile
 			{
 				sMessage = sDefault;
 			}
-			result = sMessage;
-			return result;
+			return sMessage;
 		}
 	}
 }

@@ -164,9 +164,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = msErrorString;
-				return functionReturnValue;
+				return msErrorString;
 			}
 
 		}
@@ -175,9 +173,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = msExtendedErrorString;
-				return functionReturnValue;
+				return msExtendedErrorString;
 			}
 
 		}
@@ -186,9 +182,7 @@ namespace dalteVia
 		{
 			get
 			{
-				bool functionReturnValue = false;
-				functionReturnValue = mbUserAdmin;
-				return functionReturnValue;
+				return mbUserAdmin;
 			}
 
 		}
@@ -202,9 +196,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = msRoleString;
-				return functionReturnValue;
+				return msRoleString;
 			}
 
 			set
@@ -224,9 +216,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mDATABASE_ADMIN;
-				return functionReturnValue;
+				return mDATABASE_ADMIN;
 			}
 
 		}
@@ -237,9 +227,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = msUserName;
-				return functionReturnValue;
+				return msUserName;
 			}
 
 			set
@@ -253,9 +241,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mTAPE_REQUEST;
-				return functionReturnValue;
+				return mTAPE_REQUEST;
 			}
 
 		}
@@ -264,9 +250,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mTAPE_INFO;
-				return functionReturnValue;
+				return mTAPE_INFO;
 			}
 
 		}
@@ -275,9 +259,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mDISABLE_EVENT_MONITOR;
-				return functionReturnValue;
+				return mDISABLE_EVENT_MONITOR;
 			}
 
 		}
@@ -286,9 +268,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mDISABLE_ERROR_MONITOR;
-				return functionReturnValue;
+				return mDISABLE_ERROR_MONITOR;
 			}
 
 		}
@@ -297,9 +277,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mCHANGE_PASSWORD;
-				return functionReturnValue;
+				return mCHANGE_PASSWORD;
 			}
 
 		}
@@ -308,9 +286,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mMANUAL_RECORD;
-				return functionReturnValue;
+				return mMANUAL_RECORD;
 			}
 
 		}
@@ -319,9 +295,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mERROR_VIEWER;
-				return functionReturnValue;
+				return mERROR_VIEWER;
 			}
 
 		}
@@ -330,9 +304,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mAPPLICATION_EXIT;
-				return functionReturnValue;
+				return mAPPLICATION_EXIT;
 			}
 
 		}
@@ -341,9 +313,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mUSER_ADMINISTRATOR;
-				return functionReturnValue;
+				return mUSER_ADMINISTRATOR;
 			}
 
 		}
@@ -352,9 +322,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mRECORDED_VIDEO_VIEWER;
-				return functionReturnValue;
+				return mRECORDED_VIDEO_VIEWER;
 			}
 
 		}
@@ -363,9 +331,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mPRINT_USER;
-				return functionReturnValue;
+				return mPRINT_USER;
 			}
 
 		}
@@ -374,9 +340,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mPOINT_STATUS_VIEWER;
-				return functionReturnValue;
+				return mPOINT_STATUS_VIEWER;
 			}
 
 		}
@@ -385,9 +349,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mPOINT_STATUS;
-				return functionReturnValue;
+				return mPOINT_STATUS;
 			}
 
 		}
@@ -396,9 +358,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mAUDIO_DEFAULT_ON;
-				return functionReturnValue;
+				return mAUDIO_DEFAULT_ON;
 			}
 
 		}
@@ -407,9 +367,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mAUDIO_MONITOR;
-				return functionReturnValue;
+				return mAUDIO_MONITOR;
 			}
 
 		}
@@ -418,9 +376,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mERROR_CRITICAL;
-				return functionReturnValue;
+				return mERROR_CRITICAL;
 			}
 
 		}
@@ -429,9 +385,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mERROR_WARNING;
-				return functionReturnValue;
+				return mERROR_WARNING;
 			}
 
 		}
@@ -440,9 +394,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mERROR_INFO;
-				return functionReturnValue;
+				return mERROR_INFO;
 			}
 
 		}
@@ -451,9 +403,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mNO_CONFIGURATION;
-				return functionReturnValue;
+				return mNO_CONFIGURATION;
 			}
 
 		}
@@ -462,9 +412,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mLIVE_VIDEO;
-				return functionReturnValue;
+				return mLIVE_VIDEO;
 			}
 
 		}
@@ -473,9 +421,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mEXPORT_USER;
-				return functionReturnValue;
+				return mEXPORT_USER;
 			}
 
 		}
@@ -484,9 +430,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mEVENT_VIEWER;
-				return functionReturnValue;
+				return mEVENT_VIEWER;
 			}
 
 		}
@@ -495,9 +439,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mCONFIGURATION_VIEWER;
-				return functionReturnValue;
+				return mCONFIGURATION_VIEWER;
 			}
 
 		}
@@ -506,9 +448,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mCONFIGURATION_MAMAGER;
-				return functionReturnValue;
+				return mCONFIGURATION_MAMAGER;
 			}
 
 		}
@@ -517,9 +457,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mALARM_CLEARER;
-				return functionReturnValue;
+				return mALARM_CLEARER;
 			}
 
 		}
@@ -528,9 +466,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mDELETE_COMPUTER;
-				return functionReturnValue;
+				return mDELETE_COMPUTER;
 			}
 
 		}
@@ -539,9 +475,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mALARM_ACTIVITY;
-				return functionReturnValue;
+				return mALARM_ACTIVITY;
 			}
 
 		}
@@ -550,9 +484,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mZONE_ADMIN;
-				return functionReturnValue;
+				return mZONE_ADMIN;
 			}
 
 		}
@@ -561,9 +493,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mPTZ_USER;
-				return functionReturnValue;
+				return mPTZ_USER;
 			}
 
 		}
@@ -572,9 +502,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mANALOG_OUTPUT_USER;
-				return functionReturnValue;
+				return mANALOG_OUTPUT_USER;
 			}
 
 		}
@@ -583,9 +511,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mREPORTS_IN_CLIENT;
-				return functionReturnValue;
+				return mREPORTS_IN_CLIENT;
 			}
 
 		}
@@ -594,9 +520,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string functionReturnValue = null;
-				functionReturnValue = mCHANGE_COLORS;
-				return functionReturnValue;
+				return mCHANGE_COLORS;
 			}
 
 		}
@@ -605,9 +529,7 @@ namespace dalteVia
 		{
 			get
 			{
-				clsMyConnection functionReturnValue = null;
-				functionReturnValue = mobjMyConnection;
-				return functionReturnValue;
+				return mobjMyConnection;
 			}
 
 		}
