@@ -26,7 +26,7 @@ namespace dalteVia
 		private const string mALARM_ACTIVITY = "Alarm Activity";
 		private const string mALARM_CLEARER = "Alarm Clearer";
 		private const string mAPPLICATION_EXIT = "Application Exit";
-		private const string mCONFIGURATION_MAMAGER = "Configuration Manager";
+		private const string mCONFIGURATION_MANAGER = "Configuration Manager";
 		private const string mCONFIGURATION_VIEWER = "Configuration Viewer";
 		private const string mEVENT_VIEWER = "Event Viewer";
 		private const string mEXPORT_USER = "Export User";
@@ -448,7 +448,7 @@ namespace dalteVia
 		{
 			get
 			{
-				return mCONFIGURATION_MAMAGER;
+				return mCONFIGURATION_MANAGER;
 			}
 
 		}
