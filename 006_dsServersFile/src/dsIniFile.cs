@@ -154,8 +154,6 @@ namespace dsServersFile
             mlLastErr = 0;
             msLastErr = "";
 
-            string functionReturnValue = null;
-
             // Values longer than the 128-character buffer come back truncated.
             string returned_string = new string((char)0, 128);
             string defaultValue = "";
@@ -176,8 +174,7 @@ namespace dsServersFile
             mlLastErr = Information.Err().Number;
             msLastErr = Information.Err().Description;
 
-            functionReturnValue = returned_string;
-            return functionReturnValue;
+            return returned_string;
         }
 
         #endregion
