@@ -79,7 +79,7 @@ namespace dsServersFile
         [DllImport("ADVAPI32", CharSet = CharSet.Ansi, ExactSpelling = true, SetLastError = true, EntryPoint = "RegEnumValueA")]
         private static extern int asi_apiRegEnumValue(int hKey, int iValue,[MarshalAs(UnmanagedType.VBByRefStr)] ref string lpszValue, ref int lpcchValue, int lpdwReserved, ref int lpdwType, ref object lpbData, ref int lpcbData);
         [DllImport("ADVAPI32", CharSet = CharSet.Ansi, ExactSpelling = true, SetLastError = true, EntryPoint = "RegOpenKeyExA")]
-        private static extern int asi_apiRegOpenKeyEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpszSubKey, int dwReserved, int samDesired, ref int p4);
+        private static extern int asi_apiRegOpenKeyEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpszSubKey, int dwReserved, int samDesired, ref int phkResult);
         [DllImport("ADVAPI32", CharSet = CharSet.Ansi, ExactSpelling = true, SetLastError = true, EntryPoint = "RegQueryInfoKeyA")]
         private static extern int asi_apiRegQueryInfoKey(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpszClass, ref int lpcchClass, int lpdwReserved, ref int lpcSubKeys, ref int lpcchMaxSubkey, ref int lpcchMaxClass, ref int lpcValeus, ref int lpcchMaxValueName, ref int lpcbMaxValueData, ref int lpcbSecurityDescriptor, ref FILETIME lpftLastWriteTime);
         [DllImport("ADVAPI32", CharSet = CharSet.Ansi, ExactSpelling = true, SetLastError = true, EntryPoint = "RegQueryValueExA")]

@@ -111,7 +111,7 @@ namespace dsServersFile
         [System.Runtime.InteropServices.DllImport("ADVAPI32", EntryPoint = "RegCloseKey", CharSet = System.Runtime.InteropServices.CharSet.Ansi)]
         public static extern int asi_apiRegCloseKey(int hKey);
         [System.Runtime.InteropServices.DllImport("ADVAPI32", EntryPoint = "RegOpenKeyExA", CharSet = System.Runtime.InteropServices.CharSet.Ansi)]
-        public static extern int asi_apiRegOpenKeyEx(int hKey, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VBByRefStr)] ref string lpszSubKey, int dwReserved, int samDesired, ref int p4);
+        public static extern int asi_apiRegOpenKeyEx(int hKey, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VBByRefStr)] ref string lpszSubKey, int dwReserved, int samDesired, ref int phkResult);
         [System.Runtime.InteropServices.DllImport("ADVAPI32", EntryPoint = "RegQueryValueExA", CharSet = System.Runtime.InteropServices.CharSet.Ansi)]
         public static extern int asi_apiRegQueryValueEx(int hKey, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VBByRefStr)] ref string lpszValueName, int lpdwReserved, ref int lpdwType, ref object lpbData, ref int lpcbData);
         [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "RegSetValueExA", CharSet = System.Runtime.InteropServices.CharSet.Ansi)]
