@@ -84,23 +84,23 @@ namespace dsServersFile
 		{
 			// Looks up the system by key in the collection. The collection has to be built with
 			// system names as keys for this to work.
-			dsiSystem srch_Renamed = (dsiSystem) mCol[SystemName];
+			dsiSystem objSys = (dsiSystem) mCol[SystemName];
 			mrecServersFileData.MoveFirst();
 			// MoveFirst is needed for the same reason as in DeleteSystem. If the system is missing
 			// from the recordset, no row changes, but SaveSystem still runs.
 			mrecServersFileData.Find("SystemName='" + modGlobals.FixQuotes(ref SystemName) + "'", 0, SearchDirectionEnum.adSearchForward, Type.Missing);
 			if (Operators.ConditionalCompareObjectEqual(mrecServersFileData.Fields[mINI_SYSTEM_NAME].Value, SystemName, false))
 			{
-				mrecServersFileData.Fields[mINI_AUTOCONNECT].Value = srch_Renamed.AutoConnect;
-				mrecServersFileData.Fields[mINI_NETWORK_NAME].Value = srch_Renamed.NetworkName;
-				mrecServersFileData.Fields["Password"].Value = srch_Renamed.Password;
-				mrecServersFileData.Fields[mINI_REFRESH].Value = srch_Renamed.RefreshInterval;
-				mrecServersFileData.Fields["IPAddress"].Value = srch_Renamed.TCPIPAddress;
-				mrecServersFileData.Fields["UserID"].Value = srch_Renamed.UserId;
+				mrecServersFileData.Fields[mINI_AUTOCONNECT].Value = objSys.AutoConnect;
+				mrecServersFileData.Fields[mINI_NETWORK_NAME].Value = objSys.NetworkName;
+				mrecServersFileData.Fields["Password"].Value = objSys.Password;
+				mrecServersFileData.Fields[mINI_REFRESH].Value = objSys.RefreshInterval;
+				mrecServersFileData.Fields["IPAddress"].Value = objSys.TCPIPAddress;
+				mrecServersFileData.Fields["UserID"].Value = objSys.UserId;
 				mrecServersFileData.Update(Type.Missing, Type.Missing);
 			}
 			SaveSystem(ref SystemName);
-			srch_Renamed = null;
+			objSys = null;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.NoOptimization)]
