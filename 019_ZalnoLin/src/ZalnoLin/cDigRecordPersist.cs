@@ -84,7 +84,7 @@ namespace ZalnoLin
 					if (! ablnEncrypt)
 					{
 						// Format 0 is adPersistADTG, ADO's binary format, not XML.
-						arsRecordSet.Save(astrDestinationFileName, 0);
+						arsRecordSet.Save(astrDestinationFileName, PersistFormatEnum.adPersistADTG);
 						SaveRecordsetToFileUsingSQL = true;
 					}
 					else
@@ -104,7 +104,7 @@ namespace ZalnoLin
 						}
 						
 						//Save the recordset
-						arsRecordSet.Save(strTempFileName, 0);
+						arsRecordSet.Save(strTempFileName, PersistFormatEnum.adPersistADTG);
 						
 						//encrypt the file
 						// These flags go through locals because literals cannot be passed by ref.
@@ -222,7 +222,7 @@ namespace ZalnoLin
 					
 					if (! ablnEncrypt)
 					{
-						rsClient.Save(astrDestinationFileName, 0);
+						rsClient.Save(astrDestinationFileName, PersistFormatEnum.adPersistADTG);
 						SaveRecordsetToFile = true;
 					}
 					else
@@ -238,7 +238,7 @@ namespace ZalnoLin
 						}
 						
 						//Save the recordset
-						rsClient.Save(strTempFileName, 0);
+						rsClient.Save(strTempFileName, PersistFormatEnum.adPersistADTG);
 						
 						//encrypt the file
 						bool blnOverwriteFile = true;
