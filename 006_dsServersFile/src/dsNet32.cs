@@ -80,8 +80,7 @@ namespace dsServersFile
             //                  drive letter that the remote path is
             //                  going to be assigned to.
 
-            int lngRtn = WNetAddConnection(ref strNetPath, ref strPwd, ref strLocalName);
-            return lngRtn;
+            return WNetAddConnection(ref strNetPath, ref strPwd, ref strLocalName);
         }
 
         private int AddConnection2(ref string strNetPath, ref string strLocalName, ref string strUserName, ref string strPwd, [Optional, DefaultParameterValue(null)] ref object fPersistent, [Optional, DefaultParameterValue(null)] ref object fDisk)
@@ -334,8 +333,7 @@ namespace dsServersFile
         {
             int lngRtn = WSetComputerName(ref strComputerName);
             // SetComputerNameA returns nonzero on success, so nonzero maps to true.
-            bool functionReturnValue = lngRtn != 0;
-            return functionReturnValue;
+            return lngRtn != 0;
         }
 
         private string TrimNull(string strValue)

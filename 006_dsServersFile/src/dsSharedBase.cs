@@ -117,8 +117,7 @@ namespace dsServersFile
         public object LoadArray(ref object argXArray, [Runtime.InteropServices.Optional, Runtime.InteropServices.DefaultParameterValue( null)] object argDB, [Runtime.InteropServices.Optional, Runtime.InteropServices.DefaultParameterValue( "")] string argStrSQLString, [Runtime.InteropServices.Optional, Runtime.InteropServices.DefaultParameterValue( null)] ref Recordset argDAORstToLoad)
         {
             
-            object functionReturnValue =  null;
-            return functionReturnValue;
+            return null;
         }
         
         public object DLookup(object argDatabase, string argStrFieldToReturn, string argStrTableName, string argStrWhereCriteria)

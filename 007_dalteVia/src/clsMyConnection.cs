@@ -234,8 +234,7 @@ namespace dalteVia
 				// Waits on the mutex inside the try, so the finally block releases it even if
 				// GetDataSet throws.
 				SQLMutex.WaitOne();
-				DataSet result = GetDataSet(cmd);
-				return result;
+				return GetDataSet(cmd);
 			}
 			finally
 			{

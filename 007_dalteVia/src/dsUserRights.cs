@@ -61,8 +61,7 @@ namespace dalteVia
 			{
 				// The key is the system id converted to text, so an id that was never passed to
 				// Add makes the collection lookup throw rather than return null.
-				clsMyConnection ConnectionInfo = (clsMyConnection)mobjMyConnections[Conversions.ToString(SystemId)];
-				return ConnectionInfo;
+				return (clsMyConnection)mobjMyConnections[Conversions.ToString(SystemId)];
 			}
 		}
 
@@ -70,16 +69,14 @@ namespace dalteVia
 		{
 			// The key is passed through as given, so a number is read as a one-based position and
 			// a string as the system id key; the two can pick different entries.
-			dsUserRight Item = (dsUserRight)mCol[RuntimeHelpers.GetObjectValue(vntIndexKey)];
-            return Item;
+			return (dsUserRight)mCol[RuntimeHelpers.GetObjectValue(vntIndexKey)];
         }
 
 		public int Count
 		{
 			get
 			{
-				int Count = mCol.Count;
-				return Count;
+				return mCol.Count;
 			}
 		}
 
@@ -93,8 +90,7 @@ namespace dalteVia
 
 		public System.Collections.IEnumerator GetEnumerator()
 		{
-			System.Collections.IEnumerator enumerator = mCol.GetEnumerator();
-			return enumerator;
+			return mCol.GetEnumerator();
 		}
 
 		//****************************************************
@@ -104,8 +100,7 @@ namespace dalteVia
 		{
             // Reads RoleString by late binding on the entry stored under the system id; an unknown
             // id throws here, since this method has no catch.
-            string UserRoles = Conversions.ToString(NewLateBinding.LateGet(mCol[Conversions.ToString(SystemId)], null, "RoleString", new object[]{}, null, null, null));
-			return UserRoles;
+            return Conversions.ToString(NewLateBinding.LateGet(mCol[Conversions.ToString(SystemId)], null, "RoleString", new object[]{}, null, null, null));
         }
 
 		/// <summary>

@@ -123,8 +123,7 @@ namespace FileBurner
             get
             {
                 // We should return a copy to protect our fields
-                List<FileItem> list = new List<FileItem>(_fileList);
-                return list;
+                return new List<FileItem>(_fileList);
             }
         }
 

@@ -250,8 +250,7 @@ namespace Dranetia.DSReports
             {
                 // Only the first match in document order is returned, and it can come from any
                 // depth under the node. This gives null when nothing matches.
-                XmlNode result = node.SelectSingleNode(String.Format("descendant::{0}", Tags[tag]));
-                return result;
+                return node.SelectSingleNode(String.Format("descendant::{0}", Tags[tag]));
             }
 
             /// <summary>
