@@ -15,48 +15,46 @@ namespace dsServersFile
 			dsiSystem objSys;
 			short iSystemID = 0;
 			mCol = new Collection();
-			var with1 = mrecServersFileData;
-			if (with1.RecordCount > 0)
+			if (mrecServersFileData.RecordCount > 0)
 			{
-				with1.MoveFirst();
+				mrecServersFileData.MoveFirst();
 			}
-			while (!with1.EOF)
+			while (!mrecServersFileData.EOF)
 			{
 				objSys = new dsiSystem();
-				if (!Information.IsDBNull(with1.Fields[mINI_SYSTEM_NAME].Value))
+				if (!Information.IsDBNull(mrecServersFileData.Fields[mINI_SYSTEM_NAME].Value))
 				{
-					objSys.SystemName = Conversions.ToString(with1.Fields[mINI_SYSTEM_NAME].Value);
+					objSys.SystemName = Conversions.ToString(mrecServersFileData.Fields[mINI_SYSTEM_NAME].Value);
 				}
-				if (!Information.IsDBNull(with1.Fields[mINI_AUTOCONNECT].Value))
+				if (!Information.IsDBNull(mrecServersFileData.Fields[mINI_AUTOCONNECT].Value))
 				{
-					objSys.AutoConnect = Conversions.ToBoolean(with1.Fields[mINI_AUTOCONNECT].Value);
+					objSys.AutoConnect = Conversions.ToBoolean(mrecServersFileData.Fields[mINI_AUTOCONNECT].Value);
 				}
-				if (!Information.IsDBNull(with1.Fields[mINI_NETWORK_NAME].Value))
+				if (!Information.IsDBNull(mrecServersFileData.Fields[mINI_NETWORK_NAME].Value))
 				{
-					objSys.NetworkName = Conversions.ToString(with1.Fields[mINI_NETWORK_NAME].Value);
+					objSys.NetworkName = Conversions.ToString(mrecServersFileData.Fields[mINI_NETWORK_NAME].Value);
 				}
-				if (!Information.IsDBNull(with1.Fields[mINI_REFRESH].Value))
+				if (!Information.IsDBNull(mrecServersFileData.Fields[mINI_REFRESH].Value))
 				{
-					objSys.RefreshInterval = Conversions.ToShort(with1.Fields[mINI_REFRESH].Value);
+					objSys.RefreshInterval = Conversions.ToShort(mrecServersFileData.Fields[mINI_REFRESH].Value);
 				}
-				if (!Information.IsDBNull(with1.Fields["IPAddress"].Value))
+				if (!Information.IsDBNull(mrecServersFileData.Fields["IPAddress"].Value))
 				{
-					objSys.TCPIPAddress = Conversions.ToString(with1.Fields["IPAddress"].Value);
+					objSys.TCPIPAddress = Conversions.ToString(mrecServersFileData.Fields["IPAddress"].Value);
 				}
-				if (!Information.IsDBNull(with1.Fields["UserId"].Value))
+				if (!Information.IsDBNull(mrecServersFileData.Fields["UserId"].Value))
 				{
-					objSys.UserId = Conversions.ToString(with1.Fields["UserId"].Value);
+					objSys.UserId = Conversions.ToString(mrecServersFileData.Fields["UserId"].Value);
 				}
-				if (!Information.IsDBNull(with1.Fields["Password"].Value))
+				if (!Information.IsDBNull(mrecServersFileData.Fields["Password"].Value))
 				{
-					objSys.Password = Conversions.ToString(with1.Fields["Password"].Value);
+					objSys.Password = Conversions.ToString(mrecServersFileData.Fields["Password"].Value);
 				}
 				iSystemID = (short)(iSystemID + 1);
 				objSys.SystemID = iSystemID;
 				mCol.Add(objSys, objSys.SystemName, null, null);
-				with1.MoveNext();
+				mrecServersFileData.MoveNext();
 			}
-			with1 = null;
 		}
 
 		/// <summary>

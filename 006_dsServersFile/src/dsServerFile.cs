@@ -180,23 +180,22 @@ namespace dsServersFile
 				while (bFirstTry)
 				{
 					{
-						var with37 = objCommonDialog;
-						with37.CancelError = true;
+						objCommonDialog.CancelError = true;
 						sKey = "Save Servers File.";
 						sKeyValue = "Save Servers File.";
-						with37.DialogTitle = GetMyString(ref sKey, ref sKeyValue);
-						with37.Filter_Renamed = "DigitalSENTRY Servers INI (*.ini)|*.ini|All Files (*.*)|*.*";
+						objCommonDialog.DialogTitle = GetMyString(ref sKey, ref sKeyValue);
+						objCommonDialog.Filter_Renamed = "DigitalSENTRY Servers INI (*.ini)|*.ini|All Files (*.*)|*.*";
 						if (Operators.CompareString(sPath, "", false) != 0)
 						{
-							with37.FileName = sPath + "\\" + "DSServers";
+							objCommonDialog.FileName = sPath + "\\" + "DSServers";
 						}
 						else
 						{
-							with37.FileName = mApplication.Info.DirectoryPath + "\\" + "DSServers";
+							objCommonDialog.FileName = mApplication.Info.DirectoryPath + "\\" + "DSServers";
 						}
-						with37.DefaultExt = "INI";
-						with37.ShowSave();
-						sFileName = with37.FileName;
+						objCommonDialog.DefaultExt = "INI";
+						objCommonDialog.ShowSave();
+						sFileName = objCommonDialog.FileName;
 					}
 					if (objFile.FileExists(sFileName))
 					{
@@ -279,17 +278,15 @@ namespace dsServersFile
 			}
 			if (modGlobals.IPAddressIsValid(ref TCPIPAddress))
 			{
-				var with38 = mrecServersFileData;
-				with38.AddNew(Type.Missing, Type.Missing);
-				with38.Fields[mINI_SYSTEM_NAME].Value = SystemName;
-				with38.Fields[mINI_AUTOCONNECT].Value = AutoConnect;
-				with38.Fields[mINI_NETWORK_NAME].Value = NetworkName;
-				with38.Fields[mINI_REFRESH].Value = RefreshInterval;
-				with38.Fields["IPAddress"].Value = TCPIPAddress;
-				with38.Fields["UserId"].Value = UserId;
-				with38.Fields["Password"].Value = Password;
-				with38.Update(Type.Missing, Type.Missing);
-				with38 = null;
+				mrecServersFileData.AddNew(Type.Missing, Type.Missing);
+				mrecServersFileData.Fields[mINI_SYSTEM_NAME].Value = SystemName;
+				mrecServersFileData.Fields[mINI_AUTOCONNECT].Value = AutoConnect;
+				mrecServersFileData.Fields[mINI_NETWORK_NAME].Value = NetworkName;
+				mrecServersFileData.Fields[mINI_REFRESH].Value = RefreshInterval;
+				mrecServersFileData.Fields["IPAddress"].Value = TCPIPAddress;
+				mrecServersFileData.Fields["UserId"].Value = UserId;
+				mrecServersFileData.Fields["Password"].Value = Password;
+				mrecServersFileData.Update(Type.Missing, Type.Missing);
 				// The collection is rebuilt before SaveSystem, so the new system can be looked up
 				// by name when it is saved.
 				BuildCollection();
@@ -474,9 +471,8 @@ namespace dsServersFile
 					{
 						sSystemName = Conversions.ToString(aSystemNames[K]);
 						blnAdded = true;
-						var with39 = mrecServersFileData;
-						with39.AddNew(Type.Missing, Type.Missing);
-						with39.Fields[mINI_SYSTEM_NAME].Value = sSystemName;
+						mrecServersFileData.AddNew(Type.Missing, Type.Missing);
+						mrecServersFileData.Fields[mINI_SYSTEM_NAME].Value = sSystemName;
 						sKey = mINI_AUTOCONNECT;
 						sKeyValue = objServers.GetStringValue(ref msINIFileName, ref sSystemName, ref sKey);
 						// AutoConnect accepts a number, where non-zero means true, or "true" or
@@ -484,39 +480,38 @@ namespace dsServersFile
 						// false.
 						if (Versioned.IsNumeric(sKeyValue))
 						{
-							with39.Fields[mINI_AUTOCONNECT].Value = Conversions.ToBoolean(sKeyValue);
+							mrecServersFileData.Fields[mINI_AUTOCONNECT].Value = Conversions.ToBoolean(sKeyValue);
 						}
 						else if ((Operators.CompareString(Strings.LCase(Strings.Trim(sKeyValue)), "true", false) == 0) | (Operators.CompareString(Strings.LCase(Strings.Trim(sKeyValue)), "false", false) == 0))
 						{
-							with39.Fields[mINI_AUTOCONNECT].Value = Conversions.ToBoolean(sKeyValue);
+							mrecServersFileData.Fields[mINI_AUTOCONNECT].Value = Conversions.ToBoolean(sKeyValue);
 						}
 						else
 						{
-							with39.Fields[mINI_AUTOCONNECT].Value = false;
+							mrecServersFileData.Fields[mINI_AUTOCONNECT].Value = false;
 						}
 						sKey = mINI_NETWORK_NAME;
-						with39.Fields[mINI_NETWORK_NAME].Value = objServers.GetStringValue(ref msINIFileName, ref sSystemName, ref sKey);
+						mrecServersFileData.Fields[mINI_NETWORK_NAME].Value = objServers.GetStringValue(ref msINIFileName, ref sSystemName, ref sKey);
 						sKey = mINI_REFRESH;
 						sKeyValue = objServers.GetStringValue(ref msINIFileName, ref sSystemName, ref sKey);
 						// A refresh value that is not numeric defaults to 20. A numeric value
 						// outside the range of a short makes ToShort throw.
 						if (Versioned.IsNumeric(sKeyValue))
 						{
-							with39.Fields[mINI_REFRESH].Value = Conversions.ToShort(sKeyValue);
+							mrecServersFileData.Fields[mINI_REFRESH].Value = Conversions.ToShort(sKeyValue);
 						}
 						else
 						{
-							with39.Fields[mINI_REFRESH].Value = 20;
+							mrecServersFileData.Fields[mINI_REFRESH].Value = 20;
 						}
 						sKey = mINI_TCP;
 						sKeyValue = objServers.GetStringValue(ref msINIFileName, ref sSystemName, ref sKey);
-						with39.Fields["IPAddress"].Value = sKeyValue;
+						mrecServersFileData.Fields["IPAddress"].Value = sKeyValue;
 						// The file stores no credentials, so every system gets the UserId and
 						// Password passed to ReadFile.
-						with39.Fields["UserId"].Value = UserId;
-						with39.Fields["Password"].Value = Password;
-						with39.Update(Type.Missing, Type.Missing);
-						with39 = null;
+						mrecServersFileData.Fields["UserId"].Value = UserId;
+						mrecServersFileData.Fields["Password"].Value = Password;
+						mrecServersFileData.Update(Type.Missing, Type.Missing);
 					}
 				}
 				if (blnAdded)
@@ -538,11 +533,9 @@ namespace dsServersFile
 			string sTemp;
 			recReader = new Recordset();
 			mCol = new Collection();
-			var with40 = recReader;
-			with40.CursorLocation = CursorLocationEnum.adUseClient;
-			with40.LockType = LockTypeEnum.adLockOptimistic;
-			with40.Open(msDSSName, Type.Missing, CursorTypeEnum.adOpenUnspecified, LockTypeEnum.adLockUnspecified, -1);
-			with40 = null;
+			recReader.CursorLocation = CursorLocationEnum.adUseClient;
+			recReader.LockType = LockTypeEnum.adLockOptimistic;
+			recReader.Open(msDSSName, Type.Missing, CursorTypeEnum.adOpenUnspecified, LockTypeEnum.adLockUnspecified, -1);
 			if (!Information.IsNothing(mrecServersFileData))
 			{
 				mrecServersFileData = null;
@@ -550,18 +543,17 @@ namespace dsServersFile
 			CreateRecSet();
 			while (!recReader.EOF)
 			{
-				var with41 = mrecServersFileData;
-				with41.AddNew(Type.Missing, Type.Missing);
-				with41.Fields[mINI_AUTOCONNECT].Value = recReader.Fields[mINI_AUTOCONNECT].Value;
-				with41.Fields[mINI_NETWORK_NAME].Value = recReader.Fields[mINI_NETWORK_NAME].Value;
-				with41.Fields[mINI_SYSTEM_NAME].Value = recReader.Fields[mINI_SYSTEM_NAME].Value;
-				with41.Fields["IPAddress"].Value = recReader.Fields["IPAddress"].Value;
+				mrecServersFileData.AddNew(Type.Missing, Type.Missing);
+				mrecServersFileData.Fields[mINI_AUTOCONNECT].Value = recReader.Fields[mINI_AUTOCONNECT].Value;
+				mrecServersFileData.Fields[mINI_NETWORK_NAME].Value = recReader.Fields[mINI_NETWORK_NAME].Value;
+				mrecServersFileData.Fields[mINI_SYSTEM_NAME].Value = recReader.Fields[mINI_SYSTEM_NAME].Value;
+				mrecServersFileData.Fields["IPAddress"].Value = recReader.Fields["IPAddress"].Value;
 				// The DSS format carries no refresh interval, so every converted system gets the
 				// default of 20, the same as the INI reader.
-				with41.Fields[mINI_REFRESH].Value = 20;
-				with41.Fields["UserId"].Value = UserId;
-				with41.Fields["Password"].Value = Password;
-				with41.Update(Type.Missing, Type.Missing);
+				mrecServersFileData.Fields[mINI_REFRESH].Value = 20;
+				mrecServersFileData.Fields["UserId"].Value = UserId;
+				mrecServersFileData.Fields["Password"].Value = Password;
+				mrecServersFileData.Update(Type.Missing, Type.Missing);
 				recReader.MoveNext();
 			}
 			// MoveLast followed by MoveFirst leaves the cursor on the first row before the
@@ -705,22 +697,20 @@ namespace dsServersFile
 			try
 			{
 				mrecServersFileData = new Recordset();
-				var with42 = mrecServersFileData;
-				with42.ActiveConnection = null;
-				with42.CursorLocation = CursorLocationEnum.adUseClient;
-				with42.LockType = LockTypeEnum.adLockOptimistic;
-				with42.Fields.Append(mINI_SYSTEM_NAME, DataTypeEnum.adVarChar, 128, FieldAttributeEnum.adFldUnspecified, Type.Missing);
-				with42.Fields.Append("IPAddress", DataTypeEnum.adVarChar, 15, FieldAttributeEnum.adFldUnspecified, Type.Missing);
-				with42.Fields.Append(mINI_AUTOCONNECT, DataTypeEnum.adBoolean, 0, FieldAttributeEnum.adFldUnspecified, Type.Missing);
-				with42.Fields.Append(mINI_REFRESH, DataTypeEnum.adSmallInt, 0, FieldAttributeEnum.adFldUnspecified, Type.Missing);
-				with42.Fields.Append(mINI_NETWORK_NAME, DataTypeEnum.adVarChar, 128, FieldAttributeEnum.adFldUnspecified, Type.Missing);
-				with42.Fields.Append("UserId", DataTypeEnum.adVarChar, 128, FieldAttributeEnum.adFldUnspecified, Type.Missing);
-				with42.Fields.Append("Password", DataTypeEnum.adVarChar, 128, FieldAttributeEnum.adFldUnspecified, Type.Missing);
-				with42.Open(Type.Missing, Type.Missing, CursorTypeEnum.adOpenUnspecified, LockTypeEnum.adLockUnspecified, -1);
+				mrecServersFileData.ActiveConnection = null;
+				mrecServersFileData.CursorLocation = CursorLocationEnum.adUseClient;
+				mrecServersFileData.LockType = LockTypeEnum.adLockOptimistic;
+				mrecServersFileData.Fields.Append(mINI_SYSTEM_NAME, DataTypeEnum.adVarChar, 128, FieldAttributeEnum.adFldUnspecified, Type.Missing);
+				mrecServersFileData.Fields.Append("IPAddress", DataTypeEnum.adVarChar, 15, FieldAttributeEnum.adFldUnspecified, Type.Missing);
+				mrecServersFileData.Fields.Append(mINI_AUTOCONNECT, DataTypeEnum.adBoolean, 0, FieldAttributeEnum.adFldUnspecified, Type.Missing);
+				mrecServersFileData.Fields.Append(mINI_REFRESH, DataTypeEnum.adSmallInt, 0, FieldAttributeEnum.adFldUnspecified, Type.Missing);
+				mrecServersFileData.Fields.Append(mINI_NETWORK_NAME, DataTypeEnum.adVarChar, 128, FieldAttributeEnum.adFldUnspecified, Type.Missing);
+				mrecServersFileData.Fields.Append("UserId", DataTypeEnum.adVarChar, 128, FieldAttributeEnum.adFldUnspecified, Type.Missing);
+				mrecServersFileData.Fields.Append("Password", DataTypeEnum.adVarChar, 128, FieldAttributeEnum.adFldUnspecified, Type.Missing);
+				mrecServersFileData.Open(Type.Missing, Type.Missing, CursorTypeEnum.adOpenUnspecified, LockTypeEnum.adLockUnspecified, -1);
 				// Sorting by system name keeps the rows in name order for BuildCollection and for
 				// enumeration.
-				with42.Sort = mINI_SYSTEM_NAME;
-				with42 = null;
+				mrecServersFileData.Sort = mINI_SYSTEM_NAME;
 			}
 			catch (Exception)
 			{
