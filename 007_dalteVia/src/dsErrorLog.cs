@@ -141,11 +141,9 @@ namespace dalteVia
                 if (QueryDoneEvent != null)
                     QueryDoneEvent();
 
-                var _with1 = recordset;
-
                 // The loop stops at end of data or as soon as Continue_Renamed is set false, so a
                 // handler of ErrorLogRecords can cancel the rest of the rows by clearing it.
-                while (!(_with1.EOF | !mbContinue))
+                while (!(recordset.EOF | !mbContinue))
                 {
                     // Every column turns a database null into a string, mostly empty; ErrorCode
                     // falls back to "0" and ErrorCount to "1", so a row with no count still reads
@@ -234,7 +232,7 @@ namespace dalteVia
                     if (ErrorLogRecordsEvent != null)
                         ErrorLogRecordsEvent(OriginatingComputer, OriginatingUser, ErrorTime, ErrorText, AcknowledgeTime, ErrorType, ErrorCode, ErrorCount, LastErrorTime);
 
-                    _with1.MoveNext();
+                    recordset.MoveNext();
                 };
             }
             //  
@@ -427,10 +425,9 @@ namespace dalteVia
 
                 mrecErrorLogSummaryBoth = mobjMyConnection.GetRecordsetFromSQL(ref s);
 
-                var _with7 = mrecErrorLogSummaryBoth;
                 // This loop runs at most once and only tests whether the recordset has any row;
                 // the flag keeps the later summary from walking an empty recordset.
-                while (!_with7.EOF)
+                while (!mrecErrorLogSummaryBoth.EOF)
                 {
                     mbErrorLogSummaryRecBoth = true;
                     break;
@@ -441,10 +438,10 @@ namespace dalteVia
                     // Moving to the last row and back makes the provider count all rows, so
                     // RecordCount holds the real number before the cursor is set back to the start
                     // for GetErrorLogSummary.
-                    _with7.MoveFirst();
-                    _with7.MoveLast();
-                    _with7.MoveFirst();
-                    ErrorLogSummaryCount = _with7.RecordCount;
+                    mrecErrorLogSummaryBoth.MoveFirst();
+                    mrecErrorLogSummaryBoth.MoveLast();
+                    mrecErrorLogSummaryBoth.MoveFirst();
+                    ErrorLogSummaryCount = mrecErrorLogSummaryBoth.RecordCount;
                 }
 
                 s = "Select Distinct OriginatingUser, count(*) Total ";
@@ -459,8 +456,7 @@ namespace dalteVia
 
                 mrecErrorLogSummaryUser = mobjMyConnection.GetRecordsetFromSQL(ref s);
 
-                var _with8 = mrecErrorLogSummaryUser;
-                while (!_with8.EOF)
+                while (!mrecErrorLogSummaryUser.EOF)
                 {
                     mbErrorLogSummaryRecUser = true;
                     break;
@@ -468,10 +464,10 @@ namespace dalteVia
 
                 if (mbErrorLogSummaryRecUser)
                 {
-                    _with8.MoveFirst();
-                    _with8.MoveLast();
-                    _with8.MoveFirst();
-                    ErrorLogSummaryCount = ErrorLogSummaryCount + _with8.RecordCount;
+                    mrecErrorLogSummaryUser.MoveFirst();
+                    mrecErrorLogSummaryUser.MoveLast();
+                    mrecErrorLogSummaryUser.MoveFirst();
+                    ErrorLogSummaryCount = ErrorLogSummaryCount + mrecErrorLogSummaryUser.RecordCount;
                 }
 
                 s = "Select Distinct OriginatingComputer, count(*) Total ";
@@ -484,8 +480,7 @@ namespace dalteVia
                     mrecErrorLogSummaryComputer = null;
                 mrecErrorLogSummaryComputer = mobjMyConnection.GetRecordsetFromSQL(ref s);
 
-                var _with9 = mrecErrorLogSummaryComputer;
-                while (!_with9.EOF)
+                while (!mrecErrorLogSummaryComputer.EOF)
                 {
                     mbErrorLogSummaryRecComputer = true;
                     break;
@@ -493,10 +488,10 @@ namespace dalteVia
 
                 if (mbErrorLogSummaryRecComputer)
                 {
-                    _with9.MoveFirst();
-                    _with9.MoveLast();
-                    _with9.MoveFirst();
-                    ErrorLogSummaryCount = ErrorLogSummaryCount + _with9.RecordCount;
+                    mrecErrorLogSummaryComputer.MoveFirst();
+                    mrecErrorLogSummaryComputer.MoveLast();
+                    mrecErrorLogSummaryComputer.MoveFirst();
+                    ErrorLogSummaryCount = ErrorLogSummaryCount + mrecErrorLogSummaryComputer.RecordCount;
                 }
 
             }
@@ -527,11 +522,10 @@ namespace dalteVia
             {
                 mrecTemp = mobjMyConnection.GetRecordsetFromSQL(ref s);
 
-                var _with10 = mrecTemp;
-                while (!_with10.EOF)
+                while (!mrecTemp.EOF)
                 {
-                    itemp = Conversions.ToInteger(_with10.Fields["a"].Value);
-                    _with10.MoveNext();
+                    itemp = Conversions.ToInteger(mrecTemp.Fields["a"].Value);
+                    mrecTemp.MoveNext();
                 }
 
                 if (mrecTemp != null)

@@ -44,14 +44,11 @@ namespace dalteVia
 
                 recset = mobjMyConnection.GetRecordsetFromSQL(ref s);
 
-                ADODB.Recordset _with1 = recset;
-
-                while (!_with1.EOF)
+                while (!recset.EOF)
                 {
-                    CurrentTime = System.Convert.ToString(_with1.Fields["CurrentTime"].Value);
-                    _with1.MoveNext();
+                    CurrentTime = System.Convert.ToString(recset.Fields["CurrentTime"].Value);
+                    recset.MoveNext();
                 }
-                _with1 = null;
 
                 // If the server text cannot be read as a date, the result is an empty string and
                 // the difference is reset to 0; with no valid connection the result stays null and
