@@ -935,7 +935,6 @@ namespace dsServersFile
         private object sAPIFilter(ref object sIn)
         {
             int i;
-            object objReturn;
             object sChar;
             string sFilter = "";
             checked
@@ -957,8 +956,7 @@ namespace dsServersFile
                 // This trailing NUL ends the last pattern. An input ending in "|" therefore ends
                 // in two NULs before marshalling.
                 sFilter += '\0';
-                objReturn = sFilter;
-                return objReturn;
+                return sFilter;
             }
         }
 
