@@ -115,43 +115,43 @@ namespace dalteVia
 
 			try
 			{
-                dsUserRight tmpType= (dsUserRight)mCol[Conversions.ToString(SystemId)];
+                dsUserRight objUserRight= (dsUserRight)mCol[Conversions.ToString(SystemId)];
 
                 // Unlike Add, this sets ChangePassword and both Disable monitor rights to false as
                 // well, so a cleared system holds no rights at all.
-                tmpType.AudioDefaultOn = false;
-                tmpType.AudioMonitor = false;
-                tmpType.AnalogOutputUser = false;
-                tmpType.ChangeColors = false;
-                tmpType.ReportsInClient = false;
-                tmpType.PTZUser = false;
-                tmpType.ZoneAdmin = false;
-                tmpType.AlarmActivity = false;
-                tmpType.AlarmClearer = false;
-                tmpType.ApplicationExit = false;
-                tmpType.ChangePassword = false;
-                tmpType.ConfigManager = false;
-                tmpType.ConfigViewer = false;
-                tmpType.DatabaseAdmin = false;
-                tmpType.DeleteComputer = false;
-                tmpType.DisableErrorMonitor = false;
-                tmpType.DisableEventMonitor = false;
-                tmpType.ErrorViewer = false;
-                tmpType.EventViewer = false;
-                tmpType.ExportUser = false;
-                tmpType.InformationalMessage = false;
-                tmpType.LiveVideo = false;
-                tmpType.ManualRecord = false;
-                tmpType.NoConfig = false;
-                tmpType.PointStatus = false;
-                tmpType.PointStatusViewer = false;
-                tmpType.PrintUser = false;
-                tmpType.RecordedVideoViewer = false;
-                tmpType.TapeInfo = false;
-                tmpType.TapeRequest = false;
-                tmpType.UserAdmin = false;
-                tmpType.WarningMessage = false;
-                tmpType.CriticalMessage = false;
+                objUserRight.AudioDefaultOn = false;
+                objUserRight.AudioMonitor = false;
+                objUserRight.AnalogOutputUser = false;
+                objUserRight.ChangeColors = false;
+                objUserRight.ReportsInClient = false;
+                objUserRight.PTZUser = false;
+                objUserRight.ZoneAdmin = false;
+                objUserRight.AlarmActivity = false;
+                objUserRight.AlarmClearer = false;
+                objUserRight.ApplicationExit = false;
+                objUserRight.ChangePassword = false;
+                objUserRight.ConfigManager = false;
+                objUserRight.ConfigViewer = false;
+                objUserRight.DatabaseAdmin = false;
+                objUserRight.DeleteComputer = false;
+                objUserRight.DisableErrorMonitor = false;
+                objUserRight.DisableEventMonitor = false;
+                objUserRight.ErrorViewer = false;
+                objUserRight.EventViewer = false;
+                objUserRight.ExportUser = false;
+                objUserRight.InformationalMessage = false;
+                objUserRight.LiveVideo = false;
+                objUserRight.ManualRecord = false;
+                objUserRight.NoConfig = false;
+                objUserRight.PointStatus = false;
+                objUserRight.PointStatusViewer = false;
+                objUserRight.PrintUser = false;
+                objUserRight.RecordedVideoViewer = false;
+                objUserRight.TapeInfo = false;
+                objUserRight.TapeRequest = false;
+                objUserRight.UserAdmin = false;
+                objUserRight.WarningMessage = false;
+                objUserRight.CriticalMessage = false;
             }
 			catch (System.Exception ex)
 			{
