@@ -308,16 +308,14 @@ namespace dalteVia
 					objTemp = (dsUserRight)mCol[tempVar];
                     string tempVar2;
 
-                    dsUserRight withTempType= objTemp;
-
                     // The stored connection details are copied in before the save so the rights
                     // object uses this system's login and server.
-                    withTempType.ConnectionInfo.UserName = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "UserName", new object[]{}, null, null, null));
-					withTempType.ConnectionInfo.Password = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "Password", new object[]{}, null, null, null));
-					withTempType.ConnectionInfo.ServerIP = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ServerIP", new object[]{}, null, null, null));
-					withTempType.UserName = ForUserName;
-					withTempType.RoleString = UserRoles;
-					if (withTempType.SaveRoles())
+                    objTemp.ConnectionInfo.UserName = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "UserName", new object[]{}, null, null, null));
+					objTemp.ConnectionInfo.Password = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "Password", new object[]{}, null, null, null));
+					objTemp.ConnectionInfo.ServerIP = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ServerIP", new object[]{}, null, null, null));
+					objTemp.UserName = ForUserName;
+					objTemp.RoleString = UserRoles;
+					if (objTemp.SaveRoles())
 					{
 						result = "";
 					}
@@ -325,13 +323,13 @@ namespace dalteVia
 					{
 						// The role message is preferred, and the extended error text is used only
 						// when the role message is empty.
-						if (Operators.CompareString(withTempType.RoleMsgString, "", false) == 0)
+						if (Operators.CompareString(objTemp.RoleMsgString, "", false) == 0)
 						{
-							tempVar2 = withTempType.ErrorExtendedString;
+							tempVar2 = objTemp.ErrorExtendedString;
 						}
 						else
 						{
-							tempVar2 = withTempType.RoleMsgString;
+							tempVar2 = objTemp.RoleMsgString;
 						}
 						result = tempVar2;
 					}
