@@ -306,8 +306,6 @@ namespace dalteVia
 				if (Conversions.ToBoolean(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ConnectionInfoValid", new object[]{}, null, null, null)))
 				{
 					objTemp = (dsUserRight)mCol[tempVar];
-                    string tempVar2;
-
                     // The stored connection details are copied in before the save so the rights
                     // object uses this system's login and server.
                     objTemp.ConnectionInfo.UserName = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "UserName", new object[]{}, null, null, null));
@@ -325,13 +323,12 @@ namespace dalteVia
 						// when the role message is empty.
 						if (Operators.CompareString(objTemp.RoleMsgString, "", false) == 0)
 						{
-							tempVar2 = objTemp.ErrorExtendedString;
+							result = objTemp.ErrorExtendedString;
 						}
 						else
 						{
-							tempVar2 = objTemp.RoleMsgString;
+							result = objTemp.RoleMsgString;
 						}
-						result = tempVar2;
 					}
 				}
 			}
