@@ -302,15 +302,15 @@ namespace dalteVia
 			{
 				result = "";
 
-				string tempVar = Conversions.ToString(SystemId);
-				if (Conversions.ToBoolean(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ConnectionInfoValid", new object[]{}, null, null, null)))
+				string sSystemKey = Conversions.ToString(SystemId);
+				if (Conversions.ToBoolean(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "ConnectionInfoValid", new object[]{}, null, null, null)))
 				{
-					objTemp = (dsUserRight)mCol[tempVar];
+					objTemp = (dsUserRight)mCol[sSystemKey];
                     // The stored connection details are copied in before the save so the rights
                     // object uses this system's login and server.
-                    objTemp.ConnectionInfo.UserName = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "UserName", new object[]{}, null, null, null));
-					objTemp.ConnectionInfo.Password = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "Password", new object[]{}, null, null, null));
-					objTemp.ConnectionInfo.ServerIP = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ServerIP", new object[]{}, null, null, null));
+                    objTemp.ConnectionInfo.UserName = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "UserName", new object[]{}, null, null, null));
+					objTemp.ConnectionInfo.Password = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "Password", new object[]{}, null, null, null));
+					objTemp.ConnectionInfo.ServerIP = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "ServerIP", new object[]{}, null, null, null));
 					objTemp.UserName = ForUserName;
 					objTemp.RoleString = UserRoles;
 					if (objTemp.SaveRoles())
@@ -349,15 +349,15 @@ namespace dalteVia
 			{
 				dsUserRight objTemp;
 
-				string tempVar = Conversions.ToString(SystemId);
-				if (Conversions.ToBoolean(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ConnectionInfoValid", new object[]{}, null, null, null)))
+				string sSystemKey = Conversions.ToString(SystemId);
+				if (Conversions.ToBoolean(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "ConnectionInfoValid", new object[]{}, null, null, null)))
 				{
-					objTemp = (dsUserRight)mCol[tempVar];
+					objTemp = (dsUserRight)mCol[sSystemKey];
 					{
 					    var withBlock = objTemp;
-					    withBlock.ConnectionInfo.UserName = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "UserName", new object[]{}, null, null, null));
-					    withBlock.ConnectionInfo.Password = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "Password", new object[]{}, null, null, null));
-					    withBlock.ConnectionInfo.ServerIP = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ServerIP", new object[]{}, null, null, null));
+					    withBlock.ConnectionInfo.UserName = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "UserName", new object[]{}, null, null, null));
+					    withBlock.ConnectionInfo.Password = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "Password", new object[]{}, null, null, null));
+					    withBlock.ConnectionInfo.ServerIP = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "ServerIP", new object[]{}, null, null, null));
 					    withBlock.UserName = ForUserName;
 					    // The lock uses this instance, so concurrent ReadSecurity calls on the
 					    // same collection load roles one after another.
