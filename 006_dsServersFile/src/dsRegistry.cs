@@ -166,8 +166,7 @@ namespace dsServersFile
                 iReturn = asi_apiRegEnumKeyEx(hKey, iSKIndex, ref strClass, ref iKeyLen, 0, ref strSubKey, ref iClassLen, ref sFileTime);
                 // Only bit 0x20000000 is tested, so any return code without that bit is treated as
                 // success.
-                int tmp = iReturn & APPLICATION_ERROR_MASK;
-                if (tmp == 0)
+                if ((iReturn & APPLICATION_ERROR_MASK) == 0)
                 {
                     strClass = Strings.Left(strClass, iKeyLen);
                     // The result ends with a separator. For subkeys A and B it is "A;B;".
@@ -206,8 +205,7 @@ namespace dsServersFile
             // iValueDataLen the longest value name and iClassLen the largest data size. reserved
             // takes both the class maximum and the descriptor size.
             iReturn = asi_apiRegQueryInfoKey(hKey, ref strClass, ref iClassLen, 0, ref iSubKeys, ref iValueLen, ref reserved, ref iValues, ref iValueDataLen, ref iClassLen, ref reserved, ref sFileTime);
-            int tmpReturnMask = iReturn & APPLICATION_ERROR_MASK;
-            if (tmpReturnMask == 0)
+            if ((iReturn & APPLICATION_ERROR_MASK) == 0)
             {
                 int lastIndex = checked(iValues - 1);
                 int firstIndex = 0;
@@ -222,8 +220,7 @@ namespace dsServersFile
                     // Only the name is used. The type lands in reserved and the data size in
                     // dataSize, and neither is read afterwards.
                     iReturn = asi_apiRegEnumValue(hKey, iVLIndex, ref strName, ref iDataLen, 0, ref reserved, ref valueData, ref dataSize);
-                    int tmpReturnMask2 = iReturn & APPLICATION_ERROR_MASK;
-                    if (tmpReturnMask2 == 0)
+                    if ((iReturn & APPLICATION_ERROR_MASK) == 0)
                     {
                         // iDataLen now holds the name length without the NUL, so Left drops the
                         // padding. An unnamed default value adds an empty entry, giving ";".
@@ -448,13 +445,11 @@ namespace dsServersFile
             while (next != 0)
             {
                 // Get the next key name
-                var _hKey = hKey;
                 var strSubKey = Strings.Mid(strPath, pos, checked(next - pos));
                 // The access mask asks only for read rights. Each segment is opened relative to the
                 // last key that opened.
-                int ret = asi_apiRegOpenKeyEx(_hKey, ref strSubKey, 0, STANDARD_RIGHTS_READ | KEY_QUERY_VALUE | KEY_ENUMERATE_SUB_KEYS | KEY_NOTIFY, ref iKey);
-                int tmp = ret;
-                if (tmp == 0)
+                int ret = asi_apiRegOpenKeyEx(hKey, ref strSubKey, 0, STANDARD_RIGHTS_READ | KEY_QUERY_VALUE | KEY_ENUMERATE_SUB_KEYS | KEY_NOTIFY, ref iKey);
+                if (ret == 0)
                 {
                     // Close the older registry key
                     _ = asi_apiRegCloseKey(hKey);
