@@ -86,7 +86,6 @@ namespace dsServersFile
        public object GetSysParm(ref string argStrRegistryPath, ref string argStrParmName, [Runtime.InteropServices.Optional, Runtime.InteropServices.DefaultParameterValue( null)] ref object argDefaultValue)
         {
             
-            object functionReturnValue = null;
             object vValue =  null;
 
             // A single leading backslash is tolerated and stripped, so
@@ -103,8 +102,7 @@ namespace dsServersFile
                 vValue = Registry.GetValue(argStrRegistryPath, argStrParmName, argDefaultValue);
             }
             
-            functionReturnValue = vValue;
-            return functionReturnValue;
+            return vValue;
         }
         
        
