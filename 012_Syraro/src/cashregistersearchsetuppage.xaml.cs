@@ -1047,7 +1047,7 @@ namespace Syraro
             if (arguments != null && arguments.Length == 3)
             {
                 IDataChannel dataStream = arguments[0] as IDataChannel;
-                // Dates are turned from the user's selected time format into Modified Julian Date
+                // Dates are turned from the user's selected time format into GMT
                 // before they are passed to GetValues. This happens before the null check on the
                 // channel.
                 DateTime startDateTime = ApplicationTimeFormat.ConvertTime(dataStream, (DateTime)arguments[1], ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.GMT);
