@@ -31,7 +31,7 @@ namespace Syraro.Tasks
 			{
 				mSelectedSearch = value;
 				// Choosing a search pauses its playback, so the printed frame stays on the current
-				// image. The value must implement ISeekableSource or the cast throws.
+				// image.
 				if (mSelectedSearch != null)
 				{
 					mSelectedSearch.Transport.Pause();
