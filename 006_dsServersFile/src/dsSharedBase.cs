@@ -86,7 +86,6 @@ namespace dsServersFile
        public object GetSysParm(ref string argStrRegistryPath, ref string argStrParmName, [Runtime.InteropServices.Optional, Runtime.InteropServices.DefaultParameterValue( null)] ref object argDefaultValue)
         {
             
-            object functionReturnValue = null;
             object vValue =  null;
 
             // A single leading backslash is tolerated and stripped, so
@@ -103,29 +102,25 @@ namespace dsServersFile
                 vValue = Registry.GetValue(argStrRegistryPath, argStrParmName, argDefaultValue);
             }
             
-            functionReturnValue = vValue;
-            return functionReturnValue;
+            return vValue;
         }
         
        
         public bool ReadDB(ref Object gdbaData, ref string sSQL, ref Object vResult, ref Object vColumnNames, ref short iReturnRows, ref short iReturnCols, [Runtime.InteropServices.Optional, Runtime.InteropServices.DefaultParameterValue( null)] ref Object vSort)
         {
             
-            bool functionReturnValue = false;
-            return functionReturnValue;
+            return false;
         }
         
         public object LoadArray(ref object argXArray, [Runtime.InteropServices.Optional, Runtime.InteropServices.DefaultParameterValue( null)] object argDB, [Runtime.InteropServices.Optional, Runtime.InteropServices.DefaultParameterValue( "")] string argStrSQLString, [Runtime.InteropServices.Optional, Runtime.InteropServices.DefaultParameterValue( null)] ref Recordset argDAORstToLoad)
         {
             
-            object functionReturnValue =  null;
-            return functionReturnValue;
+            return null;
         }
         
         public object DLookup(object argDatabase, string argStrFieldToReturn, string argStrTableName, string argStrWhereCriteria)
         {
-            object functionReturnValue = null;
-            return functionReturnValue;
+            return null;
         }
         
         /// <summary>

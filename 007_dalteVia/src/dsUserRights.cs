@@ -36,8 +36,7 @@ namespace dalteVia
 		{
 			get
 			{
-				int ExtendedErrorNumber = sExtendedErrorNumber;
-				return ExtendedErrorNumber;
+				return sExtendedErrorNumber;
 			}
 		}
 
@@ -45,8 +44,7 @@ namespace dalteVia
 		{
 			get
 			{
-				string ExtendedErrorString = sExtendedErrorString;
-				return ExtendedErrorString;
+				return sExtendedErrorString;
 			}
 		}
 
@@ -63,8 +61,7 @@ namespace dalteVia
 			{
 				// The key is the system id converted to text, so an id that was never passed to
 				// Add makes the collection lookup throw rather than return null.
-				clsMyConnection ConnectionInfo = (clsMyConnection)mobjMyConnections[Conversions.ToString(SystemId)];
-				return ConnectionInfo;
+				return (clsMyConnection)mobjMyConnections[Conversions.ToString(SystemId)];
 			}
 		}
 
@@ -72,16 +69,14 @@ namespace dalteVia
 		{
 			// The key is passed through as given, so a number is read as a one-based position and
 			// a string as the system id key; the two can pick different entries.
-			dsUserRight Item = (dsUserRight)mCol[RuntimeHelpers.GetObjectValue(vntIndexKey)];
-            return Item;
+			return (dsUserRight)mCol[RuntimeHelpers.GetObjectValue(vntIndexKey)];
         }
 
 		public int Count
 		{
 			get
 			{
-				int Count = mCol.Count;
-				return Count;
+				return mCol.Count;
 			}
 		}
 
@@ -89,15 +84,13 @@ namespace dalteVia
         {
             get
             {
-                bool IsFirstTimeSqlLogin = isFirstDBCallConnected;
-                return IsFirstTimeSqlLogin;
+                return isFirstDBCallConnected;
             }
         }
 
 		public System.Collections.IEnumerator GetEnumerator()
 		{
-			System.Collections.IEnumerator enumerator = mCol.GetEnumerator();
-			return enumerator;
+			return mCol.GetEnumerator();
 		}
 
 		//****************************************************
@@ -107,8 +100,7 @@ namespace dalteVia
 		{
             // Reads RoleString by late binding on the entry stored under the system id; an unknown
             // id throws here, since this method has no catch.
-            string UserRoles = Conversions.ToString(NewLateBinding.LateGet(mCol[Conversions.ToString(SystemId)], null, "RoleString", new object[]{}, null, null, null));
-			return UserRoles;
+            return Conversions.ToString(NewLateBinding.LateGet(mCol[Conversions.ToString(SystemId)], null, "RoleString", new object[]{}, null, null, null));
         }
 
 		/// <summary>
@@ -123,43 +115,43 @@ namespace dalteVia
 
 			try
 			{
-                dsUserRight tmpType= (dsUserRight)mCol[Conversions.ToString(SystemId)];
+                dsUserRight objUserRight= (dsUserRight)mCol[Conversions.ToString(SystemId)];
 
                 // Unlike Add, this sets ChangePassword and both Disable monitor rights to false as
                 // well, so a cleared system holds no rights at all.
-                tmpType.AudioDefaultOn = false;
-                tmpType.AudioMonitor = false;
-                tmpType.AnalogOutputUser = false;
-                tmpType.ChangeColors = false;
-                tmpType.ReportsInClient = false;
-                tmpType.PTZUser = false;
-                tmpType.ZoneAdmin = false;
-                tmpType.AlarmActivity = false;
-                tmpType.AlarmClearer = false;
-                tmpType.ApplicationExit = false;
-                tmpType.ChangePassword = false;
-                tmpType.ConfigManager = false;
-                tmpType.ConfigViewer = false;
-                tmpType.DatabaseAdmin = false;
-                tmpType.DeleteComputer = false;
-                tmpType.DisableErrorMonitor = false;
-                tmpType.DisableEventMonitor = false;
-                tmpType.ErrorViewer = false;
-                tmpType.EventViewer = false;
-                tmpType.ExportUser = false;
-                tmpType.InformationalMessage = false;
-                tmpType.LiveVideo = false;
-                tmpType.ManualRecord = false;
-                tmpType.NoConfig = false;
-                tmpType.PointStatus = false;
-                tmpType.PointStatusViewer = false;
-                tmpType.PrintUser = false;
-                tmpType.RecordedVideoViewer = false;
-                tmpType.TapeInfo = false;
-                tmpType.TapeRequest = false;
-                tmpType.UserAdmin = false;
-                tmpType.WarningMessage = false;
-                tmpType.CriticalMessage = false;
+                objUserRight.AudioDefaultOn = false;
+                objUserRight.AudioMonitor = false;
+                objUserRight.AnalogOutputUser = false;
+                objUserRight.ChangeColors = false;
+                objUserRight.ReportsInClient = false;
+                objUserRight.PTZUser = false;
+                objUserRight.ZoneAdmin = false;
+                objUserRight.AlarmActivity = false;
+                objUserRight.AlarmClearer = false;
+                objUserRight.ApplicationExit = false;
+                objUserRight.ChangePassword = false;
+                objUserRight.ConfigManager = false;
+                objUserRight.ConfigViewer = false;
+                objUserRight.DatabaseAdmin = false;
+                objUserRight.DeleteComputer = false;
+                objUserRight.DisableErrorMonitor = false;
+                objUserRight.DisableEventMonitor = false;
+                objUserRight.ErrorViewer = false;
+                objUserRight.EventViewer = false;
+                objUserRight.ExportUser = false;
+                objUserRight.InformationalMessage = false;
+                objUserRight.LiveVideo = false;
+                objUserRight.ManualRecord = false;
+                objUserRight.NoConfig = false;
+                objUserRight.PointStatus = false;
+                objUserRight.PointStatusViewer = false;
+                objUserRight.PrintUser = false;
+                objUserRight.RecordedVideoViewer = false;
+                objUserRight.TapeInfo = false;
+                objUserRight.TapeRequest = false;
+                objUserRight.UserAdmin = false;
+                objUserRight.WarningMessage = false;
+                objUserRight.CriticalMessage = false;
             }
 			catch (System.Exception ex)
 			{
@@ -310,22 +302,18 @@ namespace dalteVia
 			{
 				result = "";
 
-				string tempVar = Conversions.ToString(SystemId);
-				if (Conversions.ToBoolean(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ConnectionInfoValid", new object[]{}, null, null, null)))
+				string sSystemKey = Conversions.ToString(SystemId);
+				if (Conversions.ToBoolean(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "ConnectionInfoValid", new object[]{}, null, null, null)))
 				{
-					objTemp = (dsUserRight)mCol[tempVar];
-                    string tempVar2;
-
-                    dsUserRight withTempType= objTemp;
-
+					objTemp = (dsUserRight)mCol[sSystemKey];
                     // The stored connection details are copied in before the save so the rights
                     // object uses this system's login and server.
-                    withTempType.ConnectionInfo.UserName = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "UserName", new object[]{}, null, null, null));
-					withTempType.ConnectionInfo.Password = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "Password", new object[]{}, null, null, null));
-					withTempType.ConnectionInfo.ServerIP = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ServerIP", new object[]{}, null, null, null));
-					withTempType.UserName = ForUserName;
-					withTempType.RoleString = UserRoles;
-					if (withTempType.SaveRoles())
+                    objTemp.ConnectionInfo.UserName = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "UserName", new object[]{}, null, null, null));
+					objTemp.ConnectionInfo.Password = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "Password", new object[]{}, null, null, null));
+					objTemp.ConnectionInfo.ServerIP = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "ServerIP", new object[]{}, null, null, null));
+					objTemp.UserName = ForUserName;
+					objTemp.RoleString = UserRoles;
+					if (objTemp.SaveRoles())
 					{
 						result = "";
 					}
@@ -333,15 +321,14 @@ namespace dalteVia
 					{
 						// The role message is preferred, and the extended error text is used only
 						// when the role message is empty.
-						if (Operators.CompareString(withTempType.RoleMsgString, "", false) == 0)
+						if (Operators.CompareString(objTemp.RoleMsgString, "", false) == 0)
 						{
-							tempVar2 = withTempType.ErrorExtendedString;
+							result = objTemp.ErrorExtendedString;
 						}
 						else
 						{
-							tempVar2 = withTempType.RoleMsgString;
+							result = objTemp.RoleMsgString;
 						}
-						result = tempVar2;
 					}
 				}
 			}
@@ -362,15 +349,15 @@ namespace dalteVia
 			{
 				dsUserRight objTemp;
 
-				string tempVar = Conversions.ToString(SystemId);
-				if (Conversions.ToBoolean(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ConnectionInfoValid", new object[]{}, null, null, null)))
+				string sSystemKey = Conversions.ToString(SystemId);
+				if (Conversions.ToBoolean(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "ConnectionInfoValid", new object[]{}, null, null, null)))
 				{
-					objTemp = (dsUserRight)mCol[tempVar];
+					objTemp = (dsUserRight)mCol[sSystemKey];
 					{
 					    var withBlock = objTemp;
-					    withBlock.ConnectionInfo.UserName = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "UserName", new object[]{}, null, null, null));
-					    withBlock.ConnectionInfo.Password = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "Password", new object[]{}, null, null, null));
-					    withBlock.ConnectionInfo.ServerIP = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[tempVar], null, "ServerIP", new object[]{}, null, null, null));
+					    withBlock.ConnectionInfo.UserName = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "UserName", new object[]{}, null, null, null));
+					    withBlock.ConnectionInfo.Password = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "Password", new object[]{}, null, null, null));
+					    withBlock.ConnectionInfo.ServerIP = Conversions.ToString(NewLateBinding.LateGet(mobjMyConnections[sSystemKey], null, "ServerIP", new object[]{}, null, null, null));
 					    withBlock.UserName = ForUserName;
 					    // The lock uses this instance, so concurrent ReadSecurity calls on the
 					    // same collection load roles one after another.
@@ -455,47 +442,45 @@ namespace dalteVia
 
 			// Rights are combined with a logical OR across systems: a right granted on any one
 			// system is true in the result, and nothing is ever reset to false here.
-			foreach (dsUserRight tmpType in mCol)
+			foreach (dsUserRight objSystemRight in mCol)
 			{
-			    dsUserRight units= tmpType;
-
 			    //----------------------------
 			    // Match up the User Rights
 			    //----------------------------
 
-			    if (units.AudioDefaultOn) objUserRight.AudioDefaultOn = true;
-			    if (units.AudioMonitor) objUserRight.AudioMonitor = true;
-			    if (units.AnalogOutputUser) objUserRight.AnalogOutputUser = true;
-			    if (units.ChangeColors) objUserRight.ChangeColors = true;
-			    if (units.ReportsInClient) objUserRight.ReportsInClient = true;
-			    if (units.PTZUser) objUserRight.PTZUser = true;
-			    if (units.ZoneAdmin) objUserRight.ZoneAdmin = true;
-			    if (units.InformationalMessage) objUserRight.InformationalMessage = true;
-			    if (units.WarningMessage) objUserRight.WarningMessage = true;
-			    if (units.CriticalMessage) objUserRight.CriticalMessage = true;
-			    if (units.DeleteComputer) objUserRight.DeleteComputer = true;
-			    if (units.DatabaseAdmin) objUserRight.DatabaseAdmin = true;
-			    if (units.ErrorViewer) objUserRight.ErrorViewer = true;
-			    if (units.AlarmActivity) objUserRight.AlarmActivity = true;
-			    if (units.AlarmClearer) objUserRight.AlarmClearer = true;
-			    if (units.ApplicationExit) objUserRight.ApplicationExit = true;
-			    if (units.ConfigManager) objUserRight.ConfigManager = true;
-			    if (units.ConfigViewer) objUserRight.ConfigViewer = true;
-			    if (units.EventViewer) objUserRight.EventViewer = true;
-			    if (units.ExportUser) objUserRight.ExportUser = true;
-			    if (units.LiveVideo) objUserRight.LiveVideo = true;
-			    if (units.NoConfig) objUserRight.NoConfig = true;
-			    if (units.PointStatus) objUserRight.PointStatus = true;
-			    if (units.PointStatusViewer) objUserRight.PointStatusViewer = true;
-			    if (units.PrintUser) objUserRight.PrintUser = true;
-			    if (units.RecordedVideoViewer) objUserRight.RecordedVideoViewer = true;
-			    if (units.UserAdmin) objUserRight.UserAdmin = true;
-			    if (units.ManualRecord) objUserRight.ManualRecord = true;
-			    if (units.ChangePassword) objUserRight.ChangePassword = true;
-			    if (units.DisableErrorMonitor) objUserRight.DisableErrorMonitor = true;
-			    if (units.DisableEventMonitor) objUserRight.DisableEventMonitor = true;
-			    if (units.TapeInfo) objUserRight.TapeInfo = true;
-			    if (units.TapeRequest) objUserRight.TapeRequest = true;
+			    if (objSystemRight.AudioDefaultOn) objUserRight.AudioDefaultOn = true;
+			    if (objSystemRight.AudioMonitor) objUserRight.AudioMonitor = true;
+			    if (objSystemRight.AnalogOutputUser) objUserRight.AnalogOutputUser = true;
+			    if (objSystemRight.ChangeColors) objUserRight.ChangeColors = true;
+			    if (objSystemRight.ReportsInClient) objUserRight.ReportsInClient = true;
+			    if (objSystemRight.PTZUser) objUserRight.PTZUser = true;
+			    if (objSystemRight.ZoneAdmin) objUserRight.ZoneAdmin = true;
+			    if (objSystemRight.InformationalMessage) objUserRight.InformationalMessage = true;
+			    if (objSystemRight.WarningMessage) objUserRight.WarningMessage = true;
+			    if (objSystemRight.CriticalMessage) objUserRight.CriticalMessage = true;
+			    if (objSystemRight.DeleteComputer) objUserRight.DeleteComputer = true;
+			    if (objSystemRight.DatabaseAdmin) objUserRight.DatabaseAdmin = true;
+			    if (objSystemRight.ErrorViewer) objUserRight.ErrorViewer = true;
+			    if (objSystemRight.AlarmActivity) objUserRight.AlarmActivity = true;
+			    if (objSystemRight.AlarmClearer) objUserRight.AlarmClearer = true;
+			    if (objSystemRight.ApplicationExit) objUserRight.ApplicationExit = true;
+			    if (objSystemRight.ConfigManager) objUserRight.ConfigManager = true;
+			    if (objSystemRight.ConfigViewer) objUserRight.ConfigViewer = true;
+			    if (objSystemRight.EventViewer) objUserRight.EventViewer = true;
+			    if (objSystemRight.ExportUser) objUserRight.ExportUser = true;
+			    if (objSystemRight.LiveVideo) objUserRight.LiveVideo = true;
+			    if (objSystemRight.NoConfig) objUserRight.NoConfig = true;
+			    if (objSystemRight.PointStatus) objUserRight.PointStatus = true;
+			    if (objSystemRight.PointStatusViewer) objUserRight.PointStatusViewer = true;
+			    if (objSystemRight.PrintUser) objUserRight.PrintUser = true;
+			    if (objSystemRight.RecordedVideoViewer) objUserRight.RecordedVideoViewer = true;
+			    if (objSystemRight.UserAdmin) objUserRight.UserAdmin = true;
+			    if (objSystemRight.ManualRecord) objUserRight.ManualRecord = true;
+			    if (objSystemRight.ChangePassword) objUserRight.ChangePassword = true;
+			    if (objSystemRight.DisableErrorMonitor) objUserRight.DisableErrorMonitor = true;
+			    if (objSystemRight.DisableEventMonitor) objUserRight.DisableEventMonitor = true;
+			    if (objSystemRight.TapeInfo) objUserRight.TapeInfo = true;
+			    if (objSystemRight.TapeRequest) objUserRight.TapeRequest = true;
 			}
 
 			result = objUserRight;

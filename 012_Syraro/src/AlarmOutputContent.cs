@@ -73,9 +73,9 @@ namespace Syraro
         public AlarmOutputContent()
         {
             // Layouts are restored from the cached configuration. Dispose writes them back.
-            IRenderPanel temp = RenderPanelHelper.GenerateBasicLiveAlarmRenderPanel();
-            temp.LayoutFormat = LocalCache.Instance.Configurations.AlarmPageLiveLayout;
-            LivePanel = temp;
+            IRenderPanel livePanel = RenderPanelHelper.GenerateBasicLiveAlarmRenderPanel();
+            livePanel.LayoutFormat = LocalCache.Instance.Configurations.AlarmPageLiveLayout;
+            LivePanel = livePanel;
             RenderPanel searchPanel = RenderPanelHelper.GenerateBasicSearchAlarmRenderPanel();
             searchPanel.LayoutFormat = LocalCache.Instance.Configurations.AlarmPagePlaybackLayout;
             // Recorded footage loops, so playback keeps repeating the alarm window.
@@ -586,7 +586,7 @@ namespace Syraro
                     Width = 400,
                     Title = str,
                     Icon = App.CreateImageSource("Exclamation_Image.png"),
-                }.ShowDialog((Window)App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
+                }.ShowDialog(App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
 
                 // Choosing No aborts the whole clear, not just the export stop.
                 if (strAlertSelectionJpegExportRemoveAlarm == DialogCommands.No.Name)
@@ -909,7 +909,7 @@ namespace Syraro
                 Width = 400,
                 Title = str,
                 Icon = App.CreateImageSource("Exclamation_Image.png"),
-            }.ShowDialog((Window)App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
+            }.ShowDialog(App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
 
             if (strAlertSelectionJpegExportMarkRealAlarms != DialogCommands.Yes.Name) return;
 
@@ -948,24 +948,24 @@ namespace Syraro
             initialTextMessageForValidAlarm.Comments = popup.SavedAlarmNote;
             popup.Dispose();
 
-            string sdsrv = branchnum;
-            string sdcam = camNum.ToString();
+            string site = branchnum;
+            string cameraNumber = camNum.ToString();
             // Quality comes from configuration, or 50 when unset. Frames are requested at 640×480.
-            string mode_sdfree = GetJPEGExtractQuality().ToString();
-            string mode_newx = string.Format("{0}", 640);
-            string mode_newy = string.Format("{0}", 480);
-            string sssodefuser = integralSystem.Username;
-            string sssodefpass = integralSystem.Password;
-            string sdhost = LocalCache.Instance.AlarmPopup.FTPURL;
-            string hddx = LocalCache.Instance.JPEGSavePath;
-            string ftptr = LocalCache.Instance.AlarmPopup.UseFTP ? Boolean.TrueString : Boolean.FalseString;
+            string quality = GetJPEGExtractQuality().ToString();
+            string width = string.Format("{0}", 640);
+            string height = string.Format("{0}", 480);
+            string username = integralSystem.Username;
+            string password = integralSystem.Password;
+            string ftpUrl = LocalCache.Instance.AlarmPopup.FTPURL;
+            string savePath = LocalCache.Instance.JPEGSavePath;
+            string useFtp = LocalCache.Instance.AlarmPopup.UseFTP ? Boolean.TrueString : Boolean.FalseString;
             string alarmlist = allAlarmsString;
             // The "s" format gives a sortable ISO 8601 time without offset, one minute before now
             // up to now.
             string preAlarmStartDT = DateTime.UtcNow.AddMinutes(-1).ToString("s");
             string preAlarmEndDT = DateTime.UtcNow.ToString("s");
             
-            var iei = new JpegExportAPI.Tcp.ExtractionInfo(sdsrv, sdcam, mode_sdfree, mode_newx, mode_newy, sssodefuser, sssodefpass, sdhost, hddx, ftptr, alarmlist, preAlarmStartDT, preAlarmEndDT, integralSystem.IpAddress, integralSystem.DvrPort.ToString(), LocalCache.Instance.AlarmPopup.FTPUsername, LocalCache.Instance.AlarmPopup.FTPPassword);
+            var iei = new JpegExportAPI.Tcp.ExtractionInfo(site, cameraNumber, quality, width, height, username, password, ftpUrl, savePath, useFtp, alarmlist, preAlarmStartDT, preAlarmEndDT, integralSystem.IpAddress, integralSystem.DvrPort.ToString(), LocalCache.Instance.AlarmPopup.FTPUsername, LocalCache.Instance.AlarmPopup.FTPPassword);
             var valid_file_export = new CameraExport(iei);
             Utils.EnterLogEntry(integralSystem.Username, integralSystem.Password, integralSystem.IpAddress, camNum, Utils.LogType.REAL_ALARM_FROM_CLIENT);
 
@@ -1032,7 +1032,7 @@ namespace Syraro
                         Width = 400,
                         Title = str,
                         Icon = App.CreateImageSource("Error_Image.png"),
-                    }.ShowDialog((Window)App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
+                    }.ShowDialog(App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
                 }));
 
                 // Only the export's own camera key is removed here. Other associated keys may
@@ -1148,7 +1148,7 @@ namespace Syraro
                     Width = 400,
                     Title = str,
                     Icon = App.CreateImageSource("Error_Image.png"),
-                }.ShowDialog((Window)App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
+                }.ShowDialog(App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
             }
         }
 
@@ -1475,7 +1475,7 @@ namespace Syraro
                 Width = 400,
                 Title = str,
                 Icon = App.CreateImageSource("Exclamation_Image.png"),
-            }.ShowDialog((Window)App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
+            }.ShowDialog(App.IntegralApplication.MainPage, WindowStartupLocation.CenterOwner);
 
             if (strAlertSelectionJpegExportMarkFalseAlarms != DialogCommands.Yes.Name) return;
 
@@ -1504,21 +1504,21 @@ namespace Syraro
                 initialTextMessageForFalseAlarm.Comments = popup.SavedAlarmNote;
                 popup.Dispose();
 
-                string sdsrv = branchnum;
-                string sdcam = camNum.ToString();
-                string mode_sdfree = GetJPEGExtractQuality().ToString();
-                string mode_newx = string.Format("{0}", 640);
-                string mode_newy = string.Format("{0}", 480);
-                string sssodefuser = integralSystem.Username;
-                string sssodefpass = integralSystem.Password;
-                string sdhost = LocalCache.Instance.AlarmPopup.FTPURL;
-                string hddx = LocalCache.Instance.JPEGSavePath;
-                string ftptr = LocalCache.Instance.AlarmPopup.UseFTP ? Boolean.TrueString : Boolean.FalseString;
+                string site = branchnum;
+                string cameraNumber = camNum.ToString();
+                string quality = GetJPEGExtractQuality().ToString();
+                string width = string.Format("{0}", 640);
+                string height = string.Format("{0}", 480);
+                string username = integralSystem.Username;
+                string password = integralSystem.Password;
+                string ftpUrl = LocalCache.Instance.AlarmPopup.FTPURL;
+                string savePath = LocalCache.Instance.JPEGSavePath;
+                string useFtp = LocalCache.Instance.AlarmPopup.UseFTP ? Boolean.TrueString : Boolean.FalseString;
                 string alarmlist = allAlarmsString;
                 string preAlarmStartDT = DateTime.UtcNow.AddMinutes(-1).ToString("s");
                 string preAlarmEndDT = DateTime.UtcNow.ToString("s");
 
-                var iei = new JpegExportAPI.Tcp.ExtractionInfo(sdsrv, sdcam, mode_sdfree, mode_newx, mode_newy, sssodefuser, sssodefpass, sdhost, hddx, ftptr, alarmlist, preAlarmStartDT, preAlarmEndDT, integralSystem.IpAddress, integralSystem.DvrPort.ToString(), LocalCache.Instance.AlarmPopup.FTPUsername, LocalCache.Instance.AlarmPopup.FTPPassword);
+                var iei = new JpegExportAPI.Tcp.ExtractionInfo(site, cameraNumber, quality, width, height, username, password, ftpUrl, savePath, useFtp, alarmlist, preAlarmStartDT, preAlarmEndDT, integralSystem.IpAddress, integralSystem.DvrPort.ToString(), LocalCache.Instance.AlarmPopup.FTPUsername, LocalCache.Instance.AlarmPopup.FTPPassword);
                 var invalid_file_export = new CameraExport(iei);
                 invalid_file_export.AddTextMessage(false, Utils.CreateInitialTextMessage(initialTextMessageForFalseAlarm));
             }
@@ -1675,9 +1675,8 @@ namespace Syraro
                 try
                 {
                     //Scope un-Pause to Live and Search streams when displaying the alarm page
-                    foreach (IStreamRenderInfo renderInfo in _renderPanel.SelectStreamRenderInfos())
+                    foreach (IStreamRenderInfo info in _renderPanel.SelectStreamRenderInfos())
                     {
-                        IStreamRenderInfo info = renderInfo;
                         // Only streams with the video flag are unpaused.
                         if ((info.Stream.Type & StreamType.Video) == StreamType.Video)
                         {
@@ -1696,13 +1695,10 @@ namespace Syraro
                 {
                     try
                     {
-                        foreach (RenderPanelItem renderItem in _renderPanel.Items)
+                        foreach (RenderPanelItem item in _renderPanel.Items)
                         {
-                            RenderPanelItem item = renderItem;
-                            foreach (StreamRenderInfo iRenderInfo in item.StreamRenderInfos)
+                            foreach (StreamRenderInfo renderInfo in item.StreamRenderInfos)
                             {
-                                StreamRenderInfo renderInfo = (StreamRenderInfo) iRenderInfo;
-
                                 if (!(renderInfo.Source is ISeekableSource))
                                     continue;
 
@@ -1721,13 +1717,10 @@ namespace Syraro
                     //Scope Pause to Live and Search streams when hiding the alarm page
                     try
                     {
-                        foreach (RenderPanelItem renderItem in _renderPanel.Items)
+                        foreach (RenderPanelItem item in _renderPanel.Items)
                         {
-                            RenderPanelItem item = renderItem;
-                            foreach (IStreamRenderInfo iRenderInfo in item.StreamRenderInfos)
+                            foreach (IStreamRenderInfo renderInfo in item.StreamRenderInfos)
                             {
-                                IStreamRenderInfo renderInfo = (IStreamRenderInfo)iRenderInfo;
-
                                 renderInfo.IsPaused = true;
                             }
                         }

@@ -259,10 +259,10 @@ namespace Syraro
                     task = GetTask<ViewLiveTask>();
                 else if (contextProviderType == PrimaryNavigationContextProvider.KEY_Search)
                 {
-                    var task1 = GetTask<QuickReviewTask>();
+                    var quickReviewTask = GetTask<QuickReviewTask>();
                     // Search opens a quick review of the last one minute.
-                    TimeSpan _price = new TimeSpan(0, 1, 0);
-                    task1.Execute(this, _price);
+                    TimeSpan reviewSpan = new TimeSpan(0, 1, 0);
+                    quickReviewTask.Execute(this, reviewSpan);
                 }
                 else if (contextProviderType == PrimaryNavigationContextProvider.KEY_ManagementConsole)
                     task = GetTask<ManageConnectedSystemsTask>();
@@ -467,8 +467,7 @@ namespace Syraro
             get
             {
                 BaseKeyboard kbd = CurrentKeyboard;
-                bool result = kbd != null && kbd.KeyboardConnected;
-                return result;
+                return kbd != null && kbd.KeyboardConnected;
             }
         }
 
@@ -839,7 +838,7 @@ namespace Syraro
                     {
                         panel = ApplicationTaskHelpers.GetSelectedItems<RenderPanel>(mgr).FirstOrDefault();
                         
-                        IDragDropAdvisor advisor = panel as IDragDropAdvisor;
+                        IDragDropAdvisor advisor = panel;
 
                         if (node.ContextObject is IStream)
                         {

@@ -227,7 +227,7 @@ namespace Syraro
                 // Bytes received since the previous tick, in KB (divide by 1024). Example: counter
                 // 3,145,728 then 4,194,304 gives 1,048,576 bytes, so 1024 KB. Because the timer
                 // fires every second this reads as KB/s.
-                float totalluck = ((float)_totalThisSecondData - (float)_totalLastSecondData) / 1024;
+                float receivedKB = ((float)_totalThisSecondData - (float)_totalLastSecondData) / 1024;
 
                 for (int x = 0; x < dataHistory.Length; x++)
                 {
@@ -235,7 +235,7 @@ namespace Syraro
                     {
                         // Slot 0 takes the new sample in the unit shown now: KB as is, or times 8
                         // when the label shows bits.
-                        dataHistory[0] = _toggleMegaBitByte == 0 ? totalluck : totalluck * 8;
+                        dataHistory[0] = _toggleMegaBitByte == 0 ? receivedKB : receivedKB * 8;
                     }
                     avg += dataHistory[x];
                 }
@@ -365,8 +365,7 @@ namespace Syraro
             get
             {
                 WindowInteropHelper helper = new WindowInteropHelper(this);
-                IntPtr handle = helper.Handle;
-                return handle;
+                return helper.Handle;
             }
         }
 
@@ -591,15 +590,15 @@ namespace Syraro
                         outputType != PrimaryNavigationContextProvider.KEY_Search)
                         return;
 
-                    IContextManager testManager = _app.ContextManagers["CONTEXT_OUTPUT"];
-                    var test = ApplicationTaskHelpers.GetSelectedItems<RenderPanel>(testManager).FirstOrDefault();
+                    IContextManager outputContextManager = _app.ContextManagers["CONTEXT_OUTPUT"];
+                    var selectedPanel = ApplicationTaskHelpers.GetSelectedItems<RenderPanel>(outputContextManager).FirstOrDefault();
                     // The tree is synced only when a render panel is selected and its item has at
                     // least one stream.
-                    if (test != null && test.SelectedItem != null && test.SelectedItem.Streams.Count > 0)
+                    if (selectedPanel != null && selectedPanel.SelectedItem != null && selectedPanel.SelectedItem.Streams.Count > 0)
                     {
-                        IContextNode contextNode1 = _app.GetCameraNode(test.SelectedItem);
-                        if (contextNode1 != null)
-                            SecondaryNavigation.SelectTreeViewItem(contextNode1);
+                        IContextNode cameraNode = _app.GetCameraNode(selectedPanel.SelectedItem);
+                        if (cameraNode != null)
+                            SecondaryNavigation.SelectTreeViewItem(cameraNode);
                     }
                 }
                 finally

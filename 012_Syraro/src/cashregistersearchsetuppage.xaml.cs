@@ -777,10 +777,10 @@ namespace Syraro
                                 // Matches the "Payment Method" and "Item Desc" names that the
                                 // background loader looks for.
                                 case "Payment Method":
-                                    cb = ((ComboBox)this._cmbPaymentMethod);
+                                    cb = this._cmbPaymentMethod;
                                     break;
                                 case "Item Desc":
-                                    cb = ((ComboBox)this._cmbItemDescription);
+                                    cb = this._cmbItemDescription;
                                     break;
                                 case "Alarmed":
                                     // if empty, do nothing with it
@@ -1047,11 +1047,11 @@ namespace Syraro
             if (arguments != null && arguments.Length == 3)
             {
                 IDataChannel dataStream = arguments[0] as IDataChannel;
-                // Dates are turned from the user's selected time format into Modified Julian Date
+                // Dates are turned from the user's selected time format into GMT
                 // before they are passed to GetValues. This happens before the null check on the
                 // channel.
-                DateTime startDateTime = ApplicationTimeFormat.ConvertTime(dataStream, (DateTime)arguments[1], ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.ModifiedJulianDate);
-                DateTime endDateTime = ApplicationTimeFormat.ConvertTime(dataStream, (DateTime)arguments[2], ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.ModifiedJulianDate);
+                DateTime startDateTime = ApplicationTimeFormat.ConvertTime(dataStream, (DateTime)arguments[1], ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.GMT);
+                DateTime endDateTime = ApplicationTimeFormat.ConvertTime(dataStream, (DateTime)arguments[2], ApplicationTimeFormat.SelectedTimeFormat, ClientTimeFormat.GMT);
 
                 if (dataStream != null)
                 {

@@ -1972,8 +1972,7 @@ namespace ObraNia.Sources
       int supported = 0;
       int StreamID = this.GetStreamIdFromStreamRenderInfo(info);
       (this._graphMgr as IIntegralSmartSearch).GetSmartSearchSupported(StreamID, out supported);
-      bool res = Convert.ToBoolean(supported);
-      return res;
+      return Convert.ToBoolean(supported);
     }
 
     public Size GetSmartSearchResolution(IStreamRenderInfo info)
@@ -1982,8 +1981,7 @@ namespace ObraNia.Sources
       int iwidth = 0;
       int iheight = 0;
       (this._graphMgr as IIntegralSmartSearch).GetSmartSearchResolution(StreamID, out iwidth, out iheight);
-      Size res = new System.Drawing.Size(iwidth, iheight);
-      return res;
+      return new System.Drawing.Size(iwidth, iheight);
     }
 
     void OnSmartSearchComplete(SmartSearchCompleteEventArgs e)
@@ -2219,9 +2217,7 @@ namespace ObraNia.Sources
       else
         throw new Exception();
 
-      bool res = Convert.ToBoolean(deinterlace);
-
-      return res;
+      return Convert.ToBoolean(deinterlace);
     }
 
     #endregion
@@ -2305,7 +2301,7 @@ namespace ObraNia.Sources
 
       DSGSReturnCodes ret = ((DSGSReturnCodes)(-1));
       if (_graphMgr is IIntegralTransport)
-        ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).SampleAdvance(Convert.ToInt32(Forward));
+        ret = (_graphMgr as IIntegralTransport).SampleAdvance(Convert.ToInt32(Forward));
 
       if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;
@@ -2338,7 +2334,7 @@ namespace ObraNia.Sources
       {
           DSGSReturnCodes retVal = ((DSGSReturnCodes)(-1));
           if (_graphMgr is IIntegralTransport)
-              retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayAtRate(1.0);
+              retVal = (_graphMgr as IIntegralTransport).PlayAtRate(1.0);
         if (retVal == DSGSReturnCodes.DSGSNoError && _syncMgr != null)
           ret = _syncMgr.Play(Rate);
       }
@@ -2348,7 +2344,7 @@ namespace ObraNia.Sources
 
         DSGSReturnCodes retVal = ((DSGSReturnCodes)(-1));
         if (_graphMgr is IIntegralTransport)
-            retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayAtRate(Rate);
+            retVal = (_graphMgr as IIntegralTransport).PlayAtRate(Rate);
 
         if (retVal == DSGSReturnCodes.DSGSNoError)
           ret = TransportReturnCodes.NoError;
@@ -2397,12 +2393,12 @@ namespace ObraNia.Sources
         if (_graphMgr is IIntegralTransport)
         {
           int IsRunning = 0;
-          retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).IsRunning(out IsRunning);
+          retVal = (_graphMgr as IIntegralTransport).IsRunning(out IsRunning);
           // The sync manager pauses on its own clock, so the graph itself has to be running for it
           // to pause.
           if (retVal == DSGSReturnCodes.DSGSNoError && IsRunning == 0)
           {
-            retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayAtRate(1);
+            retVal = (_graphMgr as IIntegralTransport).PlayAtRate(1);
           }
         }
 
@@ -2416,7 +2412,7 @@ namespace ObraNia.Sources
       {
         DSGSReturnCodes retVal = ((DSGSReturnCodes)(-1));
         if (_graphMgr is IIntegralTransport)
-            retVal = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).Pause();
+            retVal = (_graphMgr as IIntegralTransport).Pause();
         if (retVal == DSGSReturnCodes.DSGSNoError)
           ret = TransportReturnCodes.NoError;
 
@@ -2483,7 +2479,7 @@ namespace ObraNia.Sources
 
       DSGSReturnCodes ret = ((DSGSReturnCodes)(-1));
       if (_graphMgr is IIntegralTransport)
-        ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayReverse();
+        ret = (_graphMgr as IIntegralTransport).PlayReverse();
 
       if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;
@@ -2504,7 +2500,7 @@ namespace ObraNia.Sources
 
       DSGSReturnCodes ret = ((DSGSReturnCodes)(-1));
       if (_graphMgr is IIntegralTransport)
-        ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayFastReverse();
+        ret = (_graphMgr as IIntegralTransport).PlayFastReverse();
 
       if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;
@@ -2525,7 +2521,7 @@ namespace ObraNia.Sources
 
         DSGSReturnCodes ret = ((DSGSReturnCodes)(-1));
         if (_graphMgr is IIntegralTransport)
-            ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayBOF();
+            ret = (_graphMgr as IIntegralTransport).PlayBOF();
 
         if (ret == DSGSReturnCodes.DSGSNoError)
             return TransportReturnCodes.NoError;
@@ -2546,7 +2542,7 @@ namespace ObraNia.Sources
 
       DSGSReturnCodes ret = ((DSGSReturnCodes)(-1));
       if (_graphMgr is IIntegralTransport)
-        ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayFastForward();
+        ret = (_graphMgr as IIntegralTransport).PlayFastForward();
 
       if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;
@@ -2567,7 +2563,7 @@ namespace ObraNia.Sources
 
       DSGSReturnCodes ret = ((DSGSReturnCodes)(-1));
       if (_graphMgr is IIntegralTransport)
-        ret = (DSGSReturnCodes)(_graphMgr as IIntegralTransport).PlayEOF();
+        ret = (_graphMgr as IIntegralTransport).PlayEOF();
 
       if (ret == DSGSReturnCodes.DSGSNoError)
         return TransportReturnCodes.NoError;

@@ -763,14 +763,14 @@ namespace ObraNia.Sources
             {
                 lock (RVCommandLock)
                 {
-                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOREX, (uint)channel.Number, (uint)(int)AudioRecordOption.AudioRecord_OnAlways, null, ref reserved, data, ref dataSize);
+                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOREX, (uint)channel.Number, (uint)AudioRecordOption.AudioRecord_OnAlways, null, ref reserved, data, ref dataSize);
                 }
             }
             else
             {
                 lock (RVCommandLock)
                 {
-                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOR, (uint)channel.Number, (uint)(int)AudioRecordOption.AudioRecord_OnAlways, null, ref reserved, data, ref dataSize);
+                    result = RV_StreamCommand(mRVConn, (uint)RVStreamCommand.STREAM_AUDIOMONITOR, (uint)channel.Number, (uint)AudioRecordOption.AudioRecord_OnAlways, null, ref reserved, data, ref dataSize);
                 }
             }
             if (result >= 0 && dataSize > 0)
@@ -1242,7 +1242,7 @@ namespace ObraNia.Sources
         /// </summary>
         internal RetValue StartStopRecording(Guid guid, bool bStart, TimeSpan Duration, uint[] Cams, uint[] OutCams, bool TDAlarm, string description, ref List<double> timeReturned)
         {
-            RetValue retValue = (RetValue)0;
+            RetValue retValue = RetValue.RET_SUCCESS;
 
             var iStart = bStart ? (uint)StartOrStopRecording.Start : (uint)StartOrStopRecording.Stop;
             var iAlarm = TDAlarm ? 1u : 0u;
@@ -1462,7 +1462,7 @@ namespace ObraNia.Sources
         /// </summary>
         internal int StartRecording(Guid guid, RecordCameraInfo CameraInfo)
         {
-            RetValue retValue = (RetValue)0;
+            RetValue retValue = RetValue.RET_SUCCESS;
 
             CameraCollection cameras = CameraInfo.Cameras;
             uint[] cams, OutCams;
@@ -1823,9 +1823,9 @@ namespace ObraNia.Sources
                         returnValue = RV_GetSearchResults(mRVConn, (uint)i, ref searchResult);
                     }
 
-                    if (returnValue == 0 && searchResult.dwFrameCount > 0)
+                    if (returnValue == RetValue.RET_SUCCESS && searchResult.dwFrameCount > 0)
                     {
-                        currentCam = (int)searchResult.dwCamera;
+                        currentCam = searchResult.dwCamera;
                         int streamId = 0;
                         // Camera values above 128 are combined multi-stream IDs. Each stream of
                         // one camera can report the same time range, so a repeat of the last range
@@ -1922,12 +1922,12 @@ namespace ObraNia.Sources
                     RetValue returnValue;
                     lock (RVCommandLock)
                     {
-                        returnValue = (RetValue)RV_GetAudioSearchResult(mRVConn, (uint)i, ref searchResult);
+                        returnValue = RV_GetAudioSearchResult(mRVConn, (uint)i, ref searchResult);
                     }
 
                     if ((int)returnValue >= 0)
                     {
-                        currentCam = (int)searchResult.dwChannel;
+                        currentCam = searchResult.dwChannel;
                         camDetails = inputStreams.FindByNumberAndType(currentCam, StreamType.Audio) as RViewAudioChannel;
                         retCam = resultStreams.FindByNumberAndType(currentCam, StreamType.Audio) as RViewSeekableAudioChannel;
 
@@ -2234,7 +2234,7 @@ namespace ObraNia.Sources
                 {
                     // PTZ configuration camera numbers are one-based here, but GetMaxPTZPreset
                     // compares them without adding one.
-                    if (config.dwCamera == (int)CameraNumber + 1)
+                    if (config.dwCamera == CameraNumber + 1)
                     {
                         return true;
                     }
@@ -2260,7 +2260,7 @@ namespace ObraNia.Sources
                 {
                     foreach (PTZCONFIG config in mPTZConfigInfo)
                     {
-                        if (config.dwCamera == (int)CameraNumber)
+                        if (config.dwCamera == CameraNumber)
                         {
                             maxPreset = config.dwNumPresets;
                             break;
@@ -2336,7 +2336,7 @@ namespace ObraNia.Sources
 
         internal void Connect(bool login)
         {
-            RetValue retValue = (RetValue)0;
+            RetValue retValue = RetValue.RET_SUCCESS;
             int connId = 0;
             lock (SyncRoot)
             {
@@ -2357,7 +2357,7 @@ namespace ObraNia.Sources
                     throw new RecorderNotConnectedException((int)retValue, "RV_Init(1) failed");
                 }
 
-                if (retValue != (RetValue)0)
+                if (retValue != RetValue.RET_SUCCESS)
                 {
                     ErrorDebug.DebugMsg("RV_Init returned " + retValue);
                     SetConnectionStatus(ConnectionState.Uninitialized);
@@ -2463,7 +2463,7 @@ namespace ObraNia.Sources
         /// </summary>
         private void LoginUnchecked()
         {
-            RetValue retValue = (RetValue)0;
+            RetValue retValue = RetValue.RET_SUCCESS;
 
             if (mLoggedIn)
             {
@@ -2493,7 +2493,7 @@ namespace ObraNia.Sources
                 }
             }
 
-            if (retValue == (RetValue)0)
+            if (retValue == RetValue.RET_SUCCESS)
             {
                 // The advanced capability list is fetched only from servers that report the
                 // capability-list bit. For other servers the array stays all zero, so the thread-safe
@@ -2780,7 +2780,7 @@ namespace ObraNia.Sources
                 // This call and the one in PollForAlarmEvents run without RVCommandLock, unlike
                 // the other native calls in this class.
                 RetValue result = RV_CheckAlarmManagementConnectionEx(mRVConn, ref alarmEvent, misc, (uint)misc.Length);
-                if (result != (RetValue)0)
+                if (result != RetValue.RET_SUCCESS)
                 {
                     // no events
                     return null;
@@ -2825,7 +2825,7 @@ namespace ObraNia.Sources
 
                 byte[] misc = new byte[2048];
                 RetValue result = RV_CheckAlarmManagementConnectionEx(mRVConn, ref alarmEvent, misc, (uint)misc.Length);
-                if (result != (RetValue)0)
+                if (result != RetValue.RET_SUCCESS)
                 {
                     // no events
                     return retVal.ToArray();
@@ -2910,7 +2910,7 @@ namespace ObraNia.Sources
                 if (ServerType != ServerType.MasterControl)
                     alarmEvent.dwCamera = alarmEvent.dwTrigger;
 
-                var sCam = Owner.Streams.FindByNumberAndType((int)alarmEvent.dwCamera, StreamType.Video) as ICamera;
+                var sCam = Owner.Streams.FindByNumberAndType(alarmEvent.dwCamera, StreamType.Video) as ICamera;
                 if (sCam != null)
                 {
                     retVal.Add("CameraName", sCam.Name);
@@ -2931,7 +2931,7 @@ namespace ObraNia.Sources
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
                         }
-                        if (Owner.Streams.FindByNumberAndType((int)data.dwCameraNumber, StreamType.Video) != null)
+                        if (Owner.Streams.FindByNumberAndType(data.dwCameraNumber, StreamType.Video) != null)
                         {
                             if (retVal.ContainsKey("CameraName"))
                             {
@@ -2964,7 +2964,7 @@ namespace ObraNia.Sources
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
                         }
-                        if (Owner.Streams.FindByNumberAndType((int)data.dwCameraNumber, StreamType.Video) != null)
+                        if (Owner.Streams.FindByNumberAndType(data.dwCameraNumber, StreamType.Video) != null)
                         {
                             if (retVal.ContainsKey("CameraName"))
                             {
@@ -2997,7 +2997,7 @@ namespace ObraNia.Sources
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
                         }
-                        if (Owner.Streams.FindByNumberAndType((int)data.dwCameraNumber, StreamType.Video) != null)
+                        if (Owner.Streams.FindByNumberAndType(data.dwCameraNumber, StreamType.Video) != null)
                         {
                             if (retVal.ContainsKey("CameraName"))
                             {
@@ -3040,7 +3040,7 @@ namespace ObraNia.Sources
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
                         }
-                        if (Owner.Streams.FindByNumberAndType((int)data.dwCameraNumber, StreamType.Video) != null)
+                        if (Owner.Streams.FindByNumberAndType(data.dwCameraNumber, StreamType.Video) != null)
                         {
                             if (retVal.ContainsKey("CameraName"))
                             {
@@ -3072,7 +3072,7 @@ namespace ObraNia.Sources
                             if (data.dwCameraNumber > 0)
                                 data.dwCameraNumber--; // adjust for RVIEW Win index
                         }
-                        if (Owner.Streams.FindByNumberAndType((int)data.dwCameraNumber, StreamType.Video) != null)
+                        if (Owner.Streams.FindByNumberAndType(data.dwCameraNumber, StreamType.Video) != null)
                         {
                             if (retVal.ContainsKey("CameraName"))
                             {
@@ -3115,7 +3115,7 @@ namespace ObraNia.Sources
                         if (analyticsData.dwCameraNumber > 0)
                             analyticsData.dwCameraNumber--; // adjust for RVIEW Win index
                     }
-                    if (Owner.Streams.FindByNumberAndType((int)analyticsData.dwCameraNumber, StreamType.Video) != null)
+                    if (Owner.Streams.FindByNumberAndType(analyticsData.dwCameraNumber, StreamType.Video) != null)
                     {
                         if (retVal.ContainsKey("CameraName"))
                         {

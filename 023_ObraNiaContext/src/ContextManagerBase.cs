@@ -215,9 +215,6 @@ namespace ObraNia.Context
 
 			Thread.CurrentThread.CurrentUICulture = Culture;
 
-			IContextNode oldItem = item;
-			ContextNodeCollection items = Items;
-
 			List<IContextNode> removedNodes = new List<IContextNode>();
 			lock( _providers )
 			{
@@ -252,7 +249,7 @@ namespace ObraNia.Context
 
 			try
 			{
-				OnContextNodeChanged( oldItem );
+				OnContextNodeChanged( item );
 				// The nodes are cleared only after the event, so handlers can still read their
 				// data.
 				DestroyItems( removedNodes );
@@ -335,7 +332,7 @@ namespace ObraNia.Context
 				IContextNode node = pItems[ l ] ;
 				// Root nodes are matched with Equals; child nodes are matched when parent path
 				// plus the new node's path equals the old path.
-				int index = pNewChildNodes.FindIndex( existingNode => { return ( node.Parent == null ? Equals( node, existingNode ) : String.Equals( node.Parent.Path + existingNode.Path, node.Path ) ) ; } ) ;
+				int index = pNewChildNodes.FindIndex( newNode => { return ( node.Parent == null ? Equals( node, newNode ) : String.Equals( node.Parent.Path + newNode.Path, node.Path ) ) ; } ) ;
 				if( index < 0 )
 				{ // Obsolete
 					RemoveSubTree( node.Items, removedNodes, token ) ;

@@ -86,13 +86,12 @@ namespace Syraro.Tasks
         protected override bool CanExecute(IntegralApplication application, IContextManager specificContext)
         {
             var outputSelectedItems = ApplicationTaskHelpers.GetOutputSelectedItems<SystemListOutputContent>(application, specificContext);
-            bool enabled = outputSelectedItems.Any();
-            return enabled;
+            return outputSelectedItems.Any();
         }
 
         protected override void OnExecute(IntegralApplication application)
         {
-            var outputMgr = ApplicationTaskHelpers.GetOutputManager(application, null) as IOutputManager;
+            var outputMgr = ApplicationTaskHelpers.GetOutputManager(application, null);
             if (outputMgr != null)
             {
                 if (outputMgr.CloseDashboard())

@@ -33,9 +33,7 @@ namespace ObraNia.Sources.Util
 		public static int EstimateGop( long[] sampleTimes, int[] sampleRecordFlags, int iFramesPerEvaluation, int evaluations )
 		{
 			var gopSets = GetGOPSets( sampleTimes, sampleRecordFlags, iFramesPerEvaluation, evaluations );
-			int estimateGOP = GetEstimatedGOP( gopSets );
-
-			return estimateGOP;
+			return GetEstimatedGOP( gopSets );
 		}
 
 		/// <summary>
@@ -80,8 +78,7 @@ namespace ObraNia.Sources.Util
 			double timeDifference = occurance.Aggregate( ( l, r ) => l.Value > r.Value ? l : r ).Key;
 
 			double frameRate = 1000 / timeDifference;
-			int rate = Convert.ToInt32( frameRate );
-			return rate;
+			return Convert.ToInt32( frameRate );
 		}
 
 		private class GOPSet

@@ -84,7 +84,7 @@ namespace ZalnoLin
 					if (! ablnEncrypt)
 					{
 						// Format 0 is adPersistADTG, ADO's binary format, not XML.
-						arsRecordSet.Save(astrDestinationFileName, 0);
+						arsRecordSet.Save(astrDestinationFileName, PersistFormatEnum.adPersistADTG);
 						SaveRecordsetToFileUsingSQL = true;
 					}
 					else
@@ -104,14 +104,13 @@ namespace ZalnoLin
 						}
 						
 						//Save the recordset
-						arsRecordSet.Save(strTempFileName, 0);
+						arsRecordSet.Save(strTempFileName, PersistFormatEnum.adPersistADTG);
 						
 						//encrypt the file
-						string tempRefParam = strTempFileName;
 						// These flags go through locals because literals cannot be passed by ref.
-						bool tempRefParam2 = true;
-						bool tempRefParam3 = false;
-						lngStatus = mobjDigSenEnc.EncryptFile(tempRefParam, ref astrDestinationFileName, ref astrKey, ref tempRefParam2, ref tempRefParam3);
+						bool blnOverwriteFile = true;
+						bool blnDeleteSourceFile = false;
+						lngStatus = mobjDigSenEnc.EncryptFile(strTempFileName, ref astrDestinationFileName, ref astrKey, ref blnOverwriteFile, ref blnDeleteSourceFile);
 						SaveRecordsetToFileUsingSQL = true;
 						//delete temp file
 						mobjFileUtil.KillFile(ref strTempFileName);
@@ -223,7 +222,7 @@ namespace ZalnoLin
 					
 					if (! ablnEncrypt)
 					{
-						rsClient.Save(astrDestinationFileName, 0);
+						rsClient.Save(astrDestinationFileName, PersistFormatEnum.adPersistADTG);
 						SaveRecordsetToFile = true;
 					}
 					else
@@ -239,13 +238,12 @@ namespace ZalnoLin
 						}
 						
 						//Save the recordset
-						rsClient.Save(strTempFileName, 0);
+						rsClient.Save(strTempFileName, PersistFormatEnum.adPersistADTG);
 						
 						//encrypt the file
-						string tempRefParam = strTempFileName;
-						bool tempRefParam2 = true;
-						bool tempRefParam3 = false;
-						mobjDigSenEnc.EncryptFile(tempRefParam, ref astrDestinationFileName, ref astrKey, ref tempRefParam2, ref tempRefParam3);
+						bool blnOverwriteFile = true;
+						bool blnDeleteSourceFile = false;
+						mobjDigSenEnc.EncryptFile(strTempFileName, ref astrDestinationFileName, ref astrKey, ref blnOverwriteFile, ref blnDeleteSourceFile);
 						SaveRecordsetToFile = true;
 						//delete temp file
 						mobjFileUtil.KillFile(ref strTempFileName);

@@ -147,7 +147,7 @@ namespace Syraro.Tasks.Setup
 
             if (LocalCache.Instance.CurrentLanguage != null)
             {
-                var ruCulture = new CultureInfo("ru"); //Russian is the exception in Revised Auto Layout issue
+                var ruCulture = new CultureInfo("ru"); //Russian is the exception in the revised auto layout
                 var current = new CultureInfo(LocalCache.Instance.CurrentLanguage);
 
                 if (current.DisplayName.Contains(ruCulture.DisplayName))
@@ -881,12 +881,12 @@ namespace Syraro.Tasks.Setup
 
                         // Port, DVR flag and system type are fixed for every imported system and
                         // are not read from the file.
-                        var system2 = new Integral.Common.Persistence.IntegralSystem(section.Name, ip);
-                        system2.AutoConnect = auto;
-                        system2.IsDvrSystem = true;
-                        system2.DvrPort = 18776;
-                        system2.SystemType = SystemType.DvsNetwork;
-                        LocalCache.Instance.Systems.Add(system2);
+                        var importedSystem = new Integral.Common.Persistence.IntegralSystem(section.Name, ip);
+                        importedSystem.AutoConnect = auto;
+                        importedSystem.IsDvrSystem = true;
+                        importedSystem.DvrPort = 18776;
+                        importedSystem.SystemType = SystemType.DvsNetwork;
+                        LocalCache.Instance.Systems.Add(importedSystem);
                         systems++;
                     }
 
@@ -1163,8 +1163,7 @@ namespace Syraro.Tasks.Setup
                     ? Syraro.Properties.Resources.Interval_Disabled
                     : cmbAutoSync.SelectedItem.ToString();
 
-                var interval = LocalCacheUpdater.LocalizedTextToInterval(selected);
-                return interval;
+                return LocalCacheUpdater.LocalizedTextToInterval(selected);
             }
         }
 

@@ -86,18 +86,18 @@ namespace Integral.Common.Net
 			{
 				byte[] ipAdressBytes = ip.GetAddressBytes();
                 byte[] subnetMaskBytes = System.Linq.Enumerable.ToArray(BitConverter.GetBytes(mask).Reverse());
-				byte[] broadcastAddress = new byte[ipAdressBytes.Length];
 				byte[] networkAddress = new byte[ipAdressBytes.Length];
+				byte[] broadcastAddress = new byte[ipAdressBytes.Length];
 
 				for (int i = 0; i < ipAdressBytes.Length; i++)
 				{
-					broadcastAddress[i] = (byte)(ipAdressBytes[i] & (subnetMaskBytes[i]));
-					networkAddress[i] = (byte)(ipAdressBytes[i] | ~(subnetMaskBytes[i]));
+					networkAddress[i] = (byte)(ipAdressBytes[i] & (subnetMaskBytes[i]));
+					broadcastAddress[i] = (byte)(ipAdressBytes[i] | ~(subnetMaskBytes[i]));
 				}
 
 				// Using the IPAddress class
-				ipRange.StartingIPAddress = new IPAddress(broadcastAddress);
-				ipRange.EndingIPAddress = new IPAddress(networkAddress);
+				ipRange.StartingIPAddress = new IPAddress(networkAddress);
+				ipRange.EndingIPAddress = new IPAddress(broadcastAddress);
 			}
 
 			return ipRange;
@@ -203,11 +203,11 @@ namespace Integral.Common.Net
 			{
 				SqlDataSourceEnumerator instance = SqlDataSourceEnumerator.Instance;
 				DataTable table = instance.GetDataSources();
-				foreach (DataRow dable in table.Rows)
+				foreach (DataRow row in table.Rows)
 				{
-					if (dable[1].ToString().Trim() == INSTANCE_NAME)
+					if (row[1].ToString().Trim() == INSTANCE_NAME)
 					{
-						NetworkSystem networkSystem = new NetworkSystem { ServerName = dable[0].ToString(), InstanceName = dable[1].ToString() };
+						NetworkSystem networkSystem = new NetworkSystem { ServerName = row[0].ToString(), InstanceName = row[1].ToString() };
 
 						try
 						{
@@ -531,7 +531,7 @@ namespace Integral.Common.Net
                 SrcIP = 0;
                 MacAddr[0] = 0xFF;
                 MacAddr[1] = 0xFF;
-                MacAddrLEN = (uint)6;
+                MacAddrLEN = 6;
 
                 error_code = SendARP(DestIP, SrcIP, ref MacAddr[0], ref MacAddrLEN);
 

@@ -37,7 +37,7 @@ namespace Integral.Common.HealthMonitor
             }
             catch (Exception e)
             {
-                HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                     "Error retrieving ODBC DSN in LocalMachine: " + e.Message);
             }
 
@@ -56,7 +56,7 @@ namespace Integral.Common.HealthMonitor
             }
             catch (Exception e)
             {
-                HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                     "Error retrieving ODBC DSN in CurrentUser: " + e.Message);
             }
             }
@@ -111,7 +111,7 @@ namespace Integral.Common.HealthMonitor
                 }
                 catch (Exception e)
                 {
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                         "Error retrieving computer ID: " + e.Message);
                 }
             }
@@ -151,7 +151,7 @@ namespace Integral.Common.HealthMonitor
                 }
                 catch (Exception e)
                 {
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                         "Error retrieving camera active status: " + e.Message);
                 }
             }
@@ -191,7 +191,7 @@ namespace Integral.Common.HealthMonitor
                 }
                 catch (Exception e)
                 {
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                         "Error retrieving IP camera info: " + e.Message);
                 }
             }
@@ -220,7 +220,7 @@ namespace Integral.Common.HealthMonitor
                         {
                             if (reader.Read())
                             {
-                                date = (DateTime)reader.GetDateTime(0);
+                                date = reader.GetDateTime(0);
                             }
                         }
                     }
@@ -231,7 +231,7 @@ namespace Integral.Common.HealthMonitor
                 }
                 catch (Exception e)
                 {
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                         "Error retrieving oldest video date and time: " + e.Message);
                 }
             }
@@ -241,7 +241,7 @@ namespace Integral.Common.HealthMonitor
 
         public static string GetSoftwareVersion()
         {
-            string ss = string.Empty;
+            string version = string.Empty;
 
             lock (db)
             {
@@ -257,19 +257,19 @@ namespace Integral.Common.HealthMonitor
                         {
                             if (reader.Read())
                             {
-                                ss = reader.GetString(1);
+                                version = reader.GetString(1);
                             }
                         }
                     }
                 }
                 catch (Exception e)
                 {
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                         "Error retrieving software version: " + e.Message);
                 }
             }
 
-            return ss;
+            return version;
         }
 
         public static List<ErrorMessage> GetUnacknowledgedErrorMessages(int ErrorCode)
@@ -308,7 +308,7 @@ namespace Integral.Common.HealthMonitor
                 }
                 catch (Exception e)
                 {
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6007,
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.DatabaseException,
                         "Error retrieving DigitalSENTRY error messages: " + e.Message);
                 }
             }

@@ -93,26 +93,26 @@ namespace Integral.Common.SystemInfo
 
                         // Permitted ports and protocols are copied as strings, in WMI order.
                         adapter.ipfs.TCPports = new System.Collections.ArrayList();
-                        string[] arrTCP = (string[])obj["IPSecPermitTCPPorts"] ?? new string[0];
-                        for (int i = 0; i < arrTCP.Length; i++)
+                        string[] permitted = (string[])obj["IPSecPermitTCPPorts"] ?? new string[0];
+                        for (int i = 0; i < permitted.Length; i++)
                         {
-                            string port = arrTCP[i];
+                            string port = permitted[i];
                             adapter.ipfs.TCPports.Add(port);
                         }
                         
                         adapter.ipfs.UDPports = new System.Collections.ArrayList();
-                        arrTCP = (string[])obj["IPSecPermitUDPPorts"] ?? new string[0];
-                        for (int i = 0; i < arrTCP.Length; i++)
+                        permitted = (string[])obj["IPSecPermitUDPPorts"] ?? new string[0];
+                        for (int i = 0; i < permitted.Length; i++)
                         {
-                            string port = arrTCP[i];
+                            string port = permitted[i];
                             adapter.ipfs.UDPports.Add(port);
                         }
 
                         adapter.ipfs.OtherProtocols = new System.Collections.ArrayList();
-                        arrTCP = (string[])obj["IPSecPermitIPProtocols"] ?? new string[0];
-                        for (int i = 0; i < arrTCP.Length; i++)
+                        permitted = (string[])obj["IPSecPermitIPProtocols"] ?? new string[0];
+                        for (int i = 0; i < permitted.Length; i++)
                         {
-                            string port = arrTCP[i];
+                            string port = permitted[i];
                             adapter.ipfs.OtherProtocols.Add(port);
                         }
                         adapterList.Add(adapter);
@@ -173,10 +173,10 @@ namespace Integral.Common.SystemInfo
                     if (obj["IPSecPermitTCPPorts"] != null)
                     {
                         adapter.ipfs.TCPports = new System.Collections.ArrayList();
-                        string[] arrTCP = (string[])obj["IPSecPermitTCPPorts"];
-                        for (int i = 0; i < arrTCP.Length; i++)
+                        string[] permitted = (string[])obj["IPSecPermitTCPPorts"];
+                        for (int i = 0; i < permitted.Length; i++)
                         {
-                            string port = arrTCP[i];
+                            string port = permitted[i];
                             adapter.ipfs.TCPports.Add(port);
                         }
                     }
@@ -184,10 +184,10 @@ namespace Integral.Common.SystemInfo
                     if (obj["IPSecPermitUDPPorts"] != null)
                     {
                         adapter.ipfs.UDPports = new System.Collections.ArrayList();
-                        string[] arrTCP = (string[])obj["IPSecPermitUDPPorts"];
-                        for (int i = 0; i < arrTCP.Length; i++)
+                        string[] permitted = (string[])obj["IPSecPermitUDPPorts"];
+                        for (int i = 0; i < permitted.Length; i++)
                         {
-                            string port = arrTCP[i];
+                            string port = permitted[i];
                             adapter.ipfs.UDPports.Add(port);
                         }
                     }
@@ -195,10 +195,10 @@ namespace Integral.Common.SystemInfo
                     if (obj["IPSecPermitIPProtocols"] != null)
                     {
                         adapter.ipfs.OtherProtocols = new System.Collections.ArrayList();
-                        string[] arrTCP = (string[])obj["IPSecPermitIPProtocols"];
-                        for (int i = 0; i < arrTCP.Length; i++)
+                        string[] permitted = (string[])obj["IPSecPermitIPProtocols"];
+                        for (int i = 0; i < permitted.Length; i++)
                         {
-                            string port = arrTCP[i];
+                            string port = permitted[i];
                             adapter.ipfs.OtherProtocols.Add(port);
                         }
                     }
@@ -427,7 +427,7 @@ namespace Integral.Common.SystemInfo
 		private bool IsMACAddressSpoofed(NetworkAdapter adapter)
 		{
 			RegistryKey rKey = null;
-			RegistryKey diskInfo = null;
+			RegistryKey registryKey = null;
 			string Key = "";
 			string result = null;
 			adapter.MacAddressSpoofed = false;
@@ -442,21 +442,21 @@ namespace Integral.Common.SystemInfo
 					char[] slice = {'\\'};
 					string[] subkey = @"System\CurrentControlSet\Control\Network".Split(slice);
 
-					diskInfo = Registry.LocalMachine;
+					registryKey = Registry.LocalMachine;
 					foreach (string name in subkey) 
 					{
-						if (diskInfo != null)
+						if (registryKey != null)
 						{
-							diskInfo = diskInfo.OpenSubKey(name);
+							registryKey = registryKey.OpenSubKey(name);
 						}
 					}
 					
-					if (diskInfo == null) return false;
+					if (registryKey == null) return false;
 		    
-					string[] subKeyNames = diskInfo.GetSubKeyNames();
+					string[] subKeyNames = registryKey.GetSubKeyNames();
 					foreach (string sKey in subKeyNames) 
 					{
-						rKey = diskInfo.OpenSubKey(sKey);
+						rKey = registryKey.OpenSubKey(sKey);
 						if (rKey != null)
 						{
 							string[] Keys = rKey.GetSubKeyNames();
@@ -482,23 +482,23 @@ namespace Integral.Common.SystemInfo
 				char[] slice1 = {'\\'};
 				string[] subkey1 = (@"System\CurrentControlSet\Control\Class").Split(slice1);
 
-				diskInfo = Registry.LocalMachine;
+				registryKey = Registry.LocalMachine;
 				foreach (string name in subkey1) 
 				{
-					if (diskInfo != null) 
+					if (registryKey != null) 
 					{ 
-						diskInfo = diskInfo.OpenSubKey(name);
+						registryKey = registryKey.OpenSubKey(name);
 					}
 				}
-				diskInfo = diskInfo.OpenSubKey(Key);
+				registryKey = registryKey.OpenSubKey(Key);
 		    
 				// Four digits with leading zeros. For example, Index 7 gives "0007" and Index 12
 				// gives "0012".
 				String query = adapter.Index.ToString("0000");
-				diskInfo = diskInfo.OpenSubKey(query);
+				registryKey = registryKey.OpenSubKey(query);
 		    
 				// If we found the correct network interface then retrieve the spoofed address
-				result = (string) diskInfo.GetValue("NetworkAddress");
+				result = (string) registryKey.GetValue("NetworkAddress");
 			}
 			catch 
 			{

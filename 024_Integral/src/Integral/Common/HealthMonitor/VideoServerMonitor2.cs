@@ -218,7 +218,7 @@ namespace Integral.Common.HealthMonitor
                 catch (Exception exception)
                 {
                     WriteTrace(exception.ToString());
-                    HealthMonitorLogger.Write(MessageSeverity.Error, 6015, "Error retrieving software version from database: " + exception.Message);
+                    HealthMonitorLogger.Write(MessageSeverity.Error, (int)ErrorID.VideoServerMonitorException, "Error retrieving software version from database: " + exception.Message);
                 }
             }
 
@@ -284,7 +284,7 @@ namespace Integral.Common.HealthMonitor
                 // Any exception, including one from an AlarmEvent or VideoServerCameraListChanged
                 // handler, ends this thread. Nothing restarts it but another Start.
                 WriteTrace(exception.ToString());
-                HealthMonitorLogger.Write(MessageSeverity.Error, 6015, "Error in check video server task: " + exception.Message);
+                HealthMonitorLogger.Write(MessageSeverity.Error, (int)ErrorID.VideoServerMonitorException, "Error in check video server task: " + exception.Message);
             }
             finally
             {
@@ -437,7 +437,7 @@ namespace Integral.Common.HealthMonitor
                     hPollConnection = 0;
 
                     WriteTrace("Lost connection to local VAU, port " + VAUListenPort);
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6017, "Lost connection to local VAU, port " + VAUListenPort);
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.HMRVConnectionProblem, "Lost connection to local VAU, port " + VAUListenPort);
                 }
             }
 
@@ -499,7 +499,7 @@ namespace Integral.Common.HealthMonitor
                         state.AlarmConnectionHandle = 0;
 
                         WriteTrace("Error (" + lastError + ") setting alarm connection to local VAU port " + VAUListenPort);
-                        HealthMonitorLogger.Write(MessageSeverity.Warning, 6017, "Error (" + lastError + ") setting alarm connection to local VAU port " + VAUListenPort);
+                        HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.HMRVConnectionProblem, "Error (" + lastError + ") setting alarm connection to local VAU port " + VAUListenPort);
                     }
                     else
                     {
@@ -541,7 +541,7 @@ namespace Integral.Common.HealthMonitor
                         state.AlarmConnectionHandle = 0;
 
                         WriteTrace("Lost alarm connection to local VAU port " + VAUListenPort);
-                        HealthMonitorLogger.Write(MessageSeverity.Warning, 6017, "Lost alarm connection to local VAU port " + VAUListenPort);
+                        HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.HMRVConnectionProblem, "Lost alarm connection to local VAU port " + VAUListenPort);
                     }
                 }
                 else
@@ -551,7 +551,7 @@ namespace Integral.Common.HealthMonitor
                     state.AlarmConnectionHandle = 0;
 
                     WriteTrace("Lost alarm connection to local VAU port " + VAUListenPort);
-                    HealthMonitorLogger.Write(MessageSeverity.Warning, 6017, "Lost alarm connection to local VAU port " + VAUListenPort);
+                    HealthMonitorLogger.Write(MessageSeverity.Warning, (int)ErrorID.HMRVConnectionProblem, "Lost alarm connection to local VAU port " + VAUListenPort);
                 }
             }
         }
@@ -674,7 +674,7 @@ namespace Integral.Common.HealthMonitor
             // Discovery loop to determine status.
             //
 
-            if ((serverCaps & 0x40000000u) != 0x40000000u)
+            if ((serverCaps & RemoteViewHelper.ServerCapsExCameraStatus) != RemoteViewHelper.ServerCapsExCameraStatus)
             {
                 // Runs only while serverCaps lacks bit 0x40000000; otherwise the server's own
                 // status stands. Only camera numbers 1 to cameraEnabled.Count are refined, and
@@ -691,7 +691,7 @@ namespace Integral.Common.HealthMonitor
                         {
                             videoServerCameraState[cameraIndex].Status = 
                                 cameraEnabled[cameraNumber] ? CameraStatus.Recording : CameraStatus.Disabled;
-                            string cameraStatus = Enum.GetName(typeof(CameraStatus), (CameraStatus)videoServerCameraState[cameraIndex].Status);
+                            string cameraStatus = Enum.GetName(typeof(CameraStatus), videoServerCameraState[cameraIndex].Status);
                             WriteTrace("+++ Updated Analog camera {0} status: {1}", videoServerCameraState[cameraIndex].Name, cameraStatus);
                         }
                         else
@@ -709,8 +709,8 @@ namespace Integral.Common.HealthMonitor
                                 if ((state = activeCameraTable[cameraIndex].CameraInformation.Status) != CameraStatus.Unknown)
                                 {
                                     fStaleCameraStatePresent = true;
-                                    videoServerCameraState[cameraIndex].Status = (CameraStatus) state;
-                                    string cameraStatus = Enum.GetName(typeof(CameraStatus), (CameraStatus)videoServerCameraState[cameraIndex].Status);
+                                    videoServerCameraState[cameraIndex].Status = state;
+                                    string cameraStatus = Enum.GetName(typeof(CameraStatus), videoServerCameraState[cameraIndex].Status);
                                     WriteTrace("*** Stale IP camera {0} status: {1}", videoServerCameraState[cameraIndex].Name, cameraStatus);
                                 }
                             }
@@ -733,17 +733,17 @@ namespace Integral.Common.HealthMonitor
                                 RemoteViewHelper.FRAMEINFO frameInfo = new RemoteViewHelper.FRAMEINFO();
                                 // 262144 bytes (256 KiB) to receive the frame, allocated for each
                                 // probed camera on each poll.
-                                byte[] audioData = new byte[262144];
+                                byte[] frameData = new byte[262144];
 
-                                if ((serverCaps & 0x10000000u) == 0x10000000u)
+                                if ((serverCaps & RemoteViewHelper.ServerCapsExFrameRequest) == RemoteViewHelper.ServerCapsExFrameRequest)
                                 {
                                     WriteTrace("IP Camera " + videoServerCameraState[cameraIndex].IPAddress + " status pending, grabbing frame.");
 
                                     RemoteViewHelper.RV_FRAMEREQUEST frameRequest = new RemoteViewHelper.RV_FRAMEREQUEST()
                                     {
                                         dwSize = (uint) Marshal.SizeOf(typeof(RemoteViewHelper.RV_FRAMEREQUEST)),
-                                        dwFrameType = 6u,
-                                        dwFrameFlags = 1u
+                                        dwFrameType = RemoteViewHelper.FrameTypeUnknown,
+                                        dwFrameFlags = RemoteViewHelper.FrameRequestAll
                                     };
 
                                     // The frame call takes the zero-based number, not cameraIndex.
@@ -753,27 +753,27 @@ namespace Integral.Common.HealthMonitor
                                         0u, 
                                         ref actualTime, 
                                         ref frameInfo, 
-                                        audioData, 
+                                        frameData, 
                                         ref frameRequest);
-                                    if (error >= 9)
+                                    if (error >= RemoteViewHelper.RetMaxError)
                                     {
                                         // Camera is connected and working
                                         videoServerCameraState[cameraIndex].Status = CameraStatus.Recording;
-                                        string cameraStatus = Enum.GetName(typeof(CameraStatus), (CameraStatus)videoServerCameraState[cameraIndex].Status);
+                                        string cameraStatus = Enum.GetName(typeof(CameraStatus), videoServerCameraState[cameraIndex].Status);
                                         WriteTrace("+++ Updated IP camera {0} status: {1}", videoServerCameraState[cameraIndex].Name, cameraStatus);
                                     }
-                                    else if (error == 5)
+                                    else if (error == RemoteViewHelper.RetLiveFrameNoVideo)
                                     {
                                         // Camera is not connected
                                         videoServerCameraState[cameraIndex].Status = CameraStatus.NoSignal;
-                                        string cameraStatus = Enum.GetName(typeof(CameraStatus), (CameraStatus)videoServerCameraState[cameraIndex].Status);
+                                        string cameraStatus = Enum.GetName(typeof(CameraStatus), videoServerCameraState[cameraIndex].Status);
                                         WriteTrace("*** Lost IP camera {0} status: {1}", videoServerCameraState[cameraIndex].Name, cameraStatus);
                                     }
                                     else
                                     {
                                         // Something unexpected happened
                                         videoServerCameraState[cameraIndex].Status = CameraStatus.Unknown;
-                                        string cameraStatus = Enum.GetName(typeof(CameraStatus), (CameraStatus)videoServerCameraState[cameraIndex].Status);
+                                        string cameraStatus = Enum.GetName(typeof(CameraStatus), videoServerCameraState[cameraIndex].Status);
                                         WriteTrace("*** Error IP camera {0} status: {1} RV_GetLiveFrameEx Error: {2}", videoServerCameraState[cameraIndex].Name, cameraStatus, error);
                                     }
                                 }
@@ -781,11 +781,11 @@ namespace Integral.Common.HealthMonitor
                                 {
                                     WriteTrace("IP Camera " + videoServerCameraState[cameraIndex].IPAddress + " status pending, frame grab unsupported.");
 
-                                    int error = RemoteViewHelper.RV_GetLiveFrame(hPollConnection, (uint) cameraNumber, 0u, ref actualTime, ref frameInfo, audioData);
+                                    int error = RemoteViewHelper.RV_GetLiveFrame(hPollConnection, (uint) cameraNumber, 0u, ref actualTime, ref frameInfo, frameData);
                                     // On this path a return of 9 or more still needs a nonzero
                                     // frame type to count as Recording. A return of 5 is not
                                     // singled out and ends as Unknown.
-                                    if (error >= 9)
+                                    if (error >= RemoteViewHelper.RetMaxError)
                                     {
                                         if (frameInfo.dwFrameType == 0u)
                                         {
