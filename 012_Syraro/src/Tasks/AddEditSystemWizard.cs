@@ -87,9 +87,10 @@ namespace Syraro.Tasks {
 						if (_resultSystems != null) {
 							foreach (IIntegralSystem system in _resultSystems) {
 								IIntegralSystem editItem = system;
-								// CloneSystem skips fields still holding the differ token, so
-								// untouched mixed fields keep each system's own value.
-								CloneSystem(_editSystem, editItem);
+								// CloneSystem skips fields still holding the differ token, and the
+								// flags and ports still as in the clean snapshot, so untouched
+								// fields keep each system's own value.
+								CloneSystem(_editSystem, editItem, _cleanSystem);
 							}
 						}
 					} else {
@@ -114,7 +115,7 @@ namespace Syraro.Tasks {
 						if (_resultSystems != null) {
 							foreach (var system in _resultSystems) {
 								// This reads AutoConnect from the real system after the copy, so
-								// the value set in the wizard applies to every selected system.
+								// a value changed in the wizard applies to every selected system.
 								if (system.AutoConnect) {
 									list.ConnectSystem(system);
 								}
@@ -306,32 +307,33 @@ namespace Syraro.Tasks {
 		/// </summary>
 		/// <param name="src">source object</param>
 		/// <param name="dst">destination object</param>
-		private void CloneSystem(IIntegralSystem src, IIntegralSystem dst) {
+		/// <param name="clean">if given, flags and ports equal to it are not copied</param>
+		private void CloneSystem(IIntegralSystem src, IIntegralSystem dst, IIntegralSystem clean = null) {
 			if (src == null || dst == null) {
 				return;
 			}
 
-			dst.AutoConnect = src.AutoConnect;
+			if (clean == null || src.AutoConnect != clean.AutoConnect) dst.AutoConnect = src.AutoConnect;
 			// Differ tokens are never copied, so a field the user left mixed keeps the
 			// destination's value.
 			if (!string.Equals(src.Description, TOKEN_ValuesDiffer)) {
 				dst.Description = src.Description;
 			}
-			dst.Favorite = src.Favorite;
-			dst.AlarmPopup = src.AlarmPopup;
+			if (clean == null || src.Favorite != clean.Favorite) dst.Favorite = src.Favorite;
+			if (clean == null || src.AlarmPopup != clean.AlarmPopup) dst.AlarmPopup = src.AlarmPopup;
 			if (!string.Equals(src.IpAddress, TOKEN_ValuesDiffer)) {
 				dst.IpAddress = src.IpAddress;
 			}
-			dst.IsDvrSystem = src.IsDvrSystem;
-			dst.IsTdSystem = src.IsTdSystem;
+			if (clean == null || src.IsDvrSystem != clean.IsDvrSystem) dst.IsDvrSystem = src.IsDvrSystem;
+			if (clean == null || src.IsTdSystem != clean.IsTdSystem) dst.IsTdSystem = src.IsTdSystem;
 			if (!string.Equals(src.LogicalGrouping, TOKEN_ValuesDiffer)) {
 				dst.LogicalGrouping = src.LogicalGrouping;
 			}
 			if (!string.Equals(src.Name, TOKEN_ValuesDiffer)) {
 				dst.Name = src.Name;
 			}
-			dst.DvrPort = src.DvrPort;
-			dst.TdPort = src.TdPort;
+			if (clean == null || src.DvrPort != clean.DvrPort) dst.DvrPort = src.DvrPort;
+			if (clean == null || src.TdPort != clean.TdPort) dst.TdPort = src.TdPort;
 			if (!string.Equals(src.Username, TOKEN_ValuesDiffer)) {
 				dst.Username = src.Username;
 			}
@@ -342,8 +344,8 @@ namespace Syraro.Tasks {
 			if (src.SystemType != (SystemType)(-1)) {
 				dst.SystemType = src.SystemType;
 			}
-            dst.AlarmPopup = src.AlarmPopup;
-            dst.UseWindowsAuth = src.UseWindowsAuth;
+            if (clean == null || src.AlarmPopup != clean.AlarmPopup) dst.AlarmPopup = src.AlarmPopup;
+            if (clean == null || src.UseWindowsAuth != clean.UseWindowsAuth) dst.UseWindowsAuth = src.UseWindowsAuth;
 
 			CloneCustomFields(src, dst);
 		}
