@@ -396,11 +396,11 @@ namespace Syraro.Tasks
 
 		private void FilterSamplesFilterUpdate_Handler(SampleTypes filter)
 		{
-			// Clearing every box does not leave playback empty: all duration types are checked
-			// again, and the source keeps its previous IncludedSamples.
+			// Clearing every box does not leave playback empty: it acts as Select All, so all
+			// duration types are checked again and the source plays them all.
 			if (filter == 0) // Nothing Selected
 			{
-				PlaybackFilter = SampleTypes.All;
+				this.FilterSamplesFilterUpdate_Handler(SampleTypes.All);
 			}
 			else
 			{
