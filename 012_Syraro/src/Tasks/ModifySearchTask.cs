@@ -78,10 +78,10 @@ namespace Syraro.Tasks
 			                // The clone is edited so the shown search is unchanged until the new
 			                // results replace it.
 			                wizard.Search = search.Clone();
+                            // Only a Search has inputs to map; for any other seekable source the
+                            // panel stays empty and the wizard runs a new search on what is put in it.
+                            content.RenderGroup = RenderGroupHelper.GenerateSearchModificationRenderGroup(wizard.Search.InputStreams, previousRenderPanel.RenderGroup);
 			            }
-                        // This line dereferences wizard.Search even when the seekable source is
-                        // not a Search. In that case Search is null and this throws.
-                        content.RenderGroup = RenderGroupHelper.GenerateSearchModificationRenderGroup(wizard.Search.InputStreams, previousRenderPanel.RenderGroup);
 			        }
                     // The old output is removed here, but PreviousContent still holds it so Cancel
                     // can restore it.
