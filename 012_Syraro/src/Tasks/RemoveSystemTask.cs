@@ -80,8 +80,8 @@ namespace Syraro.Tasks
                 return;
             }
 
-            // Systems are gathered first and disconnected afterwards, so the selection is not
-            // walked while disconnections are being started.
+            // Systems are gathered first and disconnected and removed afterwards, so the selection
+            // is not walked while it changes.
             foreach (var node in manager.SelectedItems)
             {
                 if(node.ContextObject is IntegralSystem)
@@ -96,9 +96,11 @@ namespace Syraro.Tasks
                 foreach (var system in systems)
                 {
                     // Each call only begins the disconnection; this method does not wait for any
-                    // of them to finish.
+                    // of them to finish. The system leaves the saved list at once.
                     connectionManager.BeginDisconnection(system);
+                    LocalCache.Instance.Systems.Remove(system);
                 }
+                LocalCache.Instance.Save();
             }
         }
     }
