@@ -121,7 +121,9 @@ namespace Syraro.Tasks
                 string[] splitFileName = xpaFileName.Split(new char[] { '_' }, 2);
                 string exeFileName = splitFileName[0] + ".exe";
                 ConvertXPAToEXE(xpaFileName, exeFileName);
-                mSearch.ExportFileName = exeFileName;
+                // A failed conversion keeps the .xpa, which is then the file burned or sent.
+                if (!System.IO.File.Exists(xpaFileName))
+                    mSearch.ExportFileName = exeFileName;
             }
 
             if (ExportVideoFormatSelectPage.WriteToCd)
@@ -449,7 +451,8 @@ namespace Syraro.Tasks
                         base.ProgressPercentage = (int)(Math.Round(((float)(new FileInfo(inputFile).Length) / (float)approximateExeSize) * 100));
                     }
                 }
-                approximateExeSize = new FileInfo(inputFile).Length;
+                // Zero when the converter wrote no .exe (a failed conversion).
+                approximateExeSize = System.IO.File.Exists(inputFile) ? new FileInfo(inputFile).Length : 0;
                 String newname = Path.ChangeExtension(xpafilename, "exe");
                 if (System.IO.File.Exists(newname))
                 {
@@ -465,7 +468,8 @@ namespace Syraro.Tasks
                     {
                     }
                 }
-                if (System.IO.File.Exists(xpafilename))
+                // The .xpa is kept when no .exe was written, so a failed conversion leaves the export.
+                if (approximateExeSize > 0 && System.IO.File.Exists(xpafilename))
                 {
                     try
                     {
