@@ -87,7 +87,18 @@ namespace Syraro.Alarms
 
         public void StartGettingDSErrorMessages()
         {
-            if (!this._thread.IsAlive) { this._thread.Start(); }
+            if (this._thread.IsAlive) { return; }
+
+            // A thread that has ended or been aborted by a stop cannot be started again, so a
+            // start after a stop polls on a new one.
+            if ((this._thread.ThreadState & System.Threading.ThreadState.Unstarted) == 0)
+            {
+                this._thread = new Thread(this.StartBackgroundWorker);
+                this._thread.Name = "DSMessages";
+                this._thread.IsBackground = true;
+            }
+
+            this._thread.Start();
         }
 
         public DSConnection GetDSConnectionByEventId(string eventId)
