@@ -647,7 +647,10 @@ namespace Syraro.Alarms
                             }
                         }
 
-                        var associatedCameras = GetAssociatedCameras(system, Convert.ToInt32(row["ZoneId"].ToString()));
+                        // A row whose zone is gone has a NULL ZoneId and so no associated cameras.
+                        var associatedCameras = row["ZoneId"] == DBNull.Value
+                            ? new List<ICamera>()
+                            : GetAssociatedCameras(system, Convert.ToInt32(row["ZoneId"].ToString()));
 
                         if (associatedCameras.Count > 0)
                         {
