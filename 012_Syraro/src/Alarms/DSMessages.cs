@@ -811,7 +811,7 @@ namespace Syraro.Alarms
 
                 SqlCommand command = GetErrorMessagesCommand(dvr, dbConn);
 
-                if (dbConn.State != System.Data.ConnectionState.Open) { return; }
+                if (command == null || dbConn.State != System.Data.ConnectionState.Open) { return; }
 
                 // Load DS error alarms and messages from System
                 using (DataTable dbSysMessages = DatabaseHelper.GetDataTable(command))
@@ -945,7 +945,7 @@ namespace Syraro.Alarms
 
         /// <summary>
         /// Starts at ErrorLogId 0 and asks for 50 rows. Each level the user has no right to see is
-        /// set to NULL.
+        /// set to NULL. With none of the three rights there is no command, and nothing is asked.
         /// </summary>
         private static SqlCommand GetErrorMessagesCommand(IDVRSystem dvr, SqlConnection dbConn)
         {
@@ -964,7 +964,7 @@ namespace Syraro.Alarms
             bool warning = dvr.UserRights.HasRight(dvr, UserRightList.WarningMessage);
             bool info = dvr.UserRights.HasRight(dvr, UserRightList.InformationalMessage);
 
-            if (!critical && !warning && !info) return command;
+            if (!critical && !warning && !info) return null;
 
             if (!critical) command.Parameters["Critical"].Value = DBNull.Value;
             if (!warning) command.Parameters["Warning"].Value = DBNull.Value;

@@ -1,7 +1,9 @@
 using System;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using ObraNia.Sources;
 using Syraro;
 using Xunit;
 
@@ -9,9 +11,30 @@ namespace Client.Tests.Main
 {
     // The note asked for when an alarm is cleared (AlarmNote): Save takes the trimmed note once one
     // is typed that is not the generic description; Cancel leaves no note. And the codes that the
-    // JPEG export's alarm setup (Alarms.AlarmConfig) links the alarm inputs to.
+    // JPEG export's alarm setup (Alarms.AlarmConfig) links the alarm inputs to. And the error
+    // levels that the alarm poller (Alarms.DSMessages) asks a recorder for.
     public class AlarmNoteTests
     {
+        private sealed class RightsDvr : DVRSystem
+        {
+            private readonly UserRightList[] _rights;
+
+            public RightsDvr(params UserRightList[] rights)
+                : base("dvr", "10.0.0.5", 18772, "user", "pw", SystemType.DigitalSENTRY)
+            {
+                _rights = rights;
+            }
+
+            internal override bool HasUserRight(UserRightList r) { return _rights.Contains(r); }
+        }
+
+        private static SqlCommand ErrorMessagesCommand(IDVRSystem dvr)
+        {
+            return (SqlCommand)typeof(Syraro.Alarms.DSMessages)
+                .GetMethod("GetErrorMessagesCommand", BindingFlags.Static | BindingFlags.NonPublic)
+                .Invoke(null, new object[] { dvr, new SqlConnection() });
+        }
+
         private static T Part<T>(Form window, string field)
         {
             return (T)window.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
@@ -68,6 +91,18 @@ namespace Client.Tests.Main
                 add.Invoke(dialog, new object[] { null, EventArgs.Empty });
                 Assert.Equal("A01", Assert.Single(codes.Items.Cast<object>()).ToString());
             }
+        }
+
+        [Fact]
+        public void OnlyTheErrorLevelsTheUserMaySeeAreAskedFor()
+        {
+            SqlCommand critical = ErrorMessagesCommand(new RightsDvr(UserRightList.CriticalMessage));
+            Assert.Equal("2", critical.Parameters["Critical"].Value);
+            Assert.Equal(DBNull.Value, critical.Parameters["Warning"].Value);
+            Assert.Equal(DBNull.Value, critical.Parameters["Info"].Value);
+
+            // A user polled only for zone alarms, with none of the three rights, is asked for no level.
+            Assert.Null(ErrorMessagesCommand(new RightsDvr(UserRightList.AlarmActivity)));
         }
     }
 }
