@@ -415,6 +415,7 @@ internal class DataChannelRenderHelper : IDataTransactionItemDestination, IDispo
 
         // Lookup and registration share the type lock so that two callers for the same destination
         // get a single helper.
+        DataChannelRenderHelper helper = null;
         lock (typeof(DataChannelRenderHelper))
         {
             if (_references == null)
@@ -451,37 +452,39 @@ internal class DataChannelRenderHelper : IDataTransactionItemDestination, IDispo
                     }
                 }
             }
-        }
 
-        // Construction happens outside the lock, so two first-time callers racing on the same
-        // destination may both pass the search.
-        DataChannelRenderHelper helper = null;
-        if (info.VideoOverlay != null)
-        {
-            if ((info.Source.Type & SourceType.Live) == SourceType.Live)
+            // Construction and registration stay inside the lock, so a second caller for the same
+            // destination finds this helper, and a concurrent Dispose cannot reset the dictionary
+            // in between.
+            if (info.VideoOverlay != null)
             {
-                helper = new LiveDataVideoOverlayRenderHelper();
+                if ((info.Source.Type & SourceType.Live) == SourceType.Live)
+                {
+                    helper = new LiveDataVideoOverlayRenderHelper();
+                }
+                else
+                {
+                    helper = new SeekableDataVideoOverlayRenderHelper();
+                }
             }
-            else
+            else if (info.RenderDestination is IDataTransactionItemHandler || (info.RenderDestination is System.Windows.Forms.DataGridView) || (info.RenderDestination is System.Windows.Forms.DataGrid))
             {
-                helper = new SeekableDataVideoOverlayRenderHelper();
+                helper = new PersistantDataChannelRenderHelper();
             }
-        }
-        else if (info.RenderDestination is IDataTransactionItemHandler || (info.RenderDestination is System.Windows.Forms.DataGridView) || (info.RenderDestination is System.Windows.Forms.DataGrid))
-        {
-            helper = new PersistantDataChannelRenderHelper();
-        }
-        else if (info.RenderDestination is IDataTransactionItemDestination || info.RenderDestination is ListBox || info.RenderDestination is ItemsControl)
-        {
-            helper = new DataChannelRenderHelper();
+            else if (info.RenderDestination is IDataTransactionItemDestination || info.RenderDestination is ListBox || info.RenderDestination is ItemsControl)
+            {
+                helper = new DataChannelRenderHelper();
+            }
+
+            if (helper != null)
+            {
+                helper._info = info;
+                _references.Add(helper, 1);
+            }
         }
 
         if (helper != null)
         {
-            helper._info = info;
-            // Assumes the lock block above has already created the dictionary.
-            _references.Add(helper, 1);
-
             helper.Initialize();
 
             return helper;
