@@ -215,6 +215,30 @@ namespace Client.Tests.Sources
             Assert.Equal(DSGSReturnCodes.DSGS_RC_SAMPLE_NOT_AVAILABLE_YET, request.Result);
         }
 
+        // A recorded camera's aspect ratio is read from the receiver of the clip that plays (the
+        // stand-in receiver knows no size, so only the answer is checked).
+        [Fact]
+        public void AskingARecordedCamerasProviderForItsAspectRatioSucceeds()
+        {
+            var source = new DranetiaEnduraSource("nvr", "127.0.0.1", 80, "admin", "");
+            var stream = new global::Dranetia.Endura.Services.VideoOutput.StreamParameters
+            {
+                streamSession = new global::Dranetia.Endura.Services.VideoOutput.StreamSession { startTime = "2020-05-04T10:00:00.000", endTime = "2020-05-04T10:05:00.000" }
+            };
+            var camera = new DranetiaEnduraSeekableCamera(new DranetiaEnduraCamera(source, "door", 1, "uuid:door", null),
+                new[] { new global::Dranetia.Endura.Stream.DranetiaEnduraStreamParameters(stream) });
+            var provider = new DranetiaEnduraSearchVideoProvider(new DranetiaEnduraRecorderConnection(), camera);
+            try
+            {
+                double ratio;
+                Assert.Equal(DSGSReturnCodes.DSGSNoError, provider.GetSampleAspectRatio(0, out ratio));
+            }
+            finally
+            {
+                ((IDisposable)provider).Dispose();
+            }
+        }
+
         // The sample code passes buffer addresses as 32-bit ints (it was built for a 32-bit
         // process), so under a 64-bit runtime the graph's buffer is mapped below 2 GB (Linux
         // MAP_32BIT), as it would lie in a 32-bit process.

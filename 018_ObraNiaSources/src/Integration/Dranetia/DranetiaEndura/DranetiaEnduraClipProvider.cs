@@ -56,6 +56,14 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
             get { return _streamParams; }
         }
 
+        /// <summary>
+        /// The RTP receiver of this clip; set by SetStreamInfo and released by StopProvider.
+        /// </summary>
+        public IntegralRTSPProviders.CRTSPMPEG4LiveVideoProvider RtspProvider
+        {
+            get { return _rtspProvider; }
+        }
+
         public TimeSpan ClipLength
         {
             get

@@ -286,7 +286,8 @@ namespace ObraNia.Sources.Integration.Dranetia.DranetiaEndura
         public DSGSReturnCodes GetSampleAspectRatio(Int32 SampleNumber, out Double pAspectRatio)
         {
             Int32 sampleWidth, sampleHeight, visibleWidth, visibleHeight;
-            this._rtspProvider.GetSampleInfo(out sampleWidth, out sampleHeight, out visibleWidth, out visibleHeight);
+            // The receiver is the playing clip's own; each clip makes one in SetStreamInfo.
+            this.CurrentClipProvider.RtspProvider.GetSampleInfo(out sampleWidth, out sampleHeight, out visibleWidth, out visibleHeight);
             // This is width divided by height. For example, 704 by 480 gives about 1.467. A zero
             // height yields infinity or NaN rather than an exception, because the division is on
             // doubles.
