@@ -281,7 +281,7 @@ namespace Dranetia.UniversalKeyboard.Mouse3D
         void Device_MouseRemoved(object sender, EventArgs e)
         {
             // Removal is reported once per unplug. Later removal events are ignored until Init
-            // clears the flag on the next insert.
+            // clears the flag on the next insert, or data from the mouse clears it.
             if (!spaceMouseBase.IsMouseRemoved)
             {
                 spaceMouseBase.IsMouseRemoved = true;
@@ -290,16 +290,17 @@ namespace Dranetia.UniversalKeyboard.Mouse3D
         }
 
         /// <summary>
-        /// raising the mouse data received event
+        /// data from the mouse shows it is present: a removal recorded before is cleared and
+        /// reported as an insert
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void MouseDataReceived(object sender, EventArgs e)
         {
-            if (!spaceMouseBase.IsMouseRemoved)
+            if (spaceMouseBase.IsMouseRemoved)
             {
-                spaceMouseBase.IsMouseRemoved = true;
-                Raise(MouseDataReceived, e);
+                spaceMouseBase.IsMouseRemoved = false;
+                Raise(MouseInserted, e);
             }
         }
 

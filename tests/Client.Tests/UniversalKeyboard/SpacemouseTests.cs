@@ -66,5 +66,24 @@ namespace Client.Tests.UniversalKeyboard
 
             Assert.Equal(new[] { "Push " + (int)SpeedomeKeycode.OpenIris + "/-1", "Push " + (int)SpeedomeKeycode.IrisStop + "/-1" }, events);
         }
+
+        [Fact]
+        public void ManagerReportsAnUnplugAfterTheMouseSentData()
+        {
+            var manager = new SpaceMouseMgr();
+            var mouse = new SpacemouseInputDevice();
+            // wired to the manager as its Init wires a found mouse, which clears the removed flag
+            mouse.MouseDataReceived += (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), manager, "MouseDataReceived");
+            mouse.MousedRemoved += (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), manager, "Device_MouseRemoved");
+            spaceMouseBase.IsMouseRemoved = false;
+            int removed = 0;
+            manager.MouseRemoved += (s, e) => removed++;
+
+            mouse.ReportReceived(Report(1, x: 300));
+            mouse.DeviceLost();
+
+            Assert.Equal(1, removed);
+            Assert.False(manager.MouseConnected);
+        }
     }
 }
