@@ -116,7 +116,7 @@ namespace Integral.Rview
                                                                ref uint pdwFrameBufferSize);
 
         [DllImport("rview.dll")]
-        public static extern RetValue RV_GetServerCaps(int hConnection, ref uint[] pServerCaps, ref uint pServerVersion);
+        public static extern RetValue RV_GetServerCaps(int hConnection, [In, Out] uint[] pServerCaps, ref uint pServerVersion);
 
 
         [DllImport("rview.dll")]
