@@ -265,10 +265,10 @@ namespace Equations.Translators
 					}
 					else
 					{
-						//check for quoting problems
+						//check for quoting problems; a bracketed value stays one column name, its ']' doubled
 						if(value.Length >= 2 && value[0] == '[' && value[value.Length - 1] == ']')
 						{
-							ret2 = value;
+							ret2 = "[" + value.Substring(1, value.Length - 2).Replace("]", "]]") + "]";
 						}
 						else
 						{

@@ -97,6 +97,15 @@ namespace Client.Tests.Equations
 			Assert.Equal("([Name] = 'O''Brien')", SQLTranslator.Instance.Translate(Build(Compare(LogicalOperator.Equal, Name, "O'Brien"))));
 		}
 
+		[Fact]
+		public void Sql_WritesABracketedValueAsOneColumnName()
+		{
+			string sql = SQLTranslator.Instance.Translate(Build(Compare(LogicalOperator.Equal, Name, "[Amount]")));
+			Assert.Equal("([Name] = [Amount])", sql);
+			Assert.Equal(sql, SQLTranslator.Instance.Translate(SQLTranslator.Instance.Translate(sql)));
+			Assert.Equal("([Name] = [Size]] 10])", SQLTranslator.Instance.Translate(Build(Compare(LogicalOperator.Equal, Name, "[Size] 10]"))));
+		}
+
 		[Theory]
 		[InlineData("=", "IS")]
 		[InlineData("<>", "IS NOT")]
