@@ -409,7 +409,11 @@ namespace Equations.Translators
 		private int GetOperatorScore(string op)
 		{
 			op = op.ToLower();
-			if(op.Equals("or") || op.Equals("and"))
+			if(op.Equals("or"))
+			{
+				return 2;
+			}
+			if(op.Equals("and"))
 			{
 				return 1;
 			}
@@ -449,18 +453,10 @@ namespace Equations.Translators
 				}
 				else if(IsTokenOperator(tk))
 				{
-					if(operands.Count > 0)
+					// every operator that binds tighter than this one goes out first
+					while(operands.Count > 0 && IsTokenOperator(operands.Peek().ToString()) && CompareOperands(tk, operands.Peek().ToString()) > 0)
 					{
-						string tkAux = operands.Peek().ToString();
-						if(IsTokenOperator(tkAux))
-						{
-							if (CompareOperands(tk, tkAux) > 0)
-							{
-								operands.Pop();
-
-								prefixList.Add(tkAux);
-							}
-						}
+						prefixList.Add(operands.Pop());
 					}
 					operands.Push(tk);
 				}

@@ -74,6 +74,8 @@ namespace Client.Tests.Equations
 		[Theory]
 		[InlineData("[A] = 'x' AND [B] = 'y' OR [C] = 'z'", "((([A] = 'x') AND ([B] = 'y')) OR ([C] = 'z'))")]
 		[InlineData("[A] = 'x' AND ([B] = 'y' OR [C] = 'z')", "(([A] = 'x') AND (([B] = 'y') OR ([C] = 'z')))")]
+		[InlineData("[A] = 'x' OR [B] = 'y' AND [C] = 'z'", "(([A] = 'x') OR (([B] = 'y') AND ([C] = 'z')))")]
+		[InlineData("[A] = 'x' AND [B] = 'y' OR [C] = 'z' AND [D] = 'w'", "((([A] = 'x') AND ([B] = 'y')) OR (([C] = 'z') AND ([D] = 'w')))")]
 		[InlineData("([A] >= 1 AND [A] <= 5) OR [B] LIKE 'a%'", "((([A] >= '1') AND ([A] <= '5')) OR ([B] LIKE 'a%'))")]
 		[InlineData("[A] IS NOT NULL", "([A] IS NOT NULL)")]
 		[InlineData("[Store] = 'Portland'", "([Store] = 'Portland')")]
