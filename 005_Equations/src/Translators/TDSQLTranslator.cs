@@ -62,13 +62,16 @@ namespace Equations.Translators
 				PropertyCondition p = condition.Operands[0] as PropertyCondition;
 				LeafCondition l = condition.Operands[1] as LeafCondition;
 				string type = GetTDTableName(p.Property.Type);
+				decimal number;
 				string operand1 = l.Object is DateTime ? ((DateTime)l.Object).ToString("s") : Convert.ToString(l.Object, System.Globalization.CultureInfo.InvariantCulture);
 				if(string.Compare(operand1, "null") == 0 ||string.Compare(operand1, "(null)") == 0 || string.Compare(operand1, string.Empty) == 0 )
 				{
 					operand1 = "NULL";
 				}
-				else if(string.Compare("FieldString",type) == 0 || string.Compare("FieldDateTime",type)==0)
+				else if(string.Compare("FieldString",type) == 0 || string.Compare("FieldDateTime",type)==0
+					|| !decimal.TryParse(operand1, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
 				{
+					// a number goes in bare; any other text, also for a number column, is quoted
 					operand1 = string.Format("'{0}'", operand1.Replace("'", "''"));
 				}
 				

@@ -135,6 +135,15 @@ namespace Client.Tests.Equations
 			Assert.EndsWith("WHERE tv.[Name] LIKE 'a!_b!%%' ESCAPE '!'))", sql);
 		}
 
+		[Theory]
+		[InlineData("10", "10")]
+		[InlineData("[Price]", "'[Price]'")]
+		public void TransactionSql_QuotesTextThatIsNoNumberForANumberProperty(string value, string expected)
+		{
+			string sql = TDSQLTranslator.Instance.Translate(Build(Compare(LogicalOperator.GreaterThan, Amount, value)));
+			Assert.EndsWith("WHERE tv.[Amount] > " + expected + "))", sql);
+		}
+
 		[Fact]
 		public void TransactionSql_WritesNumbersTheSameInEveryCulture()
 		{
