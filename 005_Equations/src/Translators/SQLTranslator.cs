@@ -178,8 +178,8 @@ namespace Equations.Translators
 											"WITH|"+
 											"WRITETEXT"+
 											@")\b";
-		//have to process '[propname] someexpression'
-		public static string regex_SupportedSQL = @"\[[^\]]+\]|'[^']+'|\(|\)|(is|and)\s+not|not\s+(like)|\w+|<>|(=|<=|>=|<|>)";
+		//have to process '[propname] someexpression'; a quoted value keeps its doubled quotes, a number its sign and decimals
+		public static string regex_SupportedSQL = @"\[[^\]]+\]|'([^']|'')+'|\(|\)|(is|and)\s+not|not\s+(like)|-?\d+(\.\d+)?\b|\w+|<>|(=|<=|>=|<|>)";
 		public static string regex_LeftScopeOperator = @"\(";
 		public static string regex_RigthScopeOperator = @"\)";
 		public static string regex_NotOperand = regex_SupportedOperators + "|"+regex_LeftScopeOperator+"|"+ regex_RigthScopeOperator;
@@ -335,7 +335,7 @@ namespace Equations.Translators
 				{
 					if(token[0] == chr && token[token.Length -1] == chr)
 					{
-						token = token.Substring(1, token.Length -2);
+						token = token.Substring(1, token.Length -2).Replace("''", "'");
 					}
 					ret = new LeafCondition(token);
 				}

@@ -85,6 +85,15 @@ namespace Client.Tests.Equations
 		}
 
 		[Theory]
+		[InlineData("[Name] = 'O''Brien'", "([Name] = 'O''Brien')")]
+		[InlineData("[Amount] >= 10.5", "([Amount] >= '10.5')")]
+		[InlineData("[Amount] > -5", "([Amount] > '-5')")]
+		public void Sql_ReadsDoubledQuotesAndNumbersWhole(string where, string expected)
+		{
+			Assert.Equal(expected, SQLTranslator.Instance.Translate(SQLTranslator.Instance.Translate(where)));
+		}
+
+		[Theory]
 		[InlineData("[A] = 'x'; DROP TABLE T")]
 		[InlineData("[A] IN ('x')")]
 		[InlineData("NOT [A] = 'x'")]
