@@ -290,8 +290,8 @@ namespace dalteVia
 		public string DefineSecurity(int SystemId, string ForUserName, string UserRoles)
 		{
 			// An empty result means success; it also comes back empty when the connection info is
-			// not valid or when an exception is swallowed, so an empty string does not prove the
-			// save happened.
+			// not valid, so an empty string does not prove the save happened. An exception returns
+			// its message.
 			string result = "";
 
 			dsUserRight objTemp;
@@ -335,6 +335,7 @@ namespace dalteVia
 			catch (System.Exception ex)
 			{
 				Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
+				result = ex.Message;
 				Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
 			}
 

@@ -20,6 +20,17 @@ namespace Client.Tests.ServersFile
         }
 
         [Fact]
+        public void DefineSecurity_ForASystemNeverAdded_ReturnsAnError()
+        {
+            var rights = new dalteVia.dsUserRights();
+            rights.Add(1, "admin", "pw", "127.0.0.1");
+
+            string result = rights.DefineSecurity(2, "operator", "Live Video");
+
+            Assert.NotEqual("", result);
+        }
+
+        [Fact]
         public void Remove_ThenAddTheSameSystemAgain_KeepsTheOtherSystem()
         {
             var rights = new dalteVia.dsUserRights();
