@@ -35,6 +35,7 @@ namespace dsServersFile
             public byte lfQuality;
             public byte lfPitchAndFamily;
             [VBFixedArray(32)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = LF_FACESIZE)]
             public byte[] lfFaceName;
 
             // Methods
@@ -692,7 +693,7 @@ namespace dsServersFile
 
                     DestStruct = hMem;
                     SourceStruct = Lf;
-                    CopyMemory(ref DestStruct, ref SourceStruct, dwBytes);
+                    Marshal.StructureToPtr(Lf, new IntPtr(hMem), false);
                     object obj;
                     obj = SourceStruct;
                     dsCommonDialog.LOGFONT lOGFONT;
@@ -734,7 +735,7 @@ namespace dsServersFile
                         case 1:
                             SourceStruct = Lf;
                             DestStruct = hMem;
-                            CopyMemory(ref SourceStruct, ref DestStruct, dwBytes);
+                            SourceStruct = Marshal.PtrToStructure(new IntPtr(hMem), typeof(dsCommonDialog.LOGFONT));
                             hMem = Conversions.ToInteger(DestStruct);
                             object obj2;
                             obj2 = SourceStruct;
