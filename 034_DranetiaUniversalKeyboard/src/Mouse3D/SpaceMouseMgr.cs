@@ -177,10 +177,10 @@ namespace Dranetia.UniversalKeyboard.Mouse3D
                     StopAll = true;
                     break;
                 case UniversalKey.Spacemouse_Zoom_Out:
-                    OnZoomIn(e);
+                    OnZoomOut(e);
                     break;
                 case UniversalKey.Spacemouse_Zoom_In:
-                    OnZoomOut(e);
+                    OnZoomIn(e);
                     break;
                 default:
                     OnKeyDown(e);

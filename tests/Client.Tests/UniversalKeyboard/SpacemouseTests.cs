@@ -68,6 +68,23 @@ namespace Client.Tests.UniversalKeyboard
         }
 
         [Fact]
+        public void ManagerZoomsInWhenTheMouseTwistsToZoomIn()
+        {
+            var manager = new SpaceMouseMgr();
+            var mouse = new SpacemouseInputDevice { SendKeyEvents = true };
+            // wired to the manager as its Init wires a found mouse
+            mouse.KeyPush += (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), manager, "Device_KeyPush");
+            var events = new List<string>();
+            manager.ZoomIn += (s, e) => events.Add("ZoomIn");
+            manager.ZoomOut += (s, e) => events.Add("ZoomOut");
+
+            mouse.ReportReceived(Report(1));
+            mouse.ReportReceived(Report(2, z: 5000));
+
+            Assert.Equal(new[] { "ZoomIn" }, events);
+        }
+
+        [Fact]
         public void ManagerReportsAnUnplugAfterTheMouseSentData()
         {
             var manager = new SpaceMouseMgr();
