@@ -203,6 +203,7 @@ namespace ObraNia.Sources.Context
             {
                 ContextNode node = new ContextNode(KeyGroup);
                 node.ContextObject = group;
+                node.Text = group.Name;
                 node.Image = GenerateImageResourceName("Group_Image.png");
                 // A running index is appended so that two groups with the same name still get
                 // distinct node names, for example "Main_s0" and "Main_s1".

@@ -150,6 +150,7 @@ namespace ObraNia.Sources.Context
                     // Each node gets a new RenderGroup built from the cached one, so the node does
                     // not share the cache's instance.
                     node.ContextObject = new RenderGroup( group );
+                    node.Text = group.Name;
                     node.Image = GenerateImageResourceName( "Group_Image.png" );
                     // The running index keeps names unique when groups share a name. For example,
                     // two groups named "Lobby" become "Lobby_l0" and "Lobby_l1".

@@ -143,6 +143,7 @@ namespace Client.Tests.SourcesContext
             IContextNode[] nodes = Nodes(system, ICSContextProvider.KeyGroup);
 
             Assert.Equal(new[] { "Main_s0", "Main_s1" }, nodes.Select(n => n.Name));
+            Assert.Equal("Main", nodes[0].Text);
             Assert.Same(system.Groups[1], nodes[1].ContextObject);
         }
 

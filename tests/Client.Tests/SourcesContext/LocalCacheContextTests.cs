@@ -71,6 +71,7 @@ namespace Client.Tests.SourcesContext
             Assert.Same(_cache, type.ContextObject);
             Assert.Equal("Local Groups", type.Text);
             Assert.Equal(new[] { "Lobby_l0", "Lobby_l1" }, groups.Select(n => n.Name));
+            Assert.Equal("Lobby", groups[0].Text);
             RenderGroup copy = Assert.IsType<RenderGroup>(groups[0].ContextObject);
             Assert.NotSame(lobby, copy);
             Assert.Equal(LayoutFormat._2x2, copy.Layout);
