@@ -116,10 +116,11 @@ namespace Syraro.Tasks
             if (ExportVideoFormatSelectPage.ConvertToExe)
             {
                 string xpaFileName = mSearch.ExportFileName;
-                // Splits at the first underscore only. "clip_part.xpa" becomes "clip.exe". A name
-                // with no underscore keeps its whole text, so "clip.xpa" becomes "clip.xpa.exe".
-                string[] splitFileName = xpaFileName.Split(new char[] { '_' }, 2);
-                string exeFileName = splitFileName[0] + ".exe";
+                // Splits the file name at its first underscore only and keeps the directory.
+                // "C:\my_docs\clip_part.xpa" becomes "C:\my_docs\clip.exe". A name with no
+                // underscore keeps its whole text, so "clip.xpa" becomes "clip.xpa.exe".
+                string[] splitFileName = Path.GetFileName(xpaFileName).Split(new char[] { '_' }, 2);
+                string exeFileName = Path.Combine(Path.GetDirectoryName(xpaFileName), splitFileName[0] + ".exe");
                 ConvertXPAToEXE(xpaFileName, exeFileName);
                 // A failed conversion keeps the .xpa, which is then the file burned or sent.
                 if (!System.IO.File.Exists(xpaFileName))
