@@ -392,9 +392,11 @@ namespace Syraro.Alarms
                 dbComm.CommandType = CommandType.Text;
                 dbComm.CommandText = sql;
 
-                // The prefix removed here must match the one used to build the id. Otherwise the
-                // rest is not numeric, Convert.ToInt32 throws, and the catch only logs it.
-                string eventId = zoneAlarmItem.EventID.Replace(string.Format(ZONE_EVENT_ID_PREFIX, dvr.IPAddress), string.Empty);
+                // The prefix removed here must match the one used to build the id, so it is made
+                // from the same address as in CheckZoneAlarms: the system's address, DNS-resolved
+                // when it resolves. Otherwise the rest is not numeric and Convert.ToInt32 throws.
+                var resolvedIpAddress = NetworkUtility.DnsResolve(connection.IntegralSystem.IpAddress);
+                string eventId = zoneAlarmItem.EventID.Replace(GetFormattedZoneEventIdPrefix(resolvedIpAddress != null ? resolvedIpAddress.ToString() : connection.IntegralSystem.IpAddress), string.Empty);
 
                 dbComm.Parameters.Add("EventId", SqlDbType.Int).Value = Convert.ToInt32(eventId);
 
