@@ -116,11 +116,13 @@ namespace Syraro.Tasks
             if (ExportVideoFormatSelectPage.ConvertToExe)
             {
                 string xpaFileName = mSearch.ExportFileName;
-                // Splits the file name at its first underscore only and keeps the directory.
-                // "C:\my_docs\clip_part.xpa" becomes "C:\my_docs\clip.exe". A name with no
-                // underscore keeps its whole text, so "clip.xpa" becomes "clip.xpa.exe".
-                string[] splitFileName = Path.GetFileName(xpaFileName).Split(new char[] { '_' }, 2);
-                string exeFileName = Path.Combine(Path.GetDirectoryName(xpaFileName), splitFileName[0] + ".exe");
+                // Cuts the file name at its last underscore, the one ExportWizard puts before
+                // ".xpa", and keeps the directory: "C:\my_docs\my_clip_.xpa" becomes
+                // "C:\my_docs\my_clip.exe". A name with no underscore keeps its whole text, so
+                // "clip.xpa" becomes "clip.xpa.exe".
+                string xpaName = Path.GetFileName(xpaFileName);
+                int underscore = xpaName.LastIndexOf('_');
+                string exeFileName = Path.Combine(Path.GetDirectoryName(xpaFileName), (underscore < 0 ? xpaName : xpaName.Substring(0, underscore)) + ".exe");
                 ConvertXPAToEXE(xpaFileName, exeFileName);
                 // A failed conversion keeps the .xpa, which is then the file burned or sent.
                 if (!System.IO.File.Exists(xpaFileName))
