@@ -62,12 +62,14 @@ namespace ObraNia.Sources
 		
 		/// <summary>
 		/// Builds the DVD file structure in ImageDirectory from the given VOBs. Returns false only
-		/// for an empty array; tool failures are not detected. Changes the process-wide current
-		/// directory while it runs.
+		/// for an empty array or more VOBs than the menu's five buttons; tool failures are not
+		/// detected. Changes the process-wide current directory while it runs.
 		/// </summary>
 		static public bool CreateDVDImage(string[] VOBFileNames, string ImageDirectory)
 		{
-			if (VOBFileNames.Length > 0)
+			// The one-page menu holds five buttons (see CreateMenu); a sixth would be drawn past the
+			// 480-line canvas, and spumux would find fewer buttons than dvdauthor.xml declares.
+			if (VOBFileNames.Length > 0 && VOBFileNames.Length <= 5)
 			{
 				// First create a menu image and render a .vob file out of it.
 
@@ -177,8 +179,8 @@ namespace ObraNia.Sources
 		/// <summary>
 		/// Draws three 720x480 subpicture layers, highlight (blue), select (red) and image (green),
 		/// with one rounded button per VOB. Each button is 300x40 and stacked 50 px apart starting
-		/// at y=200: the first spans 60,200–360,240, the second 60,250–360,290. About six buttons
-		/// fit before y passes 480.
+		/// at y=200: the first spans 60,200–360,240, the second 60,250–360,290. Five buttons fit:
+		/// the fifth ends at y=440, a sixth would end at 490, past the 480-line canvas.
 		/// </summary>
 		static private void CreateMenu(string[] VOBFileNames, string ImageDirectory)
 		{

@@ -134,6 +134,23 @@ namespace Client.Tests.Sources
         }
 
         [Fact]
+        public void ADvdImageOfSixVobsIsRefusedSinceItsMenuHoldsFiveButtons()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string cwd = Directory.GetCurrentDirectory();
+            try
+            {
+                Assert.False(DVDImager.CreateDVDImage(new[] { "1.vob", "2.vob", "3.vob", "4.vob", "5.vob", "6.vob" }, dir));
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void VideoOsdSettingsKeepATransparentBackgroundThroughXml()
         {
             var settings = new VideoOSDSettings();
