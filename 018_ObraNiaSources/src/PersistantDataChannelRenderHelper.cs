@@ -182,13 +182,19 @@ internal class PersistantDataChannelRenderHelper : DataChannelRenderHelper
     /// <param name="data">The thread data</param>
     private void DataGrid_Bind(object data)
     {
+        // The grid reads its source unlocked long after binding, while workers add to and trim
+        // _items, so it is bound to a copy taken under the lock.
+        DataTransactionItemCollection items;
+        lock (_items)
+        {
+            items = new DataTransactionItemCollection(_items);
+        }
+
         DataGridView view = RenderDestination as DataGridView;
         if (view != null)
         {
-            // DataSource is set to null first, so reassigning the same collection forces the grid
-            // to rebind.
             view.DataSource = null;
-            view.DataSource = _items;
+            view.DataSource = items;
             // The selection is applied only when the index is within the rows the grid currently
             // shows.
             if (_index >= 0 && _index < view.RowCount)
@@ -202,8 +208,8 @@ internal class PersistantDataChannelRenderHelper : DataChannelRenderHelper
             if (grid != null)
             {
                 grid.DataSource = null;
-                grid.DataSource = _items;
-                if (_index >= 0 && _index < _items.Count)
+                grid.DataSource = items;
+                if (_index >= 0 && _index < items.Count)
                 {
                     grid.Select(_index);
                 }
