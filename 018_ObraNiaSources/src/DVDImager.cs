@@ -14,8 +14,7 @@ namespace ObraNia.Sources
 	{
 		/// <summary>
 		/// Multiplexes a video stream and an optional audio stream into one VOB with mplex. Returns
-		/// false only when an existing output file cannot be deleted; the exit code of mplex is not
-		/// checked, so true does not mean the VOB was written.
+		/// false when an existing output file cannot be deleted or mplex exits with an error.
 		/// </summary>
 		static public bool CreateVOB(string VideoFile, string AudioFile, string VOBFileName)
 		{
@@ -57,13 +56,13 @@ namespace ObraNia.Sources
 			// fills the redirected pipe.
 			string s = p.StandardOutput.ReadToEnd();
 			p.WaitForExit();
-			return true;
+			return p.ExitCode == 0;
 		}
 		
 		/// <summary>
 		/// Builds the DVD file structure in ImageDirectory from the given VOBs. Returns false only
-		/// for an empty array or more VOBs than the menu's five buttons; tool failures are not
-		/// detected. Changes the process-wide current directory while it runs.
+		/// for an empty array, more VOBs than the menu's five buttons, or when spumux or dvdauthor
+		/// exits with an error. Changes the process-wide current directory while it runs.
 		/// </summary>
 		static public bool CreateDVDImage(string[] VOBFileNames, string ImageDirectory)
 		{
@@ -125,9 +124,9 @@ namespace ObraNia.Sources
 				string s = p2.StandardOutput.ReadToEnd();
 				p2.WaitForExit();
 
-				// Restores the directory saved above; reached only on the success path.
+				// Restores the directory saved above; reached only when no step throws.
 				Directory.SetCurrentDirectory(PrevDirectory);
-				return true;
+				return p1.ExitCode == 0 && p2.ExitCode == 0;
 			}
 
 			return false;
