@@ -215,9 +215,9 @@ namespace Integral.Common.Persistence.XmlConfig
         {
             if (Path.HasExtension(xmlPath))
             {
-                // Strips any extension so that ".xml" is always used, e.g. "cache.bak" becomes
-                // "cache.xml".
-                xmlPath = Path.Combine(Directory.GetParent(xmlPath).FullName, Path.GetFileNameWithoutExtension(xmlPath));
+                // A path with an extension is read as given, as CacheXmlPathIsValid checked it,
+                // e.g. a shared "CPSettings.cp"; ".xml" is appended only to a path without one.
+                return LocalCache.GetValidXmlStringFromFile(xmlPath);
             }
             return LocalCache.GetValidXmlStringFromFile(string.Format("{0}.xml", xmlPath));
         }

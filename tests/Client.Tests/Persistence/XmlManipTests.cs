@@ -111,6 +111,21 @@ namespace Client.Tests.Persistence
             Assert.Equal("GMT", doc.DocumentElement["TimeFormat"].InnerText);
         }
 
+        [Fact]
+        public void ASharedCpSettingsFileIsMergedIntoTheSyncFile()
+        {
+            string cp = ExportFromAnotherClient();
+            File.Copy(Cache("local", ClientTimeFormat.Local, "Charlie"), LocalCache.FileName, true);
+            SharedCache shared = new SharedCache();
+            shared.Create(cp, true);
+
+            Assert.True(shared.LoadSharedSettings());
+
+            LocalCache.Load();
+            Assert.Equal(new[] { "Alpha", "Charlie" }, LocalCache.Instance.Systems.Select(s => s.Name).OrderBy(n => n).ToArray());
+            Assert.Equal(ClientTimeFormat.GMT, LocalCache.Instance.TimeFormat);
+        }
+
         // The settings sync (012's SyncTab and LocalCacheUpdater): one client's settings exported
         // to a .cp file, imported by another into the sync file that its next load applies.
         private string ExportFromAnotherClient()
