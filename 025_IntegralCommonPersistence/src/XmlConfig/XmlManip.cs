@@ -70,9 +70,9 @@ namespace Integral.Common.Persistence.XmlConfig
             }
             catch (Exception e)
             {
-                // Any load, merge or write failure is swallowed here, so no merged file is written
-                // and the caller gets no exception.
+                // Any load, merge or write failure is passed on to the caller.
                 Debugger.Break();
+                throw;
             }
         }
 

@@ -112,6 +112,20 @@ namespace Client.Tests.Persistence
         }
 
         [Fact]
+        public void AMalformedCacheFileFailsTheMergeAndWritesNoMergedFile()
+        {
+            string left = Path.Combine(_dir, "left.xml");
+            File.WriteAllText(left, "<LocalCache><Systems>");
+            string right = Cache("right", ClientTimeFormat.Local, "Alpha");
+            string merged = Path.Combine(_dir, "merged.xml");
+
+            TargetInvocationException e = Assert.Throws<TargetInvocationException>(() => Combine(left, right, merged, "Merge"));
+
+            Assert.IsType<XmlException>(e.InnerException);
+            Assert.False(File.Exists(merged));
+        }
+
+        [Fact]
         public void ASharedCpSettingsFileIsMergedIntoTheSyncFile()
         {
             string cp = ExportFromAnotherClient();
