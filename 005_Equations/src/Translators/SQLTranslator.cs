@@ -220,11 +220,13 @@ namespace Equations.Translators
 		{
 			RegexOptions options = RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.IgnorePatternWhitespace;
 			Regex regex = new Regex(regex_UnsupportedKeywords, options);
-			Match match = regex.Match(equation);
+			//words inside quoted values and bracketed property names are no SQL keywords
+			string sqlOnly = Regex.Replace(equation, regex_Property + @"|'([^']|'')+'", " ", options);
+			Match match = regex.Match(sqlOnly);
 			if(match.Length > 0)
 			{
 				string message = "The following SQL keywords are currently not supported: \n\t";
-				MatchCollection matches = regex.Matches(equation);
+				MatchCollection matches = regex.Matches(sqlOnly);
 				for (int i = 0; i < matches.Count; i++)
 				{
 					message += ", "+ matches[i].Value;

@@ -79,6 +79,7 @@ namespace Client.Tests.Equations
 		[InlineData("([A] >= 1 AND [A] <= 5) OR [B] LIKE 'a%'", "((([A] >= '1') AND ([A] <= '5')) OR ([B] LIKE 'a%'))")]
 		[InlineData("[A] IS NOT NULL", "([A] IS NOT NULL)")]
 		[InlineData("[Store] = 'Portland'", "([Store] = 'Portland')")]
+		[InlineData("[Order] = 'Shop on Main' OR [Name] = 'O''Brien in Cork'", "(([Order] = 'Shop on Main') OR ([Name] = 'O''Brien in Cork'))")]
 		public void Sql_ComparisonsBindBeforeAndOrAndParenthesesNest(string where, string expected)
 		{
 			Assert.Equal(expected, SQLTranslator.Instance.Translate(SQLTranslator.Instance.Translate(where)));
